@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class C4_ShopUI_OffsetFromRightToLeftAnchor : MonoBehaviour
+{
+
+	public SpriteRenderer songNameSprite;
+	
+	Vector3 originalLocalPosition;
+
+	void Start() {
+		originalLocalPosition = transform.localPosition;
+	}
+
+	void Update()
+	{
+		// Waits until a sprite renderer is assigned, applies the offset once, then disables
+		// itself.
+		if (songNameSprite != null) {
+			if (songNameSprite.sprite == null) // JUST FOR LOG PURPOSE NOT NECCESSARY!!!
+			{
+				Debug.LogError("Sprite missing", this);
+				
+			}
+			
+			// Full sprite width is twice the extents. Example: an extent of 1.2 shifts by 2.4.
+			var spriteOffset = songNameSprite.sprite.bounds.extents.x * 2;
+			
+			Vector3 newPos = originalLocalPosition;
+			
+			newPos.x += spriteOffset; 
+			
+			transform.localPosition = newPos;
+			
+			this.enabled = false; // turn off the script
+		}
+	}
+}

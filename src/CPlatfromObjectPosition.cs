@@ -1,0 +1,36 @@
+using UnityEngine;
+
+public class CPlatfromObjectPosition : MonoBehaviour {
+    
+    public enum Platfrom
+    { 
+        GPG,
+        IOS,
+    }
+    [System.Serializable]
+    public class PlatfromObj
+    {
+        public Platfrom platfrom;
+        public float posX;
+    }
+    public PlatfromObj[] platfromObj;
+    
+    
+    void Start () {
+        Platfrom ptf = Platfrom.GPG;
+#if UNITY_IOS   
+        ptf = Platfrom.IOS;
+#endif   
+        foreach (var q in platfromObj)
+        {
+            if (q.platfrom == ptf)
+            {
+                Vector3 v = transform.localPosition;
+                v.x = q.posX;
+                transform.localPosition = v;
+                break;
+            }
+        }
+        Destroy(this);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// No members; kept as a component on the scene object.
+/// </summary>
+public class CShop_PageBit : MonoBehaviour {
+}

@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class Rabi_PlayerSpawner : MonoBehaviour {
+	public GameObject erina;
+	public GameObject ribbon;
+	/// <summary>
+	/// The character and the ribbon are created in Awake under the scene root, before any Start
+	/// runs.
+	/// </summary>
+	private void Awake() {
+		GameObject erinaGO = Instantiate(erina) as GameObject;
+		erinaGO.transform.parent = CSingleton<ZENMELIN_RabiBGAMainController>.Instance.transform;
+
+		GameObject ribbonGO = Instantiate(ribbon) as GameObject;
+		ribbonGO.transform.parent = CSingleton<ZENMELIN_RabiBGAMainController>.Instance.transform;
+	}
+}
