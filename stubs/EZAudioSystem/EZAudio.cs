@@ -1,0 +1,7 @@
+// Stands in for the EZAudio plug-in (EZAudioSystem): src only imports the namespace.
+namespace EZAudioSystem
+{
+	internal static class EZAudio
+	{
+	}
+}

@@ -1,0 +1,281 @@
+// Stand-in for the Unity engine's Component, Behaviour, MonoBehaviour (life, messages, coroutines, Invoke) and Transform.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+
+namespace UnityEngine
+{
+	public class Component : Object
+	{
+		internal GameObject m_gameObject;
+		public GameObject gameObject { get { return m_gameObject; } }
+		public Transform transform { get { return m_gameObject.transform; } }
+		public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
+		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
+		public bool CompareTag(string t) { return m_gameObject.tag == t; }
+
+		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
+		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
+		public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
+		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
+		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
+		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
+		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
+		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
+		public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
+
+		public void SendMessage(string methodName) { m_gameObject.SendMessage(methodName); }
+		public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
+		public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
+		public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
+		public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
+		public void BroadcastMessage(string methodName, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, options); }
+		public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
+	}
+
+	public class Behaviour : Component
+	{
+		[SerializeField] bool m_Enabled = true;
+		public bool enabled
+		{
+			get { return m_Enabled; }
+			set
+			{
+				if (m_Enabled == value) return;
+				m_Enabled = value;
+				var mb = this as MonoBehaviour;
+				if (mb == null || m_destroyed || !m_gameObject.activeInHierarchy) return;
+				if (value && !mb.m_onEnabled)
+				{
+					mb.m_onEnabled = true;
+					mb.CallMessage("OnEnable");
+				}
+				else if (!value && mb.m_onEnabled)
+				{
+					mb.m_onEnabled = false;
+					mb.CallMessage("OnDisable");
+				}
+			}
+		}
+		public bool isActiveAndEnabled { get { return m_Enabled && m_gameObject.activeInHierarchy; } }
+	}
+
+	public sealed class Coroutine : YieldInstruction
+	{
+		internal readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
+		internal readonly MonoBehaviour m_owner;
+		internal IEnumerator m_routine;
+		internal string m_method;
+		internal object m_waitFor;
+		internal bool m_done;
+		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
+		{
+			m_owner = owner;
+			m_routine = routine;
+			m_stack.Push(routine);
+		}
+	}
+
+	public class MonoBehaviour : Behaviour
+	{
+		internal bool m_awoken, m_onEnabled, m_started;
+		internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
+		internal readonly List<Invocation> m_invokes = new List<Invocation>();
+
+		internal class Invocation
+		{
+			public string method;
+			public float time, repeat;
+		}
+
+		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
+
+		internal static MethodInfo FindMethod(Type type, string name, bool withArg)
+		{
+			string key = type.FullName + ":" + name + ":" + withArg;
+			MethodInfo m;
+			lock (s_methods)
+			{
+				if (s_methods.TryGetValue(key, out m)) return m;
+				const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+				for (var t = type; t != null && m == null && t != typeof(MonoBehaviour); t = t.BaseType)
+				{
+					var found = t.GetMethods(flags).Where(x => x.Name == name && x.GetParameters().Length <= 1).ToList();
+					m = (withArg ? found.FirstOrDefault(x => x.GetParameters().Length == 1) : null)
+						?? found.FirstOrDefault(x => x.GetParameters().Length == 0)
+						?? found.FirstOrDefault();
+				}
+				s_methods[key] = m;
+			}
+			return m;
+		}
+
+		internal bool CallMessage(string name) { return CallMessage(name, null, false); }
+
+		// Calls a message method by reflection (private and inherited too); one that returns IEnumerator runs as a coroutine.
+		internal bool CallMessage(string name, object value, bool withArg)
+		{
+			var m = FindMethod(GetType(), name, withArg);
+			if (m == null) return false;
+			var ps = m.GetParameters();
+			object[] args = ps.Length == 0 ? null : new[] { value ?? (ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : null) };
+			object result;
+			try
+			{
+				result = m.Invoke(this, args);
+			}
+			catch (TargetInvocationException e)
+			{
+				EngineHost.ReportException(e.InnerException);
+				return true;
+			}
+			var routine = result as IEnumerator;
+			if (routine != null) StartCoroutine(routine);
+			return true;
+		}
+
+		public Coroutine StartCoroutine(IEnumerator routine)
+		{
+			if (routine == null) throw new NullReferenceException("routine is null");
+			var co = new Coroutine(this, routine);
+			if (!m_gameObject.activeInHierarchy)
+			{
+				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
+				co.m_done = true;
+				return co;
+			}
+			m_coroutines.Add(co);
+			EngineHost.Step(co);
+			return co;
+		}
+		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
+		public Coroutine StartCoroutine(string methodName, object value)
+		{
+			var m = FindMethod(GetType(), methodName, value != null);
+			var co = StartCoroutine((IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }));
+			co.m_method = methodName;
+			return co;
+		}
+		public void StopCoroutine(IEnumerator routine) { Stop(c => c.m_routine == routine); }
+		public void StopCoroutine(Coroutine routine) { Stop(c => c == routine); }
+		public void StopCoroutine(string methodName) { Stop(c => c.m_method == methodName); }
+		public void StopAllCoroutines() { Stop(c => true); }
+		void Stop(Func<Coroutine, bool> which)
+		{
+			foreach (var c in m_coroutines.Where(which).ToList())
+			{
+				c.m_done = true;
+				m_coroutines.Remove(c);
+			}
+		}
+
+		public void Invoke(string methodName, float time) { m_invokes.Add(new Invocation { method = methodName, time = Time.time + time, repeat = -1 }); }
+		public void InvokeRepeating(string methodName, float time, float repeatRate)
+		{
+			m_invokes.Add(new Invocation { method = methodName, time = Time.time + time, repeat = repeatRate });
+		}
+		public void CancelInvoke() { m_invokes.Clear(); }
+		public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.method == methodName); }
+		public bool IsInvoking() { return m_invokes.Count > 0; }
+		public bool IsInvoking(string methodName) { return m_invokes.Any(i => i.method == methodName); }
+
+		public static void print(object message) { Debug.Log(message); }
+	}
+
+	public enum Space { World, Self }
+
+	public class Transform : Component, IEnumerable
+	{
+		internal Transform m_parent;
+		internal readonly List<Transform> m_children = new List<Transform>();
+		internal Vector3 m_localPosition = Vector3.zero;
+		internal Quaternion m_localRotation = Quaternion.identity;
+		internal Vector3 m_localScale = Vector3.one;
+
+		public Vector3 localPosition { get { return m_localPosition; } set { m_localPosition = value; } }
+		public Quaternion localRotation { get { return m_localRotation; } set { m_localRotation = value; } }
+		public Vector3 localScale { get { return m_localScale; } set { m_localScale = value; } }
+
+		public Vector3 lossyScale
+		{
+			get { return m_parent == null ? m_localScale : Vector3.Scale(m_parent.lossyScale, m_localScale); }
+		}
+		public Quaternion rotation
+		{
+			get { return m_parent == null ? m_localRotation : m_parent.rotation * m_localRotation; }
+			set { m_localRotation = m_parent == null ? value : Inverse(m_parent.rotation) * value; }
+		}
+		public Vector3 position
+		{
+			get { return m_parent == null ? m_localPosition : m_parent.TransformPoint(m_localPosition); }
+			set { m_localPosition = m_parent == null ? value : m_parent.InverseTransformPoint(value); }
+		}
+		public Vector3 right { get { return rotation * Vector3.right; } }
+
+		static Quaternion Inverse(Quaternion q) { return new Quaternion(-q.x, -q.y, -q.z, q.w); }
+		static Vector3 Div(Vector3 a, Vector3 b)
+		{
+			return new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
+		}
+		public Vector3 TransformPoint(Vector3 p) { return position + rotation * Vector3.Scale(lossyScale, p); }
+		public Vector3 InverseTransformPoint(Vector3 p) { return Div(Inverse(rotation) * (p - position), lossyScale); }
+
+		public Transform parent { get { return m_parent; } set { SetParent(value, true); } }
+		public Transform root { get { return m_parent == null ? this : m_parent.root; } }
+		public int childCount { get { return m_children.Count; } }
+		public int GetChildCount() { return m_children.Count; }
+		public Transform GetChild(int index) { return m_children[index]; }
+		public IEnumerator GetEnumerator() { return m_children.ToList().GetEnumerator(); }
+		public void SetParent(Transform p) { SetParent(p, true); }
+		public void SetParent(Transform p, bool worldPositionStays)
+		{
+			if (p == m_parent) return;
+			Vector3 pos = position, scale = lossyScale;
+			Quaternion rot = rotation;
+			bool wasActive = gameObject.activeInHierarchy;
+			if (m_parent != null) m_parent.m_children.Remove(this);
+			m_parent = p;
+			if (p != null) p.m_children.Add(this);
+			if (worldPositionStays)
+			{
+				rotation = rot;
+				position = pos;
+				m_localScale = m_parent == null ? scale : Div(scale, m_parent.lossyScale);
+			}
+			if (wasActive && !gameObject.activeInHierarchy) gameObject.Deactivate();
+			else if (!wasActive) gameObject.Activate();
+		}
+		public Transform Find(string path)
+		{
+			Transform t = this;
+			foreach (var part in path.Split('/'))
+			{
+				t = t.m_children.FirstOrDefault(c => c.gameObject.name == part);
+				if (t == null) return null;
+			}
+			return t;
+		}
+		public bool IsChildOf(Transform p)
+		{
+			for (var t = this; t != null; t = t.m_parent) if (t == p) return true;
+			return false;
+		}
+		public void Translate(Vector3 v) { Translate(v, Space.Self); }
+		public void Translate(Vector3 v, Space relativeTo) { position += relativeTo == Space.Self ? rotation * v : v; }
+		public void Rotate(Vector3 euler) { Rotate(euler, Space.Self); }
+		public void Rotate(Vector3 euler, Space relativeTo)
+		{
+			var q = Quaternion.Euler(euler);
+			if (relativeTo == Space.Self) m_localRotation = m_localRotation * q;
+			else rotation = q * rotation;
+		}
+	}
+
+	public class RectTransform : Transform
+	{
+		public Vector2 sizeDelta;
+		public Vector2 anchoredPosition;
+	}
+}
