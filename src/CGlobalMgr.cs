@@ -14,6 +14,11 @@ public class CGlobalMgr : MonoBehaviour
 	/// </summary>
 	static CGlobalMgr g_instance = null;
 
+    /// <summary>
+    /// Set once a full download of every song finished without error.
+    /// </summary>
+    public static bool DownloadAllData;
+
     public enum Page
     {
         PREPARE,
@@ -138,7 +143,7 @@ public class CGlobalMgr : MonoBehaviour
         /// Sets up the mode and boosts for mapID, then loads the MapPlayer scene. The page switches
         /// to MAP_PLAYER only when the unload callback reaches _loadMapAsset.
         /// </summary>
-        public static void load(string mapID, GameObject unloadObj, CLoadScene.OnUnload unload, UnityEngine.Sprite background, CSaveFactory2.MapMod mod)
+        public static void load(string mapID, GameObject unloadObj, CLoadScene.OnUnload unload, UnityEngine.Sprite background, CSaveFactory2.MapMod mod = null)
         {
             CGlobalMgr.MapPlayer.get().m_mapID = mapID;
             CLoadScene.OnUnload onUnload = unload;
@@ -369,7 +374,7 @@ public class CGlobalMgr : MonoBehaviour
         {
             return CGlobalMgr.g_instance.freePlayInfo;
         }
-        public static void load(GameObject unloadObj, EFreePlayPage page, CLoadScene.OnUnload unload, bool showAds, UnityEngine.Sprite background)
+        public static void load(GameObject unloadObj, EFreePlayPage page, CLoadScene.OnUnload unload = null, bool showAds = false, UnityEngine.Sprite background = null)
         {
             // Saving before loading keeps the reload from discarding unsaved changes.
             CGlobalMgr.SaveMgr.Save();
@@ -387,7 +392,7 @@ public class CGlobalMgr : MonoBehaviour
     [Serializable]
     public class StartUp
     {
-        public static void load(GameObject unloadObj, CLoadScene.OnUnload unload, UnityEngine.Sprite bg)
+        public static void load(GameObject unloadObj, CLoadScene.OnUnload unload = null, UnityEngine.Sprite bg = null)
         {
             CGlobalMgr.@get()._page = CGlobalMgr.Page.TITLE;
             CLoadScene.load("StartUp", unloadObj, unload, bg, false);

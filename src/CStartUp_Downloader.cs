@@ -248,7 +248,7 @@ public class CStartUp_Downloader : MonoBehaviour {
             // Entering the game writes the save first, then switches the network source, and only
             // then moves the scene to END.
             CGlobalMgr.NetworkSave.Save(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.WRITE, false, delegate(ENetworkSaveResult nRes) {
-                CGlobalMgr.SetNetworkSource(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.READ_DEFER, false, delegate(ENetworkSaveResult res2) {
+                CGlobalMgr.NetworkSave.Load(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.READ_DEFER, false, delegate(ENetworkSaveResult res2) {
                     CSingleton<CStartScene_Mgr>.Instance.SceneState = EStartSceneState.END;
                 });
             });

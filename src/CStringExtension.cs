@@ -30,7 +30,7 @@ public static class CStringExtension
         }
         
     }
-    public static byte[] Zip(string str)
+    public static byte[] Zip(this string str)
     {
         var bytes = Encoding.UTF8.GetBytes(str);
         
@@ -51,7 +51,7 @@ public static class CStringExtension
     /// <summary>
     /// Expects gzip data made by Zip and decodes the result as UTF-8.
     /// </summary>
-    public static string Unzip(byte[] bytes)
+    public static string Unzip(this byte[] bytes)
     {
         using (var msi = new System.IO.MemoryStream(bytes))
         using (var mso = new System.IO.MemoryStream())

@@ -7,7 +7,12 @@ namespace UnityEngine
 	public class ScriptableObject : Object
 	{
 		public static T CreateInstance<T>() where T : ScriptableObject { return (T)CreateInstance(typeof(T)); }
-		public static ScriptableObject CreateInstance(Type type) { return (ScriptableObject)Activator.CreateInstance(type, true); }
+		public static ScriptableObject CreateInstance(Type type)
+		{
+			var o = (ScriptableObject)Activator.CreateInstance(type, true);
+			Cloner.FillDefaults(o);
+			return o;
+		}
 	}
 
 	public class AnimationClip : Object

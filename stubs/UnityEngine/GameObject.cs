@@ -107,6 +107,7 @@ namespace UnityEngine
 		public Component AddComponent(Type type)
 		{
 			var c = (Component)Activator.CreateInstance(type, true);
+			Cloner.FillDefaults(c);
 			c.m_gameObject = this;
 			m_components.Add(c);
 			Activate();

@@ -71,6 +71,7 @@ namespace UnityEngine
 			}
 			var obj = Activator.CreateInstance(t, true);
 			Fill(o, obj);
+			if (obj is Object) Cloner.FillDefaults(obj);
 			return obj;
 		}
 

@@ -154,7 +154,7 @@ namespace UnityEngine
 			if (t.IsPrimitive || t.IsEnum || t == typeof(string) || typeof(Object).IsAssignableFrom(t)) return true;
 			if (t.IsArray) return t.GetArrayRank() == 1 && IsSerializableType(t.GetElementType());
 			if (t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) return IsSerializableType(t.GetGenericArguments()[0]);
-			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract) return false;
+			if (typeof(Delegate).IsAssignableFrom(t) || t.IsInterface || t.IsAbstract || t.IsGenericType || t.Assembly == typeof(object).Assembly) return false;
 			return t.IsSerializable || t.Namespace == "UnityEngine" && t.IsValueType;
 		}
 
@@ -163,6 +163,21 @@ namespace UnityEngine
 			for (; t != null && t != typeof(object); t = t.BaseType)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					yield return f;
+		}
+
+		// As Unity's serializer does: serialized strings, arrays, lists and plain data classes left null are made empty.
+		internal static void FillDefaults(object obj, int depth = 0)
+		{
+			if (depth > 7) return;
+			foreach (var f in Fields(obj.GetType()))
+			{
+				var t = f.FieldType;
+				if (!IsSerialized(f) || f.GetValue(obj) != null || t.IsValueType || typeof(Object).IsAssignableFrom(t)) continue;
+				if (t != typeof(string) && !t.IsArray && t.GetConstructor(Type.EmptyTypes) == null) continue;
+				object v = t == typeof(string) ? "" : t.IsArray ? Array.CreateInstance(t.GetElementType(), 0) : Activator.CreateInstance(t, true);
+				if (!t.IsArray && t != typeof(string) && !(v is IList)) FillDefaults(v, depth + 1);
+				f.SetValue(obj, v);
+			}
 		}
 
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)

@@ -1,0 +1,7 @@
+public enum EFreePlayPage
+{
+	MAIN_MENU,
+	REGULAR,
+	EXTRA,
+	EVENT
+}

@@ -1,0 +1,10 @@
+public enum EFreePlaySort
+{
+	DEFAULT,
+	TITLE,
+	LEVEL,
+	SCORE,
+	BPM,
+	GENRE,
+	MISS
+}

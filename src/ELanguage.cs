@@ -1,0 +1,6 @@
+public enum ELanguage
+{
+	en,
+	zh_tw,
+	jp
+}

@@ -1,0 +1,9 @@
+public enum EMapLevelName
+{
+	BASIC,
+	NORMAL,
+	HARD,
+	MEGA,
+	GIGA,
+	TECH
+}

@@ -1,0 +1,7 @@
+public enum EMapNoteType
+{
+	TAP,
+	HOLD,
+	SUB,
+	CHAIN
+}

@@ -1,0 +1,6 @@
+public enum EMapPlayRegionSide
+{
+	LEFT,
+	RIGHT,
+	CENTER
+}

@@ -1,0 +1,6 @@
+public enum EMapPlayRegionType
+{
+	PAD,
+	MIXER,
+	NONE
+}

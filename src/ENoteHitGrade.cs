@@ -1,0 +1,6 @@
+public enum ENoteHitGrade
+{
+	PERFECT,
+	GOOD,
+	MISS
+}

@@ -1,0 +1,8 @@
+public enum EShopItemType
+{
+	PACKAGE,
+	ITEM,
+	RANK,
+	PREMIUM,
+	BITS
+}

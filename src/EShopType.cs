@@ -1,0 +1,5 @@
+public enum EShopType
+{
+	CODE,
+	SHARE
+}

@@ -1,0 +1,8 @@
+public enum EStartSceneState
+{
+	TITLE,
+	SETTING,
+	CREDIT,
+	LOADING,
+	END
+}
