@@ -70,7 +70,7 @@ public class CFP_FullPlayerInfo : MonoBehaviour {
         CGlobalMgr.SaveMgr.Save();
         yield return 0;
         frame.showFullPlayerContent(true);
-        fpui.Show(1f);
+        fpui.Show(1f, false);
     }
 
     // Use this for initialization

@@ -487,4 +487,12 @@ public class CGlobalMgr : MonoBehaviour
 	{
 		return CGlobalMgr.g_instance;
 	}
+
+	public static CSongList SongList { get { return CSongList.songList; } }
+
+	public bool tryGetCAvatorList(out CAvatorList list)
+	{
+		list = CAvatorList.g_avatorList;
+		return list != null;
+	}
 }

@@ -26,6 +26,21 @@ public class CStartScene_Mgr : CSingleton<CStartScene_Mgr> {
 
     CUI_MessageBox quitMessageBox;
 
+    /// <summary>
+    /// A time allowance for a wait in the given scene state: it runs out after that many seconds.
+    /// </summary>
+    public class CLongTime {
+        public EStartSceneState m_state;
+        float m_end;
+        public CLongTime(EStartSceneState state, float seconds) {
+            m_state = state;
+            m_end = Time.time + seconds;
+        }
+        public bool isActionProb() {
+            return Time.time >= m_end;
+        }
+    }
+
     void Awake() {
         setUpEnd = false;
         backToTitleConfirmButton.onPressedEvent += delegate() {

@@ -14,7 +14,7 @@ public abstract class TestBase : IDisposable
 	{
 		Directory.CreateDirectory(DataDir);
 		Environment.SetEnvironmentVariable("GAME_DATA_DIR", DataDir);
-		EngineHost.EchoLogs = false;
+		EngineHost.EchoLogs = Environment.GetEnvironmentVariable("ECHO_LOGS") != null;
 		EngineHost.Reset();
 	}
 

@@ -130,7 +130,11 @@ namespace UnityEngine
 		// Drops every object, asset, log line and scene record (between tests).
 		public static void Reset()
 		{
-			foreach (var go in s_objects) go.m_destroyed = true;
+			foreach (var go in s_objects)
+			{
+				go.m_destroyed = true;
+				foreach (var c in go.m_components) c.m_destroyed = true;
+			}
 			s_objects.Clear();
 			s_toDestroy.Clear();
 			s_assets.Clear();

@@ -55,7 +55,7 @@ namespace UnityEngine
 	// A request runs in the background from its creation; reading its result waits for it, so a frame sees it done.
 	public class WWW : IDisposable
 	{
-		static readonly HttpClient s_client = new HttpClient { Timeout = TimeSpan.FromSeconds(30) };
+		static readonly HttpClient s_client = new HttpClient(new HttpClientHandler { UseCookies = false }) { Timeout = TimeSpan.FromSeconds(30) };
 		readonly Task m_task;
 		string m_error;
 		byte[] m_bytes = new byte[0];

@@ -114,9 +114,5 @@ namespace UnityEngine
 		public static void ShowAchievementsUI()
 		{
 		}
-
-		public static void ShowLeaderboardUI()
-		{
-		}
 	}
 }

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CMP_Camera : MonoBehaviour {
+
+	public static Camera g_camera;
+
+	void Awake() {
+		g_camera = GetComponent<Camera>();
+	}
+}

@@ -1,0 +1,5 @@
+public enum ENetworkSaveAction
+{
+	WRITE,
+	READ_DEFER
+}

@@ -1,0 +1,5 @@
+public enum ENetworkSaveResult
+{
+	SUCCEED,
+	FAILED
+}

@@ -1,0 +1,4 @@
+public enum ENetworkSource
+{
+	LOCAL_OR_REMOTE
+}

@@ -1,0 +1,4 @@
+public interface INote
+{
+	CMapNoteAsset m_noteAsset { get; }
+}

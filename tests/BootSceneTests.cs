@@ -1,0 +1,99 @@
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+public class BootSceneTests : GameTestBase
+{
+	void Boot()
+	{
+		Program.BootScene();
+		EngineHost.Frame();
+	}
+
+	void ChooseLanguageAndSave(string save)
+	{
+		Tap("eng");
+		Assert.Equal(0.4f, GameObject.Find("zh").GetComponent<SpriteRenderer>().color.a);
+		Tap("langOK");
+		Tap(save);
+		Tap("saveOK");
+	}
+
+	// Changes the second sysinfo identifier in the save file.
+	void Corrupt(string identifier)
+	{
+		string text = File.ReadAllText(SaveFile);
+		int i = text.LastIndexOf(identifier);
+		File.WriteAllText(SaveFile, text.Substring(0, i) + "other" + text.Substring(i + identifier.Length));
+	}
+
+	[Fact]
+	public void FirstLaunchWithANewSaveOffersTheTutorialAndStartsItWithTheTutorialMod()
+	{
+		Boot();
+		Assert.False(File.Exists(SaveFile));
+		ChooseLanguageAndSave("newSave");
+		Assert.True(File.Exists(SaveFile));
+		Tap("YES");
+		AssertLoads("MapPlayer");
+		var mod = CGlobalMgr.SaveMgr.saveData.Mod_Other;
+		Assert.True(mod.LAuto && mod.RAuto && mod.PAuto);
+		Assert.Equal(mod.BGA_ON, mod.BGAnimMode);
+		Assert.Equal(0.6f, mod.speed);
+		Assert.Equal("_map_tutorial", CGlobalMgr.MapPlayer.get().m_mapID);
+		Assert.Contains("\"speed\":0.6", File.ReadAllText(SaveFile));
+	}
+
+	[Fact]
+	public void FirstLaunchDecliningTheTutorialGoesToTheTitle()
+	{
+		Boot();
+		ChooseLanguageAndSave("newSave");
+		Tap("NO");
+		AssertLoads("StartUp");
+	}
+
+	[Fact]
+	public void CloudRestoreFailsToSignInAndDecliningTheRetryKeepsANewSave()
+	{
+		Boot();
+		ChooseLanguageAndSave("oldSave");
+		Assert.True(CGlobalMgr.SaveMgr.saveData.Setting.AutoLoginGPG);
+		Tap("NO");
+		Assert.NotNull(GameObject.Find("MessageBox"));
+		Tap("NO");
+		AssertLoads("StartUp");
+	}
+
+	[Fact]
+	public void ALaterLaunchWithAGoodSaveGoesToTheTitle()
+	{
+		Boot();
+		ChooseLanguageAndSave("newSave");
+		EngineHost.Reset();
+		Boot();
+		Assert.False(GameObject.Find("PrepareScene").transform.GetChild(0).gameObject.activeSelf);
+		AssertLoads("StartUp");
+	}
+
+	[Fact]
+	public void ACorruptSaveIsRecreatedAfterTwoYesAnswersOrQuitsOnNo()
+	{
+		Boot();
+		ChooseLanguageAndSave("newSave");
+		Corrupt(CGlobalMgr.SaveMgr.saveData.sysinfo1.identifier);
+		EngineHost.Reset();
+		Boot();
+		Tap("YES");
+		Tap("YES");
+		AssertLoads("StartUp");
+		var save = CGlobalMgr.SaveMgr.saveData;
+		Assert.Equal(save.sysinfo0.identifier, save.sysinfo1.identifier);
+
+		Corrupt(save.sysinfo1.identifier);
+		EngineHost.Reset();
+		Boot();
+		Tap("NO");
+		Assert.True(EngineHost.QuitRequested);
+	}
+}
