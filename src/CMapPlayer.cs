@@ -1061,8 +1061,8 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 _reference.m_regionRight = pre.GetComponent<CMP_RegionMixer>();
             }
 
-            if (!m_mode.Mirror && m_mapAsset.m_leftRegion == EMapPlayRegionType.NONE ||
-                m_mode.Mirror && m_mapAsset.m_rightRegion == EMapPlayRegionType.NONE)
+            if (!m_mode.Mirror && m_mapAsset.m_rightRegion == EMapPlayRegionType.NONE ||
+                m_mode.Mirror && m_mapAsset.m_leftRegion == EMapPlayRegionType.NONE)
             {
                 if (_reference.m_regionRight != null)
                 {
@@ -1072,8 +1072,8 @@ public class CMapPlayer : CSingleton<CMapPlayer>
             }
 
 
-            if (!m_mode.Mirror && m_mapAsset.m_rightRegion == EMapPlayRegionType.NONE ||
-                m_mode.Mirror && m_mapAsset.m_leftRegion == EMapPlayRegionType.NONE)
+            if (!m_mode.Mirror && m_mapAsset.m_leftRegion == EMapPlayRegionType.NONE ||
+                m_mode.Mirror && m_mapAsset.m_rightRegion == EMapPlayRegionType.NONE)
             {
                 if (_reference.m_regionLeft != null)
                 {
