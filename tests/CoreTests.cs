@@ -52,4 +52,19 @@ public class CoreTests : GameTestBase
 		CGlobalMgr.SaveMgr.saveData.Setting.Language = ELanguage.jp;
 		Assert.Equal(jp, CMultiLangMgr.getString("_mess_enter_intro"));
 	}
+
+	[Fact]
+	public void AnAssetPackageLoadsByIdInBothForms()
+	{
+		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
+		pkg.m_object = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+		EngineHost.AddAsset("_cover_test", pkg);
+		Assert.Same(pkg.m_object, CLoadPkgMgr.get<Sprite>("_cover_test"));
+		Assert.Null(CLoadPkgMgr.get<Sprite>("_cover_missing"));
+
+		var op = new CLoadPkgMgr.CLoadPkgAsynOp<Sprite>();
+		CGlobalMgr.@get().StartCoroutine(op.getAsyn("_cover_test"));
+		Assert.True(EngineHost.RunUntil(() => op.obj != null, 5f));
+		Assert.Same(pkg.m_object, op.obj);
+	}
 }
