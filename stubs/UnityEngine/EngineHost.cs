@@ -9,9 +9,8 @@ namespace UnityEngine
 	public static class EngineHost
 	{
 		static readonly List<GameObject> s_objects = new List<GameObject>();
-		static readonly List<KeyValuePair<Object, float>> s_toDestroy = new List<KeyValuePair<Object, float>>();
+		static readonly List<Object> s_toDestroy = new List<Object>();
 		internal static readonly Dictionary<string, Object> s_assets = new Dictionary<string, Object>(StringComparer.OrdinalIgnoreCase);
-		static readonly List<Exception> s_errors = new List<Exception>();
 
 		// Every line the game logs (Debug.Log and friends), in order.
 		public static readonly List<string> Logs = new List<string>();
@@ -35,19 +34,8 @@ namespace UnityEngine
 			s_assets[id] = obj;
 		}
 
-		internal static void ReportException(Exception e)
-		{
-			s_errors.Add(e);
-			Debug.LogError(e.ToString());
-		}
-
-		// Exceptions thrown by game code during the frames since the last call (the engine logs and goes on, as Unity does).
-		public static List<Exception> TakeErrors()
-		{
-			var list = s_errors.ToList();
-			s_errors.Clear();
-			return list;
-		}
+		// An exception thrown by game code is logged and the frame goes on, as Unity does.
+		internal static void ReportException(Exception e) { Debug.LogError(e.ToString()); }
 
 		public static void Frame()
 		{
@@ -68,7 +56,10 @@ namespace UnityEngine
 			Call(behaviours, "OnGUI");
 			GUIInput.Clear();
 			RunCoroutines(true);
-			DestroyDue();
+			var due = s_toDestroy.ToList();
+			s_toDestroy.Clear();
+			foreach (var obj in due)
+				if (obj) DestroyNow(obj);
 			Input.EndFrame();
 		}
 
@@ -138,7 +129,6 @@ namespace UnityEngine
 			s_objects.Clear();
 			s_toDestroy.Clear();
 			s_assets.Clear();
-			s_errors.Clear();
 			Logs.Clear();
 			LoadedScenes.Clear();
 			QuitRequested = false;
@@ -237,17 +227,7 @@ namespace UnityEngine
 			co.m_owner.m_coroutines.Remove(co);
 		}
 
-		internal static void ScheduleDestroy(Object obj, float at) { s_toDestroy.Add(new KeyValuePair<Object, float>(obj, at)); }
-
-		static void DestroyDue()
-		{
-			var due = s_toDestroy.Where(p => p.Value <= Time.time).ToList();
-			foreach (var p in due)
-			{
-				s_toDestroy.Remove(p);
-				if (p.Key) DestroyNow(p.Key);
-			}
-		}
+		internal static void ScheduleDestroy(Object obj) { s_toDestroy.Add(obj); }
 
 		internal static void DestroyNow(Object obj)
 		{

@@ -19,12 +19,7 @@ namespace UnityEngine
 			return Read(JsonNode.Parse(json), type);
 		}
 		public static void FromJsonOverwrite(string json, object objectToOverwrite) { Fill(JsonNode.Parse(json).AsObject(), objectToOverwrite); }
-		public static string ToJson(object obj) { return ToJson(obj, false); }
-		public static string ToJson(object obj, bool prettyPrint)
-		{
-			if (obj == null) return "";
-			return Write(obj, true).ToJsonString(new JsonSerializerOptions { WriteIndented = prettyPrint });
-		}
+		public static string ToJson(object obj) { return obj == null ? "" : Write(obj, true).ToJsonString(); }
 
 		static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
 		internal static Type FindType(string name)
@@ -120,7 +115,6 @@ namespace UnityEngine
 		internal static string Folder { get { return Path.Combine(AppContext.BaseDirectory, "Resources"); } }
 
 		public static T Load<T>(string path) where T : Object { return Load(path, typeof(T)) as T; }
-		public static Object Load(string path) { return Load(path, typeof(Object)); }
 		public static Object Load(string path, Type type)
 		{
 			Object o;
@@ -134,7 +128,6 @@ namespace UnityEngine
 			return type.IsInstanceOfType(o) ? o : null;
 		}
 		public static ResourceRequest LoadAsync<T>(string path) where T : Object { return new ResourceRequest(Load<T>(path)); }
-		public static ResourceRequest LoadAsync(string path) { return new ResourceRequest(Load(path)); }
 		public static void UnloadAsset(Object assetToUnload)
 		{
 			foreach (var k in s_loaded.Where(p => p.Value == assetToUnload).Select(p => p.Key).ToList()) s_loaded.Remove(k);

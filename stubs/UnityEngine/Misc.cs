@@ -4,7 +4,6 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
 	public enum KeyCode { Space, Escape, A, D, P, S }
-	public enum RuntimePlatform { Android }
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
 	public enum SystemLanguage { English }
 

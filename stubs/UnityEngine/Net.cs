@@ -16,10 +16,9 @@ namespace UnityEngine
 
 		public void AddField(string fieldName, string value) { m_fields.Add(new KeyValuePair<string, string>(fieldName, value)); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, fieldName + ".dat", "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType)
+		public void AddBinaryData(string fieldName, byte[] contents)
 		{
-			m_files.Add(Tuple.Create(fieldName, contents, fileName, mimeType ?? "application/octet-stream"));
+			m_files.Add(Tuple.Create(fieldName, contents, fieldName + ".dat", "application/octet-stream"));
 		}
 
 		public Dictionary<string, string> headers
@@ -53,21 +52,17 @@ namespace UnityEngine
 	}
 
 	// A request runs in the background from its creation; reading its result waits for it, so a frame sees it done.
-	public class WWW : IDisposable
+	public class WWW
 	{
 		static readonly HttpClient s_client = new HttpClient(new HttpClientHandler { UseCookies = false }) { Timeout = TimeSpan.FromSeconds(30) };
 		readonly Task m_task;
 		string m_error;
 		byte[] m_bytes = new byte[0];
 		Dictionary<string, string> m_headers = new Dictionary<string, string>();
-		public string url { get; private set; }
 
 		public WWW(string url) : this(url, null, null) { }
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) { }
-		public WWW(string url, byte[] postData) : this(url, postData, new Dictionary<string, string>()) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
-			this.url = url;
 			var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
 			if (postData != null) req.Content = new ByteArrayContent(postData);
 			foreach (var h in headers ?? new Dictionary<string, string>())
@@ -100,7 +95,6 @@ namespace UnityEngine
 
 		void Wait() { m_task.Wait(); }
 		public bool isDone { get { Wait(); return true; } }
-		public float progress { get { return isDone ? 1f : 0f; } }
 		public string error { get { Wait(); return m_error; } }
 		public byte[] bytes { get { Wait(); return m_bytes; } }
 		public string text { get { Wait(); return Encoding.UTF8.GetString(m_bytes); } }
@@ -114,9 +108,7 @@ namespace UnityEngine
 				return t;
 			}
 		}
-		public void Dispose() { }
 
 		public static string EscapeURL(string s) { return Uri.EscapeDataString(s ?? "").Replace("%20", "+"); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString((s ?? "").Replace("+", " ")); }
 	}
 }

@@ -33,58 +33,34 @@ namespace UnityEngine
 		}
 		public static bool operator !=(Object a, Object b) { return !(a == b); }
 
-		public static Object Instantiate(Object original) { return Cloner.Clone(original, null); }
-		public static Object Instantiate(Object original, Transform parent) { return Cloner.Clone(original, parent); }
+		public static Object Instantiate(Object original) { return Cloner.Clone(original); }
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
 		{
-			return Instantiate(original, position, rotation, null);
-		}
-		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-		{
-			return Cloner.Clone(original, parent, t => { t.position = position; t.rotation = rotation; });
+			return Cloner.Clone(original, t => { t.position = position; t.rotation = rotation; });
 		}
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-		{
-			return (T)Instantiate((Object)original, position, rotation);
-		}
 
-		public static void Destroy(Object obj) { Destroy(obj, 0f); }
-		public static void Destroy(Object obj, float t)
-		{
-			if (IsNull(obj)) return;
-			EngineHost.ScheduleDestroy(obj, Time.time + t);
-		}
+		// At the end of the frame.
+		public static void Destroy(Object obj) { if (!IsNull(obj)) EngineHost.ScheduleDestroy(obj); }
 		public static void DestroyImmediate(Object obj) { if (!IsNull(obj)) EngineHost.DestroyNow(obj); }
-		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 		public static void DontDestroyOnLoad(Object target)
 		{
 			var go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go != null) go.transform.root.gameObject.m_dontDestroy = true;
 		}
 
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
-		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
-		public static T[] FindObjectsOfType<T>() where T : Object { return FindObjectsOfType(typeof(T)).Cast<T>().ToArray(); }
-		public static Object[] FindObjectsOfType(Type type)
+		public static T FindObjectOfType<T>() where T : Object { return FindObjectsOfType<T>().FirstOrDefault(); }
+		public static T[] FindObjectsOfType<T>() where T : Object
 		{
-			var list = new List<Object>();
-			foreach (var go in EngineHost.SceneObjects())
-			{
-				if (!go.activeInHierarchy) continue;
-				if (type.IsInstanceOfType(go)) list.Add(go);
-				foreach (var c in go.m_components)
-					if (type.IsInstanceOfType(c) && (!(c is Behaviour) || ((Behaviour)c).enabled)) list.Add(c);
-			}
-			return list.ToArray();
+			return EngineHost.SceneObjects().Where(go => go.activeInHierarchy).SelectMany(go => go.m_components).OfType<T>()
+				.Where(c => !(c is Behaviour) || (c as Behaviour).enabled).ToArray();
 		}
 	}
 
 	// Copies a GameObject hierarchy (or a plain asset) the way Instantiate does: components made anew, serialized fields copied.
 	static class Cloner
 	{
-		public static Object Clone(Object original, Transform parent, Action<Transform> place = null)
+		public static Object Clone(Object original, Action<Transform> place = null)
 		{
 			if (original == null) throw new ArgumentException("The Object you want to instantiate is null.");
 			var comp = original as Component;
@@ -106,7 +82,6 @@ namespace UnityEngine
 			rt.m_localRotation = go.transform.m_localRotation;
 			rt.m_localScale = go.transform.m_localScale;
 			root.name = go.name + "(Clone)";
-			if (parent != null) rt.SetParent(parent, false);
 			place?.Invoke(rt);
 			root.m_activeSelf = go.m_activeSelf;
 			EngineHost.Register(root);
@@ -119,7 +94,6 @@ namespace UnityEngine
 			var dst = new GameObject(src.name, false);
 			dst.m_activeSelf = src.m_activeSelf;
 			dst.layer = src.layer;
-			dst.tag = src.tag;
 			map[src] = dst;
 			map[src.transform] = dst.transform;
 			foreach (var c in src.m_components)
@@ -183,7 +157,7 @@ namespace UnityEngine
 		static void CopyFields(object src, object dst, Dictionary<object, object> map)
 		{
 			foreach (var f in Fields(src.GetType()))
-				if (IsSerialized(f) || f.DeclaringType == typeof(Object) && f.Name == "m_Name")
+				if (IsSerialized(f))
 					f.SetValue(dst, CopyValue(f.GetValue(src), map));
 		}
 

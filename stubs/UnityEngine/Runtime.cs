@@ -13,12 +13,7 @@ namespace UnityEngine
 		public static float time { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static int frameCount { get; private set; }
-		public static float timeScale = 1f;
-		public static float fixedDeltaTime = 0.02f;
 		public static float timeSinceLevelLoad { get { return time - s_levelLoad; } }
-		public static float realtimeSinceStartup { get { return time; } }
-		public static float unscaledTime { get { return time; } }
-		public static float unscaledDeltaTime { get { return deltaTime; } }
 		static float s_levelLoad;
 
 		internal static void Advance(float dt)
@@ -32,7 +27,6 @@ namespace UnityEngine
 		{
 			time = deltaTime = s_levelLoad = 0;
 			frameCount = 0;
-			timeScale = 1f;
 		}
 	}
 
@@ -41,13 +35,10 @@ namespace UnityEngine
 		public static bool isDebugBuild { get { return true; } }
 		public static void Log(object message) { Write("", message); }
 		public static void Log(object message, Object context) { Write("", message); }
-		public static void LogFormat(string format, params object[] args) { Write("", string.Format(format, args)); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
 		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
 		public static void LogError(object message, Object context) { Write("Error: ", message); }
-		public static void LogException(Exception e) { Write("Error: ", e); }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		static void Write(string kind, object message)
 		{
 			string line = kind + (message == null ? "Null" : message.ToString());
@@ -61,11 +52,6 @@ namespace UnityEngine
 		public static int targetFrameRate = -1;
 		public static bool runInBackground;
 		public static bool isEditor { get { return false; } }
-		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return true; } }
-		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static string version { get { return "1.0"; } }
-		public static string productName { get { return "Game"; } }
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		// Every URL the game asked the system to open.
@@ -82,8 +68,6 @@ namespace UnityEngine
 			}
 		}
 		public static string dataPath { get { return AppContext.BaseDirectory; } }
-		public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-		public static string temporaryCachePath { get { return persistentDataPath; } }
 
 		public static void Quit()
 		{
@@ -104,52 +88,23 @@ namespace UnityEngine
 		{
 			return File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, string>>(File.ReadAllText(FilePath)) : new Dictionary<string, string>();
 		}
-		static void Write(string key, string value)
-		{
-			var d = Read();
-			if (value == null) d.Remove(key); else d[key] = value;
-			File.WriteAllText(FilePath, JsonSerializer.Serialize(d));
-		}
 		static string Get(string key) { string v; return Read().TryGetValue(key, out v) ? v : null; }
 		public static bool HasKey(string key) { return Get(key) != null; }
-		public static string GetString(string key) { return GetString(key, ""); }
-		public static string GetString(string key, string defaultValue) { return Get(key) ?? defaultValue; }
-		public static int GetInt(string key, int defaultValue = 0) { var v = Get(key); return v == null ? defaultValue : int.Parse(v); }
-		public static float GetFloat(string key, float defaultValue = 0) { var v = Get(key); return v == null ? defaultValue : float.Parse(v, System.Globalization.CultureInfo.InvariantCulture); }
-		public static void SetString(string key, string value) { Write(key, value); }
-		public static void SetInt(string key, int value) { Write(key, value.ToString()); }
-		public static void SetFloat(string key, float value) { Write(key, value.ToString("R", System.Globalization.CultureInfo.InvariantCulture)); }
-		public static void DeleteKey(string key) { Write(key, null); }
-		public static void DeleteAll() { if (File.Exists(FilePath)) File.Delete(FilePath); }
-		public static void Save() { }
+		public static string GetString(string key) { return Get(key) ?? ""; }
 	}
 
-	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
-
-	public struct Touch
-	{
-		public int fingerId;
-		public Vector2 position;
-		public Vector2 deltaPosition;
-		public TouchPhase phase;
-	}
+	public struct Touch { }
 
 	// Mouse and keyboard as the host or a test sets them (EngineHost.Tap, Hold, Input.PressKey).
 	public static class Input
 	{
-		static bool s_down, s_wasDown, s_downThisFrame, s_upThisFrame;
+		static bool s_down, s_downThisFrame;
 		static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; private set; }
-		public static bool multiTouchEnabled = true;
 		public static Touch[] touches { get { return new Touch[0]; } }
-		public static int touchCount { get { return 0; } }
-		public static Touch GetTouch(int index) { return touches[index]; }
 		public static bool GetMouseButton(int button) { return button == 0 && s_down; }
 		public static bool GetMouseButtonDown(int button) { return button == 0 && s_downThisFrame; }
-		public static bool GetMouseButtonUp(int button) { return button == 0 && s_upThisFrame; }
 		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return s_keysDown.Contains(key); }
-		public static bool anyKeyDown { get { return s_keysDown.Count > 0 || s_downThisFrame; } }
 
 		// Presses the key for the next frame.
 		public static void PressKey(KeyCode key) { s_keysDown.Add(key); }
@@ -159,14 +114,10 @@ namespace UnityEngine
 			if (!s_down) s_downThisFrame = true;
 			s_down = true;
 		}
-		public static void Release()
-		{
-			if (s_down) s_upThisFrame = true;
-			s_down = false;
-		}
+		public static void Release() { s_down = false; }
 		internal static void EndFrame()
 		{
-			s_downThisFrame = s_upThisFrame = false;
+			s_downThisFrame = false;
 			s_keysDown.Clear();
 		}
 		internal static void Reset()
@@ -179,7 +130,6 @@ namespace UnityEngine
 
 	public class YieldInstruction { }
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
-	public sealed class WaitForFixedUpdate : YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction
 	{
 		internal readonly float m_seconds;
@@ -200,19 +150,11 @@ namespace UnityEngine
 		public WaitUntil(Func<bool> predicate) { m_predicate = predicate; }
 		public override bool keepWaiting { get { return !m_predicate(); } }
 	}
-	public sealed class WaitWhile : CustomYieldInstruction
-	{
-		readonly Func<bool> m_predicate;
-		public WaitWhile(Func<bool> predicate) { m_predicate = predicate; }
-		public override bool keepWaiting { get { return m_predicate(); } }
-	}
 
 	public class AsyncOperation : YieldInstruction
 	{
 		public bool isDone { get; internal set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation = true;
-		public int priority;
 		internal AsyncOperation(bool done) { isDone = done; }
 	}
 
@@ -232,17 +174,12 @@ namespace UnityEngine
 	public sealed class TooltipAttribute : PropertyAttribute { public TooltipAttribute(string tooltip) { } }
 	public sealed class SpaceAttribute : PropertyAttribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
 	public sealed class RangeAttribute : PropertyAttribute { public RangeAttribute(float min, float max) { } }
-	public sealed class MultilineAttribute : PropertyAttribute { public MultilineAttribute() { } public MultilineAttribute(int lines) { } }
-	public sealed class TextAreaAttribute : PropertyAttribute { public TextAreaAttribute() { } public TextAreaAttribute(int minLines, int maxLines) { } }
 	[AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
 	public sealed class RequireComponent : Attribute
 	{
 		public RequireComponent(Type t) { }
 		public RequireComponent(Type t, Type t2) { }
 	}
-	[AttributeUsage(AttributeTargets.Method)] public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menuName) { } }
-	[AttributeUsage(AttributeTargets.Class)] public sealed class CreateAssetMenuAttribute : Attribute { public string fileName, menuName; public int order; }
 }
 
 namespace UnityEngine.SceneManagement
@@ -252,7 +189,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name { get; internal set; }
-		public bool isLoaded { get { return name != null; } }
 	}
 
 	// Scenes are engine assets and are not written: a load is recorded and logged, and the host or a test creates what the scene holds.
@@ -271,11 +207,6 @@ namespace UnityEngine.SceneManagement
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode)
 		{
 			LoadScene(sceneName, mode);
-			return new AsyncOperation(true);
-		}
-		public static AsyncOperation UnloadSceneAsync(string sceneName)
-		{
-			Debug.Log("Scene unloaded: " + sceneName);
 			return new AsyncOperation(true);
 		}
 		public static Scene GetActiveScene() { return new Scene { name = s_active }; }
