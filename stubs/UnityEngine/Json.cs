@@ -28,9 +28,8 @@ namespace UnityEngine
 			lock (s_types)
 			{
 				if (s_types.TryGetValue(name, out t)) return t;
-				t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
-					.FirstOrDefault(x => x.FullName == name) ?? AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } })
-					.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x));
+				var types = AppDomain.CurrentDomain.GetAssemblies().SelectMany(a => { try { return a.GetTypes(); } catch { return new Type[0]; } }).ToList();
+				t = types.FirstOrDefault(x => x.FullName == name) ?? types.FirstOrDefault(x => x.Name == name && typeof(Object).IsAssignableFrom(x));
 				s_types[name] = t;
 			}
 			if (t == null) throw new ArgumentException("unknown asset type " + name);
