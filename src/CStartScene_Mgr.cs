@@ -30,10 +30,8 @@ public class CStartScene_Mgr : CSingleton<CStartScene_Mgr> {
     /// A time allowance for a wait in the given scene state: it runs out after that many seconds.
     /// </summary>
     public class CLongTime {
-        public EStartSceneState m_state;
         float m_end;
         public CLongTime(EStartSceneState state, float seconds) {
-            m_state = state;
             m_end = Time.time + seconds;
         }
         public bool isActionProb() {
