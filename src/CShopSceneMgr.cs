@@ -623,10 +623,11 @@ public class CShopSceneMgr : CSingleton<CShopSceneMgr> {
     }
 
     void buyTrackInternal(string mapid, OnBuyComplete onBuy) {
-        // A map that is already owned is refused before the server call. Here the block is not
-        // released and the waiting box stays open until onBuy's caller dismisses it.
+        // A map that is already owned is refused before the server call. The waiting box stays
+        // open until onBuy's caller dismisses it.
         if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isItemOwned(mapid)) {
             CUILayer.MessageBox(CMultiLangMgr.getString("_mess_owned"), CUI_MessageBox.MB_Type.OK, (CUI_MessageBox mb, CUI_MessageBox.MB_ActionType yes)=>{
+                CSingleton<CShopSceneMgr>.Instance.m_actionBlock = false;
                 onBuy(false);
                 mb.Dismiss();
             });

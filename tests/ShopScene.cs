@@ -160,7 +160,7 @@ public static class ShopScene
 		anim.previewDescriptionText.gameObject.AddComponent<C4_ShopUI_ItemPage_SetItemPreviewDescription>();
 		Child<TextMesh>(row, "name").gameObject.AddComponent<C4_ShopUI_ItemPage_SetItemName>();
 		Child<TextMesh>(row, "price").gameObject.AddComponent<C4_ShopUI_ItemPage_SetItemPrice>();
-		Child<C4_ShopUI_SetPriceTypeIcon>(row, "priceType").gameObject.AddComponent<SpriteRenderer>();
+		PriceType(row);
 		return Register(row, "item");
 	}
 
@@ -175,8 +175,7 @@ public static class ShopScene
 		holder.setNameTextMeshScript.gameObject.AddComponent<TextMesh>();
 		holder.setNameSpriteScript = Child<C4_ShopUI_SetNameSprite>(row, "nameSprite");
 		holder.setNameSpriteScript.gameObject.AddComponent<SpriteRenderer>();
-		holder.setPriceTypeIconScript = Child<C4_ShopUI_SetPriceTypeIcon>(row, "priceType");
-		holder.setPriceTypeIconScript.gameObject.AddComponent<SpriteRenderer>();
+		holder.setPriceTypeIconScript = PriceType(row);
 		holder.setPriceStringScript = Child<C4_ShopUI_SetPriceString>(row, "price");
 		holder.setPriceStringScript.gameObject.AddComponent<TextMesh>();
 		holder.DescTextMesh = Child<TextMesh>(row, "desc");
@@ -201,6 +200,15 @@ public static class ShopScene
 		var c = holder.musicLevelController;
 		c.casual = levels[0]; c.normal = levels[1]; c.hard = levels[2]; c.mega = levels[3]; c.giga = levels[4];
 		return Register(row, "musicRow");
+	}
+
+	static C4_ShopUI_SetPriceTypeIcon PriceType(GameObject row)
+	{
+		var icon = Child<C4_ShopUI_SetPriceTypeIcon>(row, "priceType");
+		icon.gameObject.AddComponent<SpriteRenderer>();
+		icon.bitIcon = Sprite("bit");
+		icon.fragIcon = Sprite("frag");
+		return icon;
 	}
 
 	static GameObject BitPrefab()

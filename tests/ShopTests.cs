@@ -13,14 +13,23 @@ public class ShopTests : GameTestBase
 	public ShopTests()
 	{
 		lock (GameServer.Lock)
-			GameServer.Tracks.Add(JsonNode.Parse(@"{""songId"": ""harbor"", ""trackType"": ""NORMAL"", ""info"": {""maps"": [
-				{""mapid"": ""_map_harbor_B"", ""levelName"": ""BASIC"", ""price"": 100, ""unloacktypeEnum"": ""NONE""},
-				{""mapid"": ""_map_harbor_N"", ""levelName"": ""NORMAL"", ""price"": 200, ""unloacktypeEnum"": ""CLEAR"", ""unlockreq"": ""_map_harbor_B,_map_morning_N""}]}}").AsObject());
+		{
+			GameServer.Tracks.Add(Track("harbor", @"{""mapid"": ""_map_harbor_B"", ""levelName"": ""BASIC"", ""price"": 100, ""unloacktypeEnum"": ""NONE""},
+				{""mapid"": ""_map_harbor_N"", ""levelName"": ""NORMAL"", ""price"": 200, ""unloacktypeEnum"": ""NONE""},
+				{""mapid"": ""_map_harbor_H"", ""levelName"": ""HARD"", ""price"": 300, ""unloacktypeEnum"": ""CLEAR"", ""unlockreq"": ""_map_harbor_N,_map_morning_N""}"));
+			GameServer.Tracks.Add(Track("morning", @"{""mapid"": ""_map_morning_B"", ""levelName"": ""BASIC"", ""price"": 50, ""unloacktypeEnum"": ""NONE""}"));
+			GameServer.Tracks.Add(Track("comet", @"{""mapid"": ""_map_comet_B"", ""levelName"": ""BASIC"", ""price"": 50, ""unloacktypeEnum"": ""NONE""}"));
+		}
+	}
+
+	static JsonObject Track(string song, string maps)
+	{
+		return JsonNode.Parse(@"{""songId"": """ + song + @""", ""trackType"": ""NORMAL"", ""info"": {""maps"": [" + maps + "]}}").AsObject();
 	}
 
 	// Boots as the host does with a new save, declines the tutorial, then opens the shop from another
 	// scene (by default on no package) through the loading scene and builds what the scene holds.
-	void Open(System.Action<GameObject> load = null, int bits = 0)
+	void Open(System.Action<GameObject> load = null, int bits = 0, System.Action prepare = null)
 	{
 		Program.BootScene();
 		EngineHost.Frame();
@@ -31,6 +40,7 @@ public class ShopTests : GameTestBase
 		Tap("NO");
 		AssertLoads("StartUp");
 		Save.PlayerInfo.Bits = bits;
+		if (prepare != null) prepare();
 		(load ?? (go => CGlobalMgr.Shop.loadAndOpenPackage(go, null, null, null)))(new GameObject("SongSelect"));
 		AssertLoads("Shop");
 		m_shop = ShopScene.Build();
@@ -40,13 +50,40 @@ public class ShopTests : GameTestBase
 	// The row of a page whose data has that UID.
 	static GameObject Row<T>(MonoBehaviour page, string uid) where T : C4_ShopUI_BuyableScriptableObject
 	{
-		return page.GetComponentsInChildren<Transform>(true).Select(t => t.gameObject).First(g => g.transform.parent == page.transform
-			&& g.GetComponents<MonoBehaviour>().Select(c => c.GetType().GetFields().FirstOrDefault(f => f.FieldType == typeof(T))?.GetValue(c) as T).Any(d => d != null && d.UID == uid));
+		return Enumerable.Range(0, page.transform.GetChildCount()).Select(i => page.transform.GetChild(i).gameObject).First(g => g.GetComponents<MonoBehaviour>()
+			.Select(c => c.GetType().GetFields().FirstOrDefault(f => typeof(T).IsAssignableFrom(f.FieldType))?.GetValue(c) as T).Any(d => d != null && d.UID == uid));
 	}
 
-	static void Press(GameObject row, string button)
+	static GameObject Find(GameObject row, string name)
 	{
-		EngineHost.Tap(row.GetComponentsInChildren<Transform>().First(t => t.name == button).gameObject);
+		return row.GetComponentsInChildren<Transform>().First(t => t.name == name).gameObject;
+	}
+
+	// Rows of a page shown by its tab come back on screen at the next culling pass.
+	static void ShowPage(string tab)
+	{
+		Tap(tab);
+		EngineHost.Run(0.2f);
+	}
+
+	static string Message()
+	{
+		return Object.FindObjectsOfType<CUI_MessageBox>().Last().GetComponent<TextMesh>().text;
+	}
+
+	// Runs until a purchase answers with an OK box, checks its text and closes it.
+	static void AssertAnswer(string key)
+	{
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null), "no answer to the purchase");
+		Assert.StartsWith(CMultiLangMgr.getString(key), Message());
+		Tap("OK");
+	}
+
+	void Buy(MonoBehaviour page, string uid, bool confirm)
+	{
+		EngineHost.Tap(Find(Row<C4_ShopUI_BuyableScriptableObject>(page, uid), "buy"));
+		if (confirm)
+			Tap("YES");
 	}
 
 	[Fact]
@@ -57,18 +94,208 @@ public class ShopTests : GameTestBase
 		Assert.Equal(C4_ShopUI_PageSelection.Page.Package, Pages.ActivePage);
 		Assert.Single(Master.packageManager.concreteBuyableScriptableObjectList);
 		Assert.Equal(new[] { "Premium", "Exp2", "Chip", "avator_kai" }, Master.itemManager.concreteBuyableScriptableObjectList.Select(i => i.UID));
-		Assert.Equal("harbor", Master.musicManager.concreteBuyableScriptableObjectList.Single().UID);
+		Assert.Equal(new[] { "harbor", "morning", "comet" }, Master.musicManager.concreteBuyableScriptableObjectList.Select(m => m.UID));
 		Assert.Equal(4, Master.bitManager.concreteBuyableScriptableObjectList.Length);
 		Assert.True(EngineHost.RunUntil(() => Master.bitText.text == "120", 3f));
 
-		Tap("tab_music");
+		ShowPage("tab_music");
 		Assert.Equal(C4_ShopUI_PageSelection.Page.Music, Pages.ActivePage);
 		Assert.Equal(0, Master.musicManager.transform.localPosition.x);
 		Assert.NotEqual(0, Master.packageManager.transform.localPosition.x);
 		EngineHost.Run(0.2f);
-		Assert.True(Row<C4_ShopUI_MusicDataScriptableObject>(Master.musicManager, "harbor").activeSelf);
-		Assert.False(Row<C4_ShopUI_PackageDataScriptableObject>(Master.packageManager, "package_vol1").activeSelf);
-		Tap("tab_bit");
+		Assert.True(Row<C4_ShopUI_BuyableScriptableObject>(Master.musicManager, "harbor").activeSelf);
+		Assert.False(Row<C4_ShopUI_BuyableScriptableObject>(Master.packageManager, "package_vol1").activeSelf);
+		ShowPage("tab_bit");
 		Assert.Equal(C4_ShopUI_PageSelection.Page.Bit, Pages.ActivePage);
+	}
+
+	[Theory]
+	[InlineData(false, "pack_vol1", C4_ShopUI_PageSelection.Page.Package, true)]
+	[InlineData(true, "Premium", C4_ShopUI_PageSelection.Page.Item, true)]
+	[InlineData(false, "no_such_package", C4_ShopUI_PageSelection.Page.Package, false)]
+	public void TheShopOpensOnARequestedPackageOrItem(bool item, string id, C4_ShopUI_PageSelection.Page page, bool detail)
+	{
+		Open(go =>
+		{
+			if (item) CGlobalMgr.Shop.loadAndOpenItem(go, null, null, id);
+			else CGlobalMgr.Shop.loadAndOpenPackage(go, null, null, id);
+		});
+		EngineHost.Run(2f);
+		Assert.Equal(page, Pages.ActivePage);
+		Assert.Equal(detail, item ? Master.itemManager.CurrentState == C4_ShopUI_ItemPageManager.State.Detail : Master.packageManager.CurrentState == C4_ShopUI_PackagePageManager.State.Detail);
+		Assert.False(Master.screenBlackOverlay.gameObject.activeSelf);
+		if (!detail) return;
+		var row = Row<C4_ShopUI_BuyableScriptableObject>(item ? (MonoBehaviour)Master.itemManager : Master.packageManager, item ? id : "package_vol1");
+		Assert.True(Find(row, "buyHolder").transform.localPosition.y < -100);
+		EngineHost.Tap(Find(row, "detailBack"));
+		EngineHost.Run(2f);
+		Assert.True(Find(row, "buyHolder").transform.localPosition.y > -100);
+		Assert.True(Find(row, "detailHolder").activeSelf);
+	}
+
+	[Fact]
+	public void AStorePurchaseFailsUnpaidAndAddsThePackageOrBitsOncePaid()
+	{
+		Open(bits: 20);
+		ShowPage("tab_bit");
+		Buy(Master.bitManager, "bits_100", false);
+		AssertAnswer("_mess_purchase_failed");
+		Assert.Equal(20, Save.PlayerInfo.Bits);
+
+		ShowPage("tab_package");
+		Billing.Store.SetPaidForTest("package_vol1");
+		Buy(Master.packageManager, "package_vol1", false);
+		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
+		Assert.True(Save.PlayerInfo.isPackageOwned("pack_vol1"));
+		EngineHost.Run(0.2f);
+		Assert.True(Find(Row<C4_ShopUI_BuyableScriptableObject>(Master.packageManager, "package_vol1"), "owned").activeSelf);
+
+		ShowPage("tab_bit");
+		Billing.Store.SetPaidForTest("bits_300");
+		Buy(Master.bitManager, "bits_300", false);
+		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
+		Assert.Equal(320, Save.PlayerInfo.Bits);
+		Assert.True(EngineHost.RunUntil(() => Master.bitText.text == "320", 3f));
+	}
+
+	[Fact]
+	public void AnItemIsBoughtWithBitsAfterConfirmingAndKeptAfterTheSaveReloads()
+	{
+		Open(bits: 650);
+		ShowPage("tab_item");
+		Buy(Master.itemManager, "Premium", true);
+		Assert.Equal(CMultiLangMgr.getString("_mess_wait_purchase"), Message());
+		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
+		Buy(Master.itemManager, "Exp2", true);
+		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
+		Assert.Equal(50, Save.PlayerInfo.Bits);
+		Assert.Equal(3600, Save.PlayerInfo.DoubleExpTimeLeft);
+		Buy(Master.itemManager, "Exp2", true);
+		AssertAnswer("_mess_purchase_failed");
+		Assert.True(CGlobalMgr.SaveMgr.Load());
+		Assert.Equal(50, Save.PlayerInfo.Bits);
+		Assert.True(CPlayerInfo.isFullVersion());
+		Assert.True(m_shop.Premium.alreadyFullyPurchased);
+		Assert.False(m_shop.Exp2.alreadyFullyPurchased);
+		Assert.Contains(GameServer.FindPlayer(Save.LocalData.id).Purchases, r => r["Content"].ToString() == "Premium");
+	}
+
+	[Fact]
+	public void ATrackDifficultyIsBoughtWithFragsThroughTheServer()
+	{
+		Open();
+		lock (GameServer.Lock)
+		{
+			var player = GameServer.FindPlayer(Save.LocalData.id);
+			player.Frag = 150;
+			player.Purchases.Add(JsonNode.Parse(@"{""Content"": ""_map_morning_B"", ""ItemSku"": ""_map_morning_B"", ""OrderID"": ""S1"", ""ShopType"": ""CODE"", ""ItemType"": ""ITEM"", ""Time"": ""1"", ""Cost"": 50, ""Finished"": true}").AsObject());
+		}
+		ShowPage("tab_music");
+		Buy(Master.musicManager, "morning", true);
+		AssertAnswer("_mess_owned");
+
+		Buy(Master.musicManager, "harbor", true);
+		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
+		Assert.True(Save.PlayerInfo.isItemOwned("_map_harbor_B"));
+		Assert.Equal(50, Save.LocalData.Frags);
+		EngineHost.Run(0.5f);
+		var row = Row<C4_ShopUI_BuyableScriptableObject>(Master.musicManager, "harbor");
+		Assert.Equal("200", Find(row, "price").GetComponent<TextMesh>().text);
+
+		Buy(Master.musicManager, "harbor", true);
+		AssertAnswer("_error_not_enough_frags");
+		AssertAnswer("_mess_purchase_failed");
+		Assert.False(Save.PlayerInfo.isItemOwned("_map_harbor_N"));
+
+		EngineHost.Tap(Find(row, "level_HARD"));
+		Assert.Equal(CMultiLangMgr.getString("_tracklock_clear") + "Glass Harbor[NORMAL]\nMorning Rail[NORMAL]", Message());
+		Tap("OK");
+	}
+
+	[Fact]
+	public void APreviewPlaysAndStopsAndTheBackgroundMusicResumes()
+	{
+		Open();
+		var bgm = CSingleton<C4_Shop_UI_AudioManager>.Instance.backgroundAudioPlayer.AudioSource;
+		Assert.True(bgm.isPlaying);
+		var icon = Row<C4_ShopUI_BuyableScriptableObject>(Master.packageManager, "package_vol1").GetComponentsInChildren<C4_Shop_UI_AudioPlayer>()[1];
+		EngineHost.Tap(icon.gameObject);
+		Assert.True(EngineHost.RunUntil(() => icon.AudioSource.isPlaying, 2f));
+		Assert.Equal("preview_signal", icon.AudioSource.clip.name);
+		Assert.False(bgm.isPlaying);
+		EngineHost.Tap(icon.gameObject);
+		Assert.False(icon.AudioSource.isPlaying);
+		Assert.Null(icon.AudioSource.clip);
+		Assert.True(bgm.isPlaying);
+	}
+
+	[Fact]
+	public void PagesScrollByDragAndByHoldingAPlayerOrALevelMarker()
+	{
+		Open();
+		ShowPage("tab_item");
+		var avatar = Row<C4_ShopUI_BuyableScriptableObject>(Master.itemManager, "avator_kai");
+		EngineHost.Run(0.2f);
+		Assert.False(avatar.activeSelf);
+		EngineHost.Hold(GameObject.Find("scroll_items"), 0.5f, new Vector3(0, 400, 0));
+		EngineHost.Run(1f);
+		Assert.InRange(Master.itemManager.transform.position.y, 400, 642);
+		Assert.True(avatar.activeSelf);
+
+		ShowPage("tab_music");
+		var comet = Row<C4_ShopUI_BuyableScriptableObject>(Master.musicManager, "comet");
+		EngineHost.Hold(Find(comet, "preview"), 0.5f, new Vector3(0, 100, 0));
+		Assert.InRange(Master.musicManager.transform.position.y, 100, 326);
+		Assert.Null(GameObject.Find("MessageBox"));
+		EngineHost.Hold(Find(comet, "level_BASIC"), 0.5f, new Vector3(0, 500, 0));
+		Assert.Equal(326, Master.musicManager.transform.position.y);
+		Assert.Null(GameObject.Find("MessageBox"));
+		Assert.False(Find(comet, "preview").GetComponent<C4_Shop_UI_AudioPlayer>().AudioSource.isPlaying);
+	}
+
+	[Fact]
+	public void EntriesShowTheirNamesPricesAndTheChosenLanguage()
+	{
+		Open(prepare: () => Save.Setting.Language = ELanguage.jp);
+		EngineHost.Run(0.5f);
+		Assert.Equal(C4_ShopUI_MultiLangManager.Language.Japanese, CSingleton<C4_ShopUI_MultiLangManager>.Instance.LanguageOption);
+		Assert.Equal("tab_itemJapanese", GameObject.Find("tab_item").GetComponent<SpriteRenderer>().sprite.name);
+
+		var package = Row<C4_ShopUI_BuyableScriptableObject>(Master.packageManager, "package_vol1");
+		Assert.Equal("package_vol1", Find(package, "nameSprite").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("name_signal", Find(package, "songName1").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("", Find(package, "price").GetComponent<TextMesh>().text);
+
+		ShowPage("tab_item");
+		var premium = Row<C4_ShopUI_BuyableScriptableObject>(Master.itemManager, "Premium");
+		Assert.Equal("500", Find(premium, "price").GetComponent<TextMesh>().text);
+		Assert.Equal("bit", Find(premium, "priceType").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("Premium Japanese", Find(premium, "preview").GetComponent<TextMesh>().text);
+		var avatar = Master.itemManager.concreteBuyableScriptableObjectList.Single(i => i.UID == "avator_kai");
+		Assert.Equal("<color=\"cyan\">[Character]</color> Kai", avatar.itemName);
+		Assert.Equal(C4_ShopUI_PriceType.PriceType.Frag, avatar.itemPriceType);
+		Assert.Equal("300", avatar.itemPrice);
+		Assert.Contains("+20% (ELECTRONIC)", avatar.descriptionInfoList[2].itemDetailDescriptionText);
+		Assert.Contains("-20%", avatar.descriptionInfoList[2].itemDetailDescriptionText);
+
+		ShowPage("tab_music");
+		var harbor = Row<C4_ShopUI_BuyableScriptableObject>(Master.musicManager, "harbor");
+		Assert.Equal("name_harbor", Find(harbor, "nameSprite").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("100", Find(harbor, "price").GetComponent<TextMesh>().text);
+		Assert.Equal("frag", Find(harbor, "priceType").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.True(Find(harbor, "level_HARD").GetComponent<C4_ShopUI_MusicLevelPrefabControl>().lockIcon.enabled);
+		Assert.False(Find(harbor, "level_GIGA").transform.Find("text").gameObject.activeSelf);
+
+		ShowPage("tab_bit");
+		Assert.Equal("300 Bits", Find(Row<C4_ShopUI_BuyableScriptableObject>(Master.bitManager, "bits_300"), "name").GetComponent<TextMesh>().text);
+	}
+
+	[Fact]
+	public void BackLeavesTheShopForSongSelect()
+	{
+		Open();
+		Tap("back");
+		Assert.True(m_shop.m_actionBlock);
+		AssertLoads("FreePlaySelection");
 	}
 }
