@@ -8,7 +8,7 @@ public static class ShopScene
 {
 	static readonly C4_ShopUI_MultiLangManager.Language[] Languages = { C4_ShopUI_MultiLangManager.Language.English, C4_ShopUI_MultiLangManager.Language.Chinese, C4_ShopUI_MultiLangManager.Language.Japanese };
 
-	public static C4_ShopUI_ItemDataScriptableObject Item(string uid, C4_ShopUI_PriceType.PriceType type, string price)
+	static C4_ShopUI_ItemDataScriptableObject Item(string uid, C4_ShopUI_PriceType.PriceType type, string price)
 	{
 		var item = ScriptableObject.CreateInstance<C4_ShopUI_ItemDataScriptableObject>();
 		item.UID = item.itemName = uid;

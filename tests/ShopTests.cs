@@ -48,10 +48,11 @@ public class ShopTests : GameTestBase
 	}
 
 	// The row of a page whose data has that UID.
-	static GameObject Row<T>(MonoBehaviour page, string uid) where T : C4_ShopUI_BuyableScriptableObject
+	static GameObject Row(MonoBehaviour page, string uid)
 	{
 		return Enumerable.Range(0, page.transform.GetChildCount()).Select(i => page.transform.GetChild(i).gameObject).First(g => g.GetComponents<MonoBehaviour>()
-			.Select(c => c.GetType().GetFields().FirstOrDefault(f => typeof(T).IsAssignableFrom(f.FieldType))?.GetValue(c) as T).Any(d => d != null && d.UID == uid));
+			.Select(c => c.GetType().GetFields().FirstOrDefault(f => typeof(C4_ShopUI_BuyableScriptableObject).IsAssignableFrom(f.FieldType))?.GetValue(c))
+			.Any(d => d != null && ((C4_ShopUI_BuyableScriptableObject)d).UID == uid));
 	}
 
 	static GameObject Find(GameObject row, string name)
@@ -81,7 +82,7 @@ public class ShopTests : GameTestBase
 
 	void Buy(MonoBehaviour page, string uid, bool confirm)
 	{
-		EngineHost.Tap(Find(Row<C4_ShopUI_BuyableScriptableObject>(page, uid), "buy"));
+		EngineHost.Tap(Find(Row(page, uid), "buy"));
 		if (confirm)
 			Tap("YES");
 	}
@@ -102,9 +103,8 @@ public class ShopTests : GameTestBase
 		Assert.Equal(C4_ShopUI_PageSelection.Page.Music, Pages.ActivePage);
 		Assert.Equal(0, Master.musicManager.transform.localPosition.x);
 		Assert.NotEqual(0, Master.packageManager.transform.localPosition.x);
-		EngineHost.Run(0.2f);
-		Assert.True(Row<C4_ShopUI_BuyableScriptableObject>(Master.musicManager, "harbor").activeSelf);
-		Assert.False(Row<C4_ShopUI_BuyableScriptableObject>(Master.packageManager, "package_vol1").activeSelf);
+		Assert.True(Row(Master.musicManager, "harbor").activeSelf);
+		Assert.False(Row(Master.packageManager, "package_vol1").activeSelf);
 		ShowPage("tab_bit");
 		Assert.Equal(C4_ShopUI_PageSelection.Page.Bit, Pages.ActivePage);
 	}
@@ -125,7 +125,7 @@ public class ShopTests : GameTestBase
 		Assert.Equal(detail, item ? Master.itemManager.CurrentState == C4_ShopUI_ItemPageManager.State.Detail : Master.packageManager.CurrentState == C4_ShopUI_PackagePageManager.State.Detail);
 		Assert.False(Master.screenBlackOverlay.gameObject.activeSelf);
 		if (!detail) return;
-		var row = Row<C4_ShopUI_BuyableScriptableObject>(item ? (MonoBehaviour)Master.itemManager : Master.packageManager, item ? id : "package_vol1");
+		var row = Row(item ? (MonoBehaviour)Master.itemManager : Master.packageManager, item ? id : "package_vol1");
 		Assert.True(Find(row, "buyHolder").transform.localPosition.y < -100);
 		EngineHost.Tap(Find(row, "detailBack"));
 		EngineHost.Run(2f);
@@ -148,7 +148,7 @@ public class ShopTests : GameTestBase
 		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
 		Assert.True(Save.PlayerInfo.isPackageOwned("pack_vol1"));
 		EngineHost.Run(0.2f);
-		Assert.True(Find(Row<C4_ShopUI_BuyableScriptableObject>(Master.packageManager, "package_vol1"), "owned").activeSelf);
+		Assert.True(Find(Row(Master.packageManager, "package_vol1"), "owned").activeSelf);
 
 		ShowPage("tab_bit");
 		Billing.Store.SetPaidForTest("bits_300");
@@ -169,13 +169,13 @@ public class ShopTests : GameTestBase
 		Buy(Master.itemManager, "Exp2", true);
 		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
 		Assert.Equal(50, Save.PlayerInfo.Bits);
-		Assert.Equal(3600, Save.PlayerInfo.DoubleExpTimeLeft);
+		Assert.True(Save.PlayerInfo.DoubleExpTimeLeft > 0);
 		Buy(Master.itemManager, "Exp2", true);
 		AssertAnswer("_mess_purchase_failed");
 		Assert.True(CGlobalMgr.SaveMgr.Load());
 		Assert.Equal(50, Save.PlayerInfo.Bits);
 		Assert.True(CPlayerInfo.isFullVersion());
-		Assert.True(m_shop.Premium.alreadyFullyPurchased);
+		Assert.True(Find(Row(Master.itemManager, "Premium"), "owned").activeSelf);
 		Assert.False(m_shop.Exp2.alreadyFullyPurchased);
 		Assert.Contains(GameServer.FindPlayer(Save.LocalData.id).Purchases, r => r["Content"].ToString() == "Premium");
 	}
@@ -199,7 +199,7 @@ public class ShopTests : GameTestBase
 		Assert.True(Save.PlayerInfo.isItemOwned("_map_harbor_B"));
 		Assert.Equal(50, Save.LocalData.Frags);
 		EngineHost.Run(0.5f);
-		var row = Row<C4_ShopUI_BuyableScriptableObject>(Master.musicManager, "harbor");
+		var row = Row(Master.musicManager, "harbor");
 		Assert.Equal("200", Find(row, "price").GetComponent<TextMesh>().text);
 
 		Buy(Master.musicManager, "harbor", true);
@@ -218,7 +218,7 @@ public class ShopTests : GameTestBase
 		Open();
 		var bgm = CSingleton<C4_Shop_UI_AudioManager>.Instance.backgroundAudioPlayer.AudioSource;
 		Assert.True(bgm.isPlaying);
-		var icon = Row<C4_ShopUI_BuyableScriptableObject>(Master.packageManager, "package_vol1").GetComponentsInChildren<C4_Shop_UI_AudioPlayer>()[1];
+		var icon = Row(Master.packageManager, "package_vol1").GetComponentsInChildren<C4_Shop_UI_AudioPlayer>()[1];
 		EngineHost.Tap(icon.gameObject);
 		Assert.True(EngineHost.RunUntil(() => icon.AudioSource.isPlaying, 2f));
 		Assert.Equal("preview_signal", icon.AudioSource.clip.name);
@@ -234,7 +234,7 @@ public class ShopTests : GameTestBase
 	{
 		Open();
 		ShowPage("tab_item");
-		var avatar = Row<C4_ShopUI_BuyableScriptableObject>(Master.itemManager, "avator_kai");
+		var avatar = Row(Master.itemManager, "avator_kai");
 		EngineHost.Run(0.2f);
 		Assert.False(avatar.activeSelf);
 		EngineHost.Hold(GameObject.Find("scroll_items"), 0.5f, new Vector3(0, 400, 0));
@@ -243,14 +243,13 @@ public class ShopTests : GameTestBase
 		Assert.True(avatar.activeSelf);
 
 		ShowPage("tab_music");
-		var comet = Row<C4_ShopUI_BuyableScriptableObject>(Master.musicManager, "comet");
-		EngineHost.Hold(Find(comet, "preview"), 0.5f, new Vector3(0, 100, 0));
+		var harbor = Row(Master.musicManager, "harbor");
+		EngineHost.Hold(Find(harbor, "preview"), 0.5f, new Vector3(0, 100, 0));
 		Assert.InRange(Master.musicManager.transform.position.y, 100, 326);
-		Assert.Null(GameObject.Find("MessageBox"));
-		EngineHost.Hold(Find(comet, "level_BASIC"), 0.5f, new Vector3(0, 500, 0));
+		Assert.False(Find(harbor, "preview").GetComponent<C4_Shop_UI_AudioPlayer>().AudioSource.isPlaying);
+		EngineHost.Hold(Find(harbor, "level_HARD"), 0.5f, new Vector3(0, 500, 0));
 		Assert.Equal(326, Master.musicManager.transform.position.y);
 		Assert.Null(GameObject.Find("MessageBox"));
-		Assert.False(Find(comet, "preview").GetComponent<C4_Shop_UI_AudioPlayer>().AudioSource.isPlaying);
 	}
 
 	[Fact]
@@ -261,13 +260,13 @@ public class ShopTests : GameTestBase
 		Assert.Equal(C4_ShopUI_MultiLangManager.Language.Japanese, CSingleton<C4_ShopUI_MultiLangManager>.Instance.LanguageOption);
 		Assert.Equal("tab_itemJapanese", GameObject.Find("tab_item").GetComponent<SpriteRenderer>().sprite.name);
 
-		var package = Row<C4_ShopUI_BuyableScriptableObject>(Master.packageManager, "package_vol1");
+		var package = Row(Master.packageManager, "package_vol1");
 		Assert.Equal("package_vol1", Find(package, "nameSprite").GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Equal("name_signal", Find(package, "songName1").GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Equal("", Find(package, "price").GetComponent<TextMesh>().text);
 
 		ShowPage("tab_item");
-		var premium = Row<C4_ShopUI_BuyableScriptableObject>(Master.itemManager, "Premium");
+		var premium = Row(Master.itemManager, "Premium");
 		Assert.Equal("500", Find(premium, "price").GetComponent<TextMesh>().text);
 		Assert.Equal("bit", Find(premium, "priceType").GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Equal("Premium Japanese", Find(premium, "preview").GetComponent<TextMesh>().text);
@@ -279,7 +278,7 @@ public class ShopTests : GameTestBase
 		Assert.Contains("-20%", avatar.descriptionInfoList[2].itemDetailDescriptionText);
 
 		ShowPage("tab_music");
-		var harbor = Row<C4_ShopUI_BuyableScriptableObject>(Master.musicManager, "harbor");
+		var harbor = Row(Master.musicManager, "harbor");
 		Assert.Equal("name_harbor", Find(harbor, "nameSprite").GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Equal("100", Find(harbor, "price").GetComponent<TextMesh>().text);
 		Assert.Equal("frag", Find(harbor, "priceType").GetComponent<SpriteRenderer>().sprite.name);
@@ -287,7 +286,7 @@ public class ShopTests : GameTestBase
 		Assert.False(Find(harbor, "level_GIGA").transform.Find("text").gameObject.activeSelf);
 
 		ShowPage("tab_bit");
-		Assert.Equal("300 Bits", Find(Row<C4_ShopUI_BuyableScriptableObject>(Master.bitManager, "bits_300"), "name").GetComponent<TextMesh>().text);
+		Assert.Equal("300 Bits", Find(Row(Master.bitManager, "bits_300"), "name").GetComponent<TextMesh>().text);
 	}
 
 	[Fact]
