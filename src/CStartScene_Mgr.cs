@@ -104,6 +104,9 @@ public class CStartScene_Mgr : CSingleton<CStartScene_Mgr> {
             m_anim.SetBool("Title2Credit", false);
             Debug.Log("from credit to title");
         }
+        if (stateTo == EStartSceneState.END) {
+            CGlobalMgr.FreePlay.load(gameObject, EFreePlayPage.REGULAR);
+        }
 		
 		
         _state = stateTo;

@@ -1,0 +1,168 @@
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+public class StartUpSceneTests : GameTestBase
+{
+	CStartScene_Mgr m_mgr;
+	CStartUp_Title m_title;
+	CStartUp_Downloader m_downloader;
+	CStartUp_DownloadBar m_bar;
+	CStartUp_DownloadTips m_tips;
+	CStartUp_Setting m_setting;
+	CStartUp_SettingBar m_tabs;
+	TextMesh m_settingText;
+
+	// Boots as the host does, takes a new save, declines the tutorial and builds the title screen.
+	public StartUpSceneTests()
+	{
+		Program.BootScene();
+		EngineHost.Frame();
+		Tap("eng");
+		Tap("langOK");
+		Tap("newSave");
+		Tap("saveOK");
+		Tap("NO");
+		AssertLoads("StartUp");
+		StartUpScene();
+		Assert.True(EngineHost.RunUntil(() => m_mgr.setUpEnd));
+		EngineHost.LoadedScenes.Clear();
+	}
+
+	public override void Dispose()
+	{
+		Social.SignInForTest(null, null);
+		base.Dispose();
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	static GameObject Child(string name, GameObject parent)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static CUI_Button Button(string name, GameObject parent)
+	{
+		var go = Child(name, parent);
+		go.AddComponent<BoxCollider2D>();
+		var button = go.AddComponent<CUI_Button>();
+		button.sp = go.AddComponent<SpriteRenderer>();
+		return button;
+	}
+
+	static CToogleBtn Toogle(string name, GameObject parent)
+	{
+		var go = Child(name, parent);
+		go.AddComponent<BoxCollider2D>();
+		var toogle = go.AddComponent<CToogleBtn>();
+		toogle.sp = go.AddComponent<SpriteRenderer>();
+		return toogle;
+	}
+
+	static TextMesh Text(string name, GameObject parent)
+	{
+		return Child(name, parent).AddComponent<TextMesh>();
+	}
+
+	// What the StartUp scene holds: the root with the scene manager, the title buttons, the downloader
+	// with its bar and tips, and the settings panel with its tab bar and pages.
+	void StartUpScene()
+	{
+		var root = new GameObject("StartUpRoot");
+		root.SetActive(false);
+		root.AddComponent<AudioSource>();
+		m_mgr = root.AddComponent<CStartScene_Mgr>();
+		Set(m_mgr, "m_anim", root.AddComponent<Animator>());
+		Set(m_mgr, "backToTitleConfirmButton", Button("backToTitle", root));
+		m_mgr.FX = new AudioClip();
+
+		var onTop = Child("onTop", root);
+		var start = onTop.AddComponent<CStartScene_startBTN>();
+		start.btn = Button("start", onTop);
+		var setting = Child("settingBTN", onTop).AddComponent<CStartUpScene_settingBTN>();
+		setting.btn = Button("setting", onTop);
+		var credit = Button("credit", onTop);
+		credit.gameObject.AddComponent<C4StartUpCreditButtonManager>();
+
+		var title = Child("Title", root);
+		m_title = title.AddComponent<CStartUp_Title>();
+		m_title.gpglogin = Button("gpglogin", title);
+		m_title.gpglogout = Button("gpglogout", title);
+		m_title.introduction = Button("introduction", title);
+
+		var download = Child("Downloader", root);
+		m_downloader = download.AddComponent<CStartUp_Downloader>();
+		start.downloader = m_downloader;
+		m_downloader._loadingServerMassage = Child("loadingServer", download);
+		m_downloader._startBTN = start.btn.gameObject;
+		m_downloader._message = Text("message", download);
+		m_downloader.credit = credit;
+		m_downloader.setting = setting.btn;
+		m_downloader.onTop = onTop;
+		var bar = Child("DownloadBar", download);
+		m_bar = bar.AddComponent<CStartUp_DownloadBar>();
+		m_bar.loadBar = Child("bar", bar).transform;
+		m_bar.progress = Text("progress", bar);
+		m_downloader._loadingBar = m_bar;
+		m_tips = Child("Tips", download).AddComponent<CStartUp_DownloadTips>();
+		m_tips.sp = m_tips.gameObject.AddComponent<TextMesh>();
+		m_tips.IDs = new[] { "_mess_networking", "_mess_wait" };
+
+		var panel = Child("Setting", root);
+		m_setting = panel.AddComponent<CStartUp_Setting>();
+		m_setting.downloader = m_downloader;
+		var lang = panel.AddComponent<CMultiLang_TextMesh>();
+		lang.sp = m_settingText = Text("settingTitle", panel);
+		lang.ID = "_mess_wait";
+		m_setting.backBtn = Button("back", panel);
+		m_tabs = Child("SettingBar", panel).AddComponent<CStartUp_SettingBar>();
+		m_tabs.highlightBar = Child("highlight", m_tabs.gameObject).transform;
+		string[] pages = { "General", "Data", "Play" };
+		m_tabs.Btns = new CStartUp_ColBtn[pages.Length];
+		for (int i = 0; i < pages.Length; i++)
+		{
+			var tab = Button("tab" + pages[i], m_tabs.gameObject);
+			tab.transform.localPosition = new Vector3(200 * i, 0, 0);
+			var col = tab.gameObject.AddComponent<CStartUp_ColBtn>();
+			col.btn = tab;
+			col.selecting = Child("selecting", tab.gameObject);
+			col.page = Child("page" + pages[i], panel);
+			m_tabs.Btns[i] = col;
+		}
+		var general = m_tabs.Btns[0].page;
+		m_setting.toogleBGA = Toogle("toogleBGA", general);
+		m_setting.toogleEffect = Toogle("toogleEffect", general);
+		m_setting.toogleGPGAutoLog = Toogle("toogleGPG", general);
+		m_setting.langBtnEng = Button("langEng", general);
+		m_setting.langBtnZH = Button("langZH", general);
+		m_setting.langBtnJp = Button("langJp", general);
+		var data = m_tabs.Btns[1].page;
+		m_setting.download_all = Button("downloadAll", data);
+		m_setting.clear_all = Button("clearAll", data);
+		m_setting.restoreBtn = Button("restore", data);
+		m_setting.calibrateBtn = Button("calibrate", m_tabs.Btns[2].page);
+		root.SetActive(true);
+	}
+
+	[Fact]
+	public void StartSyncsWithTheServerAndLeavesForSongSelect()
+	{
+		string tip = m_tips.sp.text;
+		EngineHost.Run(m_tips.timeToNext);
+		Assert.NotEqual(tip, m_tips.sp.text);
+		Tap("start");
+		Assert.False(m_downloader.onTop.activeSelf);
+		Assert.True(EngineHost.RunUntil(() => m_mgr.SceneState == EStartSceneState.END));
+		Assert.Matches("^0/[1-9][0-9]*$", m_bar.progress.text);
+		var local = CGlobalMgr.SaveMgr.saveData.LocalData;
+		Assert.NotNull(GameServer.FindPlayer(local.id));
+		Assert.True(local.LastUploadPlayerInfo > 0 && local.LastUploadrecord > 0);
+		AssertLoads("FreePlaySelection");
+	}
+}
