@@ -72,6 +72,9 @@ public class CShopMgr
         });
     }
 
+    /// <summary>
+    /// Grants every purchase the store restores; succeeds only when it restored something.
+    /// </summary>
     public void RestorePurchase(DShopResult cb)
     {
         Store.RestorePurchases((List<string> skus) =>
@@ -80,7 +83,7 @@ public class CShopMgr
             {
                 Grant(sku);
             }
-            cb(skus, true);
+            cb(skus, skus.Count > 0);
         });
     }
 

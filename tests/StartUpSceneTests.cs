@@ -165,4 +165,164 @@ public class StartUpSceneTests : GameTestBase
 		Assert.True(local.LastUploadPlayerInfo > 0 && local.LastUploadrecord > 0);
 		AssertLoads("FreePlaySelection");
 	}
+
+	static string MessageText()
+	{
+		return GameObject.Find("MessageBox").GetComponent<TextMesh>().text;
+	}
+
+	[Fact]
+	public void TitleGoesToSettingsAndCreditsAndBackAndEscapeAsksBeforeQuitting()
+	{
+		var anim = m_mgr.GetComponent<Animator>();
+		Tap("setting");
+		Assert.Equal(EStartSceneState.SETTING, m_mgr.SceneState);
+		Assert.True(anim.GetBool("Title2Setting"));
+		Tap("backToTitle");
+		Assert.False(anim.GetBool("Title2Setting"));
+		Tap("credit");
+		Assert.Equal(EStartSceneState.CREDIT, m_mgr.SceneState);
+		Assert.True(anim.GetBool("Title2Credit"));
+		Tap("backToTitle");
+		Assert.Equal(EStartSceneState.TITLE, m_mgr.SceneState);
+		Assert.False(anim.GetBool("Title2Credit"));
+
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.Frame();
+		Assert.Equal(CMultiLangMgr.getString("_mess_exit_confrim"), MessageText());
+		Tap("NO");
+		Assert.False(EngineHost.QuitRequested);
+		Input.PressKey(KeyCode.Escape);
+		EngineHost.Frame();
+		Tap("YES");
+		Assert.True(EngineHost.QuitRequested);
+	}
+
+	[Fact]
+	public void DownloadAllCachesEverySongAndClearAllEmptiesTheCache()
+	{
+		var bundles = CGlobalMgr.AssetBundleManagerUI;
+		foreach (var song in CSongList.songList.mList())
+		{
+			var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
+			pkg.m_object = new AudioClip();
+			EngineHost.AddAsset(song.url, pkg);
+		}
+		Tap("setting");
+		Tap("tabData");
+		Tap("downloadAll");
+		Tap("YES");
+		Assert.True(EngineHost.RunUntil(() => CGlobalMgr.DownloadAllData));
+		Assert.Equal(EStartSceneState.TITLE, m_mgr.SceneState);
+		Assert.All(CSongList.songList.mList(), song => Assert.True(bundles.isCached(song.url)));
+		Assert.Equal(CMultiLangMgr.getString("_mess_download_complete"), MessageText());
+		Assert.Matches("^([1-9][0-9]*)/\\1$", m_bar.progress.text);
+		Tap("OK");
+
+		Tap("clearAll");
+		Tap("YES");
+		Assert.All(CSongList.songList.mList(), song => Assert.False(bundles.isCached(song.url)));
+		Assert.Equal(CMultiLangMgr.getString("_mess_clear_complete"), MessageText());
+	}
+
+	[Fact]
+	public void RestoringWithNothingBoughtShowsTheError()
+	{
+		Tap("tabData");
+		Tap("restore");
+		Assert.Single(Object.FindObjectsOfType<CUI_MessageBox>());
+		Assert.Equal(CMultiLangMgr.getString("_error_code_error"), MessageText());
+	}
+
+	[Fact]
+	public void TogglesWriteTheirSettings()
+	{
+		var setting = CGlobalMgr.SaveMgr.saveData.Setting;
+		bool effect = setting.EnableEffect, auto = setting.AutoLoginGPG;
+		Assert.Equal(setting.BGA_ON, setting.EnableBGA);
+		Tap("toogleBGA");
+		Tap("toogleEffect");
+		Tap("toogleGPG");
+		Assert.Equal(setting.BGA_OFF, setting.EnableBGA);
+		Assert.Equal(!effect, setting.EnableEffect);
+		Assert.Equal(!auto, setting.AutoLoginGPG);
+		Tap("toogleBGA");
+		Assert.Equal(setting.BGA_ON, setting.EnableBGA);
+	}
+
+	[Fact]
+	public void ALanguageButtonSetsTheLanguageAndResetsTheTexts()
+	{
+		var grey = new Color(0.5f, 0.5f, 0.5f);
+		Assert.Equal(grey, m_setting.langBtnEng.sp.color);
+		Tap("langJp");
+		Assert.Equal(ELanguage.jp, CGlobalMgr.SaveMgr.saveData.Setting.Language);
+		Assert.Equal(CMultiLangMgr.getStringWithLang("_mess_wait", ELanguage.jp), m_settingText.text);
+		Assert.Equal(grey, m_setting.langBtnJp.sp.color);
+		Assert.Equal(Color.white, m_setting.langBtnEng.sp.color);
+	}
+
+	[Fact]
+	public void CalibrationSavesItsModAndLoadsTheCalibrationMap()
+	{
+		Tap("tabPlay");
+		Tap("calibrate");
+		Assert.True(CGlobalMgr.SaveMgr.Load());
+		var mod = CGlobalMgr.SaveMgr.saveData.Mod_Other;
+		Assert.True(mod.LAuto && mod.RAuto && !mod.PAuto);
+		Assert.Equal(1f, mod.speed);
+		AssertLoads("MapPlayer");
+		Assert.Equal("_map_calibration", CGlobalMgr.MapPlayer.get().m_mapID);
+		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.LAuto);
+	}
+
+	[Fact]
+	public void TheTutorialSavesItsModAndLoadsTheTutorialMap()
+	{
+		Tap("introduction");
+		Assert.True(CGlobalMgr.SaveMgr.Load());
+		var mod = CGlobalMgr.SaveMgr.saveData.Mod_Other;
+		Assert.True(mod.LAuto && mod.RAuto && mod.PAuto);
+		Assert.Equal(0.6f, mod.speed);
+		AssertLoads("MapPlayer");
+		Assert.Equal("_map_tutorial", CGlobalMgr.MapPlayer.get().m_mapID);
+	}
+
+	[Fact]
+	public void TheTabBarKeepsOnePageActive()
+	{
+		var tabs = m_tabs.Btns;
+		Assert.True(tabs[0].page.activeSelf && tabs[0].selecting.activeSelf);
+		Tap("tabPlay");
+		Assert.Equal(new[] { false, false, true }, System.Array.ConvertAll(tabs, t => t.page.activeSelf));
+		Assert.Equal(new[] { false, false, true }, System.Array.ConvertAll(tabs, t => t.selecting.activeSelf));
+	}
+
+	[Fact]
+	public void SignInFailsOnTheStandInAndTheSignInButtonStays()
+	{
+		Assert.True(m_title.gpglogin.gameObject.activeSelf);
+		Assert.False(m_title.gpglogout.gameObject.activeSelf);
+		Tap("gpglogin");
+		EngineHost.Run(0.2f);
+		Assert.True(m_title.gpglogin.gameObject.activeSelf);
+		Assert.False(m_title.gpglogout.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void SignOutUploadsLogsOutOfBothServersAndSwapsTheButtons()
+	{
+		Social.SignInForTest("g-player", "Player");
+		Tap("gpglogin");
+		Assert.True(m_title.gpglogout.gameObject.activeSelf);
+		Assert.False(m_title.gpglogin.gameObject.activeSelf);
+		Tap("gpglogout");
+		Assert.Equal(CMultiLangMgr.getString("_mess_logout_confrim"), MessageText());
+		Tap("YES");
+		Assert.True(EngineHost.RunUntil(() => m_title.gpglogin.gameObject.activeSelf));
+		Assert.False(m_title.gpglogout.gameObject.activeSelf);
+		var local = CGlobalMgr.SaveMgr.saveData.LocalData;
+		Assert.True(local.LastUploadrecord > 0);
+		Assert.Equal(string.Empty, local.id + local.token);
+	}
 }
