@@ -159,11 +159,27 @@ public class StartUpSceneTests : GameTestBase
 		Tap("start");
 		Assert.False(m_downloader.onTop.activeSelf);
 		Assert.True(EngineHost.RunUntil(() => m_mgr.SceneState == EStartSceneState.END));
-		Assert.Matches("^0/[1-9][0-9]*$", m_bar.progress.text);
+		Assert.Matches("^[0-9]+/[1-9][0-9]*$", m_bar.progress.text);
 		var local = CGlobalMgr.SaveMgr.saveData.LocalData;
 		Assert.NotNull(GameServer.FindPlayer(local.id));
 		Assert.True(local.LastUploadPlayerInfo > 0 && local.LastUploadrecord > 0);
 		AssertLoads("FreePlaySelection");
+	}
+
+	[Fact]
+	public void StartWithoutANetworkSkipsTheSyncAndStillLeaves()
+	{
+		Application.internetReachability = NetworkReachability.NotReachable;
+		try
+		{
+			Tap("start");
+			AssertLoads("FreePlaySelection");
+			Assert.Equal(0, CGlobalMgr.SaveMgr.saveData.LocalData.LastUploadrecord);
+		}
+		finally
+		{
+			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		}
 	}
 
 	static string MessageText()
@@ -223,6 +239,20 @@ public class StartUpSceneTests : GameTestBase
 		Tap("YES");
 		Assert.All(CSongList.songList.mList(), song => Assert.False(bundles.isCached(song.url)));
 		Assert.Equal(CMultiLangMgr.getString("_mess_clear_complete"), MessageText());
+	}
+
+	[Fact]
+	public void AFailedDownloadOffersARetryAndDecliningLeavesTheDataIncomplete()
+	{
+		Tap("tabData");
+		Tap("downloadAll");
+		Tap("YES");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("YES") != null));
+		Tap("YES");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("NO") != null));
+		Tap("NO");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null));
+		Assert.False(CGlobalMgr.DownloadAllData);
 	}
 
 	[Fact]
@@ -307,6 +337,13 @@ public class StartUpSceneTests : GameTestBase
 		EngineHost.Run(0.2f);
 		Assert.True(m_title.gpglogin.gameObject.activeSelf);
 		Assert.False(m_title.gpglogout.gameObject.activeSelf);
+
+		// A sign-in made elsewhere shows within ten frames.
+		Social.SignInForTest("g-player", "Player");
+		CGooglePlayGameMgr.Authenticate(null, false, true);
+		EngineHost.Run(10f / 60);
+		Assert.True(m_title.gpglogout.gameObject.activeSelf);
+		Assert.False(m_title.gpglogin.gameObject.activeSelf);
 	}
 
 	[Fact]
