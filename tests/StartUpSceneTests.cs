@@ -27,6 +27,7 @@ public class StartUpSceneTests : GameTestBase
 		StartUpScene();
 		Assert.True(EngineHost.RunUntil(() => m_mgr.setUpEnd));
 		EngineHost.LoadedScenes.Clear();
+		CGlobalMgr.DownloadAllData = false;
 	}
 
 	public override void Dispose()
@@ -68,6 +69,11 @@ public class StartUpSceneTests : GameTestBase
 	static TextMesh Text(string name, GameObject parent)
 	{
 		return Child(name, parent).AddComponent<TextMesh>();
+	}
+
+	static string MessageText()
+	{
+		return GameObject.Find("MessageBox").GetComponent<TextMesh>().text;
 	}
 
 	// What the StartUp scene holds: the root with the scene manager, the title buttons, the downloader
@@ -180,11 +186,6 @@ public class StartUpSceneTests : GameTestBase
 		{
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
-	}
-
-	static string MessageText()
-	{
-		return GameObject.Find("MessageBox").GetComponent<TextMesh>().text;
 	}
 
 	[Fact]
