@@ -81,8 +81,8 @@ public class CStartScene_Mgr : CSingleton<CStartScene_Mgr> {
     }
     void setState(EStartSceneState stateTo) {
 
-        // Only title-to-setting/credit and back have transitions; any other change just updates
-        // the state.
+        // Only title-to-setting/credit and back have transitions; END leaves for song select, and
+        // any other change just updates the state.
         if (_state == EStartSceneState.TITLE && stateTo == EStartSceneState.SETTING) {
             m_anim.SetBool("Title2Setting", true);
 			CSFX_Mgr.Play( FX, 1 );

@@ -89,10 +89,11 @@ public class StartUpSceneTests : GameTestBase
 		m_mgr.FX = new AudioClip();
 
 		var onTop = Child("onTop", root);
-		var start = onTop.AddComponent<CStartScene_startBTN>();
-		start.btn = Button("start", onTop);
-		var setting = Child("settingBTN", onTop).AddComponent<CStartUpScene_settingBTN>();
-		setting.btn = Button("setting", onTop);
+		var startBtn = Button("start", onTop);
+		var start = startBtn.gameObject.AddComponent<CStartScene_startBTN>();
+		start.btn = startBtn;
+		var settingBtn = Button("setting", onTop);
+		settingBtn.gameObject.AddComponent<CStartUpScene_settingBTN>().btn = settingBtn;
 		var credit = Button("credit", onTop);
 		credit.gameObject.AddComponent<C4StartUpCreditButtonManager>();
 
@@ -106,10 +107,10 @@ public class StartUpSceneTests : GameTestBase
 		m_downloader = download.AddComponent<CStartUp_Downloader>();
 		start.downloader = m_downloader;
 		m_downloader._loadingServerMassage = Child("loadingServer", download);
-		m_downloader._startBTN = start.btn.gameObject;
+		m_downloader._startBTN = startBtn.gameObject;
 		m_downloader._message = Text("message", download);
 		m_downloader.credit = credit;
-		m_downloader.setting = setting.btn;
+		m_downloader.setting = settingBtn;
 		m_downloader.onTop = onTop;
 		var bar = Child("DownloadBar", download);
 		m_bar = bar.AddComponent<CStartUp_DownloadBar>();
@@ -123,8 +124,9 @@ public class StartUpSceneTests : GameTestBase
 		var panel = Child("Setting", root);
 		m_setting = panel.AddComponent<CStartUp_Setting>();
 		m_setting.downloader = m_downloader;
-		var lang = panel.AddComponent<CMultiLang_TextMesh>();
-		lang.sp = m_settingText = Text("settingTitle", panel);
+		m_settingText = Text("settingTitle", panel);
+		var lang = m_settingText.gameObject.AddComponent<CMultiLang_TextMesh>();
+		lang.sp = m_settingText;
 		lang.ID = "_mess_wait";
 		m_setting.backBtn = Button("back", panel);
 		m_tabs = Child("SettingBar", panel).AddComponent<CStartUp_SettingBar>();
@@ -134,7 +136,6 @@ public class StartUpSceneTests : GameTestBase
 		for (int i = 0; i < pages.Length; i++)
 		{
 			var tab = Button("tab" + pages[i], m_tabs.gameObject);
-			tab.transform.localPosition = new Vector3(200 * i, 0, 0);
 			var col = tab.gameObject.AddComponent<CStartUp_ColBtn>();
 			col.btn = tab;
 			col.selecting = Child("selecting", tab.gameObject);
