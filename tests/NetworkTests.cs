@@ -1,28 +1,285 @@
+using System;
 using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Text.Json.Nodes;
+using GameServerStandIn;
 using UnityEngine;
 using Xunit;
 
 public class NetworkTests : GameTestBase
 {
-	[Fact]
-	public void LoginChainOnAFreshSaveCreatesTheAccountAndLogsIntoTheGameServer()
+	readonly HashSet<string> m_shown = new HashSet<string>();
+
+	static CSaveFactory2.SaveData Save { get { return CGlobalMgr.SaveMgr.saveData; } }
+
+	static void Boot()
 	{
 		Program.BootScene();
 		EngineHost.Frame();
-		var result = new CServer.Result();
+	}
+
+	// Texts of the message boxes on screen now and earlier in the test.
+	HashSet<string> Shown()
+	{
+		foreach (var mb in UnityEngine.Object.FindObjectsOfType<CUI_MessageBox>())
+			m_shown.Add(mb.GetComponent<TextMesh>().text);
+		return m_shown;
+	}
+
+	// Runs a coroutine of the game to its end, pressing the named box button whenever one shows.
+	void Run(IEnumerator routine, string press = null)
+	{
 		bool done = false;
-		CGlobalMgr.@get().StartCoroutine(Login(result, () => done = true));
-		Assert.True(EngineHost.RunUntil(() => done));
+		CGlobalMgr.@get().StartCoroutine(Then(routine, () => done = true));
+		Assert.True(EngineHost.RunUntil(() =>
+		{
+			Shown();
+			var button = press == null ? null : GameObject.Find(press);
+			if (button != null)
+				EngineHost.Tap(button);
+			return done;
+		}), "coroutine did not end");
+		Shown();
+	}
+
+	static IEnumerator Then(IEnumerator routine, Action done)
+	{
+		yield return routine;
+		done();
+	}
+
+	Server.Player Player()
+	{
+		var rc = new CServer.Result();
+		if (string.IsNullOrEmpty(Save.LocalData.id))
+			Run(CGlobalMgr.Server.LoginDynamix(false, rc));
+		return GameServer.FindPlayer(Save.LocalData.id);
+	}
+
+	[Fact]
+	public void LoginChainOnAFreshSaveCreatesTheAccountAndLogsIntoTheGameServer()
+	{
+		Boot();
+		var result = new CServer.Result();
+		Run(CGlobalMgr.Server.LoginDynamix(false, result));
 		Assert.False(result.IsError());
-		var local = CGlobalMgr.SaveMgr.saveData.LocalData;
+		var local = Save.LocalData;
 		Assert.Equal(local.LoginType_Gen, local.LoginType);
 		Assert.NotNull(GameServer.FindPlayer(local.id));
 		Assert.Equal(GameServer.FindPlayer(local.id).Token, local.token);
 	}
 
-	IEnumerator Login(CServer.Result result, System.Action done)
+	[Fact]
+	public void ScoreRecordsUploadAndTheHigherServerRecordIsPulledBack()
 	{
-		yield return CGlobalMgr.Server.StartCoroutine(CGlobalMgr.Server.LoginDynamix(false, result));
-		done();
+		Boot();
+		var map = Save.Maps["_map_morning_N"];
+		map.HighScore = 900000;
+		map.Combo = 300;
+		var rc = new CServer.Result();
+		Run(CGlobalMgr.Server.UploadRecord(false, "_map_morning_N", rc));
+		Assert.False(rc.IsError(), rc.err);
+		Assert.True(GameServer.FindPlayer(Save.LocalData.id).Maps.ContainsKey("_map_morning_N"));
+
+		map.HighScore = 1000;
+		map.Combo = 3;
+		Run(CGlobalMgr.Server.UploadRecord(false, null, rc));
+		Assert.False(rc.IsError(), rc.err);
+		Assert.Equal(900000, map.HighScore);
+		Assert.Equal(300, map.Combo);
+		Assert.NotEqual(0, Save.LocalData.LastUploadrecord);
+	}
+
+	[Fact]
+	public void PlayerInfoSyncSendsPurchasesAndTakesTheHigherServerRank()
+	{
+		Boot();
+		var info = Save.PlayerInfo;
+		info.Rank = 5;
+		info.Experience = 10;
+		var bought = info.PurchaseRecord.MakeRecord();
+		bought.ItemSku = bought.Content = "pack_vol1";
+		bought.OrderID = "order1";
+		bought.ItemType = EShopItemType.PACKAGE;
+		bought.Finished = true;
+		info.PurchaseRecord.Add(bought);
+		var rc = new CServer.Result();
+		Run(CGlobalMgr.Server.UploadPlayerInfo(false, false, rc));
+		Assert.False(rc.IsError(), rc.err);
+		var player = GameServer.FindPlayer(Save.LocalData.id);
+		Assert.Equal(5, player.Rank);
+		Assert.Equal("pack_vol1", (string)player.Purchases.Single()["Content"]);
+
+		lock (GameServer.Lock)
+		{
+			player.Rank = 8;
+			player.Exp = 3;
+		}
+		Run(CGlobalMgr.Server.UploadPlayerInfo(false, true, rc));
+		Assert.False(rc.IsError(), rc.err);
+		Assert.Equal(8, info.Rank);
+		Assert.Equal(3, info.Experience);
+		Assert.Equal(1, info.PurchaseRecord.Count);
+	}
+
+	[Fact]
+	public void EventEntryTakesACreditUntilNoneIsLeftAndTheResultEarnsFrags()
+	{
+		lock (GameServer.Lock)
+			GameServer.Events.Add(new Server.Event { Id = 7, SongId = "morning", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1), Maps = { "_map_morning_N" } });
+		Boot();
+		var events = CGlobalMgr.EventMgr;
+		var local = Save.LocalData;
+		var rc = new CServer.Result();
+		Run(events.CacheUserEventInfo(false, rc));
+		Assert.False(rc.IsError(), rc.err);
+		Assert.Equal(7, events.getEventInfoByMapId("_map_morning_N").eventid);
+		Assert.Equal(Server.FREE_CREDIT_MAX, local.FreeCredit);
+
+		Run(events.EnterEvent(true, CEventManager.ECreditType.FREE, "_map_morning_N", "7", 0, 0, "", rc));
+		Assert.False(rc.IsError(), rc.err);
+		Assert.Equal(Server.FREE_CREDIT_MAX - 1, local.FreeCredit);
+		var result = new CEventManager.SubmitResultClass();
+		Run(events.SubmitResult(false, true, 800000, result));
+		Assert.Null(result.err);
+		Assert.True(result.eventResult.frag > 0);
+		Assert.Equal(GameServer.FindPlayer(local.id).Frag, local.Frags);
+
+		while (local.FreeCredit > 0)
+			Run(events.EnterEvent(true, CEventManager.ECreditType.FREE, "_map_morning_N", "7", 0, 0, "", rc));
+		Run(events.EnterEvent(true, CEventManager.ECreditType.FREE, "_map_morning_N", "7", 0, 0, "", rc));
+		Assert.Equal("Credit Not Enough", rc.err);
+		Assert.Contains(CMultiLangMgr.getString("_error_not_enough_credit"), Shown());
+	}
+
+	[Fact]
+	public void ATrackIsBoughtWithFragsUntilTheyRunShort()
+	{
+		lock (GameServer.Lock)
+			GameServer.Tracks.Add(JsonNode.Parse("{\"songId\":\"comet\",\"info\":{\"maps\":[{\"mapid\":\"_map_comet_H\",\"price\":30},{\"mapid\":\"_map_comet_N\",\"price\":30}]}}").AsObject());
+		Boot();
+		var player = Player();
+		lock (GameServer.Lock)
+			player.Frag = 40;
+		var rc = new CServer.Result();
+		Run(CGlobalMgr.EventMgr.BuyTrack(true, "_map_comet_H", rc));
+		Assert.False(rc.IsError(), rc.err);
+		Assert.Equal(10, Save.LocalData.Frags);
+		Assert.Equal(30, CTrackList.List.GetTrackInfo("comet").info.maps[0].price);
+		Run(CGlobalMgr.Server.UploadPlayerInfo(false, true, rc));
+		Assert.True(Save.PlayerInfo.isItemOwned("_map_comet_H"));
+
+		Run(CGlobalMgr.EventMgr.BuyTrack(true, "_map_comet_N", rc), "OK");
+		Assert.Equal("Frag Not Enough", rc.err);
+		Assert.Contains(CMultiLangMgr.getString("_error_not_enough_frags"), Shown());
+		Assert.Equal(10, Save.LocalData.Frags);
+	}
+
+	[Fact]
+	public void PaidCreditIsRefilledOnlyWithEnoughBits()
+	{
+		Boot();
+		var rc = new CServer.Result();
+		Run(CGlobalMgr.EventMgr.RefillGoldCredit(rc));
+		Assert.Equal("_error_not_enough_bits", rc.err);
+		Assert.Contains(CMultiLangMgr.getString("_error_not_enough_bits"), Shown());
+		Assert.Equal(0, Save.LocalData.PaidCredit);
+
+		Save.PlayerInfo.Bits = 100;
+		Run(CGlobalMgr.EventMgr.RefillGoldCredit(rc));
+		Assert.False(rc.IsError(), rc.err);
+		Assert.Equal(Server.PAID_CREDIT_MAX, Save.LocalData.PaidCredit);
+	}
+
+	[Fact]
+	public void ACodeIsRefusedWithItsMessage()
+	{
+		Boot();
+		CZenmelinCodeServer.Instance.codeEntry("gift2024");
+		Assert.True(EngineHost.RunUntil(() => Shown().Contains(CMultiLangMgr.getString("_error_entry_format_error"))));
+		Assert.Equal(0, Save.PlayerInfo.PurchaseRecord.Count);
+	}
+
+	[Fact]
+	public void NewsIsListedWithItsPictureCachedAndTheBannerOpensItsLink()
+	{
+		GameServer.News.Add(new Server.NewsItem { Id = 42, Message = "hello", Url = "http://localhost/news42" });
+		string dir = Path.Combine(DataDir, "News");
+		Directory.CreateDirectory(dir);
+		File.WriteAllBytes(Path.Combine(dir, "1.jpg"), new byte[1]);
+		File.SetLastWriteTimeUtc(Path.Combine(dir, "1.jpg"), DateTime.UtcNow.AddDays(-15));
+		Boot();
+		Assert.True(EngineHost.RunUntil(() => CGlobalMgr.C4News.NewsDownloaded != null));
+		Assert.True(File.Exists(Path.Combine(dir, "42.jpg")));
+		Assert.False(File.Exists(Path.Combine(dir, "1.jpg")));
+		Assert.NotNull(CGlobalMgr.C4News.getNewsDisplay().sprite);
+
+		var go = new GameObject("banner");
+		go.AddComponent<BoxCollider2D>();
+		var banner = go.AddComponent<CBanner>();
+		banner.banner = go.AddComponent<CUI_Button>();
+		banner.banner.sp = go.AddComponent<SpriteRenderer>();
+		EngineHost.Frame();
+		EngineHost.Tap(go);
+		Assert.Equal(new[] { "http://localhost/news42" }, Application.OpenedURLs);
+	}
+
+	[Fact]
+	public void FacebookShareAndScorePostEndInFailure()
+	{
+		Boot();
+		bool? shared = null, posted = null;
+		CFacebook.ShareLink(ok => shared = ok);
+		CFacebook.PostScore("Morning", "HARD", 900000, EGameGrade.X, ok => posted = ok);
+		Assert.False(shared);
+		Assert.False(posted);
+		Assert.Contains(CMultiLangMgr.getString("_mess_shareFB_failed"), Shown());
+	}
+
+	[Fact]
+	public void AnalyticsEventsAreLoggedWithTheSavedIdentifier()
+	{
+		Boot();
+		var mode = new CMP_Mode();
+		mode.Mirror = true;
+		CAnalytics.FreePlayGameOver("morning", "NORMAL", true, 900000, 95f, mode);
+		CAnalytics.ItemBought("_map_comet_H");
+		string user = "(user " + Save.sysinfo1.identifier + ")";
+		Assert.Contains(EngineHost.Logs, l => l.StartsWith("Analytics event FreePlayGameOver " + user) && l.Contains("score=900000") && l.Contains("mirror=True") && !l.Contains("narrow"));
+		Assert.Contains("Analytics event ItemBought " + user + ": itemID=_map_comet_H", EngineHost.Logs);
+	}
+
+	[Fact]
+	public void CloudSaveFailsUntilAUserSignsInThenSavesAndLoads()
+	{
+		Boot();
+		var results = new List<ENetworkSaveResult>();
+		bool? signedIn = null;
+		CGooglePlayGameMgr.Authenticate(ok => signedIn = ok, true, true);
+		Assert.False(signedIn);
+		CGlobalMgr.NetworkSave.Save(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.WRITE, false, results.Add);
+		Assert.Equal(new[] { ENetworkSaveResult.FAILED }, results);
+
+		Social.SignInForTest("g42", "Player");
+		try
+		{
+			CGooglePlayGameMgr.Authenticate(ok => signedIn = ok, true, true);
+			Assert.True(signedIn);
+			Save.PlayerInfo.Bits = 500;
+			CGlobalMgr.NetworkSave.Save(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.WRITE, false, results.Add);
+			CGlobalMgr.SaveMgr.Renew();
+			CGlobalMgr.NetworkSave.Load(ENetworkSource.LOCAL_OR_REMOTE, ENetworkSaveAction.READ_DEFER, false, results.Add);
+			Assert.Equal(new[] { ENetworkSaveResult.FAILED, ENetworkSaveResult.SUCCEED, ENetworkSaveResult.SUCCEED }, results);
+			Assert.Equal(0, Save.PlayerInfo.Bits);
+			CGlobalMgr.NetworkSave.CompleteLoad();
+			EngineHost.Tap(GameObject.Find("YES"));
+			Assert.Equal(500, Save.PlayerInfo.Bits);
+		}
+		finally
+		{
+			Social.SignInForTest(null, null);
+		}
 	}
 }
