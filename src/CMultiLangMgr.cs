@@ -185,6 +185,7 @@ public class CMultiLangMgr
                         return "確認清除所有已下載資料 （玩家紀錄不會被刪除）";
                     case "_mess_download_song":
                         return "確認下載歌曲 {0}";
+                    case "_download_error_message":
                     case "_error_download_fail":
                         return "下載失敗！ 請檢查你的網絡連線和儲存空間，是否重試？";
                     case "_error_download_fail_essential":
@@ -396,6 +397,7 @@ public class CMultiLangMgr
                         return "ダウンロードしたすべてのデータを削除してもよろしいですか？（プレイヤーデータは削除されません）";
                     case "_mess_download_song":
                         return "{0} をダウンロードしますか？";
+                    case "_download_error_message":
                     case "_error_download_fail":
                         return "ダウンロードが失敗しました。回線の状態やストレージの容量を調べてください。リトライしてみますか？";
                     case "_error_download_fail_essential":
@@ -598,6 +600,7 @@ public class CMultiLangMgr
                         return "Confirm to delete all downloaded data (Player data will not be deleted)";
                     case "_mess_download_song":
                         return "Confirm to download music {0}";
+                    case "_download_error_message":
                     case "_error_download_fail":
                         return "Download fail! Please check your network connection and storage space. Retry?";
                     case "_error_download_fail_essential":
