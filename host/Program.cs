@@ -75,6 +75,7 @@ public static class Program
 		Set(server.zenmelin, "_serverurl", ServerUrl);
 		var news = global.AddComponent<C4News>();
 		news.Serverurl = ServerUrl;
+		news.defData = new[] { new C4News.CNewsDisplay { url = "http://www.facebook.com/examplestudio", sprite = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), new Vector2(0.5f, 1f)) } };
 		var code = global.AddComponent<CZenmelinCodeServer>();
 		code.addEntryUrl = ServerUrl + "/code/add?code={0}&id={1}";
 		code.commitCodeUrl = ServerUrl + "/code/commit?code={0}&id={1}";

@@ -216,6 +216,20 @@ public class NetworkTests : GameTestBase
 		Assert.False(File.Exists(Path.Combine(dir, "1.jpg")));
 		Assert.NotNull(CGlobalMgr.C4News.getNewsDisplay().sprite);
 
+		TapBanner();
+		Assert.Equal(new[] { "http://localhost/news42" }, Application.OpenedURLs);
+	}
+
+	[Fact]
+	public void WithoutNewsTheBannerShowsTheDefaultItem()
+	{
+		Boot();
+		TapBanner();
+		Assert.Equal(new[] { CGlobalMgr.C4News.defData[0].url }, Application.OpenedURLs);
+	}
+
+	static void TapBanner()
+	{
 		var go = new GameObject("banner");
 		go.AddComponent<BoxCollider2D>();
 		var banner = go.AddComponent<CBanner>();
@@ -223,7 +237,6 @@ public class NetworkTests : GameTestBase
 		banner.banner.sp = go.AddComponent<SpriteRenderer>();
 		EngineHost.Frame();
 		EngineHost.Tap(go);
-		Assert.Equal(new[] { "http://localhost/news42" }, Application.OpenedURLs);
 	}
 
 	[Fact]
