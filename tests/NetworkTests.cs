@@ -50,14 +50,6 @@ public class NetworkTests : GameTestBase
 		done();
 	}
 
-	Server.Player Player()
-	{
-		var rc = new CServer.Result();
-		if (string.IsNullOrEmpty(Save.LocalData.id))
-			Run(CGlobalMgr.Server.LoginDynamix(false, rc));
-		return GameServer.FindPlayer(Save.LocalData.id);
-	}
-
 	[Fact]
 	public void LoginChainOnAFreshSaveCreatesTheAccountAndLogsIntoTheGameServer()
 	{
@@ -160,10 +152,11 @@ public class NetworkTests : GameTestBase
 		lock (GameServer.Lock)
 			GameServer.Tracks.Add(JsonNode.Parse("{\"songId\":\"comet\",\"info\":{\"maps\":[{\"mapid\":\"_map_comet_H\",\"price\":30},{\"mapid\":\"_map_comet_N\",\"price\":30}]}}").AsObject());
 		Boot();
-		var player = Player();
+		var rc = new CServer.Result();
+		Run(CGlobalMgr.Server.LoginDynamix(false, rc));
+		var player = GameServer.FindPlayer(Save.LocalData.id);
 		lock (GameServer.Lock)
 			player.Frag = 40;
-		var rc = new CServer.Result();
 		Run(CGlobalMgr.EventMgr.BuyTrack(true, "_map_comet_H", rc));
 		Assert.False(rc.IsError(), rc.err);
 		Assert.Equal(10, Save.LocalData.Frags);
