@@ -29,6 +29,19 @@ public abstract class GameTestBase : TestBase
 		EngineHost.Frame();
 	}
 
+	// Boots as the host does, takes a new save in English, declines the tutorial and reaches the title.
+	protected static void BootToTitle()
+	{
+		Program.BootScene();
+		EngineHost.Frame();
+		Tap("eng");
+		Tap("langOK");
+		Tap("newSave");
+		Tap("saveOK");
+		Tap("NO");
+		AssertLoads("StartUp");
+	}
+
 	protected static void Tap(string name)
 	{
 		var go = GameObject.Find(name);

@@ -31,14 +31,7 @@ public class ShopTests : GameTestBase
 	// scene (by default on no package) through the loading scene and builds what the scene holds.
 	void Open(System.Action<GameObject> load = null, int bits = 0, System.Action prepare = null)
 	{
-		Program.BootScene();
-		EngineHost.Frame();
-		Tap("eng");
-		Tap("langOK");
-		Tap("newSave");
-		Tap("saveOK");
-		Tap("NO");
-		AssertLoads("StartUp");
+		BootToTitle();
 		Save.PlayerInfo.Bits = bits;
 		if (prepare != null) prepare();
 		(load ?? (go => CGlobalMgr.Shop.loadAndOpenPackage(go, null, null, null)))(new GameObject("SongSelect"));

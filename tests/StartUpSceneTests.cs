@@ -16,14 +16,7 @@ public class StartUpSceneTests : GameTestBase
 	// Boots as the host does, takes a new save, declines the tutorial and builds the title screen.
 	public StartUpSceneTests()
 	{
-		Program.BootScene();
-		EngineHost.Frame();
-		Tap("eng");
-		Tap("langOK");
-		Tap("newSave");
-		Tap("saveOK");
-		Tap("NO");
-		AssertLoads("StartUp");
+		BootToTitle();
 		StartUpScene();
 		Assert.True(EngineHost.RunUntil(() => m_mgr.setUpEnd));
 		EngineHost.LoadedScenes.Clear();
