@@ -1,7 +1,7 @@
 public enum EFreePlayPage
 {
 	MAIN_MENU,
-	REGULAR,
+	REGULAR = MAIN_MENU,
 	EXTRA,
 	EVENT
 }

@@ -1,0 +1,348 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// What the scene "FreePlaySelection" holds: the scene manager on the root and every part under it,
+// with each serialized reference set. A reference to one of the scene's single parts points at that
+// part; a reference to the part's own kind points at the enclosing part; any other is a child object
+// named after the field, its own references set the same way.
+public static class SongSelectScene
+{
+	static Dictionary<Type, Component> s_parts;
+
+	public static CFreePlaySceneMgr Build()
+	{
+		var root = new GameObject("FreePlaySceneMgr");
+		root.SetActive(false);
+		s_parts = new Dictionary<Type, Component>();
+		var mgr = Part<CFreePlaySceneMgr>(root);
+		root.AddComponent<AudioSource>();
+		foreach (var t in new[] { typeof(Camera), typeof(CFP_SongAssetMgr), typeof(CFP_UIAnimation), typeof(CFP_Avator), typeof(CFP_SongMove_Float),
+			typeof(CFP_SongList), typeof(CFP_StartOverlay), typeof(CFP_SortPanel), typeof(CFP_SortBtn), typeof(CFP_SortPanelAnim), typeof(CFP_AvatorFrame),
+			typeof(CFP_FullPlayerInfo), typeof(C4_PlayerInfoUI_PageSwitcher), typeof(CFP_AvatorPage), typeof(CFreePlayEventMgr), typeof(CFP_SongBar),
+			typeof(CFP_LevelBtn), typeof(CFP_EventNoSongMgr), typeof(CFP_PageBtn), typeof(CFP_DoubleExp), typeof(CFP_StartBtn_Anim), typeof(CFP_SpeedlLine), typeof(CFP_SpeedBtn) })
+		{
+			var go = new GameObject(t.Name);
+			go.transform.parent = root.transform;
+			Part(go, t);
+		}
+		foreach (var part in s_parts.Values.ToList())
+			Fill(part, new List<Component> { part });
+		foreach (var grade in root.GetComponentsInChildren<CFP_Grade>(true))
+			foreach (var g in grade.gradeGO.Concat(new[] { grade.gradeNo }))
+				g.AddComponent<CGrade>();
+		s_parts.Get<CFP_SongList>().rowPrefab.AddComponent<TextMesh>();
+		var switcher = s_parts.Get<C4_PlayerInfoUI_PageSwitcher>();
+		foreach (var overlay in new[] { switcher.statusOverlay, switcher.characterOverlay, switcher.codeOverlay })
+			overlay.AddComponent<C4_UI_buttonEvent>();
+		var pages = s_parts.Get<CFP_AvatorPage>();
+		pages.AvatorBtnPF = Prefab<CFP_Avator_Btn>("AvatorBtn");
+		pages.EmptyAvatorBtnPF = new GameObject("EmptyAvatorBtn");
+		pages.EmptyAvatorBtnPF.SetActive(false);
+		s_parts.Get<CFP_FullPlayerInfo>().gameObject.SetActive(false);
+		s_parts.Get<CFP_SortPanel>().gameObject.SetActive(false);
+		root.SetActive(true);
+		return mgr;
+	}
+
+	// A prefab the scene refers to: an inactive object with the component, its references set.
+	public static GameObject Prefab<T>(string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		var c = go.AddComponent<T>();
+		Fill(c, new List<Component> { c });
+		return go;
+	}
+
+	public static T Get<T>(this Dictionary<Type, Component> parts) where T : Component { return (T)parts[typeof(T)]; }
+	public static T Get<T>() where T : Component { return s_parts.Get<T>(); }
+
+	static T Part<T>(GameObject go) where T : Component { return (T)Part(go, typeof(T)); }
+	static Component Part(GameObject go, Type t)
+	{
+		go.AddComponent<SpriteRenderer>();
+		var c = go.AddComponent(t);
+		s_parts[t] = c;
+		return c;
+	}
+
+	static IEnumerable<FieldInfo> Fields(Type t)
+	{
+		for (; t != null && t.Assembly == typeof(CFreePlaySceneMgr).Assembly; t = t.BaseType)
+			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)))
+					yield return f;
+	}
+
+	static void Fill(object owner, List<Component> chain)
+	{
+		var at = chain[chain.Count - 1];
+		foreach (var f in Fields(owner.GetType()))
+		{
+			Type ft = f.FieldType;
+			object value = f.GetValue(owner);
+			if (ft.IsArray)
+			{
+				var et = ft.GetElementType();
+				if ((value != null && ((Array)value).Length > 0) || et.IsAbstract || (et.IsClass && New(et, "x", at, chain, owner) == null)) continue;
+				var array = Array.CreateInstance(et, 12);
+				for (int i = 0; i < 12; i++) array.SetValue(et == typeof(float) ? 1f : et.IsValueType ? Activator.CreateInstance(et) : New(et, f.Name + i, at, chain, owner), i);
+				f.SetValue(owner, array);
+			}
+			else if (value == null || (value is UnityEngine.Object && !(UnityEngine.Object)value))
+			{
+				object made = New(ft, f.Name, at, chain, owner);
+				if (made != null) f.SetValue(owner, made);
+			}
+			else if (ft.IsDefined(typeof(SerializableAttribute)) && ft.DeclaringType != null && typeof(Component).IsAssignableFrom(ft.DeclaringType))
+				Fill(value, chain);
+		}
+	}
+
+	static object New(Type t, string name, Component at, List<Component> chain, object owner)
+	{
+		if (t == typeof(Sprite))
+		{
+			var sp = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+			sp.name = name;
+			return sp;
+		}
+		if (t == typeof(GameObject))
+			return Child(name, at).gameObject;
+		if (!typeof(Component).IsAssignableFrom(t)) return null;
+		var same = chain.LastOrDefault(c => t.IsInstanceOfType(c));
+		if (same != null) return same;
+		if (s_parts != null && s_parts.ContainsKey(t)) return s_parts[t];
+		if (t == typeof(MonoBehaviour) || t == typeof(Renderer)) return null;
+		// A button wrapper sits on its button's object.
+		var go = t == typeof(CUI_Button) && (name == "btn" || name == "button") && owner is Component ? ((Component)owner).gameObject : Child(name, at).gameObject;
+		if (t == typeof(Transform)) return go.transform;
+		if (t == typeof(CGeo2D_Cricle))
+		{
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+		}
+		var made = go.AddComponent(t == typeof(Collider2D) ? typeof(BoxCollider2D) : t);
+		if (t.Assembly == typeof(CFreePlaySceneMgr).Assembly)
+			Fill(made, new List<Component>(chain) { made });
+		return made;
+	}
+
+	static Transform Child(string name, Component at)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = at.transform;
+		go.AddComponent<SpriteRenderer>();
+		go.AddComponent<BoxCollider2D>();
+		return go.transform;
+	}
+}
+
+public class SongSelectTests : GameTestBase
+{
+	CFreePlaySceneMgr Enter(EFreePlayPage page, Action prepare = null)
+	{
+		Program.BootScene();
+		EngineHost.Frame();
+		Tap("eng");
+		Tap("langOK");
+		Tap("newSave");
+		Tap("saveOK");
+		Tap("NO");
+		AssertLoads("StartUp");
+		foreach (var a in CAvatorList.g_avatorList.avators)
+			Prefab(a.prefabId, new GameObject(a.prefabId));
+		Prefab("noevent", new GameObject("noevent"));
+		Prefab("EventTutorial", new GameObject("EventTutorial"));
+		if (prepare != null) prepare();
+		CGlobalMgr.FreePlay.load(null, page);
+		return Loaded();
+	}
+
+	static CFreePlaySceneMgr Loaded()
+	{
+		AssertLoads("FreePlaySelection");
+		var mgr = SongSelectScene.Build();
+		Assert.True(EngineHost.RunUntil(() => mgr.m_setupEnd, 10), "song select setup did not end");
+		return mgr;
+	}
+
+	static void Prefab(string id, GameObject go)
+	{
+		EngineHost.AddAsset(id, go);
+		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
+		pkg.m_object = go;
+		EngineHost.AddAsset(id, pkg);
+	}
+
+	static string[] Ids(CFreePlaySceneMgr mgr) { return mgr.m_songs.Select(s => s.id).ToArray(); }
+	static CSaveFactory2.SaveData Save { get { return CGlobalMgr.SaveMgr.saveData; } }
+
+	static void Tap(Component c) { EngineHost.Tap(c.gameObject); }
+
+	// Answers the open message box, after checking its text.
+	static void Answer(string key, string button = "YES", object arg = null)
+	{
+		Assert.Equal(string.Format(CMultiLangMgr.getString(key), arg), GameObject.Find("MessageBox").GetComponent<TextMesh>().text);
+		GameTestBase.Tap(button);
+	}
+
+	static void Own(EShopItemType type, string content)
+	{
+		var r = Save.PlayerInfo.PurchaseRecord.MakeRecord();
+		r.ItemType = type;
+		r.Content = content;
+		r.Finished = true;
+		Save.PlayerInfo.PurchaseRecord.Add(r);
+	}
+
+	[Fact]
+	public void PagesBuildTheirListsSortedByEachKeyAndKeepTheCursor()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR, () =>
+		{
+			Save.Maps["_map_morning_B"].HighScore = 950000;
+			Save.Maps["_map_morning_B"].Miss = 10;
+			Save.Maps["_map_comet_B"].HighScore = 900000;
+			Save.Maps["_map_comet_B"].Miss = 3;
+		});
+		Assert.Equal(new[] { "morning", "harbor", "comet" }, Ids(mgr));
+		mgr.setSong(2);
+		Tap(SongSelectScene.Get<CFP_SortBtn>());
+		var buttons = SongSelectScene.Get<CFP_SortPanel>().sortBtns;
+		var orders = new[] { "mhc", "mhc", "hmc", "mhc", "mhc", "cmh", "cmh" };
+		var descending = new[] { "chm", "chm", "cmh", "chm", "chm", "mch", "mch" };
+		for (int k = 0; k < 7; k++)
+		{
+			Tap(buttons[k]);
+			Assert.Equal(orders[k], string.Concat(Ids(mgr).Select(id => id[0])));
+			Assert.True(CGlobalMgr.FreePlay.get().sortAscend);
+			Tap(buttons[k]);
+			Assert.Equal(descending[k], string.Concat(Ids(mgr).Select(id => id[0])));
+			Assert.Equal((EFreePlaySort)k, CGlobalMgr.FreePlay.get().sortType);
+			Assert.Equal("comet", mgr.m_currentSong.id);
+		}
+
+		var pages = SongSelectScene.Get<CFP_PageBtn>();
+		Tap(pages.extra);
+		Answer("_mess_lock_extra", "OK");
+		Save.PlayerInfo.Rank = 20;
+		Tap(pages.extra);
+		mgr = Loaded();
+		Assert.Equal(EMapLevelName.MEGA, mgr.m_currentLeveName);
+		Assert.Equal(new[] { "harbor", "morning" }, Ids(mgr).OrderBy(id => id));
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
+	}
+
+	[Fact]
+	public void MovingTheListSelectsASongAndTheLevelButtonCyclesItsMaps()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR);
+		var audio = mgr.GetComponent<AudioSource>();
+		Assert.Equal("preview_morning", audio.clip.name);
+		Assert.True(audio.isPlaying);
+
+		var move = SongSelectScene.Get<CFP_SongMove_Float>();
+		Tap(move.lowBtn);
+		EngineHost.Run(1);
+		Assert.Equal("harbor", mgr.m_currentSong.id);
+		EngineHost.Hold(move.upBtn.gameObject, 0.3f, new Vector3(0, move.coverSpacing, 0));
+		EngineHost.Run(1);
+		Assert.Equal("comet", CGlobalMgr.FreePlay.get().songID);
+
+		Tap(mgr._ref.m_levelBtn);
+		Assert.Equal("_map_comet_N", mgr.m_currentMap.id);
+		Assert.Equal(EMapLevelName.NORMAL, mgr.m_currentLeveName);
+		Tap(mgr._ref.m_levelBtn);
+		Tap(mgr._ref.m_levelBtn);
+		Assert.Equal("_map_comet_B", mgr.m_currentMap.id);
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
+	}
+
+	[Fact]
+	public void EachCoverShowsItsLockAndItsButtonActs()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR);
+		var cover = mgr._ref.m_cover;
+		Assert.True(cover.typeDownload.gameObject.activeSelf);
+		Assert.False(mgr._ref.m_startOverlay.gameObject.activeSelf);
+		var bundle = ScriptableObject.CreateInstance<CLoadPkg>();
+		EngineHost.AddAsset("song_morning", bundle);
+		EngineHost.Tap(GetBtn(cover.typeDownload).gameObject);
+		Answer("_mess_download_song", "YES", "Morning Rail");
+		Assert.True(EngineHost.RunUntil(() => mgr._ref.m_startOverlay.gameObject.activeSelf, 5));
+		Assert.True(CGlobalMgr.AssetBundleManagerUI.IsSongDownloaded(mgr.m_currentSong));
+
+		var low = mgr._ref.m_coverLow;
+		Assert.True(low.typeShop.gameObject.activeSelf);
+		mgr.setSong(2);
+		Assert.True(cover.typeShare.gameObject.activeSelf);
+		EngineHost.Tap(GetBtn(cover.typeShare, "AndBtn").gameObject);
+		Answer("_mess_unlock_by_share");
+		var dialog = (GameObject)typeof(CFP_CoverType_Share).GetField("Dialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare);
+		Assert.True(dialog.activeSelf);
+		foreach (var share in new[] { "FacebookBtn", "TwitterBtn" })
+			EngineHost.Tap(((Component)typeof(CFP_CoverType_Share).GetField(share, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare)).gameObject);
+		EngineHost.Run(1);
+		Assert.False(CPlayerInfo.checkSongAvailable(mgr.m_currentSong));
+		Assert.True(cover.typeShare.gameObject.activeSelf);
+
+		mgr.m_songs[0].Type = CSongList.SongType.FREE_NEED_RANK;
+		mgr.m_songs[0].Rank = 5;
+		mgr.setSong(1);
+		Assert.True(mgr._ref.m_coverUp.typeFree.gameObject.activeSelf);
+		EngineHost.Tap(GetBtn(mgr._ref.m_coverUp.typeFree).gameObject);
+		Answer("_mess_unlock_by_up_rank", "OK", 5);
+
+		Assert.True(cover.typeShop.gameObject.activeSelf);
+		EngineHost.Tap(GetBtn(cover.typeShop).gameObject);
+		Answer("_mess_go_to_shop");
+		AssertLoads("Shop");
+		Assert.Equal("package_vol1", CGlobalMgr.Shop.get().loadPackage);
+	}
+
+	static CFP_Cover_IconBtn GetBtn(Component type, string field = "btn")
+	{
+		return (CFP_Cover_IconBtn)type.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(type);
+	}
+
+	[Fact]
+	public void TheStartOverlaySetsThePlayOptionsAndStartsTheChartWithThem()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR, () =>
+		{
+			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_morning"), "");
+			Save.PlayerInfo.FullVersion = Save.PlayerInfo.FULL;
+		});
+		var overlay = mgr._ref.m_startOverlay;
+		Tap(overlay.startBtn);
+		EngineHost.Run(1.5f);
+		Assert.True(overlay.BtnEnable);
+		foreach (var b in new[] { overlay.autoBtn, overlay.mirrorBtn, overlay.narrowBtn, overlay.bleedBtn, overlay.accelBtn })
+			Tap(b);
+		EngineHost.Hold(overlay.line.lineBtn.gameObject, 0.2f, new Vector3(250, 0, 0));
+		var mod = Save.GetMod(EFreePlayPage.REGULAR);
+		Assert.True(mod.RAuto && !mod.LAuto && mod.Mirror && mod.Bleed);
+		Assert.Equal(75, mod.Narrow);
+		Assert.Equal(1, mod.Accel);
+		Assert.Equal(1.5f, mod.speed, 3);
+
+		Save.PlayerInfo.FullVersion = 0;
+		Tap(overlay.accelBtn);
+		Answer("_mess_need_to_unlock_mode", "OK");
+		Assert.Equal(0, mod.Accel);
+		Save.PlayerInfo.FullVersion = Save.PlayerInfo.FULL;
+
+		Tap(overlay.startBtn);
+		AssertLoads("MapPlayer");
+		Assert.Equal("_map_morning_B", CGlobalMgr.MapPlayer.get().m_mapID);
+		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.Mirror);
+		Assert.Equal(1.5f, CGlobalMgr.MapPlayer.get().m_mode.speed, 3);
+		Assert.Equal("cover_morning", GameObject.Find("Loading").GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Contains("\"Mirror\":true", System.IO.File.ReadAllText(SaveFile));
+	}
+}
