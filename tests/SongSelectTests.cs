@@ -34,6 +34,11 @@ public static class SongSelectScene
 		foreach (var grade in root.GetComponentsInChildren<CFP_Grade>(true))
 			foreach (var g in grade.gradeGO.Concat(new[] { grade.gradeNo }))
 				g.AddComponent<CGrade>();
+		var sortBtns = s_parts.Get<CFP_SortPanel>().sortBtns = s_parts.Get<CFP_SortPanel>().sortBtns.Take(7).ToArray();
+		for (int i = 0; i < sortBtns.Length; i++)
+			sortBtns[i].sortType = (EFreePlaySort)i;
+		foreach (var cover in root.GetComponentsInChildren<CFP_Cover>(true))
+			cover.startOverlay = s_parts.Get<CFP_StartOverlay>().gameObject;
 		s_parts.Get<CFP_SongList>().rowPrefab.AddComponent<TextMesh>();
 		var switcher = s_parts.Get<C4_PlayerInfoUI_PageSwitcher>();
 		foreach (var overlay in new[] { switcher.statusOverlay, switcher.characterOverlay, switcher.codeOverlay })
@@ -214,15 +219,17 @@ public class SongSelectTests : GameTestBase
 		mgr.setSong(2);
 		Tap(SongSelectScene.Get<CFP_SortBtn>());
 		var buttons = SongSelectScene.Get<CFP_SortPanel>().sortBtns;
-		var orders = new[] { "mhc", "mhc", "hmc", "mhc", "mhc", "cmh", "cmh" };
-		var descending = new[] { "chm", "chm", "cmh", "chm", "chm", "mch", "mch" };
-		for (int k = 0; k < 7; k++)
+		// Ascending and descending orders by initial; unplayed songs go last both ways.
+		var orders = new Dictionary<EFreePlaySort, string> { { EFreePlaySort.BPM, "mhc chm" }, { EFreePlaySort.TITLE, "hmc cmh" }, { EFreePlaySort.GENRE, "mhc chm" },
+			{ EFreePlaySort.LEVEL, "mhc chm" }, { EFreePlaySort.SCORE, "cmh mch" }, { EFreePlaySort.MISS, "cmh mch" }, { EFreePlaySort.DEFAULT, "mhc chm" } };
+		foreach (var order in orders)
 		{
+			int k = (int)order.Key;
 			Tap(buttons[k]);
-			Assert.Equal(orders[k], string.Concat(Ids(mgr).Select(id => id[0])));
+			Assert.Equal(order.Value.Substring(0, 3), string.Concat(Ids(mgr).Select(id => id[0])));
 			Assert.True(CGlobalMgr.FreePlay.get().sortAscend);
 			Tap(buttons[k]);
-			Assert.Equal(descending[k], string.Concat(Ids(mgr).Select(id => id[0])));
+			Assert.Equal(order.Value.Substring(4), string.Concat(Ids(mgr).Select(id => id[0])));
 			Assert.Equal((EFreePlaySort)k, CGlobalMgr.FreePlay.get().sortType);
 			Assert.Equal("comet", mgr.m_currentSong.id);
 		}
@@ -288,6 +295,7 @@ public class SongSelectTests : GameTestBase
 		foreach (var share in new[] { "FacebookBtn", "TwitterBtn" })
 			EngineHost.Tap(((Component)typeof(CFP_CoverType_Share).GetField(share, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare)).gameObject);
 		EngineHost.Run(1);
+		Answer("_mess_shareFB_failed", "OK");
 		Assert.False(CPlayerInfo.checkSongAvailable(mgr.m_currentSong));
 		Assert.True(cover.typeShare.gameObject.activeSelf);
 
@@ -342,7 +350,10 @@ public class SongSelectTests : GameTestBase
 		Assert.Equal("_map_morning_B", CGlobalMgr.MapPlayer.get().m_mapID);
 		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.Mirror);
 		Assert.Equal(1.5f, CGlobalMgr.MapPlayer.get().m_mode.speed, 3);
-		Assert.Equal("cover_morning", GameObject.Find("Loading").GetComponent<SpriteRenderer>().sprite.name);
+		var loading = GameObject.Find("Loading");
+		Assert.NotNull(loading);
+		Assert.NotNull(loading.GetComponent<SpriteRenderer>().sprite);
+		Assert.Equal("cover_morning", loading.GetComponent<SpriteRenderer>().sprite.name);
 		Assert.Contains("\"Mirror\":true", System.IO.File.ReadAllText(SaveFile));
 	}
 }

@@ -81,7 +81,7 @@ namespace UnityEngine
 			return true;
 		}
 
-		// What a touch on the object's collider does: OnMouseDown, a frame, then OnMouseUp and OnMouseUpAsButton.
+		// What a touch on the object's collider does: OnMouseDown, a frame, then OnMouseUpAsButton and OnMouseUp (Unity's order).
 		public static void Tap(GameObject go)
 		{
 			if (go == null || !go.activeInHierarchy) throw new InvalidOperationException("cannot tap " + (go == null ? "nothing" : go.name));
@@ -90,12 +90,12 @@ namespace UnityEngine
 			Frame();
 			Input.Release();
 			if (!go) return;
-			go.Deliver("OnMouseUp", null, false);
 			go.Deliver("OnMouseUpAsButton", null, false);
+			go.Deliver("OnMouseUp", null, false);
 			Frame();
 		}
 
-		// A press held on the object: OnMouseDown now, OnMouseDrag each frame, OnMouseUp (and OnMouseUpAsButton) at its end.
+		// A press held on the object: OnMouseDown now, OnMouseDrag each frame, (OnMouseUpAsButton and) OnMouseUp at its end.
 		public static void Hold(GameObject go, float seconds, Vector3 drag = default(Vector3))
 		{
 			var start = go.transform.position;
@@ -110,8 +110,8 @@ namespace UnityEngine
 			}
 			Input.Release();
 			if (!go) return;
-			go.Deliver("OnMouseUp", null, false);
 			if (drag == Vector3.zero) go.Deliver("OnMouseUpAsButton", null, false);
+			go.Deliver("OnMouseUp", null, false);
 			Frame();
 		}
 
