@@ -350,10 +350,7 @@ public class SongSelectTests : GameTestBase
 		Assert.Equal("_map_morning_B", CGlobalMgr.MapPlayer.get().m_mapID);
 		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.Mirror);
 		Assert.Equal(1.5f, CGlobalMgr.MapPlayer.get().m_mode.speed, 3);
-		var loading = GameObject.Find("Loading");
-		Assert.NotNull(loading);
-		Assert.NotNull(loading.GetComponent<SpriteRenderer>().sprite);
-		Assert.Equal("cover_morning", loading.GetComponent<SpriteRenderer>().sprite.name);
+		Assert.Equal("cover_morning", CLoadScene.g_instance.backgroundRenderer.sprite.name);
 		Assert.Contains("\"Mirror\":true", System.IO.File.ReadAllText(SaveFile));
 	}
 }
