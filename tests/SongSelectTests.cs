@@ -164,13 +164,23 @@ public class SongSelectTests : GameTestBase
 		Prefab("noevent", new GameObject("noevent"));
 		Prefab("EventTutorial", new GameObject("EventTutorial"));
 		if (prepare != null) prepare();
-		CGlobalMgr.FreePlay.load(null, page);
-		return Loaded();
+		return Loaded(() => CGlobalMgr.FreePlay.load(null, page));
 	}
 
-	static CFreePlaySceneMgr Loaded()
+	// AssertLoads for a scene that may have loaded before: only scenes loaded after the trigger count.
+	static void Loads(string scene, Action trigger)
 	{
-		AssertLoads("FreePlaySelection");
+		int n = EngineHost.LoadedScenes.Count;
+		trigger();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Skip(n).Contains("Loading")), "no loading scene");
+		Program.LoadingScene();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Skip(n).Contains(scene)), "scene " + scene + " not loaded");
+		EngineHost.Frame();
+	}
+
+	static CFreePlaySceneMgr Loaded(Action trigger)
+	{
+		Loads("FreePlaySelection", trigger);
 		var mgr = SongSelectScene.Build();
 		Assert.True(EngineHost.RunUntil(() => mgr.m_setupEnd, 10), "song select setup did not end");
 		return mgr;
@@ -238,8 +248,7 @@ public class SongSelectTests : GameTestBase
 		Tap(pages.extra);
 		Answer("_mess_lock_extra", "OK");
 		Save.PlayerInfo.Rank = 20;
-		Tap(pages.extra);
-		mgr = Loaded();
+		mgr = Loaded(() => Tap(pages.extra));
 		Assert.Equal(EMapLevelName.MEGA, mgr.m_currentLeveName);
 		Assert.Equal(new[] { "harbor", "morning" }, Ids(mgr).OrderBy(id => id));
 		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
@@ -308,8 +317,7 @@ public class SongSelectTests : GameTestBase
 
 		Assert.True(cover.typeShop.gameObject.activeSelf);
 		EngineHost.Tap(GetBtn(cover.typeShop).gameObject);
-		Answer("_mess_go_to_shop");
-		AssertLoads("Shop");
+		Loads("Shop", () => Answer("_mess_go_to_shop"));
 		Assert.Equal("package_vol1", CGlobalMgr.Shop.get().loadPackage);
 	}
 
@@ -345,12 +353,73 @@ public class SongSelectTests : GameTestBase
 		Assert.Equal(0, mod.Accel);
 		Save.PlayerInfo.FullVersion = Save.PlayerInfo.FULL;
 
-		Tap(overlay.startBtn);
-		AssertLoads("MapPlayer");
+		Loads("MapPlayer", () => Tap(overlay.startBtn));
 		Assert.Equal("_map_morning_B", CGlobalMgr.MapPlayer.get().m_mapID);
 		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.Mirror);
 		Assert.Equal(1.5f, CGlobalMgr.MapPlayer.get().m_mode.speed, 3);
 		Assert.Equal("cover_morning", CLoadScene.g_instance.backgroundRenderer.sprite.name);
 		Assert.Contains("\"Mirror\":true", System.IO.File.ReadAllText(SaveFile));
+	}
+
+	static T Field<T>(object owner, string name)
+	{
+		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+	}
+
+	[Fact]
+	public void EventPlayRegainsCreditsEntersAgainstTheServerAndRefillsPaidCredit()
+	{
+		var mgr = Enter(EFreePlayPage.EVENT, () =>
+		{
+			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_comet"), "");
+			Save.PlayerInfo.Bits = 150;
+		});
+		Assert.Empty(mgr.m_songs);
+		Assert.Contains(mgr.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("noevent"));
+		Assert.Contains(SongSelectScene.Get<CFreePlayEventMgr>().GetComponentsInChildren<Transform>(), t => t.name.StartsWith("EventTutorial"));
+		Assert.True(Save.Setting.ShownEventTutorial);
+
+		GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 1, SongId = "comet", Start = DateTime.UtcNow.AddHours(-1), End = DateTime.UtcNow.AddDays(1), Maps = { "_map_comet_B" } });
+		GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 2, SongId = "harbor", Start = DateTime.UtcNow.AddDays(2), End = DateTime.UtcNow.AddDays(3), Maps = { "_map_harbor_B" } });
+		Loaded(() => Tap(SongSelectScene.Get<CFP_PageBtn>().normal));
+		mgr = Loaded(() => Tap(SongSelectScene.Get<CFP_PageBtn>().special));
+		Assert.Equal(new[] { "comet", "harbor" }, Ids(mgr));
+		Assert.True(mgr._ref.m_coverLow.typeTime.gameObject.activeSelf);
+		EngineHost.Tap(GetBtn(mgr._ref.m_coverLow.typeTime).gameObject);
+		Answer("_mess_event_unlock_time", "OK", CGlobalMgr.EventMgr.getEventInfoBySongId("harbor").timestarttime);
+
+		var local = Save.LocalData;
+		Assert.Equal(3, local.FreeCredit);
+		local.FreeCredit = 0;
+		local.FreeCreditAddedLastTime = DateTime.Now.Ticks;
+		var overlay = mgr._ref.m_startOverlay;
+		Tap(overlay.startBtn);
+		EngineHost.Run(1.5f);
+		Tap(overlay.startBtn);
+		EngineHost.Run(0.5f);
+		Answer("_error_not_enough_credit", "OK");
+		Assert.False(mgr.m_actionBlock);
+
+		local.FreeCreditAddedLastTime = DateTime.Now.Ticks - 2 * TimeSpan.FromHours(local.FreeCreditRecoverTime).Ticks - 1;
+		EngineHost.Run(0.2f);
+		Assert.Equal(2, local.FreeCredit);
+		Tap(overlay.EventCreditPaidBtn);
+		Assert.False(Save.Mod_Event.PaidCredit);
+		Tap(overlay.EventHPBtn);
+		Assert.Equal(1, Save.Mod_Event.EventHPBoost);
+		Assert.Equal("-1", overlay.AssistNumber.number.number);
+		Tap(overlay.EventHPBtn);
+		Tap(overlay.EventHPBtn);
+		Assert.Equal(0, Save.Mod_Event.EventHPBoost);
+
+		EngineHost.Tap(Field<CUI_Button>(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn").gameObject);
+		Answer("_mess_purchase_confrim_credit", "YES", 100);
+		Assert.True(EngineHost.RunUntil(() => local.PaidCredit == 3, 10), "paid credit not refilled");
+		EngineHost.Run(0.5f);
+		Assert.True(Save.Mod_Event.PaidCredit);
+		Loads("MapPlayer", () => Tap(overlay.startBtn));
+		Assert.Equal("_map_comet_B", CGlobalMgr.MapPlayer.get().m_mapID);
+		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.isEvent);
+		Assert.Equal(2, local.PaidCredit);
 	}
 }
