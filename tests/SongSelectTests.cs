@@ -37,6 +37,7 @@ public static class SongSelectScene
 		var sortBtns = s_parts.Get<CFP_SortPanel>().sortBtns = s_parts.Get<CFP_SortPanel>().sortBtns.Take(7).ToArray();
 		for (int i = 0; i < sortBtns.Length; i++)
 			sortBtns[i].sortType = (EFreePlaySort)i;
+		s_parts.Get<CFP_AvatorFrame>().fullPlayerInfo = s_parts.Get<CFP_FullPlayerInfo>().gameObject;
 		foreach (var cover in root.GetComponentsInChildren<CFP_Cover>(true))
 			cover.startOverlay = s_parts.Get<CFP_StartOverlay>().gameObject;
 		s_parts.Get<CFP_SongList>().rowPrefab.AddComponent<TextMesh>();
@@ -46,20 +47,22 @@ public static class SongSelectScene
 		var pages = s_parts.Get<CFP_AvatorPage>();
 		pages.AvatorBtnPF = Prefab<CFP_Avator_Btn>("AvatorBtn");
 		pages.EmptyAvatorBtnPF = new GameObject("EmptyAvatorBtn");
-		pages.EmptyAvatorBtnPF.SetActive(false);
+		EngineHost.AddAsset("EmptyAvatorBtn", pages.EmptyAvatorBtnPF);
 		s_parts.Get<CFP_FullPlayerInfo>().gameObject.SetActive(false);
 		s_parts.Get<CFP_SortPanel>().gameObject.SetActive(false);
 		root.SetActive(true);
 		return mgr;
 	}
 
-	// A prefab the scene refers to: an inactive object with the component, its references set.
+	// A prefab the scene refers to: an asset object with the component, its references set.
 	public static GameObject Prefab<T>(string name) where T : Component
 	{
 		var go = new GameObject(name);
 		go.SetActive(false);
 		var c = go.AddComponent<T>();
 		Fill(c, new List<Component> { c });
+		EngineHost.AddAsset(name, go);
+		go.SetActive(true);
 		return go;
 	}
 
@@ -421,5 +424,74 @@ public class SongSelectTests : GameTestBase
 		Assert.Equal("_map_comet_B", CGlobalMgr.MapPlayer.get().m_mapID);
 		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.isEvent);
 		Assert.Equal(2, local.PaidCredit);
+	}
+
+	[Fact]
+	public void TheProfileShowsTheSaveRefusesACodeSwitchesTabsAndChoosesAnAvatar()
+	{
+		Enter(EFreePlayPage.REGULAR, () =>
+		{
+			Save.PlayerInfo.Bits = 120;
+			Save.LocalData.Frags = 30;
+			Save.LocalData.eventAssist = 4;
+			Save.PlayerInfo.Rank = 3;
+			Save.PlayerInfo.Experience = 10;
+			Save.Maps["_map_morning_B"].HighScore = 950000;
+			Own(EShopItemType.ITEM, "avator_kai");
+		});
+		var avator = SongSelectScene.Get<CFP_Avator>();
+		var info = SongSelectScene.Get<CFP_FullPlayerInfo>();
+		Tap(SongSelectScene.Get<CFP_AvatorFrame>());
+		Assert.False(avator.avatorTrs.gameObject.activeSelf);
+		Assert.True(info.gameObject.activeSelf);
+		Assert.Equal(new[] { "120", "30", "4", "3", "950000", "1" }, new[] { info.bits, info.frag, info.chip, info.rank, info.TotalNum, info.XNum }.Select(v => v.number));
+		Assert.Equal((CPlayerInfo.getDeltaExp(1) + CPlayerInfo.getDeltaExp(2) + 10).ToString(), info.TotalExp.number);
+
+		info.codeText.text = "ABC123";
+		Tap(info.codeEntry);
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null, 5));
+		Answer("_error_entry_format_error", "OK");
+
+		var switcher = SongSelectScene.Get<C4_PlayerInfoUI_PageSwitcher>();
+		EngineHost.Tap(switcher.codeOverlay);
+		EngineHost.Run(1);
+		Assert.Equal(-3840f, info.pages.localPosition.x, 0);
+		EngineHost.Tap(switcher.characterOverlay);
+		EngineHost.Run(1);
+		Assert.Equal(-1920f, info.pages.localPosition.x, 0);
+
+		UnityEngine.Object.FindObjectsOfType<CFP_Avator_Btn>().Single(b => b.info.id == "avator_kai").Pressed();
+		EngineHost.Run(0.5f);
+		Assert.Equal("avator_kai", Save.PlayerInfo.AvatorID);
+		Assert.StartsWith("_avator_kai", avator.avatorTrs.GetChild(0).name);
+		Tap(info.back);
+		Assert.True(avator.avatorTrs.gameObject.activeSelf);
+		Assert.False(info.gameObject.activeSelf);
+		Assert.Contains("\"AvatorID\":\"avator_kai\"", System.IO.File.ReadAllText(SaveFile));
+	}
+
+	[Fact]
+	public void CountdownsRunAndTheSceneLeavesForTheTitleAndTheShop()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR, () =>
+		{
+			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_morning"), "");
+			Save.PlayerInfo.DoubleExpTimeLeft = 3723;
+			Save.PlayerInfo.LastDoubleEXPTime = DateTime.UtcNow.Ticks / 10000000L;
+			Save.LocalData.FreeCreditAddedLastTime = DateTime.Now.Ticks;
+		});
+		EngineHost.Run(0.2f);
+		var exp = SongSelectScene.Get<CFP_DoubleExp>();
+		Assert.Equal(new[] { "01", "02" }, new[] { "h", "m" }.Select(f => Field<CNumberView>(exp, f).number));
+		var credit = mgr._ref.m_startOverlay.freeCreditTimer;
+		Assert.Equal(new[] { "11", "59" }, new[] { credit.h, credit.m }.Select(v => v.number));
+		Save.PlayerInfo.DoubleExpTimeLeft = 0;
+		EngineHost.Run(3);
+		Assert.False(exp.gameObject.activeSelf);
+
+		Loads("StartUp", () => Tap(mgr._ref.m_toTitle));
+		Loaded(() => CGlobalMgr.FreePlay.load(null, EFreePlayPage.REGULAR));
+		Loads("Shop", () => Tap(SongSelectScene.Get<CFP_PageBtn>().store));
+		Assert.Equal("", CGlobalMgr.Shop.get().loadPackage);
 	}
 }
