@@ -166,6 +166,7 @@ public class SongSelectTests : GameTestBase
 			Prefab(a.prefabId, new GameObject(a.prefabId));
 		Prefab("noevent", new GameObject("noevent"));
 		Prefab("EventTutorial", new GameObject("EventTutorial"));
+		Prefab("_LoadingShowSongName", SongSelectScene.Prefab<C4_LoadingSongNameController>("_LoadingShowSongName"));
 		if (prepare != null) prepare();
 		return Loaded(() => CGlobalMgr.FreePlay.load(null, page));
 	}
@@ -411,6 +412,10 @@ public class SongSelectTests : GameTestBase
 		Tap(overlay.EventHPBtn);
 		Assert.Equal(1, Save.Mod_Event.EventHPBoost);
 		Assert.Equal("-1", overlay.AssistNumber.number.number);
+		Tap(overlay.startBtn);
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null, 5));
+		Answer("_error_not_enough_chips", "OK");
+		Assert.False(mgr.m_actionBlock);
 		Tap(overlay.EventHPBtn);
 		Tap(overlay.EventHPBtn);
 		Assert.Equal(0, Save.Mod_Event.EventHPBoost);
