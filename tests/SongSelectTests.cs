@@ -1,0 +1,502 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// What the scene "FreePlaySelection" holds: the scene manager on the root and every part under it,
+// with each serialized reference set. A reference to one of the scene's single parts points at that
+// part; a reference to the part's own kind points at the enclosing part; any other is a child object
+// named after the field, its own references set the same way.
+public static class SongSelectScene
+{
+	static Dictionary<Type, Component> s_parts;
+
+	public static CFreePlaySceneMgr Build()
+	{
+		var root = new GameObject("FreePlaySceneMgr");
+		root.SetActive(false);
+		s_parts = new Dictionary<Type, Component>();
+		var mgr = Part<CFreePlaySceneMgr>(root);
+		root.AddComponent<AudioSource>();
+		foreach (var t in new[] { typeof(Camera), typeof(CFP_SongAssetMgr), typeof(CFP_UIAnimation), typeof(CFP_Avator), typeof(CFP_SongMove_Float),
+			typeof(CFP_SongList), typeof(CFP_StartOverlay), typeof(CFP_SortPanel), typeof(CFP_SortBtn), typeof(CFP_SortPanelAnim), typeof(CFP_AvatorFrame),
+			typeof(CFP_FullPlayerInfo), typeof(C4_PlayerInfoUI_PageSwitcher), typeof(CFP_AvatorPage), typeof(CFreePlayEventMgr), typeof(CFP_SongBar),
+			typeof(CFP_LevelBtn), typeof(CFP_EventNoSongMgr), typeof(CFP_PageBtn), typeof(CFP_DoubleExp), typeof(CFP_StartBtn_Anim), typeof(CFP_SpeedlLine), typeof(CFP_SpeedBtn) })
+		{
+			var go = new GameObject(t.Name);
+			go.transform.parent = root.transform;
+			Part(go, t);
+		}
+		foreach (var part in s_parts.Values.ToList())
+			Fill(part, new List<Component> { part });
+		foreach (var grade in root.GetComponentsInChildren<CFP_Grade>(true))
+			foreach (var g in grade.gradeGO.Concat(new[] { grade.gradeNo }))
+				g.AddComponent<CGrade>();
+		var sortBtns = s_parts.Get<CFP_SortPanel>().sortBtns = s_parts.Get<CFP_SortPanel>().sortBtns.Take(7).ToArray();
+		for (int i = 0; i < sortBtns.Length; i++)
+			sortBtns[i].sortType = (EFreePlaySort)i;
+		s_parts.Get<CFP_AvatorFrame>().fullPlayerInfo = s_parts.Get<CFP_FullPlayerInfo>().gameObject;
+		foreach (var cover in root.GetComponentsInChildren<CFP_Cover>(true))
+			cover.startOverlay = s_parts.Get<CFP_StartOverlay>().gameObject;
+		s_parts.Get<CFP_SongList>().rowPrefab.AddComponent<TextMesh>();
+		var switcher = s_parts.Get<C4_PlayerInfoUI_PageSwitcher>();
+		foreach (var overlay in new[] { switcher.statusOverlay, switcher.characterOverlay, switcher.codeOverlay })
+			overlay.AddComponent<C4_UI_buttonEvent>();
+		var pages = s_parts.Get<CFP_AvatorPage>();
+		pages.AvatorBtnPF = Prefab<CFP_Avator_Btn>("AvatorBtn");
+		pages.EmptyAvatorBtnPF = new GameObject("EmptyAvatorBtn");
+		EngineHost.AddAsset("EmptyAvatorBtn", pages.EmptyAvatorBtnPF);
+		s_parts.Get<CFP_FullPlayerInfo>().gameObject.SetActive(false);
+		s_parts.Get<CFP_SortPanel>().gameObject.SetActive(false);
+		root.SetActive(true);
+		return mgr;
+	}
+
+	// A prefab the scene refers to: an asset object with the component, its references set.
+	public static GameObject Prefab<T>(string name) where T : Component
+	{
+		var go = new GameObject(name);
+		go.SetActive(false);
+		var c = go.AddComponent<T>();
+		Fill(c, new List<Component> { c });
+		EngineHost.AddAsset(name, go);
+		go.SetActive(true);
+		return go;
+	}
+
+	public static T Get<T>(this Dictionary<Type, Component> parts) where T : Component { return (T)parts[typeof(T)]; }
+	public static T Get<T>() where T : Component { return s_parts.Get<T>(); }
+
+	static T Part<T>(GameObject go) where T : Component { return (T)Part(go, typeof(T)); }
+	static Component Part(GameObject go, Type t)
+	{
+		go.AddComponent<SpriteRenderer>();
+		var c = go.AddComponent(t);
+		s_parts[t] = c;
+		return c;
+	}
+
+	static IEnumerable<FieldInfo> Fields(Type t)
+	{
+		for (; t != null && t.Assembly == typeof(CFreePlaySceneMgr).Assembly; t = t.BaseType)
+			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)))
+					yield return f;
+	}
+
+	static void Fill(object owner, List<Component> chain)
+	{
+		var at = chain[chain.Count - 1];
+		foreach (var f in Fields(owner.GetType()))
+		{
+			Type ft = f.FieldType;
+			object value = f.GetValue(owner);
+			if (ft.IsArray)
+			{
+				var et = ft.GetElementType();
+				if ((value != null && ((Array)value).Length > 0) || et.IsAbstract || (et.IsClass && New(et, "x", at, chain, owner) == null)) continue;
+				var array = Array.CreateInstance(et, 12);
+				for (int i = 0; i < 12; i++) array.SetValue(et == typeof(float) ? 1f : et.IsValueType ? Activator.CreateInstance(et) : New(et, f.Name + i, at, chain, owner), i);
+				f.SetValue(owner, array);
+			}
+			else if (value == null || (value is UnityEngine.Object && !(UnityEngine.Object)value))
+			{
+				object made = New(ft, f.Name, at, chain, owner);
+				if (made != null) f.SetValue(owner, made);
+			}
+			else if (ft.IsDefined(typeof(SerializableAttribute)) && ft.DeclaringType != null && typeof(Component).IsAssignableFrom(ft.DeclaringType))
+				Fill(value, chain);
+		}
+	}
+
+	static object New(Type t, string name, Component at, List<Component> chain, object owner)
+	{
+		if (t == typeof(Sprite))
+		{
+			var sp = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+			sp.name = name;
+			return sp;
+		}
+		if (t == typeof(GameObject))
+			return Child(name, at).gameObject;
+		if (!typeof(Component).IsAssignableFrom(t)) return null;
+		var same = chain.LastOrDefault(c => t.IsInstanceOfType(c));
+		if (same != null) return same;
+		if (s_parts != null && s_parts.ContainsKey(t)) return s_parts[t];
+		if (t == typeof(MonoBehaviour) || t == typeof(Renderer)) return null;
+		// A button wrapper sits on its button's object.
+		var go = t == typeof(CUI_Button) && (name == "btn" || name == "button") && owner is Component ? ((Component)owner).gameObject : Child(name, at).gameObject;
+		if (t == typeof(Transform)) return go.transform;
+		if (t == typeof(CGeo2D_Cricle))
+		{
+			go.AddComponent<MeshFilter>();
+			go.AddComponent<MeshRenderer>();
+		}
+		var made = go.AddComponent(t == typeof(Collider2D) ? typeof(BoxCollider2D) : t);
+		if (t.Assembly == typeof(CFreePlaySceneMgr).Assembly)
+			Fill(made, new List<Component>(chain) { made });
+		return made;
+	}
+
+	static Transform Child(string name, Component at)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = at.transform;
+		go.AddComponent<SpriteRenderer>();
+		go.AddComponent<BoxCollider2D>();
+		return go.transform;
+	}
+}
+
+public class SongSelectTests : GameTestBase
+{
+	CFreePlaySceneMgr Enter(EFreePlayPage page, Action prepare = null)
+	{
+		Program.BootScene();
+		EngineHost.Frame();
+		Tap("eng");
+		Tap("langOK");
+		Tap("newSave");
+		Tap("saveOK");
+		Tap("NO");
+		AssertLoads("StartUp");
+		foreach (var a in CAvatorList.g_avatorList.avators)
+			Prefab(a.prefabId, new GameObject(a.prefabId));
+		Prefab("noevent", new GameObject("noevent"));
+		Prefab("EventTutorial", new GameObject("EventTutorial"));
+		Prefab("_LoadingShowSongName", SongSelectScene.Prefab<C4_LoadingSongNameController>("_LoadingShowSongName"));
+		if (prepare != null) prepare();
+		return Loaded(() => CGlobalMgr.FreePlay.load(null, page));
+	}
+
+	// AssertLoads for a scene that may have loaded before: only scenes loaded after the trigger count.
+	static void Loads(string scene, Action trigger)
+	{
+		int n = EngineHost.LoadedScenes.Count;
+		trigger();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Skip(n).Contains("Loading")), "no loading scene");
+		Program.LoadingScene();
+		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Skip(n).Contains(scene)), "scene " + scene + " not loaded");
+		EngineHost.Frame();
+	}
+
+	static CFreePlaySceneMgr Loaded(Action trigger)
+	{
+		Loads("FreePlaySelection", trigger);
+		var mgr = SongSelectScene.Build();
+		Assert.True(EngineHost.RunUntil(() => mgr.m_setupEnd, 10), "song select setup did not end");
+		return mgr;
+	}
+
+	static void Prefab(string id, GameObject go)
+	{
+		EngineHost.AddAsset(id, go);
+		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
+		pkg.m_object = go;
+		EngineHost.AddAsset(id, pkg);
+	}
+
+	static string[] Ids(CFreePlaySceneMgr mgr) { return mgr.m_songs.Select(s => s.id).ToArray(); }
+	static CSaveFactory2.SaveData Save { get { return CGlobalMgr.SaveMgr.saveData; } }
+
+	static void Tap(Component c) { EngineHost.Tap(c.gameObject); }
+
+	// Answers the open message box, after checking its text.
+	static void Answer(string key, string button = "YES", object arg = null)
+	{
+		Assert.Equal(string.Format(CMultiLangMgr.getString(key), arg), GameObject.Find("MessageBox").GetComponent<TextMesh>().text);
+		GameTestBase.Tap(button);
+	}
+
+	static void Own(EShopItemType type, string content)
+	{
+		var r = Save.PlayerInfo.PurchaseRecord.MakeRecord();
+		r.ItemType = type;
+		r.Content = content;
+		r.Finished = true;
+		Save.PlayerInfo.PurchaseRecord.Add(r);
+	}
+
+	[Fact]
+	public void PagesBuildTheirListsSortedByEachKeyAndKeepTheCursor()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR, () =>
+		{
+			Save.Maps["_map_morning_B"].HighScore = 950000;
+			Save.Maps["_map_morning_B"].Miss = 10;
+			Save.Maps["_map_comet_B"].HighScore = 900000;
+			Save.Maps["_map_comet_B"].Miss = 3;
+		});
+		Assert.Equal(new[] { "morning", "harbor", "comet" }, Ids(mgr));
+		mgr.setSong(2);
+		Tap(SongSelectScene.Get<CFP_SortBtn>());
+		var buttons = SongSelectScene.Get<CFP_SortPanel>().sortBtns;
+		// Ascending and descending orders by initial; unplayed songs go last both ways.
+		var orders = new Dictionary<EFreePlaySort, string> { { EFreePlaySort.BPM, "mhc chm" }, { EFreePlaySort.TITLE, "hmc cmh" }, { EFreePlaySort.GENRE, "mhc chm" },
+			{ EFreePlaySort.LEVEL, "mhc chm" }, { EFreePlaySort.SCORE, "cmh mch" }, { EFreePlaySort.MISS, "cmh mch" }, { EFreePlaySort.DEFAULT, "mhc chm" } };
+		foreach (var order in orders)
+		{
+			int k = (int)order.Key;
+			Tap(buttons[k]);
+			Assert.Equal(order.Value.Substring(0, 3), string.Concat(Ids(mgr).Select(id => id[0])));
+			Assert.True(CGlobalMgr.FreePlay.get().sortAscend);
+			Tap(buttons[k]);
+			Assert.Equal(order.Value.Substring(4), string.Concat(Ids(mgr).Select(id => id[0])));
+			Assert.Equal((EFreePlaySort)k, CGlobalMgr.FreePlay.get().sortType);
+			Assert.Equal("comet", mgr.m_currentSong.id);
+		}
+
+		var pages = SongSelectScene.Get<CFP_PageBtn>();
+		Tap(pages.extra);
+		Answer("_mess_lock_extra", "OK");
+		Save.PlayerInfo.Rank = 20;
+		mgr = Loaded(() => Tap(pages.extra));
+		Assert.Equal(EMapLevelName.MEGA, mgr.m_currentLeveName);
+		Assert.Equal(new[] { "harbor", "morning" }, Ids(mgr).OrderBy(id => id));
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
+	}
+
+	[Fact]
+	public void MovingTheListSelectsASongAndTheLevelButtonCyclesItsMaps()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR);
+		var audio = mgr.GetComponent<AudioSource>();
+		Assert.Equal("preview_morning", audio.clip.name);
+		Assert.True(audio.isPlaying);
+
+		var move = SongSelectScene.Get<CFP_SongMove_Float>();
+		Tap(move.lowBtn);
+		EngineHost.Run(1);
+		Assert.Equal("harbor", mgr.m_currentSong.id);
+		EngineHost.Hold(move.upBtn.gameObject, 0.3f, new Vector3(0, move.coverSpacing, 0));
+		EngineHost.Run(1);
+		Assert.Equal("comet", CGlobalMgr.FreePlay.get().songID);
+
+		Tap(mgr._ref.m_levelBtn);
+		Assert.Equal("_map_comet_N", mgr.m_currentMap.id);
+		Assert.Equal(EMapLevelName.NORMAL, mgr.m_currentLeveName);
+		Tap(mgr._ref.m_levelBtn);
+		Tap(mgr._ref.m_levelBtn);
+		Assert.Equal("_map_comet_B", mgr.m_currentMap.id);
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
+	}
+
+	[Fact]
+	public void EachCoverShowsItsLockAndItsButtonActs()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR);
+		var cover = mgr._ref.m_cover;
+		Assert.True(cover.typeDownload.gameObject.activeSelf);
+		Assert.False(mgr._ref.m_startOverlay.gameObject.activeSelf);
+		var bundle = ScriptableObject.CreateInstance<CLoadPkg>();
+		EngineHost.AddAsset("song_morning", bundle);
+		EngineHost.Tap(GetBtn(cover.typeDownload).gameObject);
+		Answer("_mess_download_song", "YES", "Morning Rail");
+		Assert.True(EngineHost.RunUntil(() => mgr._ref.m_startOverlay.gameObject.activeSelf, 5));
+		Assert.True(CGlobalMgr.AssetBundleManagerUI.IsSongDownloaded(mgr.m_currentSong));
+
+		var low = mgr._ref.m_coverLow;
+		Assert.True(low.typeShop.gameObject.activeSelf);
+		mgr.setSong(2);
+		Assert.True(cover.typeShare.gameObject.activeSelf);
+		EngineHost.Tap(GetBtn(cover.typeShare, "AndBtn").gameObject);
+		Answer("_mess_unlock_by_share");
+		var dialog = (GameObject)typeof(CFP_CoverType_Share).GetField("Dialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare);
+		Assert.True(dialog.activeSelf);
+		foreach (var share in new[] { "FacebookBtn", "TwitterBtn" })
+			EngineHost.Tap(((Component)typeof(CFP_CoverType_Share).GetField(share, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare)).gameObject);
+		EngineHost.Run(1);
+		Answer("_mess_shareFB_failed", "OK");
+		Assert.False(CPlayerInfo.checkSongAvailable(mgr.m_currentSong));
+		Assert.True(cover.typeShare.gameObject.activeSelf);
+
+		mgr.m_songs[0].Type = CSongList.SongType.FREE_NEED_RANK;
+		mgr.m_songs[0].Rank = 5;
+		mgr.setSong(1);
+		Assert.True(mgr._ref.m_coverUp.typeFree.gameObject.activeSelf);
+		EngineHost.Tap(GetBtn(mgr._ref.m_coverUp.typeFree).gameObject);
+		Answer("_mess_unlock_by_up_rank", "OK", 5);
+
+		Assert.True(cover.typeShop.gameObject.activeSelf);
+		EngineHost.Tap(GetBtn(cover.typeShop).gameObject);
+		Loads("Shop", () => Answer("_mess_go_to_shop"));
+		Assert.Equal("package_vol1", CGlobalMgr.Shop.get().loadPackage);
+	}
+
+	static CFP_Cover_IconBtn GetBtn(Component type, string field = "btn")
+	{
+		return (CFP_Cover_IconBtn)type.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(type);
+	}
+
+	[Fact]
+	public void TheStartOverlaySetsThePlayOptionsAndStartsTheChartWithThem()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR, () =>
+		{
+			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_morning"), "");
+			Save.PlayerInfo.FullVersion = Save.PlayerInfo.FULL;
+		});
+		var overlay = mgr._ref.m_startOverlay;
+		Tap(overlay.startBtn);
+		EngineHost.Run(1.5f);
+		Assert.True(overlay.BtnEnable);
+		foreach (var b in new[] { overlay.autoBtn, overlay.mirrorBtn, overlay.narrowBtn, overlay.bleedBtn, overlay.accelBtn })
+			Tap(b);
+		EngineHost.Hold(overlay.line.lineBtn.gameObject, 0.2f, new Vector3(250, 0, 0));
+		var mod = Save.GetMod(EFreePlayPage.REGULAR);
+		Assert.True(mod.RAuto && !mod.LAuto && mod.Mirror && mod.Bleed);
+		Assert.Equal(75, mod.Narrow);
+		Assert.Equal(1, mod.Accel);
+		Assert.Equal(1.5f, mod.speed, 3);
+
+		Save.PlayerInfo.FullVersion = 0;
+		Tap(overlay.accelBtn);
+		Answer("_mess_need_to_unlock_mode", "OK");
+		Assert.Equal(0, mod.Accel);
+		Save.PlayerInfo.FullVersion = Save.PlayerInfo.FULL;
+
+		Loads("MapPlayer", () => Tap(overlay.startBtn));
+		Assert.Equal("_map_morning_B", CGlobalMgr.MapPlayer.get().m_mapID);
+		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.Mirror);
+		Assert.Equal(1.5f, CGlobalMgr.MapPlayer.get().m_mode.speed, 3);
+		Assert.Equal("cover_morning", CLoadScene.g_instance.backgroundRenderer.sprite.name);
+		Assert.Contains("\"Mirror\":true", System.IO.File.ReadAllText(SaveFile));
+	}
+
+	static T Field<T>(object owner, string name)
+	{
+		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+	}
+
+	[Fact]
+	public void EventPlayRegainsCreditsEntersAgainstTheServerAndRefillsPaidCredit()
+	{
+		var mgr = Enter(EFreePlayPage.EVENT, () =>
+		{
+			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_comet"), "");
+			Save.PlayerInfo.Bits = 150;
+		});
+		Assert.Empty(mgr.m_songs);
+		Assert.Contains(mgr.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("noevent"));
+		Assert.Contains(SongSelectScene.Get<CFreePlayEventMgr>().GetComponentsInChildren<Transform>(), t => t.name.StartsWith("EventTutorial"));
+		Assert.True(Save.Setting.ShownEventTutorial);
+
+		GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 1, SongId = "comet", Start = DateTime.UtcNow.AddHours(-1), End = DateTime.UtcNow.AddDays(1), Maps = { "_map_comet_B" } });
+		GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 2, SongId = "harbor", Start = DateTime.UtcNow.AddDays(2), End = DateTime.UtcNow.AddDays(3), Maps = { "_map_harbor_B" } });
+		Loaded(() => Tap(SongSelectScene.Get<CFP_PageBtn>().normal));
+		mgr = Loaded(() => Tap(SongSelectScene.Get<CFP_PageBtn>().special));
+		Assert.Equal(new[] { "comet", "harbor" }, Ids(mgr));
+		Assert.True(mgr._ref.m_coverLow.typeTime.gameObject.activeSelf);
+		EngineHost.Tap(GetBtn(mgr._ref.m_coverLow.typeTime).gameObject);
+		Answer("_mess_event_unlock_time", "OK", CGlobalMgr.EventMgr.getEventInfoBySongId("harbor").timestarttime);
+
+		var local = Save.LocalData;
+		Assert.Equal(3, local.FreeCredit);
+		local.FreeCredit = 0;
+		local.FreeCreditAddedLastTime = DateTime.Now.Ticks;
+		var overlay = mgr._ref.m_startOverlay;
+		Tap(overlay.startBtn);
+		EngineHost.Run(1.5f);
+		Tap(overlay.startBtn);
+		EngineHost.Run(0.5f);
+		Answer("_error_not_enough_credit", "OK");
+		Assert.False(mgr.m_actionBlock);
+
+		local.FreeCreditAddedLastTime = DateTime.Now.Ticks - 2 * TimeSpan.FromHours(local.FreeCreditRecoverTime).Ticks - 1;
+		EngineHost.Run(0.2f);
+		Assert.Equal(2, local.FreeCredit);
+		Tap(overlay.EventCreditPaidBtn);
+		Assert.False(Save.Mod_Event.PaidCredit);
+		Tap(overlay.EventHPBtn);
+		Assert.Equal(1, Save.Mod_Event.EventHPBoost);
+		Assert.Equal("-1", overlay.AssistNumber.number.number);
+		Tap(overlay.startBtn);
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null, 5));
+		Answer("_error_not_enough_chips", "OK");
+		Assert.False(mgr.m_actionBlock);
+		Tap(overlay.EventHPBtn);
+		Tap(overlay.EventHPBtn);
+		Assert.Equal(0, Save.Mod_Event.EventHPBoost);
+
+		EngineHost.Tap(Field<CUI_Button>(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn").gameObject);
+		Answer("_mess_purchase_confrim_credit", "YES", 100);
+		Assert.True(EngineHost.RunUntil(() => local.PaidCredit == 3, 10), "paid credit not refilled");
+		EngineHost.Run(0.5f);
+		Assert.True(Save.Mod_Event.PaidCredit);
+		Loads("MapPlayer", () => Tap(overlay.startBtn));
+		Assert.Equal("_map_comet_B", CGlobalMgr.MapPlayer.get().m_mapID);
+		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.isEvent);
+		Assert.Equal(2, local.PaidCredit);
+	}
+
+	[Fact]
+	public void TheProfileShowsTheSaveRefusesACodeSwitchesTabsAndChoosesAnAvatar()
+	{
+		Enter(EFreePlayPage.REGULAR, () =>
+		{
+			Save.PlayerInfo.Bits = 120;
+			Save.LocalData.Frags = 30;
+			Save.LocalData.eventAssist = 4;
+			Save.PlayerInfo.Rank = 3;
+			Save.PlayerInfo.Experience = 10;
+			Save.Maps["_map_morning_B"].HighScore = 950000;
+			Own(EShopItemType.ITEM, "avator_kai");
+		});
+		var avator = SongSelectScene.Get<CFP_Avator>();
+		var info = SongSelectScene.Get<CFP_FullPlayerInfo>();
+		Tap(SongSelectScene.Get<CFP_AvatorFrame>());
+		Assert.False(avator.avatorTrs.gameObject.activeSelf);
+		Assert.True(info.gameObject.activeSelf);
+		Assert.Equal(new[] { "120", "30", "4", "3", "950000", "1" }, new[] { info.bits, info.frag, info.chip, info.rank, info.TotalNum, info.XNum }.Select(v => v.number));
+		Assert.Equal((CPlayerInfo.getDeltaExp(1) + CPlayerInfo.getDeltaExp(2) + 10).ToString(), info.TotalExp.number);
+
+		info.codeText.text = "ABC123";
+		Tap(info.codeEntry);
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null, 5));
+		Answer("_error_entry_format_error", "OK");
+
+		var switcher = SongSelectScene.Get<C4_PlayerInfoUI_PageSwitcher>();
+		EngineHost.Tap(switcher.codeOverlay);
+		EngineHost.Run(1);
+		Assert.Equal(-3840f, info.pages.localPosition.x, 0);
+		EngineHost.Tap(switcher.characterOverlay);
+		EngineHost.Run(1);
+		Assert.Equal(-1920f, info.pages.localPosition.x, 0);
+
+		UnityEngine.Object.FindObjectsOfType<CFP_Avator_Btn>().Single(b => b.info.id == "avator_kai").Pressed();
+		EngineHost.Run(0.5f);
+		Assert.Equal("avator_kai", Save.PlayerInfo.AvatorID);
+		Assert.StartsWith("_avator_kai", avator.avatorTrs.GetChild(0).name);
+		Tap(info.back);
+		Assert.True(avator.avatorTrs.gameObject.activeSelf);
+		Assert.False(info.gameObject.activeSelf);
+		Assert.Contains("\"AvatorID\":\"avator_kai\"", System.IO.File.ReadAllText(SaveFile));
+	}
+
+	[Fact]
+	public void CountdownsRunAndTheSceneLeavesForTheTitleAndTheShop()
+	{
+		var mgr = Enter(EFreePlayPage.REGULAR, () =>
+		{
+			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_morning"), "");
+			Save.PlayerInfo.DoubleExpTimeLeft = 3723;
+			Save.PlayerInfo.LastDoubleEXPTime = DateTime.UtcNow.Ticks / 10000000L;
+			Save.LocalData.FreeCreditAddedLastTime = DateTime.Now.Ticks;
+		});
+		EngineHost.Run(0.2f);
+		var exp = SongSelectScene.Get<CFP_DoubleExp>();
+		Assert.Equal(new[] { "01", "02" }, new[] { "h", "m" }.Select(f => Field<CNumberView>(exp, f).number));
+		var credit = mgr._ref.m_startOverlay.freeCreditTimer;
+		Assert.Equal(new[] { "11", "59" }, new[] { credit.h, credit.m }.Select(v => v.number));
+		Save.PlayerInfo.DoubleExpTimeLeft = 0;
+		EngineHost.Run(3);
+		Assert.False(exp.gameObject.activeSelf);
+
+		Loads("StartUp", () => Tap(mgr._ref.m_toTitle));
+		Loaded(() => CGlobalMgr.FreePlay.load(null, EFreePlayPage.REGULAR));
+		Loads("Shop", () => Tap(SongSelectScene.Get<CFP_PageBtn>().store));
+		Assert.Equal("", CGlobalMgr.Shop.get().loadPackage);
+	}
+}
