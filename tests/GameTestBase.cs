@@ -21,12 +21,14 @@ public abstract class GameTestBase : TestBase
 	protected string SaveFile { get { return Path.Combine(DataDir, "SaveData.json"); } }
 
 	// A scene change goes through the loading scene: it is created as it loads, as the host does.
+	// The record of loads is then cleared, so the next call sees only later loads.
 	protected static void AssertLoads(string scene)
 	{
 		Xunit.Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Contains("Loading")), "no loading scene");
 		Program.LoadingScene();
 		Xunit.Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Contains(scene)), "scene " + scene + " not loaded");
 		EngineHost.Frame();
+		EngineHost.LoadedScenes.Clear();
 	}
 
 	// Boots as the host does, takes a new save in English, declines the tutorial and reaches the title.

@@ -154,14 +154,7 @@ public class SongSelectTests : GameTestBase
 {
 	CFreePlaySceneMgr Enter(EFreePlayPage page, Action prepare = null)
 	{
-		Program.BootScene();
-		EngineHost.Frame();
-		Tap("eng");
-		Tap("langOK");
-		Tap("newSave");
-		Tap("saveOK");
-		Tap("NO");
-		AssertLoads("StartUp");
+		BootToTitle();
 		foreach (var a in CAvatorList.g_avatorList.avators)
 			Prefab(a.prefabId, new GameObject(a.prefabId));
 		Prefab("noevent", new GameObject("noevent"));
@@ -171,15 +164,10 @@ public class SongSelectTests : GameTestBase
 		return Loaded(() => CGlobalMgr.FreePlay.load(null, page));
 	}
 
-	// AssertLoads for a scene that may have loaded before: only scenes loaded after the trigger count.
 	static void Loads(string scene, Action trigger)
 	{
-		int n = EngineHost.LoadedScenes.Count;
 		trigger();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Skip(n).Contains("Loading")), "no loading scene");
-		Program.LoadingScene();
-		Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Skip(n).Contains(scene)), "scene " + scene + " not loaded");
-		EngineHost.Frame();
+		AssertLoads(scene);
 	}
 
 	static CFreePlaySceneMgr Loaded(Action trigger)

@@ -19,7 +19,6 @@ public class StartUpSceneTests : GameTestBase
 		BootToTitle();
 		StartUpScene();
 		Assert.True(EngineHost.RunUntil(() => m_mgr.setUpEnd));
-		EngineHost.LoadedScenes.Clear();
 		CGlobalMgr.DownloadAllData = false;
 	}
 
