@@ -76,9 +76,9 @@ public class IxriTroGOSpawnInOrder : MonoBehaviour
             // sprite back on because recycle hides it.
             obj.GetComponent<SpriteRenderer>().enabled = true;
 
-            obj.GetComponentInChildren<ParticleSystem>().Play();
-
             obj.SetActive(true);
+
+            obj.GetComponentInChildren<ParticleSystem>().Play();
 
             // Spawn points and pool slots advance on their own, each wrapping back to 0 at its own
             // length.
