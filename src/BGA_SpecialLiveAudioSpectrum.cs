@@ -79,13 +79,13 @@ public class BGA_SpecialLiveAudioSpectrum : MonoBehaviour {
                 average *= Mathf.Sqrt(i);
                 average *= thersoldMul;
 
-                // Lights row j and its mirror height - j together. With height 16, row 8 mirrors
-                // to itself.
+                // Lights row j and its mirror height - 1 - j together. With height 16, row 8
+                // mirrors to row 7.
                 for (int j = height / 2; j < height; j++)
                 {
                     bool active = average >= j;
                     quads2D[i, j].SetActive(active);
-                    quads2D[i, height - j].SetActive(active);
+                    quads2D[i, height - 1 - j].SetActive(active);
                 }
             }
         }

@@ -38,6 +38,11 @@ public class BgaTests : GameTestBase
 		return go;
 	}
 
+	internal static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+
 	internal static void Set(object target, string field, object value)
 	{
 		for (var t = target.GetType(); t != null; t = t.BaseType)
@@ -153,5 +158,135 @@ public class BgaTests : GameTestBase
 
 		bga.notePerfect(null);
 		Assert.Equal(new Vector3(-3, 0, 0), pool[0].transform.position);
+	}
+
+	[Fact]
+	public void SteppedAndAnimatorStagesStopAndCacheTheBlurOnPauseAndTheClockHolds()
+	{
+		MapPlayer();
+		var root = Go("stages", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var sekai = root.AddComponent<BGA_SekaiSeifukuController>();
+		sekai.CMP_BGAnim = bga;
+		sekai.animationPlayScript = Stepped(root);
+		sekai.additionalAnim = Stepped(root);
+		sekai.camBlurScript = Camera<C4CameraPauseCacheBlur>(root);
+		sekai.clockScript = Go("clock", root).AddComponent<ZENMELIN_BGAWorldDominationClockTextMesh>();
+		sekai.clockScript.textMesh = sekai.clockScript.gameObject.AddComponent<TextMesh>();
+		var live = root.AddComponent<BGA_SpecialLiveController>();
+		live.bgAnimScript = bga;
+		live.fps24AnimScript = Stepped(root);
+		live.additional = Stepped(root);
+		live.c4BlurCamScript = Camera<C4CameraPauseCacheBlur>(root);
+		var connect = root.AddComponent<BGA_WorldConnectController>();
+		connect.CMP_BGAnim = bga;
+		connect.animationPlayScript = root.AddComponent<Animator>();
+		connect.camBlurScript = Camera<C4CameraPauseCacheBlur>(root);
+		var spine = root.AddComponent<C4_SpineBGAPauseController>();
+		spine.CMP_BGAnimScript = bga;
+		spine.skeletons = new[] { root.AddComponent<Spine.Unity.SkeletonAnimation>() };
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.False(live.fps24AnimScript.enabled || live.additional.enabled);
+		Assert.Equal("02:29:00", sekai.clockScript.textMesh.text);
+
+		bga.play();
+		var steppers = new[] { sekai.animationPlayScript, sekai.additionalAnim, live.fps24AnimScript, live.additional };
+		Assert.True(steppers.All(s => s.enabled) && connect.animationPlayScript.enabled && spine.skeletons[0].enabled);
+		EngineHost.Run(2.1f);
+		Assert.Equal("02:27:00", sekai.clockScript.textMesh.text);
+
+		bga.pause();
+		Assert.False(steppers.Any(s => s.enabled) || connect.animationPlayScript.enabled || spine.skeletons[0].enabled);
+		Assert.True(root.GetComponentsInChildren<C4CameraPauseCacheBlur>().All(b => b.ProcessState == C4CameraPauseCacheBlur.State.FirstFrameCache));
+		EngineHost.Run(3f);
+		Assert.Equal("02:27:00", sekai.clockScript.textMesh.text);
+		bga.play();
+		EngineHost.Run(1f);
+		Assert.Equal("02:26:00", sekai.clockScript.textMesh.text);
+	}
+
+	[Fact]
+	public void TheSpecialLiveSpectrumGridReadsTheMapPlayersAudioAndStaysDarkInSilence()
+	{
+		var mp = MapPlayer();
+		var root = Go("live", null, false);
+		var grid = root.AddComponent<BGA_SpecialLiveAudioSpectrum>();
+		grid.audioSpecturmRoot = Go("grid", root).transform;
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.Same(mp.GetComponent<AudioSource>(), grid.audioSource);
+		var quads = grid.audioSpecturmRoot.Cast<Transform>().ToList();
+		Assert.Equal(23 * 16, quads.Count);
+		Assert.Equal(new Vector3(-11 * .30f, -8 * .15f, 10f), quads[0].localPosition);
+		Assert.DoesNotContain(quads, q => q.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheSharedTunnelRunsOnHpFlashesRedOnAMissAndHoldsStillOnPause()
+	{
+		var mp = MapPlayer(120f);
+		var root = Go("tunnel", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var manager = root.AddComponent<BGA_SharedTunnelMasterManager>();
+		manager.bgAnimScript = bga;
+		manager.fadeInTimeInSecond = 0.5f;
+		manager.originalFogColor = Color.white;
+		manager.BGACameraFOVoffsetCurve = new AnimationCurve(new Keyframe(0, 1, 0, 0), new Keyframe(1, 0, 0, 0));
+		manager.BGACamera = Camera<BGA_SharedTunnelCameraLoop>(root).GetComponent<Camera>();
+		manager.cameraMoveLoopScript = manager.BGACamera.GetComponent<BGA_SharedTunnelCameraLoop>();
+		manager.cameraMoveLoopScript.startPos = Go("start", root).transform;
+		manager.cameraMoveLoopScript.endPos = Go("end", root).transform;
+		manager.cameraMoveLoopScript.endPos.position = new Vector3(0, 0, 100);
+		var material = new Material((Shader)null);
+		material.SetColor("_RimColor", Color.gray);
+		var pieces = new[] { Go("piece", root).AddComponent<MeshRenderer>(), Go("piece", root).AddComponent<MeshRenderer>() };
+		foreach (var piece in pieces)
+			piece.sharedMaterial = material;
+		var share = root.AddComponent<BGA_SharedTunnelGetSharedMaterial>();
+		Set(share, "allOpaqueRendererWithSharedMaterial", pieces);
+		var glow = Go("glow", root).AddComponent<MeshRenderer>();
+		glow.sharedMaterial = new Material((Shader)null);
+		Set(share, "allGlowRendererWithSharedMaterial", new[] { glow });
+		mp.m_mode.Bleed = true;
+		var hpBar = Go("hp").AddComponent<CMP_HPBar>();
+		hpBar.m_bar = hpBar.transform;
+		Set(Get(mp, "_reference"), "m_hpbar", hpBar);
+		mp.m_hp = 7500;
+		root.SetActive(true);
+		EngineHost.Run(1f);
+		var shared = manager.OpaqueTunnelSharedMaterial;
+		Assert.NotSame(material, shared);
+		Assert.True(pieces.All(p => p.sharedMaterial == shared));
+		Assert.Equal(95f, manager.BGACamera.fieldOfView);
+		Assert.Equal(1.125f, manager.cameraMoveLoopScript.speedMultiplier);
+		Assert.False(Shader.IsKeywordEnabled("GlobalFinalMultiplyColor_ON"));
+		Assert.Equal(Color.white, manager.BGACamera.backgroundColor);
+
+		bga.pause();
+		EngineHost.Frame();
+		var z = manager.BGACamera.transform.position.z;
+		EngineHost.Run(0.5f);
+		Assert.Equal(z, manager.BGACamera.transform.position.z);
+		bga.play();
+		EngineHost.Run(0.1f);
+		Assert.True(manager.BGACamera.transform.position.z > z);
+
+		bga.noteMiss(null);
+		EngineHost.Run(0.1f);
+		Assert.True(shared.GetColor("_RimColor").r > 0.9f && manager.BGACamera.backgroundColor.r < 0.1f);
+		Assert.True(manager.BGACamera.fieldOfView > 100f && manager.GlowTunnelSharedMaterial.GetFloat("_LerpToDamageTex") > 0.9f);
+		bga.noteMiss(null);
+		bga.pause();
+		EngineHost.Frame();
+		var rim = shared.GetColor("_RimColor");
+		EngineHost.Run(3f);
+		Assert.Equal(rim, shared.GetColor("_RimColor"));
+		bga.play();
+		EngineHost.Run(2.5f);
+		Assert.Equal(Color.gray, shared.GetColor("_RimColor"));
+		Assert.Equal(Color.white, manager.BGACamera.backgroundColor);
+		Assert.Equal(0f, Shader.GetGlobalFloat("_LerpToDamageTex"));
+		Assert.Equal(95f, manager.BGACamera.fieldOfView, 1);
 	}
 }
