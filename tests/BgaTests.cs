@@ -289,4 +289,127 @@ public class BgaTests : GameTestBase
 		Assert.Equal(0f, Shader.GetGlobalFloat("_LerpToDamageTex"));
 		Assert.Equal(95f, manager.BGACamera.fieldOfView, 1);
 	}
+
+	[Fact]
+	public void BarTimedStagesStartTheirClipsAtTheirMarksAndStopThemOnPause()
+	{
+		var mp = MapPlayer(120f);
+		mp.barTime = 1;
+		var root = Go("stages", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var rose = root.AddComponent<CBGA_DesertRose>();
+		rose.bga = bga;
+		rose.particle = Go("sand", root).AddComponent<ParticleSystem>();
+		rose.character = Clip(root, "dance");
+		rose.add = Go("add", root).AddComponent<MeshRenderer>();
+		rose.add.sharedMaterial = new Material((Shader)null);
+		rose.addColor = Color.red;
+		var ceonguk = root.AddComponent<CBGA_ceonguk>();
+		ceonguk.bga = bga;
+		ceonguk.fragment = Clip(root, "fragment");
+		ceonguk.thrunder = Clip(root, "thunder");
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.Equal(Color.red, rose.add.sharedMaterial.GetColor("_TintColor"));
+		Assert.False(ceonguk.fragment.isPlaying || rose.character.isPlaying);
+
+		mp.barTime = 2.5;
+		EngineHost.Frame();
+		Assert.True(ceonguk.fragment.isPlaying);
+		Assert.Equal(2f, ceonguk.fragment["fragment"].speed);
+		Assert.Equal(2.5f, ceonguk.fragment["fragment"].time);
+		mp.barTime = 18.5;
+		EngineHost.Frame();
+		Assert.True(ceonguk.thrunder.isPlaying && rose.character.isPlaying && rose.particle.isPlaying);
+		Assert.Equal(2.5f, rose.character["dance"].time);
+
+		bga.pause();
+		Assert.False(ceonguk.fragment.isPlaying || ceonguk.thrunder.isPlaying || rose.character.isPlaying || rose.particle.isPlaying);
+		bga.play();
+		Assert.True(ceonguk.fragment.isPlaying && ceonguk.thrunder.isPlaying && rose.particle.isPlaying);
+		mp.barTime = 10;
+		EngineHost.Frame();
+		Assert.False(ceonguk.thrunder.isPlaying || rose.character.isPlaying || rose.particle.gameObject.activeSelf);
+		Assert.True(ceonguk.fragment.isPlaying);
+	}
+
+	[Fact]
+	public void TheSandwichStageFlickersAndMovesItsBarsOnlyWhilePlaying()
+	{
+		var mp = MapPlayer();
+		var audio = mp.GetComponent<AudioSource>();
+		audio.clip = new AudioClip { length = 100f };
+		audio.Play();
+		var root = Go("sandwich", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var controller = root.AddComponent<CBGA_SandWich_Controller>();
+		controller.bgaScript = bga;
+		var post = Camera<IxriTroGeneralPostProcess>(root);
+		var scale = Go("scale", root).AddComponent<CBGA_Sandwich>();
+		var lift = Go("lift", root).AddComponent<CBGA_Sandwich>();
+		lift.animationMode = CBGA_Sandwich.AnimationMode.YPosition;
+		foreach (var bars in new[] { scale, lift })
+			bars.bars = new[] { Go("bar", bars.gameObject), Go("bar", bars.gameObject) }.Select(b => { b.AddComponent<SpriteRenderer>(); b.transform.localPosition = Vector3.up; return b.transform; }).ToArray();
+		controller.audioSpectrumScripts = new[] { scale, lift };
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.True(post._Random_ChromaticAberrationFlicking);
+		Assert.Same(audio, scale.audioSource);
+		EngineHost.Run(1f);
+		// Silence: every bar eases down to nothing and fades out.
+		Assert.True(scale.bars.All(b => b.localScale.y < 0.01f && b.GetComponent<SpriteRenderer>().color.a < 0.01f));
+		// Position mode eases from the bar's Y scale, which it leaves at 1.
+		Assert.True(lift.bars.All(b => Mathf.Abs(b.localPosition.y - (1f - 10f / 60)) < 1e-4f && b.localScale.y == 1f));
+
+		bga.pause();
+		EngineHost.Frame();
+		Assert.False(post._Random_ChromaticAberrationFlicking || scale.enabled || lift.enabled);
+		bga.play();
+		EngineHost.Frame();
+		Assert.True(post._Random_ChromaticAberrationFlicking && scale.enabled && lift.enabled);
+	}
+
+	[Fact]
+	public void TheTutorialHidesTheSystemUiPausesWhenBackgroundedAndReturnsToTheTitlePastItsLastBar()
+	{
+		var mp = MapPlayer();
+		var info = Go("SongInfo", mp.gameObject);
+		var system = Go("Region_System", mp.gameObject);
+		var sysBg = Go("SysBg", mp.gameObject);
+		var root = Go("tutorial", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var tutorial = root.AddComponent<CBGA_Tutorial>();
+		tutorial.anim = bga;
+		var resumeGo = Go("resume", root);
+		resumeGo.AddComponent<BoxCollider2D>();
+		tutorial.resume = resumeGo.AddComponent<CUI_Button>();
+		tutorial.resume.sp = resumeGo.AddComponent<SpriteRenderer>();
+		tutorial.resume.btn_up = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.False(info.activeSelf || system.activeSelf || sysBg.activeSelf || resumeGo.activeSelf);
+		mp.m_isPlaying = true;
+		EngineHost.Run(1.1f);
+		Assert.True(mp.m_isPlaying);
+
+		root.SendMessage("OnApplicationPause", true);
+		Assert.False(mp.m_isPlaying);
+		Assert.True(resumeGo.activeSelf && Application.runInBackground);
+		EngineHost.Run(0.6f);
+		Assert.False(Application.runInBackground);
+		EngineHost.Tap(resumeGo);
+		Assert.False(resumeGo.activeSelf);
+		Assert.Same(tutorial.resume.btn_up, tutorial.resume.sp.sprite);
+		EngineHost.Run(1.1f);
+		Assert.True(mp.m_isPlaying);
+
+		mp.barTime = 20;
+		bga.ended();
+		EngineHost.Frame();
+		Assert.True(mp);
+		mp.barTime = 34;
+		bga.ended();
+		AssertLoads("StartUp");
+		Assert.False(mp);
+	}
 }
