@@ -146,4 +146,98 @@ public class StageTests : GameTestBase
 		Assert.True(Erina.transform.parent == m_root.transform && CSingleton<Rabi_RIBBONControl>.Instance.transform.parent == m_root.transform);
 		Assert.NotNull(m_root.GetComponentInChildren<Rabi_Boss>());
 	}
+
+	[Fact]
+	public void TheCharacterRunsJumpsAtMarkersFlashesOnAMissAndEverythingHoldsOnPause()
+	{
+		Assert.False(InState(Erina.animator, "Run"));
+		EngineHost.Run(2.1f);
+		Assert.True(InState(Erina.animator, "Run") && Erina.spriteRenderer.flipX);
+		var camera = m_root.GetComponentInChildren<Rabi_ERINA_Camera>().transform;
+		EngineHost.Run(0.5f);
+		Assert.True(Erina.transform.position.x > 1.9f);
+		Assert.Equal(Erina.transform.position.x, camera.position.x);
+
+		Erina.gameObject.SendMessage("OnTriggerEnter2D", Under("JumpLocationParent")[0].GetComponent<Collider2D>());
+		Assert.True(InState(Erina.animator, "Jump"));
+		EngineHost.Run(0.3f);
+		Assert.True(Erina.transform.position.y > 2f);
+		EngineHost.Run(0.7f);
+		Assert.True(InState(Erina.animator, "Run"));
+		Assert.Equal(0f, Erina.transform.position.y);
+
+		m_bga.noteMiss(null);
+		Assert.True(m_erinaMaterial.IsKeywordEnabled("DAMAGE_FLASH_ON"));
+		var flash = m_erinaMaterial.GetVector("_ColorCustomRGB");
+		EngineHost.Frame();
+		EngineHost.Frame();
+		Assert.NotEqual(flash, m_erinaMaterial.GetVector("_ColorCustomRGB"));
+		EngineHost.Run(1.8f);
+		Assert.False(m_erinaMaterial.IsKeywordEnabled("DAMAGE_FLASH_ON"));
+
+		m_bga.pause();
+		EngineHost.Frame();
+		float time = Clock.Time, x = Erina.transform.position.x, enemyX = Under("All enemy root")[0].transform.position.x;
+		Assert.False(Erina.enabled || CSingleton<Rabi_RIBBONControl>.Instance.enabled);
+		Assert.Equal(0f, Erina.animator.speed);
+		EngineHost.Run(1f);
+		Assert.Equal(time, Clock.Time);
+		Assert.Equal(x, Erina.transform.position.x);
+		Assert.Equal(enemyX, Under("All enemy root")[0].transform.position.x);
+		m_bga.play();
+		EngineHost.Run(0.5f);
+		Assert.True(Clock.Time > time + 0.4f && Erina.transform.position.x > x && Erina.animator.speed == 1);
+	}
+
+	[Fact]
+	public void EnemiesWalkTurnAtMarkersAndDieWhenTheCharacterTouchesThem()
+	{
+		var enemy = Under("All enemy root")[0].GetComponent<Rabi_Enemy>();
+		EngineHost.Run(1f);
+		Assert.Equal(8f - 3f, enemy.transform.position.x, 1);
+		enemy.gameObject.SendMessage("OnTriggerEnter2D", Under("EnemyTurnAroundLocationParent")[0].GetComponent<Collider2D>());
+		Assert.True(enemy.spriteRenderer.flipX);
+		EngineHost.Run(1f);
+		Assert.Equal(8f, enemy.transform.position.x, 1);
+		Assert.Contains(enemy.spriteRenderer.sprite, enemy.walkSpriteList);
+
+		Erina.gameObject.SendMessage("OnTriggerEnter2D", enemy.GetComponent<Collider2D>());
+		Assert.True(Erina.animator.GetBool("Attack"));
+		Assert.False(enemy.GetComponent<Collider2D>().enabled);
+		EngineHost.Run(0.3f);
+		Assert.Same(enemy.deadSprite, enemy.spriteRenderer.sprite);
+		Assert.True(enemy.transform.position.y > 1f);
+		EngineHost.Run(2f);
+		Assert.False(enemy.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheBossFiresRoundsOfPooledHomingMissilesAndTheRoundsReuseThem()
+	{
+		var boss = m_root.GetComponentInChildren<Rabi_Boss>();
+		var missiles = m_root.GetComponentsInChildren<Rabi_BossMissile>(true);
+		Assert.Equal(3, missiles.Length);
+		Assert.DoesNotContain(missiles, m => m.gameObject.activeSelf);
+		EngineHost.Run(2.5f);
+		Assert.True(missiles.All(m => m.gameObject.activeSelf));
+		Assert.Equal(boss.transform.position.y, missiles[0].transform.position.y, 0);
+		missiles[0].transform.rotation = Quaternion.identity;
+		EngineHost.Frame();
+		var body = missiles[0].GetComponent<Rigidbody2D>();
+		Assert.Equal(5f, body.velocity.x, 3);
+		// The character is below and to the right of the missile flying right: it turns clockwise.
+		Assert.True(body.angularVelocity < 0f);
+		EngineHost.Run(1f);
+		Assert.False(missiles[0].spriteRenderer.enabled);
+		EngineHost.Run(0.6f);
+		Assert.False(missiles[0].gameObject.activeSelf);
+		EngineHost.Run(1f);
+		Assert.True(missiles[0].gameObject.activeSelf && missiles[0].spriteRenderer.enabled);
+		Assert.Equal(3, m_root.GetComponentsInChildren<Rabi_BossMissile>(true).Length);
+
+		m_bga.pause();
+		EngineHost.Run(0.1f);
+		Assert.False(boss.floatingParticleSystem.emission.enabled);
+		Assert.True(missiles.Where(m => m.gameObject.activeSelf).All(m => m.GetComponent<Rigidbody2D>().isKinematic));
+	}
 }
