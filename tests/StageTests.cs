@@ -240,4 +240,68 @@ public class StageTests : GameTestBase
 		Assert.False(boss.floatingParticleSystem.emission.enabled);
 		Assert.True(missiles.Where(m => m.gameObject.activeSelf).All(m => m.GetComponent<Rigidbody2D>().isKinematic));
 	}
+
+	[Fact]
+	public void TheDebugButtonsShootTheRibbonsPooledBulletAndDamageTheCharacter()
+	{
+		var debug = BgaTests.Go("debug");
+		debug.AddComponent<DebugRibbonShoot>();
+		debug.AddComponent<DebugErinaTakeDamage>();
+		EngineHost.Run(2.5f);
+		var ribbon = CSingleton<Rabi_RIBBONControl>.Instance;
+		Assert.True(ribbon.transform.position.x < Erina.transform.position.x);
+		EngineHost.PressGUI("RibbonShoot!");
+		EngineHost.Frame();
+		var bullet = m_root.GetComponentInChildren<Rabi_Bullet>();
+		Assert.False(bullet.flipX);
+		float x = bullet.transform.position.x;
+		EngineHost.Run(0.5f);
+		Assert.Equal(x + 5f, bullet.transform.position.x, 1);
+		m_bga.pause();
+		EngineHost.Run(1f);
+		Assert.True(bullet.gameObject.activeSelf);
+		Assert.False(bullet.GetComponent<Animator>().enabled);
+		m_bga.play();
+		EngineHost.Run(0.6f);
+		Assert.False(bullet.gameObject.activeSelf);
+		EngineHost.PressGUI("RibbonShoot!");
+		EngineHost.Frame();
+		Assert.True(bullet.gameObject.activeSelf);
+
+		EngineHost.PressGUI("TakeDamage");
+		EngineHost.Frame();
+		Assert.True(m_erinaMaterial.IsKeywordEnabled("DAMAGE_FLASH_ON"));
+	}
+
+	[Fact]
+	public void ItemsGlowJitterAndBobWhileVisibleAndArePickedUpByTheCharacter()
+	{
+		var item = Under("All items root")[1].GetComponentInChildren<Rabi_Item>();
+		EngineHost.Frame();
+		var middle = item.transform.Find("middle");
+		var back = middle.Find("back");
+		Assert.Equal(new Vector3(1.1f, 1.1f), back.localScale);
+		Assert.Equal(-1, back.GetComponent<SpriteRenderer>().sortingOrder);
+		Assert.Equal(item.GetComponent<SpriteRenderer>().sprite, back.GetComponent<SpriteRenderer>().sprite);
+		EngineHost.Run(0.2f);
+		Assert.True(Mathf.Abs(middle.localScale.x - 1.1f) <= 0.1f);
+		Assert.True(Mathf.Abs(item.transform.localPosition.y) <= 0.01f && item.transform.position.x == 6f);
+		float ratio = item.GetComponent<SpriteRenderer>().sharedMaterial.GetFloat("_LerpRatio");
+		Assert.True(ratio >= 0f && ratio <= 1f);
+
+		item.gameObject.SendMessage("OnBecameInvisible");
+		Assert.False(item.GetComponent<CircleCollider2D>().enabled);
+		var scale = middle.localScale;
+		EngineHost.Run(0.2f);
+		Assert.Equal(scale, middle.localScale);
+		item.gameObject.SendMessage("OnBecameVisible");
+		Assert.True(item.GetComponent<CircleCollider2D>().enabled);
+
+		item.gameObject.SendMessage("OnTriggerEnter2D", Under("JumpLocationParent")[0].GetComponent<Collider2D>());
+		EngineHost.Frame();
+		Assert.True(item);
+		item.gameObject.SendMessage("OnTriggerEnter2D", Erina.GetComponent<Collider2D>());
+		EngineHost.Frame();
+		Assert.False(item);
+	}
 }
