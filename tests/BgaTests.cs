@@ -2,6 +2,7 @@ using System.Linq;
 using System.Reflection;
 using BGAInvade;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 // Background animations as the chart player holds them: the stage's objects under a root with its
@@ -411,5 +412,97 @@ public class BgaTests : GameTestBase
 		bga.ended();
 		AssertLoads("StartUp");
 		Assert.False(mp);
+	}
+
+	[Fact]
+	public void TheDebugScriptsButtonsReachTheComponentsTheyName()
+	{
+		var debug = Go("debug", null, false);
+		debug.AddComponent<DebugConsole>();
+		var kanban = Go("kanban", debug).AddComponent<C4_ZENMELINKanbanMusumeController>();
+		kanban.kanbanAnimator = kanban.gameObject.AddComponent<Animator>();
+		kanban.renderer_Root = Go("renderers", kanban.gameObject, false);
+		kanban.bodyRenderer = Go("body", kanban.renderer_Root).AddComponent<MeshRenderer>();
+		kanban.eyeRenderer = Go("eye", kanban.renderer_Root).AddComponent<MeshRenderer>();
+		kanban.mouthRenderer = Go("mouth", kanban.renderer_Root).AddComponent<MeshRenderer>();
+		foreach (var r in new[] { kanban.bodyRenderer, kanban.eyeRenderer, kanban.mouthRenderer })
+			r.sharedMaterial = new Material((Shader)null);
+		debug.AddComponent<Debug_KanbanMusumeUser>().kanbanRoot = kanban.gameObject;
+		var fullCombo = Go("fullCombo");
+		fullCombo.AddComponent<C4_ZENMELINFullComboFinishedEvent>();
+		EngineHost.AddAsset("fullCombo", fullCombo);
+		debug.AddComponent<Debug_SpawnFullComboOnClick>().fullComboPrefab = fullCombo;
+		var song = Go("songName", debug).AddComponent<C4_LoadingSongNameController>();
+		song.renderingGO = Go("rendering", song.gameObject, false);
+		song.animator = song.gameObject.AddComponent<Animator>();
+		song.songName = Go("name", song.renderingGO).AddComponent<SpriteRenderer>();
+		song.songNameSprite = Sprite.Create(new Texture2D(200, 50), new Rect(0, 0, 200, 50), Vector2.zero);
+		song.casual = song.normal = song.hard = song.mega = Go("other", song.gameObject);
+		song.giga = Go("giga", song.gameObject, false);
+		song.difficultyToShow = C4_LoadingSongNameController.ShowDifficulty.giga;
+		song.arrowOut_SkinMeshRenderer = song.arrow_SkinMeshRenderer = song.backLayer_SkinMeshRenderer = song.gameObject.AddComponent<SkinnedMeshRenderer>();
+		song.blendShapeLerpCurveForAllExpand = song.blendShapeLerpCurveForArrowOutKey1Collapse = song.blendShapeLerpCurveForArrowBackLayerKey1Collapse = song.blendShapeLerpCurveForArrowOutKey2Collapse = new AnimationCurve();
+		debug.AddComponent<Debug_SpawnLoadingShowSongNamePrefab>().spawnedPrefab = song.gameObject;
+		var prize = debug.AddComponent<DebugRandomPrizePrefabUser>();
+		prize.randomPrizeManager = debug.AddComponent<C4_RandomPrizeAfterEventPlayMasterManager>();
+		prize.randomPrizeManager.cameraToBlur = Go("camera", debug).AddComponent<Camera>();
+		prize.randomPrizeManager.randomPrizePrefab = PrizePrefab();
+		debug.SetActive(true);
+		EngineHost.Frame();
+		Assert.Null(debug.GetComponent<DebugConsole>());
+
+		Press("1. init kanban - preset = none");
+		Assert.True(kanban.renderer_Root.activeSelf && kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("init_fadein"));
+		Press("1. init kanban - preset = event page");
+		Assert.Contains(EngineHost.Logs, l => l.StartsWith("Warning: Call FadeInNow() while KanbanMusume still running"));
+		Press("3. shut down kanban");
+		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("shutdown_fadeout"));
+		Press("1. init kanban - preset = event page");
+		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("Monitor_init"));
+		kanban.gameObject.SendMessage("OnInitFinished_StartChange");
+		EngineHost.Run(2f);
+		Assert.Equal(1f, kanban.bodyRenderer.material.GetFloat("_LerpT"));
+		Press("3. shut down kanban");
+		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("shutdown_monitor"));
+
+		Press("Spawn FullCombo");
+		GameObject.Find("fullCombo(Clone)").SendMessage("OnFinished");
+		Assert.Contains("OnFullComboFinished, do something now!", EngineHost.Logs);
+
+		Press("First Expand");
+		Assert.True(song.renderingGO.activeSelf && song.giga.activeSelf && song.animator.GetCurrentAnimatorStateInfo(0).IsName("Expand"));
+		Assert.Equal(-0.01f, song.songName.transform.localPosition.x, 4);
+		Press("Then Collapse");
+		Assert.True(song.animator.GetBool("StartCollapse"));
+
+		Press("Start");
+		EngineHost.Run(0.2f);
+		Assert.NotNull(prize.randomPrizeManager.cameraToBlur.GetComponent<C4CameraPauseCacheBlur>());
+		var shown = GameObject.Find("prize(Clone)").GetComponent<C4_RandomPrizeAfterEventPlayController>();
+		Assert.True(shown.randomPriceCamera.enabled);
+		Assert.Equal(1f, shown.randomPriceCamera.depth);
+		SceneManager.LoadScene("Event");
+		Press("Restart");
+		Assert.Equal(new[] { "Event", "Event" }, EngineHost.LoadedScenes);
+	}
+
+	static void Press(string label)
+	{
+		EngineHost.PressGUI(label);
+		EngineHost.Frame();
+	}
+
+	static GameObject PrizePrefab()
+	{
+		var go = Go("prize");
+		var c = go.AddComponent<C4_RandomPrizeAfterEventPlayController>();
+		c.randomPriceCamera = go.AddComponent<Camera>();
+		c.platformAnimator = c.playerClicked = c.playerNotClicked01 = c.playerNotClicked02 = go.AddComponent<Animator>();
+		c.leftHolder = c.midHolder = c.rightHolder = Go("holder", go);
+		c.selectedPrize = c.discardedPrizeA = c.discardedPrizeB = c.whiteOverSpriteRenderer = go.AddComponent<SpriteRenderer>();
+		c.selectedEpicLight = Go("epic", go).AddComponent<MeshRenderer>();
+		c.selectNormalLight = Go("normal", go).AddComponent<MeshRenderer>();
+		EngineHost.AddAsset("prize", go);
+		return go;
 	}
 }
