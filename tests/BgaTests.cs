@@ -505,4 +505,119 @@ public class BgaTests : GameTestBase
 		EngineHost.AddAsset("prize", go);
 		return go;
 	}
+
+	[Fact]
+	public void TintComponentsWriteTheirColourAndTheForgetMeNotLightPulsesOverTwoBarsWhilePlaying()
+	{
+		var mp = MapPlayer();
+		var root = Go("tints", null, false);
+		var quad = root.AddComponent<MeshRenderer>();
+		quad.sharedMaterial = new Material((Shader)null);
+		var lb = root.AddComponent<VFX_LB>();
+		lb.addQuad = quad;
+		lb.addColor = Color.red;
+		var mengMo = Go("mengMo", root).AddComponent<VFX_MengMo>();
+		mengMo.addQuad = mengMo.gameObject.AddComponent<MeshRenderer>();
+		mengMo.addQuad.sharedMaterial = new Material((Shader)null);
+		mengMo.addColor = Color.gray;
+		var light = Go("light", root).AddComponent<CGBA_forgetMeNot>();
+		light.lightRen = light.gameObject.AddComponent<MeshRenderer>();
+		light.lightRen.sharedMaterial = quad.sharedMaterial;
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.Equal(Color.red, quad.sharedMaterial.GetColor("_TintColor"));
+		Assert.Equal(Color.gray, mengMo.addQuad.sharedMaterial.GetColor("_TintColor"));
+		Assert.Same(quad.sharedMaterial, light.lightRen.sharedMaterial);
+
+		mp.m_isPlaying = true;
+		EngineHost.Run(1.1f);
+		mp.barTime = 0;
+		EngineHost.Frame();
+		Assert.Equal(0.3f, light.lightRen.material.GetColor("_TintColor").a, 4);
+		Assert.NotSame(quad.sharedMaterial, light.lightRen.material);
+		mp.barTime = 3;
+		EngineHost.Frame();
+		Assert.Equal(0.1f, light.lightRen.material.GetColor("_TintColor").a, 4);
+		mp.m_isPlaying = false;
+		mp.barTime = 2;
+		EngineHost.Frame();
+		Assert.Equal(0.1f, light.lightRen.material.GetColor("_TintColor").a, 4);
+	}
+
+	[Fact]
+	public void EventPrizeEffectsTakeARandomTextureOffsetAndTheirEndEventRemovesTheParent()
+	{
+		var parent = Go("prize", null, false);
+		var effect = Go("effect", parent);
+		var renderer = effect.AddComponent<MeshRenderer>();
+		var shared = renderer.sharedMaterial = new Material((Shader)null);
+		effect.AddComponent<ZENMELIN_EventPrizeRandomMatOffset>();
+		effect.AddComponent<ZENMELIN_EventPrizeClickFinishDestroySelf>();
+		parent.SetActive(true);
+		EngineHost.Frame();
+		Assert.NotEqual(Vector2.zero, renderer.material.mainTextureOffset);
+		Assert.Equal(Vector2.zero, shared.mainTextureOffset);
+		effect.SendMessage("DestroyParentGO");
+		EngineHost.Frame();
+		Assert.False(parent || effect);
+	}
+
+	[Fact]
+	public void WorldConnectOutlinesDrawAboveTheirTextAndFollowIt()
+	{
+		var root = Go("texts", null, false);
+		var pairs = Enumerable.Range(0, 5).Select(i => Go("text" + i, root).AddComponent<MeshRenderer>()).ToArray();
+		var shared = new Material((Shader)null);
+		foreach (var r in pairs)
+			r.sharedMaterial = shared;
+		root.AddComponent<WorldConnectTextMaterialOrder>();
+		root.AddComponent<WorldConnectTextOutlineMeshFollow>();
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.Equal(new[] { 3000, 3001, 3000, 3001, 2000 }, pairs.Select(r => r.material.renderQueue));
+		Assert.Equal(2000, shared.renderQueue);
+		pairs[2].transform.localPosition = new Vector3(1, 2, 3);
+		pairs[2].transform.localScale = new Vector3(2, 2, 2);
+		EngineHost.Frame();
+		Assert.Equal(new Vector3(1, 2, 3), pairs[3].transform.localPosition);
+		Assert.Equal(new Vector3(2, 2, 2), pairs[3].transform.localScale);
+		Assert.Equal(Vector3.zero, pairs[4].transform.localPosition);
+	}
+
+	[Fact]
+	public void TunnelPiecesScaleWithTheCameraDistanceAndSpawnTheirChildInPlace()
+	{
+		MapPlayer();
+		var root = Go("tunnel", null, false);
+		var manager = root.AddComponent<BGA_SharedTunnelMasterManager>();
+		manager.BGACamera = Go("camera", root).AddComponent<Camera>();
+		var ring = Go("ring", root);
+		ring.transform.position = new Vector3(0, 0, 4);
+		var scale = ring.AddComponent<BGA_SharedTunnelMeshScaleToCamDistance>();
+		scale.meshRenderer = ring.AddComponent<MeshRenderer>();
+		scale.scaleCurve = new AnimationCurve(new Keyframe(0, 1, 0, 0), new Keyframe(1, 0, 0, 0));
+		scale.offset = 2;
+		scale.lerpDistance = 4;
+		scale.showPossibility = 1;
+		var child = Go("child");
+		child.AddComponent<MeshFilter>();
+		EngineHost.AddAsset("child", child);
+		ring.AddComponent<BGA_SharedTunnelSpawnGameObjectOnStart>().goToSpawn = child;
+		root.SetActive(true);
+		// Only its camera is read here: once found, the manager is held still.
+		CSingleton<BGA_SharedTunnelMasterManager>.Instance.enabled = false;
+		EngineHost.Frame();
+		var spawned = ring.GetComponentInChildren<MeshFilter>().transform;
+		Assert.Equal(ring.transform.position, spawned.position);
+		Assert.Equal(0.5f, ring.transform.localScale.x, 3);
+		Assert.False(scale.meshRenderer.enabled);
+		manager.BGACamera.transform.position = new Vector3(0, 0, 4.5f);
+		EngineHost.Frame();
+		Assert.Equal(1f, ring.transform.localScale.x);
+		Assert.True(scale.meshRenderer.enabled);
+		manager.BGACamera.transform.position = new Vector3(0, 0, 12);
+		EngineHost.Frame();
+		Assert.Equal(0f, ring.transform.localScale.x);
+		Assert.False(scale.meshRenderer.enabled);
+	}
 }
