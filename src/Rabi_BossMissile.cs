@@ -68,7 +68,7 @@ public class Rabi_BossMissile : MonoBehaviour
         float crossProduct = Vector3.Cross(displaceToTarget, transform.right).z;
 
         rb.angularVelocity = trackStrength * crossProduct;
-        rb.velocity = transform.right * initSpeed;
+        rb.velocity = transform.right * speed;
         speed += accelaration;
 
         if (transform.position.y <= destoryBelowWorldY)

@@ -65,6 +65,7 @@ public class StageTests : GameTestBase
 				var missile = m.AddComponent<Rabi_BossMissile>();
 				missile.lifeTimeInSecond = 1;
 				missile.initSpeed = 5;
+				missile.accelaration = 0.5f;
 				missile.trackStrength = 100;
 				missile.destoryBelowWorldY = -10;
 				missile.spriteListLoop = sprites;
@@ -166,6 +167,15 @@ public class StageTests : GameTestBase
 		Assert.True(InState(Erina.animator, "Run"));
 		Assert.Equal(0f, Erina.transform.position.y);
 
+		Input.PressKey(KeyCode.A);
+		EngineHost.Frame();
+		Assert.False(Erina.spriteRenderer.flipX);
+		Assert.Equal(new Vector3(-0.5f, 0, 0), Erina.weapon.localPosition);
+		Assert.Equal(-1f, Erina.weapon.localScale.x);
+		Input.PressKey(KeyCode.D);
+		EngineHost.Frame();
+		Assert.Equal(new Vector3(0.5f, 0, 0), Erina.weapon.localPosition);
+
 		m_bga.noteMiss(null);
 		Assert.True(m_erinaMaterial.IsKeywordEnabled("DAMAGE_FLASH_ON"));
 		var flash = m_erinaMaterial.GetVector("_ColorCustomRGB");
@@ -221,10 +231,11 @@ public class StageTests : GameTestBase
 		EngineHost.Run(2.5f);
 		Assert.True(missiles.All(m => m.gameObject.activeSelf));
 		Assert.Equal(boss.transform.position.y, missiles[0].transform.position.y, 0);
+		Assert.True(boss.transform.position.x < Erina.transform.position.x - 7f && boss.transform.position.y > 2f);
 		missiles[0].transform.rotation = Quaternion.identity;
 		EngineHost.Frame();
 		var body = missiles[0].GetComponent<Rigidbody2D>();
-		Assert.Equal(5f, body.velocity.x, 3);
+		Assert.True(body.velocity.x > 5f && body.velocity.y == 0f);
 		// The character is below and to the right of the missile flying right: it turns clockwise.
 		Assert.True(body.angularVelocity < 0f);
 		EngineHost.Run(1f);
