@@ -46,11 +46,7 @@ public class BgaTests : GameTestBase
 
 	internal static void Set(object target, string field, object value)
 	{
-		for (var t = target.GetType(); t != null; t = t.BaseType)
-		{
-			var f = t.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
-			if (f != null) { f.SetValue(target, value); return; }
-		}
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	static T Camera<T>(GameObject parent) where T : Component
@@ -69,10 +65,10 @@ public class BgaTests : GameTestBase
 		return s;
 	}
 
-	static Animation Clip(GameObject parent, string name, float length = 4f)
+	static Animation Clip(GameObject parent, string name)
 	{
 		var a = Go(name, parent).AddComponent<Animation>();
-		a.clip = new AnimationClip { name = name, length = length };
+		a.clip = new AnimationClip { name = name, length = 4f };
 		return a;
 	}
 
