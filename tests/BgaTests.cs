@@ -1,0 +1,619 @@
+using System.Linq;
+using System.Reflection;
+using BGAInvade;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+// Background animations as the chart player holds them: the stage's objects under a root with its
+// CMP_BGAnim, beside a CMapPlayer. Play, pause, perfect and miss are raised through the CMP_BGAnim.
+public class BgaTests : GameTestBase
+{
+	public BgaTests()
+	{
+		Program.BootScene();
+		EngineHost.Frame();
+	}
+
+	// The chart player as the stages read it: map asset, audio, bar time, HP. Its own loading and
+	// judging are the chart player's tests, so once found it is held still (disabled).
+	internal static CMapPlayer MapPlayer(float barPerMin = 120f)
+	{
+		var asset = ScriptableObject.CreateInstance<CMapAsset>();
+		asset.m_barPerMin = barPerMin;
+		asset.m_audio = new AudioClip { length = 100f, frequency = 44100 };
+		CGlobalMgr.MapPlayer.get().m_asset = asset;
+		var go = new GameObject("MapPlayer");
+		go.AddComponent<AudioSource>();
+		go.AddComponent<CMapPlayer>();
+		CSingleton<CMapPlayer>.Instance.enabled = false;
+		return CSingleton<CMapPlayer>.Instance;
+	}
+
+	// A scene's object: built inactive, so Awake runs once its fields are set (SetActive(true)).
+	internal static GameObject Go(string name, GameObject parent = null, bool active = true)
+	{
+		var go = new GameObject(name);
+		if (!active) go.SetActive(false);
+		if (parent != null) go.transform.parent = parent.transform;
+		return go;
+	}
+
+	internal static object Get(object target, string field)
+	{
+		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
+	}
+
+	internal static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+	}
+
+	static T Camera<T>(GameObject parent) where T : Component
+	{
+		var go = Go("camera", parent);
+		go.AddComponent<Camera>();
+		return go.AddComponent<T>();
+	}
+
+	static C4PlayAnimationAtFrameRateStepped Stepped(GameObject parent)
+	{
+		var go = Go("stepped", parent);
+		var s = go.AddComponent<C4PlayAnimationAtFrameRateStepped>();
+		s.targetClip = go.AddComponent<Animation>();
+		s.ClipName = "clip";
+		return s;
+	}
+
+	static Animation Clip(GameObject parent, string name)
+	{
+		var a = Go(name, parent).AddComponent<Animation>();
+		a.clip = new AnimationClip { name = name, length = 4f };
+		return a;
+	}
+
+	[Fact]
+	public void InvadeStageSyncsItsClipToBarTimeOnPlayAndFreezesItsSpinnersOnPause()
+	{
+		var mp = MapPlayer(120f);
+		mp.barTime = 8;
+		var root = Go("invade", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var anim = root.AddComponent<Animation>();
+		anim.clip = new AnimationClip { name = "invade", length = 30f };
+		var spin = Go("spin", root).AddComponent<RotateZ>();
+		spin.speed = 90;
+		var bob = Go("bob", root).AddComponent<SinMove>();
+		root.AddComponent<BGAInvadeController>();
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.False(anim.isPlaying);
+
+		bga.play();
+		Assert.True(anim.isPlaying);
+		Assert.Equal(2f * 12 / 96 * 1.65f, anim["invade"].speed, 4);
+		Assert.Equal(8f * 12 / 96 * 1.65f, anim["invade"].time, 4);
+		EngineHost.Run(0.5f);
+		var right = spin.transform.right;
+		float y = bob.transform.localPosition.y;
+		Assert.True(right.y > 0.6f && y > 0.4f);
+
+		bga.pause();
+		EngineHost.Run(0.5f);
+		Assert.False(anim.isPlaying || anim.enabled);
+		Assert.Equal(right, spin.transform.right);
+		Assert.Equal(y, bob.transform.localPosition.y);
+		bga.play();
+		EngineHost.Frame();
+		Assert.NotEqual(right, spin.transform.right);
+	}
+
+	[Fact]
+	public void APerfectHitFiresTheNextPooledMissileOnlyWhenEnabledAndAHitRecyclesIt()
+	{
+		MapPlayer();
+		var prefab = Go("missile");
+		prefab.AddComponent<SpriteRenderer>();
+		prefab.AddComponent<Missile>().lifeTime = 5f;
+		Go("smoke", prefab).AddComponent<ParticleSystem>().startLifetime = 0.5f;
+		EngineHost.AddAsset("missile", prefab);
+		var root = Go("invade", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		root.AddComponent<Animation>();
+		var controller = root.AddComponent<BGAInvadeController>();
+		var spawner = Go("spawner", root);
+		spawner.transform.position = new Vector3(-3, 0, 0);
+		Go("point", spawner).transform.position = new Vector3(3, 0, 0);
+		var spawn = spawner.AddComponent<IxriTroGOSpawnInOrder>();
+		spawn.prefabToSpawn = prefab;
+		spawn.useAllChildTransformAsSpawnPoint = true;
+		spawn.cachSize = 2;
+		root.SetActive(true);
+		EngineHost.Frame();
+		var pool = GameObject.Find("ObjectPoolRoot").transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
+		Assert.Equal(2, pool.Length);
+
+		bga.notePerfect(null);
+		Assert.DoesNotContain(pool, m => m.activeSelf);
+		controller.shouldSpawnMissile = true;
+		bga.notePerfect(null);
+		bga.notePerfect(null);
+		Assert.Equal(-3f, pool[0].transform.position.x);
+		Assert.Equal(3f, pool[1].transform.position.x);
+		Assert.True(pool.All(m => m.activeSelf && m.GetComponentInChildren<ParticleSystem>().isPlaying));
+
+		EngineHost.Frame();
+		Assert.True(pool[1].transform.position.y > 1f);
+		var target = Go("target");
+		target.AddComponent<SinMove>();
+		pool[1].SendMessage("OnTriggerEnter2D", target.AddComponent<BoxCollider2D>());
+		Assert.False(pool[1].GetComponent<SpriteRenderer>().enabled);
+		Assert.Null(pool[1].transform.Find("smoke"));
+		EngineHost.Run(0.6f);
+		Assert.False(pool[1].activeSelf);
+		Assert.NotNull(pool[1].transform.Find("smoke"));
+
+		bga.notePerfect(null);
+		Assert.Equal(new Vector3(-3, 0, 0), pool[0].transform.position);
+	}
+
+	[Fact]
+	public void SteppedAndAnimatorStagesStopAndCacheTheBlurOnPauseAndTheClockHolds()
+	{
+		MapPlayer();
+		var root = Go("stages", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var sekai = root.AddComponent<BGA_SekaiSeifukuController>();
+		sekai.CMP_BGAnim = bga;
+		sekai.animationPlayScript = Stepped(root);
+		sekai.additionalAnim = Stepped(root);
+		sekai.camBlurScript = Camera<C4CameraPauseCacheBlur>(root);
+		sekai.clockScript = Go("clock", root).AddComponent<ZENMELIN_BGAWorldDominationClockTextMesh>();
+		sekai.clockScript.textMesh = sekai.clockScript.gameObject.AddComponent<TextMesh>();
+		var live = root.AddComponent<BGA_SpecialLiveController>();
+		live.bgAnimScript = bga;
+		live.fps24AnimScript = Stepped(root);
+		live.additional = Stepped(root);
+		live.c4BlurCamScript = Camera<C4CameraPauseCacheBlur>(root);
+		var connect = root.AddComponent<BGA_WorldConnectController>();
+		connect.CMP_BGAnim = bga;
+		connect.animationPlayScript = root.AddComponent<Animator>();
+		connect.camBlurScript = Camera<C4CameraPauseCacheBlur>(root);
+		var spine = root.AddComponent<C4_SpineBGAPauseController>();
+		spine.CMP_BGAnimScript = bga;
+		spine.skeletons = new[] { root.AddComponent<Spine.Unity.SkeletonAnimation>() };
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.False(live.fps24AnimScript.enabled || live.additional.enabled);
+		Assert.Equal("02:29:00", sekai.clockScript.textMesh.text);
+
+		bga.play();
+		var steppers = new[] { sekai.animationPlayScript, sekai.additionalAnim, live.fps24AnimScript, live.additional };
+		Assert.True(steppers.All(s => s.enabled) && connect.animationPlayScript.enabled && spine.skeletons[0].enabled);
+		EngineHost.Run(2.1f);
+		Assert.Equal("02:27:00", sekai.clockScript.textMesh.text);
+
+		bga.pause();
+		Assert.False(steppers.Any(s => s.enabled) || connect.animationPlayScript.enabled || spine.skeletons[0].enabled);
+		Assert.True(root.GetComponentsInChildren<C4CameraPauseCacheBlur>().All(b => b.ProcessState == C4CameraPauseCacheBlur.State.FirstFrameCache));
+		EngineHost.Run(3f);
+		Assert.Equal("02:27:00", sekai.clockScript.textMesh.text);
+		bga.play();
+		EngineHost.Run(1f);
+		Assert.Equal("02:26:00", sekai.clockScript.textMesh.text);
+	}
+
+	[Fact]
+	public void TheSpecialLiveSpectrumGridReadsTheMapPlayersAudioAndStaysDarkInSilence()
+	{
+		var mp = MapPlayer();
+		var root = Go("live", null, false);
+		var grid = root.AddComponent<BGA_SpecialLiveAudioSpectrum>();
+		grid.audioSpecturmRoot = Go("grid", root).transform;
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.Same(mp.GetComponent<AudioSource>(), grid.audioSource);
+		var quads = grid.audioSpecturmRoot.Cast<Transform>().ToList();
+		Assert.Equal(23 * 16, quads.Count);
+		Assert.Equal(new Vector3(-11 * .30f, -8 * .15f, 10f), quads[0].localPosition);
+		Assert.DoesNotContain(quads, q => q.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TheSharedTunnelRunsOnHpFlashesRedOnAMissAndHoldsStillOnPause()
+	{
+		var mp = MapPlayer(120f);
+		var root = Go("tunnel", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var manager = root.AddComponent<BGA_SharedTunnelMasterManager>();
+		manager.bgAnimScript = bga;
+		manager.fadeInTimeInSecond = 0.5f;
+		manager.originalFogColor = Color.white;
+		manager.BGACameraFOVoffsetCurve = new AnimationCurve(new Keyframe(0, 1, 0, 0), new Keyframe(1, 0, 0, 0));
+		manager.BGACamera = Camera<BGA_SharedTunnelCameraLoop>(root).GetComponent<Camera>();
+		manager.cameraMoveLoopScript = manager.BGACamera.GetComponent<BGA_SharedTunnelCameraLoop>();
+		manager.cameraMoveLoopScript.startPos = Go("start", root).transform;
+		manager.cameraMoveLoopScript.endPos = Go("end", root).transform;
+		manager.cameraMoveLoopScript.endPos.position = new Vector3(0, 0, 100);
+		var material = new Material((Shader)null);
+		material.SetColor("_RimColor", Color.gray);
+		var pieces = new[] { Go("piece", root).AddComponent<MeshRenderer>(), Go("piece", root).AddComponent<MeshRenderer>() };
+		foreach (var piece in pieces)
+			piece.sharedMaterial = material;
+		var share = root.AddComponent<BGA_SharedTunnelGetSharedMaterial>();
+		Set(share, "allOpaqueRendererWithSharedMaterial", pieces);
+		var glow = Go("glow", root).AddComponent<MeshRenderer>();
+		glow.sharedMaterial = new Material((Shader)null);
+		Set(share, "allGlowRendererWithSharedMaterial", new[] { glow });
+		mp.m_mode.Bleed = true;
+		var hpBar = Go("hp").AddComponent<CMP_HPBar>();
+		hpBar.m_bar = hpBar.transform;
+		Set(Get(mp, "_reference"), "m_hpbar", hpBar);
+		mp.m_hp = 7500;
+		root.SetActive(true);
+		EngineHost.Run(1f);
+		var shared = manager.OpaqueTunnelSharedMaterial;
+		Assert.NotSame(material, shared);
+		Assert.True(pieces.All(p => p.sharedMaterial == shared));
+		Assert.Equal(95f, manager.BGACamera.fieldOfView);
+		Assert.Equal(1.125f, manager.cameraMoveLoopScript.speedMultiplier);
+		Assert.False(Shader.IsKeywordEnabled("GlobalFinalMultiplyColor_ON"));
+		Assert.Equal(Color.white, manager.BGACamera.backgroundColor);
+
+		bga.pause();
+		EngineHost.Frame();
+		var z = manager.BGACamera.transform.position.z;
+		EngineHost.Run(0.5f);
+		Assert.Equal(z, manager.BGACamera.transform.position.z);
+		bga.play();
+		EngineHost.Run(0.1f);
+		Assert.True(manager.BGACamera.transform.position.z > z);
+
+		bga.noteMiss(null);
+		EngineHost.Run(0.1f);
+		Assert.True(shared.GetColor("_RimColor").r > 0.9f && manager.BGACamera.backgroundColor.r < 0.1f);
+		Assert.True(manager.BGACamera.fieldOfView > 100f && manager.GlowTunnelSharedMaterial.GetFloat("_LerpToDamageTex") > 0.9f);
+		bga.noteMiss(null);
+		bga.pause();
+		EngineHost.Frame();
+		var rim = shared.GetColor("_RimColor");
+		EngineHost.Run(3f);
+		Assert.Equal(rim, shared.GetColor("_RimColor"));
+		bga.play();
+		EngineHost.Run(2.5f);
+		Assert.Equal(Color.gray, shared.GetColor("_RimColor"));
+		Assert.Equal(Color.white, manager.BGACamera.backgroundColor);
+		Assert.Equal(0f, Shader.GetGlobalFloat("_LerpToDamageTex"));
+		Assert.Equal(95f, manager.BGACamera.fieldOfView, 1);
+	}
+
+	[Fact]
+	public void BarTimedStagesStartTheirClipsAtTheirMarksAndStopThemOnPause()
+	{
+		var mp = MapPlayer(120f);
+		mp.barTime = 1;
+		var root = Go("stages", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var rose = root.AddComponent<CBGA_DesertRose>();
+		rose.bga = bga;
+		rose.particle = Go("sand", root).AddComponent<ParticleSystem>();
+		rose.character = Clip(root, "dance");
+		rose.add = Go("add", root).AddComponent<MeshRenderer>();
+		rose.add.sharedMaterial = new Material((Shader)null);
+		rose.addColor = Color.red;
+		var ceonguk = root.AddComponent<CBGA_ceonguk>();
+		ceonguk.bga = bga;
+		ceonguk.fragment = Clip(root, "fragment");
+		ceonguk.thrunder = Clip(root, "thunder");
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.Equal(Color.red, rose.add.sharedMaterial.GetColor("_TintColor"));
+		Assert.False(ceonguk.fragment.isPlaying || rose.character.isPlaying);
+
+		mp.barTime = 2.5;
+		EngineHost.Frame();
+		Assert.True(ceonguk.fragment.isPlaying);
+		Assert.Equal(2f, ceonguk.fragment["fragment"].speed);
+		Assert.Equal(2.5f, ceonguk.fragment["fragment"].time);
+		mp.barTime = 18.5;
+		EngineHost.Frame();
+		Assert.True(ceonguk.thrunder.isPlaying && rose.character.isPlaying && rose.particle.isPlaying);
+		Assert.Equal(2.5f, rose.character["dance"].time);
+
+		bga.pause();
+		Assert.False(ceonguk.fragment.isPlaying || ceonguk.thrunder.isPlaying || rose.character.isPlaying || rose.particle.isPlaying);
+		bga.play();
+		Assert.True(ceonguk.fragment.isPlaying && ceonguk.thrunder.isPlaying && rose.particle.isPlaying);
+		mp.barTime = 10;
+		EngineHost.Frame();
+		Assert.False(ceonguk.thrunder.isPlaying || rose.character.isPlaying || rose.particle.gameObject.activeSelf);
+		Assert.True(ceonguk.fragment.isPlaying);
+	}
+
+	[Fact]
+	public void TheSandwichStageFlickersAndMovesItsBarsOnlyWhilePlaying()
+	{
+		var mp = MapPlayer();
+		var audio = mp.GetComponent<AudioSource>();
+		audio.clip = new AudioClip { length = 100f };
+		audio.Play();
+		var root = Go("sandwich", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var controller = root.AddComponent<CBGA_SandWich_Controller>();
+		controller.bgaScript = bga;
+		var post = Camera<IxriTroGeneralPostProcess>(root);
+		var scale = Go("scale", root).AddComponent<CBGA_Sandwich>();
+		var lift = Go("lift", root).AddComponent<CBGA_Sandwich>();
+		lift.animationMode = CBGA_Sandwich.AnimationMode.YPosition;
+		foreach (var bars in new[] { scale, lift })
+			bars.bars = new[] { Go("bar", bars.gameObject), Go("bar", bars.gameObject) }.Select(b => { b.AddComponent<SpriteRenderer>(); b.transform.localPosition = Vector3.up; return b.transform; }).ToArray();
+		controller.audioSpectrumScripts = new[] { scale, lift };
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.True(post._Random_ChromaticAberrationFlicking);
+		Assert.Same(audio, scale.audioSource);
+		EngineHost.Run(1f);
+		// Silence: every bar eases down to nothing and fades out.
+		Assert.True(scale.bars.All(b => b.localScale.y < 0.01f && b.GetComponent<SpriteRenderer>().color.a < 0.01f));
+		// Position mode eases from the bar's Y scale, which it leaves at 1.
+		Assert.True(lift.bars.All(b => Mathf.Abs(b.localPosition.y - (1f - 10f / 60)) < 1e-4f && b.localScale.y == 1f));
+
+		bga.pause();
+		EngineHost.Frame();
+		Assert.False(post._Random_ChromaticAberrationFlicking || scale.enabled || lift.enabled);
+		bga.play();
+		EngineHost.Frame();
+		Assert.True(post._Random_ChromaticAberrationFlicking && scale.enabled && lift.enabled);
+	}
+
+	[Fact]
+	public void TheTutorialHidesTheSystemUiPausesWhenBackgroundedAndReturnsToTheTitlePastItsLastBar()
+	{
+		var mp = MapPlayer();
+		var info = Go("SongInfo", mp.gameObject);
+		var system = Go("Region_System", mp.gameObject);
+		var sysBg = Go("SysBg", mp.gameObject);
+		var root = Go("tutorial", null, false);
+		var bga = root.AddComponent<CMP_BGAnim>();
+		var tutorial = root.AddComponent<CBGA_Tutorial>();
+		tutorial.anim = bga;
+		var resumeGo = Go("resume", root);
+		resumeGo.AddComponent<BoxCollider2D>();
+		tutorial.resume = resumeGo.AddComponent<CUI_Button>();
+		tutorial.resume.sp = resumeGo.AddComponent<SpriteRenderer>();
+		tutorial.resume.btn_up = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.False(info.activeSelf || system.activeSelf || sysBg.activeSelf || resumeGo.activeSelf);
+		mp.m_isPlaying = true;
+		EngineHost.Run(1.1f);
+		Assert.True(mp.m_isPlaying);
+
+		root.SendMessage("OnApplicationPause", true);
+		Assert.False(mp.m_isPlaying);
+		Assert.True(resumeGo.activeSelf && Application.runInBackground);
+		EngineHost.Run(0.6f);
+		Assert.False(Application.runInBackground);
+		EngineHost.Tap(resumeGo);
+		Assert.False(resumeGo.activeSelf);
+		Assert.Same(tutorial.resume.btn_up, tutorial.resume.sp.sprite);
+		EngineHost.Run(1.1f);
+		Assert.True(mp.m_isPlaying);
+
+		mp.barTime = 20;
+		bga.ended();
+		EngineHost.Frame();
+		Assert.True(mp);
+		mp.barTime = 34;
+		bga.ended();
+		AssertLoads("StartUp");
+		Assert.False(mp);
+	}
+
+	[Fact]
+	public void TheDebugScriptsButtonsReachTheComponentsTheyName()
+	{
+		var debug = Go("debug", null, false);
+		debug.AddComponent<DebugConsole>();
+		var kanban = Go("kanban", debug).AddComponent<C4_ZENMELINKanbanMusumeController>();
+		kanban.kanbanAnimator = kanban.gameObject.AddComponent<Animator>();
+		kanban.renderer_Root = Go("renderers", kanban.gameObject, false);
+		kanban.bodyRenderer = Go("body", kanban.renderer_Root).AddComponent<MeshRenderer>();
+		kanban.eyeRenderer = Go("eye", kanban.renderer_Root).AddComponent<MeshRenderer>();
+		kanban.mouthRenderer = Go("mouth", kanban.renderer_Root).AddComponent<MeshRenderer>();
+		foreach (var r in new[] { kanban.bodyRenderer, kanban.eyeRenderer, kanban.mouthRenderer })
+			r.sharedMaterial = new Material((Shader)null);
+		debug.AddComponent<Debug_KanbanMusumeUser>().kanbanRoot = kanban.gameObject;
+		var fullCombo = Go("fullCombo");
+		fullCombo.AddComponent<C4_ZENMELINFullComboFinishedEvent>();
+		EngineHost.AddAsset("fullCombo", fullCombo);
+		debug.AddComponent<Debug_SpawnFullComboOnClick>().fullComboPrefab = fullCombo;
+		var song = Go("songName", debug).AddComponent<C4_LoadingSongNameController>();
+		song.renderingGO = Go("rendering", song.gameObject, false);
+		song.animator = song.gameObject.AddComponent<Animator>();
+		song.songName = Go("name", song.renderingGO).AddComponent<SpriteRenderer>();
+		song.songNameSprite = Sprite.Create(new Texture2D(200, 50), new Rect(0, 0, 200, 50), Vector2.zero);
+		song.casual = song.normal = song.hard = song.mega = Go("other", song.gameObject);
+		song.giga = Go("giga", song.gameObject, false);
+		song.difficultyToShow = C4_LoadingSongNameController.ShowDifficulty.giga;
+		song.arrowOut_SkinMeshRenderer = song.arrow_SkinMeshRenderer = song.backLayer_SkinMeshRenderer = song.gameObject.AddComponent<SkinnedMeshRenderer>();
+		song.blendShapeLerpCurveForAllExpand = song.blendShapeLerpCurveForArrowOutKey1Collapse = song.blendShapeLerpCurveForArrowBackLayerKey1Collapse = song.blendShapeLerpCurveForArrowOutKey2Collapse = new AnimationCurve();
+		debug.AddComponent<Debug_SpawnLoadingShowSongNamePrefab>().spawnedPrefab = song.gameObject;
+		var prize = debug.AddComponent<DebugRandomPrizePrefabUser>();
+		prize.randomPrizeManager = debug.AddComponent<C4_RandomPrizeAfterEventPlayMasterManager>();
+		prize.randomPrizeManager.cameraToBlur = Go("camera", debug).AddComponent<Camera>();
+		prize.randomPrizeManager.randomPrizePrefab = PrizePrefab();
+		debug.SetActive(true);
+		EngineHost.Frame();
+		Assert.Null(debug.GetComponent<DebugConsole>());
+
+		Press("1. init kanban - preset = none");
+		Assert.True(kanban.renderer_Root.activeSelf && kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("init_fadein"));
+		Press("1. init kanban - preset = event page");
+		Assert.Contains(EngineHost.Logs, l => l.StartsWith("Warning: Call FadeInNow() while KanbanMusume still running"));
+		Press("3. shut down kanban");
+		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("shutdown_fadeout"));
+		Press("1. init kanban - preset = event page");
+		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("Monitor_init"));
+		kanban.gameObject.SendMessage("OnInitFinished_StartChange");
+		EngineHost.Run(2f);
+		Assert.Equal(1f, kanban.bodyRenderer.material.GetFloat("_LerpT"));
+		Press("3. shut down kanban");
+		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("shutdown_monitor"));
+
+		Press("Spawn FullCombo");
+		GameObject.Find("fullCombo(Clone)").SendMessage("OnFinished");
+		Assert.Contains("OnFullComboFinished, do something now!", EngineHost.Logs);
+
+		Press("First Expand");
+		Assert.True(song.renderingGO.activeSelf && song.giga.activeSelf && song.animator.GetCurrentAnimatorStateInfo(0).IsName("Expand"));
+		Assert.Equal(-0.01f, song.songName.transform.localPosition.x, 4);
+		Press("Then Collapse");
+		Assert.True(song.animator.GetBool("StartCollapse"));
+
+		Press("Start");
+		EngineHost.Run(0.2f);
+		Assert.NotNull(prize.randomPrizeManager.cameraToBlur.GetComponent<C4CameraPauseCacheBlur>());
+		var shown = GameObject.Find("prize(Clone)").GetComponent<C4_RandomPrizeAfterEventPlayController>();
+		Assert.True(shown.randomPriceCamera.enabled);
+		Assert.Equal(1f, shown.randomPriceCamera.depth);
+		SceneManager.LoadScene("Event");
+		Press("Restart");
+		Assert.Equal(new[] { "Event", "Event" }, EngineHost.LoadedScenes);
+	}
+
+	static void Press(string label)
+	{
+		EngineHost.PressGUI(label);
+		EngineHost.Frame();
+	}
+
+	static GameObject PrizePrefab()
+	{
+		var go = Go("prize");
+		var c = go.AddComponent<C4_RandomPrizeAfterEventPlayController>();
+		c.randomPriceCamera = go.AddComponent<Camera>();
+		c.platformAnimator = c.playerClicked = c.playerNotClicked01 = c.playerNotClicked02 = go.AddComponent<Animator>();
+		c.leftHolder = c.midHolder = c.rightHolder = Go("holder", go);
+		c.selectedPrize = c.discardedPrizeA = c.discardedPrizeB = c.whiteOverSpriteRenderer = go.AddComponent<SpriteRenderer>();
+		c.selectedEpicLight = Go("epic", go).AddComponent<MeshRenderer>();
+		c.selectNormalLight = Go("normal", go).AddComponent<MeshRenderer>();
+		EngineHost.AddAsset("prize", go);
+		return go;
+	}
+
+	[Fact]
+	public void TintComponentsWriteTheirColourAndTheForgetMeNotLightPulsesOverTwoBarsWhilePlaying()
+	{
+		var mp = MapPlayer();
+		var root = Go("tints", null, false);
+		var quad = root.AddComponent<MeshRenderer>();
+		quad.sharedMaterial = new Material((Shader)null);
+		var lb = root.AddComponent<VFX_LB>();
+		lb.addQuad = quad;
+		lb.addColor = Color.red;
+		var mengMo = Go("mengMo", root).AddComponent<VFX_MengMo>();
+		mengMo.addQuad = mengMo.gameObject.AddComponent<MeshRenderer>();
+		mengMo.addQuad.sharedMaterial = new Material((Shader)null);
+		mengMo.addColor = Color.gray;
+		var light = Go("light", root).AddComponent<CGBA_forgetMeNot>();
+		light.lightRen = light.gameObject.AddComponent<MeshRenderer>();
+		light.lightRen.sharedMaterial = quad.sharedMaterial;
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.Equal(Color.red, quad.sharedMaterial.GetColor("_TintColor"));
+		Assert.Equal(Color.gray, mengMo.addQuad.sharedMaterial.GetColor("_TintColor"));
+		Assert.Same(quad.sharedMaterial, light.lightRen.sharedMaterial);
+
+		mp.m_isPlaying = true;
+		EngineHost.Run(1.1f);
+		mp.barTime = 0;
+		EngineHost.Frame();
+		Assert.Equal(0.3f, light.lightRen.material.GetColor("_TintColor").a, 4);
+		Assert.NotSame(quad.sharedMaterial, light.lightRen.material);
+		mp.barTime = 3;
+		EngineHost.Frame();
+		Assert.Equal(0.1f, light.lightRen.material.GetColor("_TintColor").a, 4);
+		mp.m_isPlaying = false;
+		mp.barTime = 2;
+		EngineHost.Frame();
+		Assert.Equal(0.1f, light.lightRen.material.GetColor("_TintColor").a, 4);
+	}
+
+	[Fact]
+	public void EventPrizeEffectsTakeARandomTextureOffsetAndTheirEndEventRemovesTheParent()
+	{
+		var parent = Go("prize", null, false);
+		var effect = Go("effect", parent);
+		var renderer = effect.AddComponent<MeshRenderer>();
+		var shared = renderer.sharedMaterial = new Material((Shader)null);
+		effect.AddComponent<ZENMELIN_EventPrizeRandomMatOffset>();
+		effect.AddComponent<ZENMELIN_EventPrizeClickFinishDestroySelf>();
+		parent.SetActive(true);
+		EngineHost.Frame();
+		Assert.NotEqual(Vector2.zero, renderer.material.mainTextureOffset);
+		Assert.Equal(Vector2.zero, shared.mainTextureOffset);
+		effect.SendMessage("DestroyParentGO");
+		EngineHost.Frame();
+		Assert.False(parent || effect);
+	}
+
+	[Fact]
+	public void WorldConnectOutlinesDrawAboveTheirTextAndFollowIt()
+	{
+		var root = Go("texts", null, false);
+		var pairs = Enumerable.Range(0, 5).Select(i => Go("text" + i, root).AddComponent<MeshRenderer>()).ToArray();
+		var shared = new Material((Shader)null);
+		foreach (var r in pairs)
+			r.sharedMaterial = shared;
+		root.AddComponent<WorldConnectTextMaterialOrder>();
+		root.AddComponent<WorldConnectTextOutlineMeshFollow>();
+		root.SetActive(true);
+		EngineHost.Frame();
+		Assert.Equal(new[] { 3000, 3001, 3000, 3001, 2000 }, pairs.Select(r => r.material.renderQueue));
+		Assert.Equal(2000, shared.renderQueue);
+		pairs[2].transform.localPosition = new Vector3(1, 2, 3);
+		pairs[2].transform.localScale = new Vector3(2, 2, 2);
+		EngineHost.Frame();
+		Assert.Equal(new Vector3(1, 2, 3), pairs[3].transform.localPosition);
+		Assert.Equal(new Vector3(2, 2, 2), pairs[3].transform.localScale);
+		Assert.Equal(Vector3.zero, pairs[4].transform.localPosition);
+	}
+
+	[Fact]
+	public void TunnelPiecesScaleWithTheCameraDistanceAndSpawnTheirChildInPlace()
+	{
+		MapPlayer();
+		var root = Go("tunnel", null, false);
+		var manager = root.AddComponent<BGA_SharedTunnelMasterManager>();
+		manager.BGACamera = Go("camera", root).AddComponent<Camera>();
+		var ring = Go("ring", root);
+		ring.transform.position = new Vector3(0, 0, 4);
+		var scale = ring.AddComponent<BGA_SharedTunnelMeshScaleToCamDistance>();
+		scale.meshRenderer = ring.AddComponent<MeshRenderer>();
+		scale.scaleCurve = new AnimationCurve(new Keyframe(0, 1, 0, 0), new Keyframe(1, 0, 0, 0));
+		scale.offset = 2;
+		scale.lerpDistance = 4;
+		scale.showPossibility = 1;
+		var child = Go("child");
+		child.AddComponent<MeshFilter>();
+		EngineHost.AddAsset("child", child);
+		ring.AddComponent<BGA_SharedTunnelSpawnGameObjectOnStart>().goToSpawn = child;
+		root.SetActive(true);
+		// Only its camera is read here: once found, the manager is held still.
+		CSingleton<BGA_SharedTunnelMasterManager>.Instance.enabled = false;
+		EngineHost.Frame();
+		var spawned = ring.GetComponentInChildren<MeshFilter>().transform;
+		Assert.Equal(ring.transform.position, spawned.position);
+		Assert.Equal(0.5f, ring.transform.localScale.x, 3);
+		Assert.False(scale.meshRenderer.enabled);
+		manager.BGACamera.transform.position = new Vector3(0, 0, 4.5f);
+		EngineHost.Frame();
+		Assert.Equal(1f, ring.transform.localScale.x);
+		Assert.True(scale.meshRenderer.enabled);
+		manager.BGACamera.transform.position = new Vector3(0, 0, 12);
+		EngineHost.Frame();
+		Assert.Equal(0f, ring.transform.localScale.x);
+		Assert.False(scale.meshRenderer.enabled);
+	}
+}
