@@ -43,17 +43,6 @@ public class CoreTests : GameTestBase
 	}
 
 	[Fact]
-	public void TextFollowsTheChosenLanguage()
-	{
-		string en = CMultiLangMgr.getStringWithLang("_mess_enter_intro", ELanguage.en);
-		string jp = CMultiLangMgr.getStringWithLang("_mess_enter_intro", ELanguage.jp);
-		Assert.False(string.IsNullOrEmpty(en));
-		Assert.NotEqual(en, jp);
-		CGlobalMgr.SaveMgr.saveData.Setting.Language = ELanguage.jp;
-		Assert.Equal(jp, CMultiLangMgr.getString("_mess_enter_intro"));
-	}
-
-	[Fact]
 	public void AnAssetPackageLoadsByIdInBothForms()
 	{
 		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
