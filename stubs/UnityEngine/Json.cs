@@ -5,6 +5,8 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Text.Json.Nodes;
 
@@ -63,7 +65,8 @@ namespace UnityEngine
 				if (o.TryGetPropertyValue("$ref", out r)) return Resources.Load(r.GetValue<string>(), t);
 				if (o.TryGetPropertyValue("$type", out r)) t = FindType(r.GetValue<string>());
 			}
-			var obj = Activator.CreateInstance(t, true);
+			// Like Unity, a class without a parameterless constructor is made without one.
+			var obj = t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : RuntimeHelpers.GetUninitializedObject(t);
 			Fill(o, obj);
 			if (obj is Object) Cloner.FillDefaults(obj);
 			return obj;

@@ -1,0 +1,183 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The chart player, entered through CGlobalMgr.MapPlayer.load and the loading scene as the song list
+// does; the test creates what the MapPlayer scene holds once it loads.
+public class MapPlayerTests : GameTestBase
+{
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+	CMapPlayer m_player;
+	object m_ref;
+	readonly Stopwatch m_clock = new Stopwatch();
+	float m_clock0;
+
+	public MapPlayerTests()
+	{
+		Program.BootScene();
+		EngineHost.Frame();
+	}
+
+	static object Get(object o, string field) { return o.GetType().GetField(field, Fields).GetValue(o); }
+	static void Set(object o, string field, object value) { o.GetType().GetField(field, Fields).SetValue(o, value); }
+	T Ref<T>(string field) where T : class { return Get(m_ref, field) as T; }
+
+	// Links every unset serialized reference as the scene's editor does: a child object with the
+	// component (ten for an array), a fresh serializable class or curve.
+	static void Link(object target, Transform parent, int depth, params string[] skip)
+	{
+		for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (var f in t.GetFields(Fields))
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.GetValue(target) == null && Array.IndexOf(skip, f.Name) < 0)
+					f.SetValue(target, Make(f.FieldType, parent, f.Name, depth));
+	}
+
+	static object Make(Type t, Transform parent, string name, int depth)
+	{
+		if (t.IsArray)
+		{
+			var a = Array.CreateInstance(t.GetElementType(), 10);
+			for (int i = 0; i < a.Length; i++) a.SetValue(Make(t.GetElementType(), parent, name + i, depth), i);
+			return a;
+		}
+		if (t == typeof(AnimationCurve) || t.IsDefined(typeof(SerializableAttribute), false) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(t))
+			return Activator.CreateInstance(t);
+		if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)) return null;
+		var go = new GameObject(name);
+		go.transform.parent = parent;
+		if (t == typeof(GameObject)) return go;
+		if (t == typeof(Transform)) return go.transform;
+		var c = go.AddComponent(t);
+		if (c is MonoBehaviour && depth > 0) Link(c, go.transform, depth - 1);
+		return c;
+	}
+
+	// A prefab: built inactive, then handed to the engine as an asset (wrapped in a package when it is loaded by id).
+	static GameObject Prefab(string id, bool package, params Type[] components)
+	{
+		var go = new GameObject(id);
+		go.SetActive(false);
+		foreach (var t in components) Link(go.AddComponent(t), go.transform, 3);
+		EngineHost.AddAsset(id, go);
+		go.SetActive(true);
+		if (package)
+		{
+			var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
+			pkg.m_object = go;
+			EngineHost.AddAsset(id, pkg);
+		}
+		return go;
+	}
+
+	static GameObject ResultScreen()
+	{
+		var go = Prefab("resultScreen", false, typeof(CMP_ResultScreen), typeof(Animation), typeof(AudioSource));
+		var rs = go.GetComponent<CMP_ResultScreen>();
+		rs.newBest.AddComponent<SpriteRenderer>();
+		rs.newBest.AddComponent<Animator>();
+		rs.newCombo.AddComponent<Animator>();
+		var graph = new GameObject("scoreGraph");
+		graph.transform.parent = go.transform;
+		graph.AddComponent<MeshFilter>();
+		graph.AddComponent<MeshRenderer>();
+		graph.AddComponent<C4LineRenderer>();
+		graph.AddComponent<C4LineRendererClient>();
+		return go;
+	}
+
+	// What the MapPlayer scene holds: the player with its lanes, meters, HP bar, time line, system
+	// region and screens, and the camera.
+	void MapPlayerScene()
+	{
+		var root = new GameObject("MapPlayer");
+		root.SetActive(false);
+		m_player = root.AddComponent<CMapPlayer>();
+		root.AddComponent<AudioSource>();
+		root.AddComponent<Animation>();
+		m_ref = Get(m_player, "_reference");
+		Set(m_ref, "m_prefabPad", Prefab("pad", false, typeof(CMP_RegionPad)));
+		Set(m_ref, "m_prefabMixer", Prefab("mixer", false, typeof(CMP_RegionMixer)));
+		Set(m_ref, "m_resultScreen", ResultScreen());
+		Set(m_ref, "m_gameOverScreen", Prefab("gameOverScreen", false, typeof(CMP_GameOverScreen)));
+		Link(m_ref, root.transform, 3, "m_bgAnim");
+		Ref<Transform>("m_left").localPosition = new Vector3(-700, 0, 0);
+		Ref<Transform>("m_right").localPosition = new Vector3(700, 0, 0);
+		var piano = new GameObject("piano");
+		piano.transform.parent = Ref<Transform>("m_center");
+		Set(m_ref, "m_regionPiano", piano.AddComponent<CMP_RegionPiano>());
+		new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<CMP_Camera>();
+		root.SetActive(true);
+		m_clock.Restart();
+		m_clock0 = Time.time;
+	}
+
+	void Enter(string mapId, CSaveFactory2.MapMod mod)
+	{
+		Prefab("_LoadingShowSongName", true, typeof(C4_LoadingSongNameController));
+		Prefab("_avator_rin", true);
+		CGlobalMgr.MapPlayer.load(mapId, null, null, null, mod);
+		AssertLoads("MapPlayer");
+		MapPlayerScene();
+	}
+
+	// Frames at the pace of the wall clock, which the player times the chart with (a Stopwatch).
+	bool Play(Func<bool> until, float seconds)
+	{
+		float end = Time.time + seconds;
+		while (!until())
+		{
+			if (Time.time > end) return false;
+			Step();
+		}
+		return true;
+	}
+
+	void Step()
+	{
+		EngineHost.Frame();
+		double lead = Time.time - m_clock0 - m_clock.Elapsed.TotalSeconds;
+		if (lead > 0) Thread.Sleep((int)(lead * 1000));
+	}
+
+	bool PlayTo(double bar) { return Play(() => m_player.barTime >= bar, 20f); }
+
+	// Starts the song and shows the lanes and system region, as the start clip does.
+	void StartSong()
+	{
+		Assert.True(Play(() => m_player.m_isPlaying, 10f), string.Join("\n", EngineHost.Logs));
+		foreach (var f in new[] { "m_center", "m_left", "m_right" }) Ref<Transform>(f).gameObject.SetActive(true);
+		Ref<CMP_RegionSystem>("m_system").gameObject.SetActive(true);
+	}
+
+	void Press(string region)
+	{
+		Input.Press(Ref<CMP_NoteRegion>(region).transform.position);
+		Step();
+	}
+
+	[Fact]
+	public void LoadingAChartSetsTheWindowsBuildsMirroredLanesAndStartsPlaying()
+	{
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { Mirror = true });
+		StartSong();
+		Assert.Equal(0.0625f, CMapPlayer.PREFECT_TIME);
+		Assert.Equal(0.125f, CMapPlayer.GOOD_TIME);
+		Assert.Equal(0.15625f, CMapPlayer.MISS_TIME);
+		Assert.Equal(12, CMapPlayer.TOTAL_NOTES);
+		Assert.IsType<CMP_RegionMixer>(Ref<CMP_NoteRegion>("m_regionLeft"));
+		Assert.IsType<CMP_RegionPad>(Ref<CMP_NoteRegion>("m_regionRight"));
+		Assert.Equal(16f, m_player.GetComponent<AudioSource>().clip.length);
+		Assert.True(PlayTo(0.2));
+
+		// A chart whose left side is NONE loses the lane on the right under Mirror.
+		var map = m_player.m_mapAsset;
+		map.m_leftRegion = EMapPlayRegionType.NONE;
+		m_player.setMapAsset(map);
+		Assert.Null(Ref<CMP_NoteRegion>("m_regionRight"));
+		Assert.IsType<CMP_RegionMixer>(Ref<CMP_NoteRegion>("m_regionLeft"));
+		Assert.Equal(8, CMapPlayer.TOTAL_NOTES);
+	}
+}
