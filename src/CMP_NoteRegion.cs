@@ -6,7 +6,8 @@ using UnityEngine;
 /// y 0 on their bar time. A press on the lane (m_width wide around local x 0) takes the earliest
 /// TAP or HOLD in the miss window; the SUB after a hit HOLD is judged when it arrives while the
 /// press is held, or when the press lets go; a CHAIN is hit by a press held on the lane as it
-/// arrives. Notes nobody took past the miss window are misses. Each note is judged once.
+/// arrives. Notes nobody took past the miss window are misses. Each note is judged once. The
+/// region sits at the origin of the lane it is placed in.
 /// </summary>
 public abstract class CMP_NoteRegion : MonoBehaviour {
 
@@ -34,6 +35,7 @@ public abstract class CMP_NoteRegion : MonoBehaviour {
 
 	public void setNoteList(CMapNoteListAsset list, EMapPlayRegionSide side) {
 		m_side = side;
+		transform.localPosition = Vector3.zero;
 		foreach (Note n in m_list) {
 			Destroy(n.m_go);
 		}

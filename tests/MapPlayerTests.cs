@@ -21,6 +21,14 @@ public class MapPlayerTests : GameTestBase
 		EngineHost.Frame();
 	}
 
+	// Game code that throws is logged and the frame goes on: no test may leave such a line.
+	public override void Dispose()
+	{
+		string error = EngineHost.Logs.Find(l => l.StartsWith("Error"));
+		base.Dispose();
+		Assert.Null(error);
+	}
+
 	static object Get(object o, string field) { return o.GetType().GetField(field, Fields).GetValue(o); }
 	static void Set(object o, string field, object value) { o.GetType().GetField(field, Fields).SetValue(o, value); }
 	T Ref<T>(string field) where T : class { return Get(m_ref, field) as T; }
@@ -169,6 +177,7 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(12, CMapPlayer.TOTAL_NOTES);
 		Assert.IsType<CMP_RegionMixer>(Ref<CMP_NoteRegion>("m_regionLeft"));
 		Assert.IsType<CMP_RegionPad>(Ref<CMP_NoteRegion>("m_regionRight"));
+		Assert.Equal(new Vector3(700, 0, 0), Ref<CMP_NoteRegion>("m_regionRight").transform.position);
 		Assert.Equal(16f, m_player.GetComponent<AudioSource>().clip.length);
 		Assert.True(PlayTo(0.2));
 
@@ -179,5 +188,49 @@ public class MapPlayerTests : GameTestBase
 		Assert.Null(Ref<CMP_NoteRegion>("m_regionRight"));
 		Assert.IsType<CMP_RegionMixer>(Ref<CMP_NoteRegion>("m_regionLeft"));
 		Assert.Equal(8, CMapPlayer.TOTAL_NOTES);
+	}
+
+	[Fact]
+	public void TapsAreJudgedByTheirTimingAndAnAutoLanePlaysItself()
+	{
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { LAuto = true });
+		StartSong();
+		Assert.True(PlayTo(0.99));
+		Press("m_regionPiano");		// the TAP at bar 1: perfect
+		Input.Release();
+		Assert.True(PlayTo(1.9));
+		Press("m_regionPiano");		// the HOLD at bar 2, a little early: good
+		Assert.True(PlayTo(2.55));	// held to its SUB: perfect
+		Input.Release();
+		Assert.True(PlayTo(3.7));	// the CHAIN at bar 3 with no press: miss; the left lane is all perfect
+		Assert.Equal(6, m_player.m_num_Perfect);
+		Assert.Equal(1, m_player.m_num_Good);
+		Assert.Equal(1, m_player.m_num_Miss);
+		Assert.Equal(1, m_player.m_combo);
+		Assert.Equal(6, m_player.m_combo_peak);
+		Assert.Equal(920000 * 6 / 12 + 552000 / 12 + 80000 * 6 / 12, m_player.m_score);
+		Assert.Equal(8, m_player.m_scoreMap.Count);
+	}
+
+	[Fact]
+	public void MissesInBleedModeDrainHpToAGameOverWhoseRetryReloadsTheChart()
+	{
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { Bleed = true });
+		CGlobalMgr.MapPlayer.get().m_mode.damageMultiple = 900;	// a miss costs 5000 of the 10000
+		StartSong();
+		Assert.True(PlayTo(1.2));
+		Assert.Equal(5000, m_player.m_hp);
+		Assert.Equal(0.5f, Ref<CMP_HPBar>("m_hpbar").m_bar.localScale.x);
+		Assert.True(Play(() => m_player.isEnded, 5f));
+		Assert.Equal(0, m_player.m_hp);
+		Assert.False(m_player.GetComponent<AudioSource>().isPlaying);
+		var screen = UnityEngine.Object.FindObjectOfType<CMP_GameOverScreen>();
+		Assert.True(screen.retry.gameObject.activeSelf && screen.menu.gameObject.activeSelf);
+		Assert.False(screen.noretry.activeSelf || screen.next.gameObject.activeSelf);
+		EngineHost.LoadedScenes.Clear();
+		EngineHost.Tap(screen.retry.gameObject);
+		AssertLoads("MapPlayer");
+		Assert.Equal("_map_morning_B", CGlobalMgr.MapPlayer.get().m_mapID);
+		Assert.False(m_player);
 	}
 }
