@@ -1384,8 +1384,8 @@ public class CMapPlayer : CSingleton<CMapPlayer>
     }
 
     /// <summary>
-    /// Seeks notes and audio to a bar position. For example, unit 4 at 120 bars per minute gives 2
-    /// s plus mapTimeOffset. The audio is paused at that spot, and resume starts it a second later.
+    /// Seeks notes and audio to a bar position. For example, unit 4 at 120 bars per minute and no
+    /// offset gives 2 s. The audio is paused at that spot, and resume starts it a second later.
     /// </summary>
     public void play(float unit)
     {
@@ -1402,7 +1402,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
             _reference.m_regionRight.resetNoteTime(unit);
         }
 
-        float time = mapTimeOffset + unit / (m_mapAsset.m_barPerMin / 60);
+        float time = (unit - mapTimeOffset) / (m_mapAsset.m_barPerMin / 60);
         _reference.m_audioSource.Stop();
         _reference.m_audioSource.Play();
         _reference.m_audioSource.time = time;

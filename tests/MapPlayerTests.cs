@@ -233,4 +233,29 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal("_map_morning_B", CGlobalMgr.MapPlayer.get().m_mapID);
 		Assert.False(m_player);
 	}
+
+	[Fact]
+	public void ThePauseButtonHoldsTheChartAndASeekResumesOnTheGivenBar()
+	{
+		CLoadPkgMgr.get<CMapAsset>("_map_morning_B").m_timeOffset = 0.25f;
+		Enter("_map_morning_B", new CSaveFactory2.MapMod());
+		StartSong();
+		var audio = m_player.GetComponent<AudioSource>();
+		var pause = Ref<CMP_RegionSystem>("m_system").m_pause.gameObject;
+		Assert.True(PlayTo(0.5));
+		EngineHost.Tap(pause);
+		double bar = m_player.barTime;
+		Play(() => false, 0.5f);
+		Assert.False(m_player.m_isPlaying || audio.isPlaying);
+		Assert.Equal(bar, m_player.barTime);
+		EngineHost.Tap(pause);
+		Assert.True(Play(() => m_player.m_isPlaying, 2f));
+		Assert.InRange(m_player.barTime, bar - 0.02, bar + 0.02);
+
+		m_player.play(6f);
+		Assert.True(Play(() => audio.isPlaying, 2f));
+		Assert.InRange(m_player.barTime, 6.0, 6.02);
+		Assert.True(PlayTo(6.7));	// only the SUB at 6 and the CHAIN at 6.5 are left to miss
+		Assert.Equal(2, m_player.m_num_Miss);
+	}
 }
