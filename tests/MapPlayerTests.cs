@@ -26,7 +26,7 @@ public class MapPlayerTests : GameTestBase
 	{
 		string error = EngineHost.Logs.Find(l => l.StartsWith("Error"));
 		base.Dispose();
-		Assert.Null(error);
+		Assert.True(error == null, error);
 	}
 
 	static object Get(object o, string field) { return o.GetType().GetField(field, Fields).GetValue(o); }
@@ -39,9 +39,11 @@ public class MapPlayerTests : GameTestBase
 	{
 		for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
 			foreach (var f in t.GetFields(Fields))
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && f.GetValue(target) == null && Array.IndexOf(skip, f.Name) < 0)
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Unset(f.GetValue(target)) && Array.IndexOf(skip, f.Name) < 0)
 					f.SetValue(target, Make(f.FieldType, parent, f.Name, depth));
 	}
+
+	static bool Unset(object v) { return v == null || v is Array && ((Array)v).Length == 0; }
 
 	static object Make(Type t, Transform parent, string name, int depth)
 	{
@@ -257,5 +259,42 @@ public class MapPlayerTests : GameTestBase
 		Assert.InRange(m_player.barTime, 6.0, 6.02);
 		Assert.True(PlayTo(6.7));	// only the SUB at 6 and the CHAIN at 6.5 are left to miss
 		Assert.Equal(2, m_player.m_num_Miss);
+	}
+
+	[Fact]
+	public void TheEndOfTheSongSavesTheRecordAddsExperienceAndFillsTheResultScreen()
+	{
+		var info = CGlobalMgr.SaveMgr.saveData.PlayerInfo;
+		int rank = info.Rank, exp = info.Experience;
+		Enter("_map_morning_B", new CSaveFactory2.MapMod());
+		StartSong();
+		Assert.True(PlayTo(0.99));
+		Press("m_regionPiano");
+		Input.Release();
+		m_player.play(7.5f);
+		Assert.True(Play(() => CMP_ResultScreen.Instance != null && CMP_ResultScreen.Instance.transform.localPosition.z == -2000f, 10f));
+		int score = 920000 / 12 + 80000 / 12;
+		var record = CGlobalMgr.SaveMgr.saveData.Maps["_map_morning_B"];
+		Assert.Equal(new[] { score, 1, 0, 0, 1 }, new[] { record.HighScore, record.Prefect, record.Good, record.Miss, record.Combo });
+		Assert.True(info.Rank > rank || info.Experience > exp);
+
+		var rs = CMP_ResultScreen.Instance;
+		Assert.Equal(new[] { 1, 0, 11, score, 1 }, new[] { rs.m_perfectNumber.To, rs.m_goodNumber.To, rs.m_missNumber.To, rs.m_score.To, rs.m_combo.To });
+		Assert.False(rs.m_fullCombo.activeSelf);
+		Assert.True(rs.newBest.GetComponent<SpriteRenderer>().enabled && rs.newCombo.activeSelf && rs.retryBtn.gameObject.activeSelf);
+		Assert.Single(((Transform)Get(rs, "gradeParent")).GetComponentsInChildren<Transform>(), t => t.name.StartsWith("gradeGO" + (int)CGameSetting.getGrade(score)));
+		var graph = rs.GetComponentInChildren<C4LineRenderer>().pointDatas;
+		Assert.Equal(250f, graph[0].localPos.y);
+
+		EngineHost.Tap(rs.fbBtn.gameObject);		// Facebook log-in fails: the button comes back
+		Assert.True(rs.fbBtn.gameObject.activeSelf && !rs.fbLoading.activeSelf);
+		EngineHost.Tap(rs.twBtn.gameObject);		// Twitter opens the share page
+		Assert.Single(Application.OpenedURLs);
+		Assert.True(rs.cloudFailed.gameObject.activeSelf);	// no account to upload to
+		EngineHost.Tap(rs.rankingFailed.gameObject);	// not signed in: the ranking retry fails again
+		Assert.True(rs.rankingFailed.gameObject.activeSelf && !rs.rankingLoading.activeSelf);
+		EngineHost.LoadedScenes.Clear();
+		EngineHost.Tap(rs.menuBtn.gameObject);
+		AssertLoads("FreePlaySelection");
 	}
 }

@@ -84,7 +84,7 @@ namespace UnityEngine
 			root.name = go.name + "(Clone)";
 			place?.Invoke(rt);
 			root.m_activeSelf = go.m_activeSelf;
-			EngineHost.Register(root);
+			foreach (var g in root.Hierarchy(false)) EngineHost.Register(g);
 			root.Activate();
 			return comp != null ? (Object)map[comp] : root;
 		}
