@@ -297,4 +297,29 @@ public class MapPlayerTests : GameTestBase
 		EngineHost.Tap(rs.menuBtn.gameObject);
 		AssertLoads("FreePlaySelection");
 	}
+
+	System.Collections.IEnumerator EnterEvent(CServer.Result result, Action done)
+	{
+		yield return CGlobalMgr.EventMgr.StartCoroutine(CGlobalMgr.EventMgr.EnterEvent(false, CEventManager.ECreditType.FREE, "_map_morning_B", "7", 0, 0, "", result));
+		done();
+	}
+
+	[Fact]
+	public void AnEventPlaySubmitsItsResultToTheServerAndShowsTheEventPage()
+	{
+		lock (GameServer.Lock)
+			GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 7, SongId = "morning", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1), Maps = { "_map_morning_B" } });
+		var entered = new CServer.Result();
+		bool done = false;
+		CGlobalMgr.@get().StartCoroutine(EnterEvent(entered, () => done = true));
+		Assert.True(EngineHost.RunUntil(() => done, 30f) && !entered.IsError(), entered.err);
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { isEvent = true });
+		StartSong();
+		m_player.play(7.5f);
+		Assert.True(Play(() => CMP_ResultScreen.Instance != null && CMP_ResultScreen.Instance.transform.localPosition.z == -2000f, 15f));
+		var rs = CMP_ResultScreen.Instance;
+		Assert.Equal(5, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);	// the clear bonus
+		Assert.True(rs.eventPage.activeSelf && rs.noretryBtn.activeSelf && !rs.retryBtn.gameObject.activeSelf);
+		Assert.Equal("Frag\nx5", rs.eventAward.textmesh.text);
+	}
 }
