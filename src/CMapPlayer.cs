@@ -168,7 +168,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
             // Perfects are worth 920000, goods 552000 and peak combo 80000, each spread over
             // TOTAL_NOTES. For example, 100 notes with 90 perfect, 10 good and a peak combo of 100
             // give 828000 + 55200 + 80000 = 963200. A full perfect combo gives 1000000.
-            _score = 920000 * _num_Perfect / TOTAL_NOTES + (int)(552000.0 * _num_Good / TOTAL_NOTES) + 80000 * _combo_peak / TOTAL_NOTES;
+            _score = (int)(920000L * _num_Perfect / TOTAL_NOTES) + (int)(552000.0 * _num_Good / TOTAL_NOTES) + 80000 * _combo_peak / TOTAL_NOTES;
             _reference.m_score.setNumbers(_score);
         }
     }

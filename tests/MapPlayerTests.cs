@@ -322,4 +322,27 @@ public class MapPlayerTests : GameTestBase
 		Assert.True(rs.eventPage.activeSelf && rs.noretryBtn.activeSelf && !rs.retryBtn.gameObject.activeSelf);
 		Assert.Equal("Frag\nx5", rs.eventAward.textmesh.text);
 	}
+
+	[Fact]
+	public void TheLoadingBannerShowsTheSongAndDifficultyUntilTheChartIsLoaded()
+	{
+		Enter("_map_morning_B", new CSaveFactory2.MapMod());
+		var banner = UnityEngine.Object.FindObjectOfType<C4_LoadingSongNameController>();
+		Assert.Equal("name_morning", banner.songName.sprite.name);
+		Assert.True(banner.casual.activeSelf && !banner.normal.activeSelf && banner.renderingGO.activeSelf);
+		Assert.True(Play(() => !banner.gameObject.activeSelf, 5f));
+		Assert.NotNull(m_player.m_mapAsset);
+	}
+
+	[Fact]
+	public void ThousandsOfPerfectsKeepTheScoreInRange()
+	{
+		var notes = CLoadPkgMgr.get<CMapAsset>("_map_morning_B").m_notes.m_notes;
+		for (int i = 0; i < 3000; i++) notes.Add(new CMapNoteAsset { m_type = EMapNoteType.TAP, m_time = 0.5f });
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { PAuto = true });
+		StartSong();
+		Assert.True(PlayTo(0.6));
+		Assert.Equal(3000, m_player.m_num_Perfect);
+		Assert.Equal((int)(920000L * 3000 / 3012) + 80000 * 3000 / 3012, m_player.m_score);
+	}
 }
