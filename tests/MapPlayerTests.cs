@@ -152,12 +152,15 @@ public class MapPlayerTests : GameTestBase
 		if (lead > 0) Thread.Sleep((int)(lead * 1000));
 	}
 
+	// The result screen moves into view once its animation starts.
+	bool ResultShown() { return Play(() => CMP_ResultScreen.Instance != null && CMP_ResultScreen.Instance.transform.localPosition.z == -2000f, 15f); }
+
 	bool PlayTo(double bar) { return Play(() => m_player.barTime >= bar, 20f); }
 
 	// Starts the song and shows the lanes and system region, as the start clip does.
 	void StartSong()
 	{
-		Assert.True(Play(() => m_player.m_isPlaying, 10f), string.Join("\n", EngineHost.Logs));
+		Assert.True(Play(() => m_player.m_isPlaying, 10f), "not playing");
 		foreach (var f in new[] { "m_center", "m_left", "m_right" }) Ref<Transform>(f).gameObject.SetActive(true);
 		Ref<CMP_RegionSystem>("m_system").gameObject.SetActive(true);
 	}
@@ -272,7 +275,7 @@ public class MapPlayerTests : GameTestBase
 		Press("m_regionPiano");
 		Input.Release();
 		m_player.play(7.5f);
-		Assert.True(Play(() => CMP_ResultScreen.Instance != null && CMP_ResultScreen.Instance.transform.localPosition.z == -2000f, 10f));
+		Assert.True(ResultShown());
 		int score = 920000 / 12 + 80000 / 12;
 		var record = CGlobalMgr.SaveMgr.saveData.Maps["_map_morning_B"];
 		Assert.Equal(new[] { score, 1, 0, 0, 1 }, new[] { record.HighScore, record.Prefect, record.Good, record.Miss, record.Combo });
@@ -304,8 +307,8 @@ public class MapPlayerTests : GameTestBase
 		done();
 	}
 
-	[Fact]
-	public void AnEventPlaySubmitsItsResultToTheServerAndShowsTheEventPage()
+	// Enters the chart as an event play: the server holds an open event for it and takes a credit.
+	void EnterEvent(bool bleed)
 	{
 		lock (GameServer.Lock)
 			GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 7, SongId = "morning", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1), Maps = { "_map_morning_B" } });
@@ -313,10 +316,16 @@ public class MapPlayerTests : GameTestBase
 		bool done = false;
 		CGlobalMgr.@get().StartCoroutine(EnterEvent(entered, () => done = true));
 		Assert.True(EngineHost.RunUntil(() => done, 30f) && !entered.IsError(), entered.err);
-		Enter("_map_morning_B", new CSaveFactory2.MapMod { isEvent = true });
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { isEvent = true, Bleed = bleed });
 		StartSong();
+	}
+
+	[Fact]
+	public void AnEventPlaySubmitsItsResultToTheServerAndShowsTheEventPage()
+	{
+		EnterEvent(false);
 		m_player.play(7.5f);
-		Assert.True(Play(() => CMP_ResultScreen.Instance != null && CMP_ResultScreen.Instance.transform.localPosition.z == -2000f, 15f));
+		Assert.True(ResultShown());
 		var rs = CMP_ResultScreen.Instance;
 		Assert.Equal(5, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);	// the clear bonus
 		Assert.True(rs.eventPage.activeSelf && rs.noretryBtn.activeSelf && !rs.retryBtn.gameObject.activeSelf);
@@ -335,8 +344,10 @@ public class MapPlayerTests : GameTestBase
 	}
 
 	[Fact]
-	public void ThousandsOfPerfectsKeepTheScoreInRange()
+	public void AnAutoPlayOfThousandsOfPerfectsKeepsItsScoreInRangeAndSavesNoRecord()
 	{
+		var info = CGlobalMgr.SaveMgr.saveData.PlayerInfo;
+		int rank = info.Rank, exp = info.Experience;
 		var notes = CLoadPkgMgr.get<CMapAsset>("_map_morning_B").m_notes.m_notes;
 		for (int i = 0; i < 3000; i++) notes.Add(new CMapNoteAsset { m_type = EMapNoteType.TAP, m_time = 0.5f });
 		Enter("_map_morning_B", new CSaveFactory2.MapMod { PAuto = true });
@@ -344,5 +355,23 @@ public class MapPlayerTests : GameTestBase
 		Assert.True(PlayTo(0.6));
 		Assert.Equal(3000, m_player.m_num_Perfect);
 		Assert.Equal((int)(920000L * 3000 / 3012) + 80000 * 3000 / 3012, m_player.m_score);
+		m_player.play(7.5f);
+		Assert.True(ResultShown());
+		Assert.Equal(0, CGlobalMgr.SaveMgr.saveData.Maps["_map_morning_B"].HighScore);
+		Assert.Equal(new[] { rank, exp }, new[] { info.Rank, info.Experience });
+	}
+
+	[Fact]
+	public void AnEventGameOverGoesOnToTheResultsAsNotCleared()
+	{
+		EnterEvent(true);
+		CGlobalMgr.MapPlayer.get().m_mode.damageMultiple = 900;
+		Assert.True(Play(() => m_player.isEnded, 10f));
+		var screen = UnityEngine.Object.FindObjectOfType<CMP_GameOverScreen>();
+		Assert.True(screen.noretry.activeSelf && screen.next.gameObject.activeSelf && !screen.menu.gameObject.activeSelf);
+		EngineHost.Tap(screen.next.gameObject);
+		Assert.True(ResultShown());
+		Assert.Equal(0, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);
+		Assert.Equal("None", CMP_ResultScreen.Instance.eventAward.textmesh.text);
 	}
 }
