@@ -89,6 +89,7 @@ public class MapPlayerTests : GameTestBase
 		rs.newBest.AddComponent<SpriteRenderer>();
 		rs.newBest.AddComponent<Animator>();
 		rs.newCombo.AddComponent<Animator>();
+		foreach (var grade in (GameObject[])Get(rs, "gradeGO")) grade.AddComponent<Animation>();
 		var graph = new GameObject("scoreGraph");
 		graph.transform.parent = go.transform;
 		graph.AddComponent<MeshFilter>();
@@ -215,6 +216,17 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(6, m_player.m_combo_peak);
 		Assert.Equal(920000 * 6 / 12 + 552000 / 12 + 80000 * 6 / 12, m_player.m_score);
 		Assert.Equal(8, m_player.m_scoreMap.Count);
+
+		m_player.play(5.4f);		// on to the right lane
+		Assert.True(PlayTo(5.5));
+		Press("m_regionRight");		// the HOLD at 5.5: perfect
+		Assert.True(PlayTo(5.7));
+		Input.Release();		// let go well before its SUB: miss
+		Assert.True(PlayTo(6.45));
+		Press("m_regionRight");		// held as the CHAIN at 6.5 arrives: perfect
+		Assert.True(PlayTo(6.55));
+		Input.Release();
+		Assert.Equal(new[] { 8, 1, 2, 1, 6 }, new[] { m_player.m_num_Perfect, m_player.m_num_Good, m_player.m_num_Miss, m_player.m_combo, m_player.m_combo_peak });
 	}
 
 	[Fact]
@@ -285,7 +297,12 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(new[] { 1, 0, 11, score, 1 }, new[] { rs.m_perfectNumber.To, rs.m_goodNumber.To, rs.m_missNumber.To, rs.m_score.To, rs.m_combo.To });
 		Assert.False(rs.m_fullCombo.activeSelf);
 		Assert.True(rs.newBest.GetComponent<SpriteRenderer>().enabled && rs.newCombo.activeSelf && rs.retryBtn.gameObject.activeSelf);
-		Assert.Single(((Transform)Get(rs, "gradeParent")).GetComponentsInChildren<Transform>(), t => t.name.StartsWith("gradeGO" + (int)CGameSetting.getGrade(score)));
+		foreach (var clipEvent in new[] { "PlayGrade", "showNewCombo", "showNewBest" }) rs.SendMessage(clipEvent);
+		Step();
+		var grade = ((Transform)Get(rs, "gradeParent")).GetChild(0);
+		Assert.Equal("gradeGO" + (int)CGameSetting.getGrade(score) + "(Clone)", grade.name);
+		Assert.Equal(Vector3.zero, grade.localPosition);
+		Assert.Equal(new[] { 0, score }, new[] { rs.m_bestScore.From, rs.m_bestScore.To });
 		var graph = rs.GetComponentInChildren<C4LineRenderer>().pointDatas;
 		Assert.Equal(250f, graph[0].localPos.y);
 
