@@ -252,11 +252,20 @@ public class MapPlayerTests : GameTestBase
 	}
 
 	[Fact]
-	public void ThePauseButtonHoldsTheChartAndASeekResumesOnTheGivenBar()
+	public void ThePauseButtonHoldsTheChartAndItsBackgroundAndASeekResumesOnTheGivenBar()
 	{
-		CLoadPkgMgr.get<CMapAsset>("_map_morning_B").m_timeOffset = 0.25f;
+		var map = CLoadPkgMgr.get<CMapAsset>("_map_morning_B");
+		map.m_timeOffset = 0.25f;
+		map.m_GPBackground = Prefab("bga", false, typeof(CMP_BGAnim));
 		Enter("_map_morning_B", new CSaveFactory2.MapMod());
 		StartSong();
+		var bga = Ref<CMP_BGAnim>("m_bgAnim");
+		Assert.Same(m_player.transform, bga.transform.parent);
+		Assert.Equal(CameraClearFlags.Depth, CMP_Camera.g_camera.clearFlags);
+		int pauses = 0, plays = 0, misses = 0;
+		bga.onPause += () => pauses++;
+		bga.onPlay += () => plays++;
+		bga.onMiss += note => misses++;
 		var audio = m_player.GetComponent<AudioSource>();
 		var pause = Ref<CMP_RegionSystem>("m_system").m_pause.gameObject;
 		Assert.True(PlayTo(0.5));
@@ -274,6 +283,7 @@ public class MapPlayerTests : GameTestBase
 		Assert.InRange(m_player.barTime, 6.0, 6.02);
 		Assert.True(PlayTo(6.7));	// only the SUB at 6 and the CHAIN at 6.5 are left to miss
 		Assert.Equal(2, m_player.m_num_Miss);
+		Assert.Equal(new[] { 1, 2, 2 }, new[] { pauses, plays, misses });
 	}
 
 	[Fact]
