@@ -177,9 +177,7 @@ public class MapPlayerTests : GameTestBase
 	{
 		Enter("_map_morning_B", new CSaveFactory2.MapMod { Mirror = true });
 		StartSong();
-		Assert.Equal(0.0625f, CMapPlayer.PREFECT_TIME);
-		Assert.Equal(0.125f, CMapPlayer.GOOD_TIME);
-		Assert.Equal(0.15625f, CMapPlayer.MISS_TIME);
+		Assert.Equal(new[] { 0.0625f, 0.125f, 0.15625f }, new[] { CMapPlayer.PREFECT_TIME, CMapPlayer.GOOD_TIME, CMapPlayer.MISS_TIME });
 		Assert.Equal(12, CMapPlayer.TOTAL_NOTES);
 		Assert.IsType<CMP_RegionMixer>(Ref<CMP_NoteRegion>("m_regionLeft"));
 		Assert.IsType<CMP_RegionPad>(Ref<CMP_NoteRegion>("m_regionRight"));
@@ -209,11 +207,7 @@ public class MapPlayerTests : GameTestBase
 		Assert.True(PlayTo(2.55));	// held to its SUB: perfect
 		Input.Release();
 		Assert.True(PlayTo(3.7));	// the CHAIN at bar 3 with no press: miss; the left lane is all perfect
-		Assert.Equal(6, m_player.m_num_Perfect);
-		Assert.Equal(1, m_player.m_num_Good);
-		Assert.Equal(1, m_player.m_num_Miss);
-		Assert.Equal(1, m_player.m_combo);
-		Assert.Equal(6, m_player.m_combo_peak);
+		Assert.Equal(new[] { 6, 1, 1, 1, 6 }, new[] { m_player.m_num_Perfect, m_player.m_num_Good, m_player.m_num_Miss, m_player.m_combo, m_player.m_combo_peak });
 		Assert.Equal(920000 * 6 / 12 + 552000 / 12 + 80000 * 6 / 12, m_player.m_score);
 		Assert.Equal(8, m_player.m_scoreMap.Count);
 
@@ -307,7 +301,7 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(new[] { 1, 0, 11, score, 1 }, new[] { rs.m_perfectNumber.To, rs.m_goodNumber.To, rs.m_missNumber.To, rs.m_score.To, rs.m_combo.To });
 		Assert.False(rs.m_fullCombo.activeSelf);
 		Assert.True(rs.newBest.GetComponent<SpriteRenderer>().enabled && rs.newCombo.activeSelf && rs.retryBtn.gameObject.activeSelf);
-		foreach (var clipEvent in new[] { "PlayGrade", "showNewCombo", "showNewBest" }) rs.SendMessage(clipEvent);
+		foreach (var clipEvent in new[] { "PlayGrade", "showNewCombo", "showNewBest" }) rs.gameObject.SendMessage(clipEvent);
 		Step();
 		var grade = ((Transform)Get(rs, "gradeParent")).GetChild(0);
 		Assert.Equal("gradeGO" + (int)CGameSetting.getGrade(score) + "(Clone)", grade.name);
