@@ -1,0 +1,398 @@
+using System;
+using System.Diagnostics;
+using System.Reflection;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+// The chart player, entered through CGlobalMgr.MapPlayer.load and the loading scene as the song list
+// does; the test creates what the MapPlayer scene holds once it loads.
+public class MapPlayerTests : GameTestBase
+{
+	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+	CMapPlayer m_player;
+	object m_ref;
+	readonly Stopwatch m_clock = new Stopwatch();
+	float m_clock0;
+
+	public MapPlayerTests()
+	{
+		Program.BootScene();
+		EngineHost.Frame();
+	}
+
+	// Game code that throws is logged and the frame goes on: no test may leave such a line.
+	public override void Dispose()
+	{
+		string error = EngineHost.Logs.Find(l => l.StartsWith("Error"));
+		base.Dispose();
+		Assert.True(error == null, error);
+	}
+
+	static object Get(object o, string field) { return o.GetType().GetField(field, Fields).GetValue(o); }
+	static void Set(object o, string field, object value) { o.GetType().GetField(field, Fields).SetValue(o, value); }
+	T Ref<T>(string field) where T : class { return Get(m_ref, field) as T; }
+
+	// Links every unset serialized reference as the scene's editor does: a child object with the
+	// component (ten for an array), a fresh serializable class or curve.
+	static void Link(object target, Transform parent, int depth, params string[] skip)
+	{
+		for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+			foreach (var f in t.GetFields(Fields))
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Unset(f.GetValue(target)) && Array.IndexOf(skip, f.Name) < 0)
+					f.SetValue(target, Make(f.FieldType, parent, f.Name, depth));
+	}
+
+	static bool Unset(object v) { return v == null || v is Array && ((Array)v).Length == 0; }
+
+	static object Make(Type t, Transform parent, string name, int depth)
+	{
+		if (t.IsArray)
+		{
+			var a = Array.CreateInstance(t.GetElementType(), 10);
+			for (int i = 0; i < a.Length; i++) a.SetValue(Make(t.GetElementType(), parent, name + i, depth), i);
+			return a;
+		}
+		if (t == typeof(AnimationCurve) || t.IsDefined(typeof(SerializableAttribute), false) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(t))
+			return Activator.CreateInstance(t);
+		if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)) return null;
+		var go = new GameObject(name);
+		go.transform.parent = parent;
+		if (t == typeof(GameObject)) return go;
+		if (t == typeof(Transform)) return go.transform;
+		var c = go.AddComponent(t);
+		if (c is MonoBehaviour && depth > 0) Link(c, go.transform, depth - 1);
+		return c;
+	}
+
+	// A prefab: built inactive, then handed to the engine as an asset (wrapped in a package when it is loaded by id).
+	static GameObject Prefab(string id, bool package, params Type[] components)
+	{
+		var go = new GameObject(id);
+		go.SetActive(false);
+		foreach (var t in components) Link(go.AddComponent(t), go.transform, 3);
+		EngineHost.AddAsset(id, go);
+		go.SetActive(true);
+		if (package)
+		{
+			var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
+			pkg.m_object = go;
+			EngineHost.AddAsset(id, pkg);
+		}
+		return go;
+	}
+
+	static GameObject ResultScreen()
+	{
+		var go = Prefab("resultScreen", false, typeof(CMP_ResultScreen), typeof(Animation), typeof(AudioSource));
+		var rs = go.GetComponent<CMP_ResultScreen>();
+		rs.newBest.AddComponent<SpriteRenderer>();
+		rs.newBest.AddComponent<Animator>();
+		rs.newCombo.AddComponent<Animator>();
+		foreach (var grade in (GameObject[])Get(rs, "gradeGO")) grade.AddComponent<Animation>();
+		var graph = new GameObject("scoreGraph");
+		graph.transform.parent = go.transform;
+		graph.AddComponent<MeshFilter>();
+		graph.AddComponent<MeshRenderer>();
+		graph.AddComponent<C4LineRenderer>();
+		graph.AddComponent<C4LineRendererClient>();
+		return go;
+	}
+
+	// What the MapPlayer scene holds: the player with its lanes, meters, HP bar, time line, system
+	// region and screens, and the camera.
+	void MapPlayerScene()
+	{
+		var root = new GameObject("MapPlayer");
+		root.SetActive(false);
+		m_player = root.AddComponent<CMapPlayer>();
+		root.AddComponent<AudioSource>();
+		root.AddComponent<Animation>();
+		m_ref = Get(m_player, "_reference");
+		Set(m_ref, "m_prefabPad", Prefab("pad", false, typeof(CMP_RegionPad)));
+		Set(m_ref, "m_prefabMixer", Prefab("mixer", false, typeof(CMP_RegionMixer)));
+		Set(m_ref, "m_resultScreen", ResultScreen());
+		Set(m_ref, "m_gameOverScreen", Prefab("gameOverScreen", false, typeof(CMP_GameOverScreen)));
+		Link(m_ref, root.transform, 3, "m_bgAnim");
+		Ref<Transform>("m_left").localPosition = new Vector3(-700, 0, 0);
+		Ref<Transform>("m_right").localPosition = new Vector3(700, 0, 0);
+		var piano = new GameObject("piano");
+		piano.transform.parent = Ref<Transform>("m_center");
+		Set(m_ref, "m_regionPiano", piano.AddComponent<CMP_RegionPiano>());
+		new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<CMP_Camera>();
+		root.SetActive(true);
+		m_clock.Restart();
+		m_clock0 = Time.time;
+	}
+
+	void Enter(string mapId, CSaveFactory2.MapMod mod)
+	{
+		Prefab("_LoadingShowSongName", true, typeof(C4_LoadingSongNameController));
+		Prefab("_avator_rin", true);
+		CGlobalMgr.MapPlayer.load(mapId, null, null, null, mod);
+		AssertLoads("MapPlayer");
+		MapPlayerScene();
+	}
+
+	// Frames at the pace of the wall clock, which the player times the chart with (a Stopwatch).
+	bool Play(Func<bool> until, float seconds)
+	{
+		float end = Time.time + seconds;
+		while (!until())
+		{
+			if (Time.time > end) return false;
+			Step();
+		}
+		return true;
+	}
+
+	void Step()
+	{
+		EngineHost.Frame();
+		double lead = Time.time - m_clock0 - m_clock.Elapsed.TotalSeconds;
+		if (lead > 0) Thread.Sleep((int)(lead * 1000));
+	}
+
+	// The result screen moves into view once its animation starts.
+	bool ResultShown() { return Play(() => CMP_ResultScreen.Instance != null && CMP_ResultScreen.Instance.transform.localPosition.z == -2000f, 15f); }
+
+	bool PlayTo(double bar) { return Play(() => m_player.barTime >= bar, 20f); }
+
+	// Starts the song and shows the lanes and system region, as the start clip does.
+	void StartSong()
+	{
+		Assert.True(Play(() => m_player.m_isPlaying, 10f), "not playing");
+		foreach (var f in new[] { "m_center", "m_left", "m_right" }) Ref<Transform>(f).gameObject.SetActive(true);
+		Ref<CMP_RegionSystem>("m_system").gameObject.SetActive(true);
+	}
+
+	void Press(string region)
+	{
+		Input.Press(Ref<CMP_NoteRegion>(region).transform.position);
+		Step();
+	}
+
+	[Fact]
+	public void LoadingAChartSetsTheWindowsBuildsMirroredLanesAndStartsPlaying()
+	{
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { Mirror = true });
+		StartSong();
+		Assert.Equal(new[] { 0.0625f, 0.125f, 0.15625f }, new[] { CMapPlayer.PREFECT_TIME, CMapPlayer.GOOD_TIME, CMapPlayer.MISS_TIME });
+		Assert.Equal(12, CMapPlayer.TOTAL_NOTES);
+		Assert.IsType<CMP_RegionMixer>(Ref<CMP_NoteRegion>("m_regionLeft"));
+		Assert.IsType<CMP_RegionPad>(Ref<CMP_NoteRegion>("m_regionRight"));
+		Assert.Equal(new Vector3(700, 0, 0), Ref<CMP_NoteRegion>("m_regionRight").transform.position);
+		Assert.Equal(16f, m_player.GetComponent<AudioSource>().clip.length);
+		Assert.True(PlayTo(0.2));
+
+		// A chart whose left side is NONE loses the lane on the right under Mirror.
+		var map = m_player.m_mapAsset;
+		map.m_leftRegion = EMapPlayRegionType.NONE;
+		m_player.setMapAsset(map);
+		Assert.Null(Ref<CMP_NoteRegion>("m_regionRight"));
+		Assert.IsType<CMP_RegionMixer>(Ref<CMP_NoteRegion>("m_regionLeft"));
+		Assert.Equal(8, CMapPlayer.TOTAL_NOTES);
+	}
+
+	[Fact]
+	public void TapsAreJudgedByTheirTimingAndAnAutoLanePlaysItself()
+	{
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { LAuto = true });
+		StartSong();
+		Assert.True(PlayTo(0.99));
+		Press("m_regionPiano");		// the TAP at bar 1: perfect
+		Input.Release();
+		Assert.True(PlayTo(1.9));
+		Press("m_regionPiano");		// the HOLD at bar 2, a little early: good
+		Assert.True(PlayTo(2.55));	// held to its SUB: perfect
+		Input.Release();
+		Assert.True(PlayTo(3.7));	// the CHAIN at bar 3 with no press: miss; the left lane is all perfect
+		Assert.Equal(new[] { 6, 1, 1, 1, 6 }, new[] { m_player.m_num_Perfect, m_player.m_num_Good, m_player.m_num_Miss, m_player.m_combo, m_player.m_combo_peak });
+		Assert.Equal(920000 * 6 / 12 + 552000 / 12 + 80000 * 6 / 12, m_player.m_score);
+		Assert.Equal(8, m_player.m_scoreMap.Count);
+
+		m_player.play(5.4f);		// on to the right lane
+		Assert.True(PlayTo(5.5));
+		Press("m_regionRight");		// the HOLD at 5.5: perfect
+		Assert.True(PlayTo(5.7));
+		Input.Release();		// let go well before its SUB: miss
+		Assert.True(PlayTo(6.45));
+		Press("m_regionRight");		// held as the CHAIN at 6.5 arrives: perfect
+		Assert.True(PlayTo(6.55));
+		Input.Release();
+		Assert.Equal(new[] { 8, 1, 2, 1, 6 }, new[] { m_player.m_num_Perfect, m_player.m_num_Good, m_player.m_num_Miss, m_player.m_combo, m_player.m_combo_peak });
+	}
+
+	[Fact]
+	public void MissesInBleedModeDrainHpToAGameOverWhoseRetryReloadsTheChart()
+	{
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { Bleed = true });
+		CGlobalMgr.MapPlayer.get().m_mode.damageMultiple = 900;	// a miss costs 5000 of the 10000
+		StartSong();
+		Assert.True(PlayTo(1.2));
+		Assert.Equal(5000, m_player.m_hp);
+		Assert.Equal(0.5f, Ref<CMP_HPBar>("m_hpbar").m_bar.localScale.x);
+		Assert.True(Play(() => m_player.isEnded, 5f));
+		Assert.Equal(0, m_player.m_hp);
+		Assert.False(m_player.GetComponent<AudioSource>().isPlaying);
+		var screen = UnityEngine.Object.FindObjectOfType<CMP_GameOverScreen>();
+		Assert.True(screen.retry.gameObject.activeSelf && screen.menu.gameObject.activeSelf);
+		Assert.False(screen.noretry.activeSelf || screen.next.gameObject.activeSelf);
+		EngineHost.LoadedScenes.Clear();
+		EngineHost.Tap(screen.retry.gameObject);
+		AssertLoads("MapPlayer");
+		Assert.Equal("_map_morning_B", CGlobalMgr.MapPlayer.get().m_mapID);
+		Assert.False(m_player);
+	}
+
+	[Fact]
+	public void ThePauseButtonHoldsTheChartAndItsBackgroundAndASeekResumesOnTheGivenBar()
+	{
+		var map = CLoadPkgMgr.get<CMapAsset>("_map_morning_B");
+		map.m_timeOffset = 0.25f;
+		map.m_GPBackground = Prefab("bga", false, typeof(CMP_BGAnim));
+		Enter("_map_morning_B", new CSaveFactory2.MapMod());
+		StartSong();
+		var bga = Ref<CMP_BGAnim>("m_bgAnim");
+		Assert.Same(m_player.transform, bga.transform.parent);
+		Assert.Equal(CameraClearFlags.Depth, CMP_Camera.g_camera.clearFlags);
+		int pauses = 0, plays = 0, misses = 0;
+		bga.onPause += () => pauses++;
+		bga.onPlay += () => plays++;
+		bga.onMiss += note => misses++;
+		var audio = m_player.GetComponent<AudioSource>();
+		var pause = Ref<CMP_RegionSystem>("m_system").m_pause.gameObject;
+		Assert.True(PlayTo(0.5));
+		EngineHost.Tap(pause);
+		double bar = m_player.barTime;
+		Play(() => false, 0.5f);
+		Assert.False(m_player.m_isPlaying || audio.isPlaying);
+		Assert.Equal(bar, m_player.barTime);
+		EngineHost.Tap(pause);
+		Assert.True(Play(() => m_player.m_isPlaying, 2f));
+		Assert.InRange(m_player.barTime, bar - 0.02, bar + 0.02);
+
+		m_player.play(6f);
+		Assert.True(Play(() => audio.isPlaying, 2f));
+		Assert.InRange(m_player.barTime, 6.0, 6.02);
+		Assert.True(PlayTo(6.7));	// only the SUB at 6 and the CHAIN at 6.5 are left to miss
+		Assert.Equal(2, m_player.m_num_Miss);
+		Assert.Equal(new[] { 1, 2, 2 }, new[] { pauses, plays, misses });
+	}
+
+	[Fact]
+	public void TheEndOfTheSongSavesTheRecordAddsExperienceAndFillsTheResultScreen()
+	{
+		var info = CGlobalMgr.SaveMgr.saveData.PlayerInfo;
+		int rank = info.Rank, exp = info.Experience;
+		Enter("_map_morning_B", new CSaveFactory2.MapMod());
+		StartSong();
+		Assert.True(PlayTo(0.99));
+		Press("m_regionPiano");
+		Input.Release();
+		m_player.play(7.5f);
+		Assert.True(ResultShown());
+		int score = 920000 / 12 + 80000 / 12;
+		var record = CGlobalMgr.SaveMgr.saveData.Maps["_map_morning_B"];
+		Assert.Equal(new[] { score, 1, 0, 0, 1 }, new[] { record.HighScore, record.Prefect, record.Good, record.Miss, record.Combo });
+		Assert.True(info.Rank > rank || info.Experience > exp);
+
+		var rs = CMP_ResultScreen.Instance;
+		Assert.Equal(new[] { 1, 0, 11, score, 1 }, new[] { rs.m_perfectNumber.To, rs.m_goodNumber.To, rs.m_missNumber.To, rs.m_score.To, rs.m_combo.To });
+		Assert.False(rs.m_fullCombo.activeSelf);
+		Assert.True(rs.newBest.GetComponent<SpriteRenderer>().enabled && rs.newCombo.activeSelf && rs.retryBtn.gameObject.activeSelf);
+		foreach (var clipEvent in new[] { "PlayGrade", "showNewCombo", "showNewBest" }) rs.gameObject.SendMessage(clipEvent);
+		Step();
+		var grade = ((Transform)Get(rs, "gradeParent")).GetChild(0);
+		Assert.Equal("gradeGO" + (int)CGameSetting.getGrade(score) + "(Clone)", grade.name);
+		Assert.Equal(Vector3.zero, grade.localPosition);
+		Assert.Equal(new[] { 0, score }, new[] { rs.m_bestScore.From, rs.m_bestScore.To });
+		var graph = rs.GetComponentInChildren<C4LineRenderer>().pointDatas;
+		Assert.Equal(250f, graph[0].localPos.y);
+
+		EngineHost.Tap(rs.fbBtn.gameObject);		// Facebook log-in fails: the button comes back
+		Assert.True(rs.fbBtn.gameObject.activeSelf && !rs.fbLoading.activeSelf);
+		EngineHost.Tap(rs.twBtn.gameObject);		// Twitter opens the share page
+		Assert.Single(Application.OpenedURLs);
+		Assert.True(rs.cloudFailed.gameObject.activeSelf);	// no account to upload to
+		EngineHost.Tap(rs.rankingFailed.gameObject);	// not signed in: the ranking retry fails again
+		Assert.True(rs.rankingFailed.gameObject.activeSelf && !rs.rankingLoading.activeSelf);
+		EngineHost.LoadedScenes.Clear();
+		EngineHost.Tap(rs.menuBtn.gameObject);
+		AssertLoads("FreePlaySelection");
+	}
+
+	System.Collections.IEnumerator EnterEvent(CServer.Result result, Action done)
+	{
+		yield return CGlobalMgr.EventMgr.StartCoroutine(CGlobalMgr.EventMgr.EnterEvent(false, CEventManager.ECreditType.FREE, "_map_morning_B", "7", 0, 0, "", result));
+		done();
+	}
+
+	// Enters the chart as an event play: the server holds an open event for it and takes a credit.
+	void EnterEvent(bool bleed)
+	{
+		lock (GameServer.Lock)
+			GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 7, SongId = "morning", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1), Maps = { "_map_morning_B" } });
+		var entered = new CServer.Result();
+		bool done = false;
+		CGlobalMgr.@get().StartCoroutine(EnterEvent(entered, () => done = true));
+		Assert.True(EngineHost.RunUntil(() => done, 30f) && !entered.IsError(), entered.err);
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { isEvent = true, Bleed = bleed });
+		StartSong();
+	}
+
+	[Fact]
+	public void AnEventPlaySubmitsItsResultToTheServerAndShowsTheEventPage()
+	{
+		EnterEvent(false);
+		m_player.play(7.5f);
+		Assert.True(ResultShown());
+		var rs = CMP_ResultScreen.Instance;
+		Assert.Equal(5, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);	// the clear bonus
+		Assert.True(rs.eventPage.activeSelf && rs.noretryBtn.activeSelf && !rs.retryBtn.gameObject.activeSelf);
+		Assert.Equal("Frag\nx5", rs.eventAward.textmesh.text);
+	}
+
+	[Fact]
+	public void TheLoadingBannerShowsTheSongAndDifficultyUntilTheChartIsLoaded()
+	{
+		Enter("_map_morning_B", new CSaveFactory2.MapMod());
+		var banner = UnityEngine.Object.FindObjectOfType<C4_LoadingSongNameController>();
+		Assert.Equal("name_morning", banner.songName.sprite.name);
+		Assert.True(banner.casual.activeSelf && !banner.normal.activeSelf && banner.renderingGO.activeSelf);
+		Assert.True(Play(() => !banner.gameObject.activeSelf, 5f));
+		Assert.NotNull(m_player.m_mapAsset);
+	}
+
+	[Fact]
+	public void AnAutoPlayOfThousandsOfPerfectsKeepsItsScoreInRangeAndSavesNoRecord()
+	{
+		var info = CGlobalMgr.SaveMgr.saveData.PlayerInfo;
+		int rank = info.Rank, exp = info.Experience;
+		var notes = CLoadPkgMgr.get<CMapAsset>("_map_morning_B").m_notes.m_notes;
+		for (int i = 0; i < 3000; i++) notes.Add(new CMapNoteAsset { m_type = EMapNoteType.TAP, m_time = 0.5f });
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { PAuto = true });
+		StartSong();
+		Assert.True(PlayTo(0.6));
+		Assert.Equal(3000, m_player.m_num_Perfect);
+		Assert.Equal((int)(920000L * 3000 / 3012) + 80000 * 3000 / 3012, m_player.m_score);
+		m_player.play(7.5f);
+		Assert.True(ResultShown());
+		Assert.Equal(0, CGlobalMgr.SaveMgr.saveData.Maps["_map_morning_B"].HighScore);
+		Assert.Equal(new[] { rank, exp }, new[] { info.Rank, info.Experience });
+	}
+
+	[Fact]
+	public void AnEventGameOverGoesOnToTheResultsAsNotCleared()
+	{
+		EnterEvent(true);
+		CGlobalMgr.MapPlayer.get().m_mode.damageMultiple = 900;
+		Assert.True(Play(() => m_player.isEnded, 10f));
+		var screen = UnityEngine.Object.FindObjectOfType<CMP_GameOverScreen>();
+		Assert.True(screen.noretry.activeSelf && screen.next.gameObject.activeSelf && !screen.menu.gameObject.activeSelf);
+		EngineHost.Tap(screen.next.gameObject);
+		Assert.True(ResultShown());
+		Assert.Equal(0, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);
+		Assert.Equal("None", CMP_ResultScreen.Instance.eventAward.textmesh.text);
+	}
+}
