@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Component, Behaviour, MonoBehaviour (life, messages, coroutines, Invoke) and Transform.
+// Stand-in for the Unity engine's Component, Behaviour, MonoBehaviour (life, messages, coroutines) and Transform.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -15,10 +15,7 @@ namespace UnityEngine
 		public override string name { get { return m_gameObject.name; } set { m_gameObject.name = value; } }
 
 		public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-		public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
-		public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
 		public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-		public T GetComponentInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentInChildren<T>(includeInactive); }
 		public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
 		public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
@@ -71,13 +68,6 @@ namespace UnityEngine
 	{
 		internal bool m_awoken, m_onEnabled, m_started;
 		internal readonly List<Coroutine> m_coroutines = new List<Coroutine>();
-		internal readonly List<Invocation> m_invokes = new List<Invocation>();
-
-		internal class Invocation
-		{
-			public string method;
-			public float time, repeat;
-		}
 
 		static readonly Dictionary<string, MethodInfo> s_methods = new Dictionary<string, MethodInfo>();
 
@@ -146,7 +136,6 @@ namespace UnityEngine
 			return co;
 		}
 		public void StopCoroutine(IEnumerator routine) { Stop(c => c.m_routine == routine); }
-		public void StopCoroutine(Coroutine routine) { Stop(c => c == routine); }
 		public void StopCoroutine(string methodName) { Stop(c => c.m_method == methodName); }
 		public void StopAllCoroutines() { Stop(c => true); }
 		void Stop(Func<Coroutine, bool> which)
@@ -157,14 +146,6 @@ namespace UnityEngine
 				m_coroutines.Remove(c);
 			}
 		}
-
-		public void Invoke(string methodName, float time) { m_invokes.Add(new Invocation { method = methodName, time = Time.time + time, repeat = -1 }); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate)
-		{
-			m_invokes.Add(new Invocation { method = methodName, time = Time.time + time, repeat = repeatRate });
-		}
-		public void CancelInvoke() { m_invokes.Clear(); }
-		public void CancelInvoke(string methodName) { m_invokes.RemoveAll(i => i.method == methodName); }
 	}
 
 	public class Transform : Component, IEnumerable

@@ -50,7 +50,6 @@ namespace UnityEngine
 				}
 			Call(behaviours, "FixedUpdate");
 			Call(behaviours, "Update");
-			RunInvokes(behaviours);
 			RunCoroutines(false);
 			Call(behaviours, "LateUpdate");
 			Call(behaviours, "OnGUI");
@@ -154,18 +153,6 @@ namespace UnityEngine
 				if (b.m_started && Live(b)) b.CallMessage(message);
 		}
 
-		static void RunInvokes(List<MonoBehaviour> behaviours)
-		{
-			foreach (var b in behaviours)
-				foreach (var inv in b.m_invokes.ToList())
-				{
-					if (b.m_destroyed || !b.m_gameObject.activeInHierarchy || inv.time > Time.time || !b.m_invokes.Contains(inv)) continue;
-					if (inv.repeat > 0) inv.time += inv.repeat;
-					else b.m_invokes.Remove(inv);
-					b.CallMessage(inv.method);
-				}
-		}
-
 		static void RunCoroutines(bool endOfFrame)
 		{
 			foreach (var b in Behaviours())
@@ -266,7 +253,6 @@ namespace UnityEngine
 			if (b != null)
 			{
 				b.StopAllCoroutines();
-				b.CancelInvoke();
 				if (b.m_awoken && !b.m_destroyed) b.CallMessage("OnDestroy");
 			}
 			c.m_destroyed = true;
