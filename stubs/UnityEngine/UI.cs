@@ -1,6 +1,4 @@
 // Stand-in for the Unity engine's UI components (UnityEngine.UI) and events (UnityEngine.Events): state kept, nothing drawn.
-using System.Collections.Generic;
-
 namespace UnityEngine.UI
 {
 	public class Graphic : MonoBehaviour
@@ -21,19 +19,10 @@ namespace UnityEngine.UI
 
 namespace UnityEngine.Events
 {
-	public delegate void UnityAction();
-
+	// Its listeners would be set in a scene; none are here, so Invoke calls nothing.
 	[System.Serializable]
 	public class UnityEvent
 	{
-		List<UnityAction> m_Listeners;
-
-		public void AddListener(UnityAction call) { (m_Listeners = m_Listeners ?? new List<UnityAction>()).Add(call); }
-		public void RemoveListener(UnityAction call) { if (m_Listeners != null) m_Listeners.Remove(call); }
-		public void Invoke()
-		{
-			if (m_Listeners == null) return;
-			foreach (var call in m_Listeners.ToArray()) call();
-		}
+		public void Invoke() { }
 	}
 }
