@@ -22,10 +22,8 @@ namespace UnityEngine
 
 	public class AnimationState
 	{
-		public string name;
 		public float time;
 		public float speed = 1f;
-		public float length;
 		public bool enabled;
 	}
 
@@ -40,12 +38,11 @@ namespace UnityEngine
 			{
 				AnimationState s;
 				if (!m_States.TryGetValue(name, out s))
-					m_States[name] = s = new AnimationState { name = name, length = clip != null && clip.name == name ? clip.length : 0f };
+					m_States[name] = s = new AnimationState();
 				return s;
 			}
 		}
 		public bool isPlaying { get { foreach (var s in m_States.Values) if (s.enabled) return true; return false; } }
-		public bool IsPlaying(string name) { AnimationState s; return m_States.TryGetValue(name, out s) && s.enabled; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		// Plays that state alone; one already playing goes on from its time.
@@ -90,7 +87,6 @@ namespace UnityEngine
 		}
 		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = m_State, normalizedTime = m_NormalizedTime }; }
 		public void SetTrigger(string name) { m_Bools[name] = true; }
-		public void ResetTrigger(string name) { m_Bools[name] = false; }
 		public void SetBool(string name, bool value) { m_Bools[name] = value; }
 		public bool GetBool(string name) { bool b; return m_Bools.TryGetValue(name, out b) && b; }
 	}

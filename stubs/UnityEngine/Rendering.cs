@@ -35,7 +35,6 @@ namespace UnityEngine
 		public static void SetGlobalFloat(string name, float value) { s_globals[PropertyToID(name)] = new Vector4(value, 0f, 0f, 0f); }
 		public static void SetGlobalColor(string name, Color value) { s_globals[PropertyToID(name)] = new Vector4(value.r, value.g, value.b, value.a); }
 		public static float GetGlobalFloat(string name) { Vector4 v; s_globals.TryGetValue(PropertyToID(name), out v); return v.x; }
-		public static Color GetGlobalColor(string name) { Vector4 v; s_globals.TryGetValue(PropertyToID(name), out v); return new Color(v.x, v.y, v.z, v.w); }
 		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
 		public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
 		public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
@@ -49,7 +48,6 @@ namespace UnityEngine
 		{
 			public int id;
 			public Vector4 value;
-			public Texture texture;
 		}
 
 		[SerializeField] Shader m_Shader;
@@ -64,7 +62,7 @@ namespace UnityEngine
 			m_Shader = source.m_Shader;
 			m_RenderQueue = source.m_RenderQueue;
 			name = source.name;
-			foreach (var p in source.m_Properties) m_Properties.Add(new Property { id = p.id, value = p.value, texture = p.texture });
+			foreach (var p in source.m_Properties) m_Properties.Add(new Property { id = p.id, value = p.value });
 			m_Keywords.AddRange(source.m_Keywords);
 		}
 
@@ -92,8 +90,7 @@ namespace UnityEngine
 		public void SetVector(int nameID, Vector4 value) { Find(nameID, true).value = value; }
 		public Vector4 GetVector(string name) { return GetVector(Shader.PropertyToID(name)); }
 		public Vector4 GetVector(int nameID) { return Get(nameID); }
-		public void SetTexture(string name, Texture value) { Find(Shader.PropertyToID(name), true).texture = value; }
-		public Texture GetTexture(string name) { var p = Find(Shader.PropertyToID(name), false); return p == null ? null : p.texture; }
+		public void SetTexture(string name, Texture value) { }
 		public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
 		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
@@ -133,14 +130,7 @@ namespace UnityEngine
 
 	public class SkinnedMeshRenderer : Renderer
 	{
-		[SerializeField] float[] m_BlendShapeWeights = new float[0];
-
-		public void SetBlendShapeWeight(int index, float value)
-		{
-			if (index >= m_BlendShapeWeights.Length) Array.Resize(ref m_BlendShapeWeights, index + 1);
-			m_BlendShapeWeights[index] = value;
-		}
-		public float GetBlendShapeWeight(int index) { return index < m_BlendShapeWeights.Length ? m_BlendShapeWeights[index] : 0f; }
+		public void SetBlendShapeWeight(int index, float value) { }
 	}
 
 	public class SpriteRenderer : Renderer
@@ -204,7 +194,6 @@ namespace UnityEngine
 			return data != null && data.Length > 0;
 		}
 		public byte[] EncodeToJPG() { return m_Data ?? new byte[0]; }
-		public byte[] EncodeToPNG() { return m_Data ?? new byte[0]; }
 	}
 
 	public class RenderTexture : Texture
@@ -221,7 +210,6 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
 		public Rect rect;
 		[SerializeField] Vector2 m_Pivot = new Vector2(0.5f, 0.5f);
 		[SerializeField] float m_PixelsPerUnit = 100f;
@@ -230,7 +218,7 @@ namespace UnityEngine
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit = 100f)
 		{
-			return new Sprite { texture = texture, rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
+			return new Sprite { rect = rect, m_Pivot = pivot, m_PixelsPerUnit = pixelsPerUnit };
 		}
 
 		public Bounds bounds
