@@ -87,10 +87,10 @@ public class BgaTests : GameTestBase
 		root.AddComponent<BGAInvadeController>();
 		root.SetActive(true);
 		EngineHost.Frame();
-		Assert.False(anim.isPlaying);
+		Assert.False(anim.IsPlayingForTest());
 
 		bga.play();
-		Assert.True(anim.isPlaying);
+		Assert.True(anim.IsPlayingForTest());
 		Assert.Equal(2f * 12 / 96 * 1.65f, anim["invade"].speed, 4);
 		Assert.Equal(8f * 12 / 96 * 1.65f, anim["invade"].time, 4);
 		EngineHost.Run(0.5f);
@@ -100,7 +100,7 @@ public class BgaTests : GameTestBase
 
 		bga.pause();
 		EngineHost.Run(0.5f);
-		Assert.False(anim.isPlaying || anim.enabled);
+		Assert.False(anim.IsPlayingForTest() || anim.enabled);
 		Assert.Equal(right, spin.transform.right);
 		Assert.Equal(y, bob.transform.localPosition.y);
 		bga.play();
@@ -140,7 +140,7 @@ public class BgaTests : GameTestBase
 		bga.notePerfect(null);
 		Assert.Equal(-3f, pool[0].transform.position.x);
 		Assert.Equal(3f, pool[1].transform.position.x);
-		Assert.True(pool.All(m => m.activeSelf && m.GetComponentInChildren<ParticleSystem>().isPlaying));
+		Assert.True(pool.All(m => m.activeSelf && m.GetComponentInChildren<ParticleSystem>().IsPlayingForTest()));
 
 		EngineHost.Frame();
 		Assert.True(pool[1].transform.position.y > 1f);
@@ -148,10 +148,10 @@ public class BgaTests : GameTestBase
 		target.AddComponent<SinMove>();
 		pool[1].SendMessage("OnTriggerEnter2D", target.AddComponent<BoxCollider2D>());
 		Assert.False(pool[1].GetComponent<SpriteRenderer>().enabled);
-		Assert.Null(pool[1].transform.Find("smoke"));
+		Assert.Null(pool[1].transform.Cast<Transform>().FirstOrDefault(t => t.name == "smoke"));
 		EngineHost.Run(0.6f);
 		Assert.False(pool[1].activeSelf);
-		Assert.NotNull(pool[1].transform.Find("smoke"));
+		Assert.NotNull(pool[1].transform.Cast<Transform>().FirstOrDefault(t => t.name == "smoke"));
 
 		bga.notePerfect(null);
 		Assert.Equal(new Vector3(-3, 0, 0), pool[0].transform.position);
@@ -229,7 +229,7 @@ public class BgaTests : GameTestBase
 		manager.bgAnimScript = bga;
 		manager.fadeInTimeInSecond = 0.5f;
 		manager.originalFogColor = Color.white;
-		manager.BGACameraFOVoffsetCurve = new AnimationCurve(new Keyframe(0, 1, 0, 0), new Keyframe(1, 0, 0, 0));
+		manager.BGACameraFOVoffsetCurve = new AnimationCurve { keys = new[] { new Keyframe { value = 1 }, new Keyframe { time = 1 } } };
 		manager.BGACamera = Camera<BGA_SharedTunnelCameraLoop>(root).GetComponent<Camera>();
 		manager.cameraMoveLoopScript = manager.BGACamera.GetComponent<BGA_SharedTunnelCameraLoop>();
 		manager.cameraMoveLoopScript.startPos = Go("start", root).transform;
@@ -257,7 +257,7 @@ public class BgaTests : GameTestBase
 		Assert.True(pieces.All(p => p.sharedMaterial == shared));
 		Assert.Equal(95f, manager.BGACamera.fieldOfView);
 		Assert.Equal(1.125f, manager.cameraMoveLoopScript.speedMultiplier);
-		Assert.False(Shader.IsKeywordEnabled("GlobalFinalMultiplyColor_ON"));
+		Assert.False(Shader.IsKeywordEnabledForTest("GlobalFinalMultiplyColor_ON"));
 		Assert.Equal(Color.white, manager.BGACamera.backgroundColor);
 
 		bga.pause();
@@ -272,7 +272,7 @@ public class BgaTests : GameTestBase
 		bga.noteMiss(null);
 		EngineHost.Run(0.1f);
 		Assert.True(shared.GetColor("_RimColor").r > 0.9f && manager.BGACamera.backgroundColor.r < 0.1f);
-		Assert.True(manager.BGACamera.fieldOfView > 100f && manager.GlowTunnelSharedMaterial.GetFloat("_LerpToDamageTex") > 0.9f);
+		Assert.True(manager.BGACamera.fieldOfView > 100f && manager.GlowTunnelSharedMaterial.GetFloatForTest("_LerpToDamageTex") > 0.9f);
 		bga.noteMiss(null);
 		bga.pause();
 		EngineHost.Frame();
@@ -283,7 +283,7 @@ public class BgaTests : GameTestBase
 		EngineHost.Run(2.5f);
 		Assert.Equal(Color.gray, shared.GetColor("_RimColor"));
 		Assert.Equal(Color.white, manager.BGACamera.backgroundColor);
-		Assert.Equal(0f, Shader.GetGlobalFloat("_LerpToDamageTex"));
+		Assert.Equal(0f, Shader.GetGlobalFloatForTest("_LerpToDamageTex"));
 		Assert.Equal(95f, manager.BGACamera.fieldOfView, 1);
 	}
 
@@ -308,26 +308,26 @@ public class BgaTests : GameTestBase
 		root.SetActive(true);
 		EngineHost.Frame();
 		Assert.Equal(Color.red, rose.add.sharedMaterial.GetColor("_TintColor"));
-		Assert.False(ceonguk.fragment.isPlaying || rose.character.isPlaying);
+		Assert.False(ceonguk.fragment.IsPlayingForTest() || rose.character.IsPlayingForTest());
 
 		mp.barTime = 2.5;
 		EngineHost.Frame();
-		Assert.True(ceonguk.fragment.isPlaying);
+		Assert.True(ceonguk.fragment.IsPlayingForTest());
 		Assert.Equal(2f, ceonguk.fragment["fragment"].speed);
 		Assert.Equal(2.5f, ceonguk.fragment["fragment"].time);
 		mp.barTime = 18.5;
 		EngineHost.Frame();
-		Assert.True(ceonguk.thrunder.isPlaying && rose.character.isPlaying && rose.particle.isPlaying);
+		Assert.True(ceonguk.thrunder.IsPlayingForTest() && rose.character.IsPlayingForTest() && rose.particle.IsPlayingForTest());
 		Assert.Equal(2.5f, rose.character["dance"].time);
 
 		bga.pause();
-		Assert.False(ceonguk.fragment.isPlaying || ceonguk.thrunder.isPlaying || rose.character.isPlaying || rose.particle.isPlaying);
+		Assert.False(ceonguk.fragment.IsPlayingForTest() || ceonguk.thrunder.IsPlayingForTest() || rose.character.IsPlayingForTest() || rose.particle.IsPlayingForTest());
 		bga.play();
-		Assert.True(ceonguk.fragment.isPlaying && ceonguk.thrunder.isPlaying && rose.particle.isPlaying);
+		Assert.True(ceonguk.fragment.IsPlayingForTest() && ceonguk.thrunder.IsPlayingForTest() && rose.particle.IsPlayingForTest());
 		mp.barTime = 10;
 		EngineHost.Frame();
-		Assert.False(ceonguk.thrunder.isPlaying || rose.character.isPlaying || rose.particle.gameObject.activeSelf);
-		Assert.True(ceonguk.fragment.isPlaying);
+		Assert.False(ceonguk.thrunder.IsPlayingForTest() || rose.character.IsPlayingForTest() || rose.particle.gameObject.activeSelf);
+		Assert.True(ceonguk.fragment.IsPlayingForTest());
 	}
 
 	[Fact]
@@ -448,28 +448,28 @@ public class BgaTests : GameTestBase
 		Assert.Null(debug.GetComponent<DebugConsole>());
 
 		Press("1. init kanban - preset = none");
-		Assert.True(kanban.renderer_Root.activeSelf && kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("init_fadein"));
+		Assert.True(kanban.renderer_Root.activeSelf && kanban.kanbanAnimator.StateForTest() == "init_fadein");
 		Press("1. init kanban - preset = event page");
 		Assert.Contains(EngineHost.Logs, l => l.StartsWith("Warning: Call FadeInNow() while KanbanMusume still running"));
 		Press("3. shut down kanban");
-		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("shutdown_fadeout"));
+		Assert.True(kanban.kanbanAnimator.StateForTest() == "shutdown_fadeout");
 		Press("1. init kanban - preset = event page");
-		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("Monitor_init"));
+		Assert.True(kanban.kanbanAnimator.StateForTest() == "Monitor_init");
 		kanban.gameObject.SendMessage("OnInitFinished_StartChange");
 		EngineHost.Run(2f);
-		Assert.Equal(1f, kanban.bodyRenderer.material.GetFloat("_LerpT"));
+		Assert.Equal(1f, kanban.bodyRenderer.material.GetFloatForTest("_LerpT"));
 		Press("3. shut down kanban");
-		Assert.True(kanban.kanbanAnimator.GetCurrentAnimatorStateInfo(0).IsName("shutdown_monitor"));
+		Assert.True(kanban.kanbanAnimator.StateForTest() == "shutdown_monitor");
 
 		Press("Spawn FullCombo");
 		GameObject.Find("fullCombo(Clone)").SendMessage("OnFinished");
 		Assert.Contains("OnFullComboFinished, do something now!", EngineHost.Logs);
 
 		Press("First Expand");
-		Assert.True(song.renderingGO.activeSelf && song.giga.activeSelf && song.animator.GetCurrentAnimatorStateInfo(0).IsName("Expand"));
+		Assert.True(song.renderingGO.activeSelf && song.giga.activeSelf && song.animator.StateForTest() == "Expand");
 		Assert.Equal(-0.01f, song.songName.transform.localPosition.x, 4);
 		Press("Then Collapse");
-		Assert.True(song.animator.GetBool("StartCollapse"));
+		Assert.True(song.animator.GetBoolForTest("StartCollapse"));
 
 		Press("Start");
 		EngineHost.Run(0.2f);
@@ -591,7 +591,7 @@ public class BgaTests : GameTestBase
 		ring.transform.position = new Vector3(0, 0, 4);
 		var scale = ring.AddComponent<BGA_SharedTunnelMeshScaleToCamDistance>();
 		scale.meshRenderer = ring.AddComponent<MeshRenderer>();
-		scale.scaleCurve = new AnimationCurve(new Keyframe(0, 1, 0, 0), new Keyframe(1, 0, 0, 0));
+		scale.scaleCurve = new AnimationCurve { keys = new[] { new Keyframe { value = 1 }, new Keyframe { time = 1 } } };
 		scale.offset = 2;
 		scale.lerpDistance = 4;
 		scale.showPossibility = 1;

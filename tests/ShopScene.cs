@@ -121,9 +121,9 @@ public static class ShopScene
 		var row = Prefab("package");
 		Buttons(row, true);
 		var refs = row.AddComponent<C4_ShopUI_PackagePrefabButtonsReference>();
-		refs.buyButtonHolder = row.transform.Find("buyHolder");
-		refs.detailButtonHolder = row.transform.Find("detailHolder");
-		refs.detailButtonBackHolder = row.transform.Find("backHolder");
+		refs.buyButtonHolder = Named(row, "buyHolder");
+		refs.detailButtonHolder = Named(row, "detailHolder");
+		refs.detailButtonBackHolder = Named(row, "backHolder");
 		refs.priceString = Child<TextMesh>(row, "price");
 		refs.nameTextMesh = Child<TextMesh>(row, "name");
 		refs.nameSprite = Child<SpriteRenderer>(row, "nameSprite");
@@ -145,9 +145,9 @@ public static class ShopScene
 		var row = Prefab("item");
 		Buttons(row, true);
 		var refs = row.AddComponent<C4_ShopUI_ItemPrefabButtonsReference>();
-		refs.buyButtonHolder = row.transform.Find("buyHolder");
-		refs.detailButtonHolder = row.transform.Find("detailHolder");
-		refs.detailButtonBackHolder = row.transform.Find("backHolder");
+		refs.buyButtonHolder = Named(row, "buyHolder");
+		refs.detailButtonHolder = Named(row, "detailHolder");
+		refs.detailButtonBackHolder = Named(row, "backHolder");
 		var anim = row.AddComponent<C4_ShopUI_ItemPrefabAnimator>();
 		anim.bottomWhiteLine = Child<SpriteRenderer>(row, "line").gameObject;
 		anim.buyButton = refs.buyButtonHolder.gameObject;
@@ -170,7 +170,7 @@ public static class ShopScene
 		Buttons(row, false);
 		var holder = row.AddComponent<C4_ShopUI_MusicHolderManager>();
 		holder.musicPrefabbuttonsRef = row.AddComponent<C4_ShopUI_MusicPrefabButtonReference>();
-		holder.musicPrefabbuttonsRef.buyButtonHolder = row.transform.Find("buyHolder");
+		holder.musicPrefabbuttonsRef.buyButtonHolder = Named(row, "buyHolder");
 		holder.setNameTextMeshScript = Child<C4_ShopUI_SetNameTextMesh>(row, "name");
 		holder.setNameTextMeshScript.gameObject.AddComponent<TextMesh>();
 		holder.setNameSpriteScript = Child<C4_ShopUI_SetNameSprite>(row, "nameSprite");
@@ -215,7 +215,7 @@ public static class ShopScene
 	{
 		var row = Prefab("bitRow");
 		Buttons(row, false);
-		row.AddComponent<C4_ShopUI_BitPrefabButtonsReference>().buyButtonHolder = row.transform.Find("buyHolder");
+		row.AddComponent<C4_ShopUI_BitPrefabButtonsReference>().buyButtonHolder = Named(row, "buyHolder");
 		Child<TextMesh>(row, "name").gameObject.AddComponent<C4_ShopUI_BitPage_SetBitName>();
 		Child<TextMesh>(row, "price").gameObject.AddComponent<C4_ShopUI_BitPage_SetBitPrice>();
 		return Register(row, "bitRow");
@@ -250,6 +250,11 @@ public static class ShopScene
 		var go = new GameObject(name);
 		go.transform.parent = parent.transform;
 		return go.GetComponent<T>() ?? go.AddComponent<T>();
+	}
+
+	static Transform Named(GameObject parent, string name)
+	{
+		return parent.transform.Cast<Transform>().First(t => t.name == name);
 	}
 
 	static CUI_Button Button(GameObject parent, string name)

@@ -276,7 +276,7 @@ public class ShopTests : GameTestBase
 		Assert.Equal("100", Find(harbor, "price").GetComponent<TextMesh>().text);
 		Assert.Equal("frag", Find(harbor, "priceType").GetComponent<SpriteRenderer>().sprite.name);
 		Assert.True(Find(harbor, "level_HARD").GetComponent<C4_ShopUI_MusicLevelPrefabControl>().lockIcon.enabled);
-		Assert.False(Find(harbor, "level_GIGA").transform.Find("text").gameObject.activeSelf);
+		Assert.False(Find(harbor, "level_GIGA").transform.Cast<Transform>().First(t => t.name == "text").gameObject.activeSelf);
 
 		ShowPage("tab_bit");
 		Assert.Equal("300 Bits", Find(Row(Master.bitManager, "bits_300"), "name").GetComponent<TextMesh>().text);

@@ -126,7 +126,7 @@ public class StageTests : GameTestBase
 
 	static bool InState(Animator animator, string state)
 	{
-		return animator.GetCurrentAnimatorStateInfo(0).IsName(state);
+		return animator.StateForTest() == state;
 	}
 
 	[Fact]
@@ -167,23 +167,23 @@ public class StageTests : GameTestBase
 		Assert.True(InState(Erina.animator, "Run"));
 		Assert.Equal(0f, Erina.transform.position.y);
 
-		Input.PressKey(KeyCode.A);
+		Input.PressKeyForTest(KeyCode.A);
 		EngineHost.Frame();
 		Assert.False(Erina.spriteRenderer.flipX);
 		Assert.Equal(new Vector3(-0.5f, 0, 0), Erina.weapon.localPosition);
 		Assert.Equal(-1f, Erina.weapon.localScale.x);
-		Input.PressKey(KeyCode.D);
+		Input.PressKeyForTest(KeyCode.D);
 		EngineHost.Frame();
 		Assert.Equal(new Vector3(0.5f, 0, 0), Erina.weapon.localPosition);
 
 		m_bga.noteMiss(null);
-		Assert.True(m_erinaMaterial.IsKeywordEnabled("DAMAGE_FLASH_ON"));
+		Assert.True(m_erinaMaterial.IsKeywordEnabledForTest("DAMAGE_FLASH_ON"));
 		var flash = m_erinaMaterial.GetVector("_ColorCustomRGB");
 		EngineHost.Frame();
 		EngineHost.Frame();
 		Assert.NotEqual(flash, m_erinaMaterial.GetVector("_ColorCustomRGB"));
 		EngineHost.Run(1.8f);
-		Assert.False(m_erinaMaterial.IsKeywordEnabled("DAMAGE_FLASH_ON"));
+		Assert.False(m_erinaMaterial.IsKeywordEnabledForTest("DAMAGE_FLASH_ON"));
 
 		m_bga.pause();
 		EngineHost.Frame();
@@ -212,7 +212,7 @@ public class StageTests : GameTestBase
 		Assert.Contains(enemy.spriteRenderer.sprite, enemy.walkSpriteList);
 
 		Erina.gameObject.SendMessage("OnTriggerEnter2D", enemy.GetComponent<Collider2D>());
-		Assert.True(Erina.animator.GetBool("Attack"));
+		Assert.True(Erina.animator.GetBoolForTest("Attack"));
 		Assert.False(enemy.GetComponent<Collider2D>().enabled);
 		EngineHost.Run(0.3f);
 		Assert.Same(enemy.deadSprite, enemy.spriteRenderer.sprite);
@@ -281,7 +281,7 @@ public class StageTests : GameTestBase
 
 		EngineHost.PressGUI("TakeDamage");
 		EngineHost.Frame();
-		Assert.True(m_erinaMaterial.IsKeywordEnabled("DAMAGE_FLASH_ON"));
+		Assert.True(m_erinaMaterial.IsKeywordEnabledForTest("DAMAGE_FLASH_ON"));
 	}
 
 	[Fact]
@@ -289,15 +289,15 @@ public class StageTests : GameTestBase
 	{
 		var item = Under("All items root")[1].GetComponentInChildren<Rabi_Item>();
 		EngineHost.Frame();
-		var middle = item.transform.Find("middle");
-		var back = middle.Find("back");
+		var middle = item.GetComponentsInChildren<Transform>().First(t => t.name == "middle");
+		var back = middle.GetComponentsInChildren<Transform>().First(t => t.name == "back");
 		Assert.Equal(new Vector3(1.1f, 1.1f), back.localScale);
 		Assert.Equal(-1, back.GetComponent<SpriteRenderer>().sortingOrder);
 		Assert.Equal(item.GetComponent<SpriteRenderer>().sprite, back.GetComponent<SpriteRenderer>().sprite);
 		EngineHost.Run(0.2f);
 		Assert.True(Mathf.Abs(middle.localScale.x - 1.1f) <= 0.1f);
 		Assert.True(Mathf.Abs(item.transform.localPosition.y) <= 0.01f && item.transform.position.x == 6f);
-		float ratio = item.GetComponent<SpriteRenderer>().sharedMaterial.GetFloat("_LerpRatio");
+		float ratio = item.GetComponent<SpriteRenderer>().sharedMaterial.GetFloatForTest("_LerpRatio");
 		Assert.True(ratio >= 0f && ratio <= 1f);
 
 		item.gameObject.SendMessage("OnBecameInvisible");

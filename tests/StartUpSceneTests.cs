@@ -187,22 +187,22 @@ public class StartUpSceneTests : GameTestBase
 		var anim = m_mgr.GetComponent<Animator>();
 		Tap("setting");
 		Assert.Equal(EStartSceneState.SETTING, m_mgr.SceneState);
-		Assert.True(anim.GetBool("Title2Setting"));
+		Assert.True(anim.GetBoolForTest("Title2Setting"));
 		Tap("backToTitle");
-		Assert.False(anim.GetBool("Title2Setting"));
+		Assert.False(anim.GetBoolForTest("Title2Setting"));
 		Tap("credit");
 		Assert.Equal(EStartSceneState.CREDIT, m_mgr.SceneState);
-		Assert.True(anim.GetBool("Title2Credit"));
+		Assert.True(anim.GetBoolForTest("Title2Credit"));
 		Tap("backToTitle");
 		Assert.Equal(EStartSceneState.TITLE, m_mgr.SceneState);
-		Assert.False(anim.GetBool("Title2Credit"));
+		Assert.False(anim.GetBoolForTest("Title2Credit"));
 
-		Input.PressKey(KeyCode.Escape);
+		Input.PressKeyForTest(KeyCode.Escape);
 		EngineHost.Frame();
 		Assert.Equal(CMultiLangMgr.getString("_mess_exit_confrim"), MessageText());
 		Tap("NO");
 		Assert.False(EngineHost.QuitRequested);
-		Input.PressKey(KeyCode.Escape);
+		Input.PressKeyForTest(KeyCode.Escape);
 		EngineHost.Frame();
 		Tap("YES");
 		Assert.True(EngineHost.QuitRequested);

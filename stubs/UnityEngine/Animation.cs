@@ -42,7 +42,7 @@ namespace UnityEngine
 				return s;
 			}
 		}
-		public bool isPlaying { get { foreach (var s in m_States.Values) if (s.enabled) return true; return false; } }
+		internal bool IsPlayingForTest() { foreach (var s in m_States.Values) if (s.enabled) return true; return false; }
 
 		public bool Play() { return clip != null && Play(clip.name); }
 		// Plays that state alone; one already playing goes on from its time.
@@ -67,28 +67,23 @@ namespace UnityEngine
 
 	public struct AnimatorStateInfo
 	{
-		internal string m_Name;
-		public float normalizedTime;
-		public bool IsName(string name) { return m_Name == name; }
 	}
 
 	public class Animator : Behaviour
 	{
 		public float speed = 1f;
 		string m_State;
-		float m_NormalizedTime;
 		readonly Dictionary<string, bool> m_Bools = new Dictionary<string, bool>();
 
 		public void Play(string stateName) { Play(stateName, -1, 0f); }
 		public void Play(string stateName, int layer, float normalizedTime)
 		{
 			m_State = stateName;
-			m_NormalizedTime = normalizedTime;
 		}
-		public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { m_Name = m_State, normalizedTime = m_NormalizedTime }; }
+		internal string StateForTest() { return m_State; }
 		public void SetTrigger(string name) { m_Bools[name] = true; }
 		public void SetBool(string name, bool value) { m_Bools[name] = value; }
-		public bool GetBool(string name) { bool b; return m_Bools.TryGetValue(name, out b) && b; }
+		internal bool GetBoolForTest(string name) { bool b; return m_Bools.TryGetValue(name, out b) && b; }
 	}
 
 	public class StateMachineBehaviour : ScriptableObject

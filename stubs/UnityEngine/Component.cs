@@ -208,16 +208,6 @@ namespace UnityEngine
 			if (wasActive && !gameObject.activeInHierarchy) gameObject.Deactivate();
 			else if (!wasActive) gameObject.Activate();
 		}
-		public Transform Find(string path)
-		{
-			Transform t = this;
-			foreach (var part in path.Split('/'))
-			{
-				t = t.m_children.FirstOrDefault(c => c.gameObject.name == part);
-				if (t == null) return null;
-			}
-			return t;
-		}
 		public void Translate(Vector3 v) { position += rotation * v; }
 		public void Rotate(Vector3 euler) { m_localRotation = m_localRotation * Quaternion.Euler(euler); }
 	}

@@ -17,7 +17,7 @@ namespace UnityEngine
 		bool m_Playing, m_Paused;
 
 		public EmissionModule emission { get { return new EmissionModule { m_System = this }; } }
-		public bool isPlaying { get { return m_Playing && !m_Paused; } }
+		internal bool IsPlayingForTest() { return m_Playing && !m_Paused; }
 
 		void Each(bool withChildren, Action<ParticleSystem> action)
 		{

@@ -34,10 +34,10 @@ namespace UnityEngine
 
 		public static void SetGlobalFloat(string name, float value) { s_globals[PropertyToID(name)] = new Vector4(value, 0f, 0f, 0f); }
 		public static void SetGlobalColor(string name, Color value) { s_globals[PropertyToID(name)] = new Vector4(value.r, value.g, value.b, value.a); }
-		public static float GetGlobalFloat(string name) { Vector4 v; s_globals.TryGetValue(PropertyToID(name), out v); return v.x; }
+		internal static float GetGlobalFloatForTest(string name) { Vector4 v; s_globals.TryGetValue(PropertyToID(name), out v); return v.x; }
 		public static void EnableKeyword(string keyword) { s_keywords.Add(keyword); }
 		public static void DisableKeyword(string keyword) { s_keywords.Remove(keyword); }
-		public static bool IsKeywordEnabled(string keyword) { return s_keywords.Contains(keyword); }
+		internal static bool IsKeywordEnabledForTest(string keyword) { return s_keywords.Contains(keyword); }
 		public static void WarmupAllShaders() { }
 	}
 
@@ -80,8 +80,6 @@ namespace UnityEngine
 
 		public void SetFloat(string name, float value) { SetFloat(Shader.PropertyToID(name), value); }
 		public void SetFloat(int nameID, float value) { Find(nameID, true).value = new Vector4(value, 0f, 0f, 0f); }
-		public float GetFloat(string name) { return GetFloat(Shader.PropertyToID(name)); }
-		public float GetFloat(int nameID) { return Get(nameID).x; }
 		public void SetColor(string name, Color value) { SetColor(Shader.PropertyToID(name), value); }
 		public void SetColor(int nameID, Color value) { Find(nameID, true).value = new Vector4(value.r, value.g, value.b, value.a); }
 		public Color GetColor(string name) { return GetColor(Shader.PropertyToID(name)); }
@@ -93,7 +91,8 @@ namespace UnityEngine
 		public void SetTexture(string name, Texture value) { }
 		public void EnableKeyword(string keyword) { if (!m_Keywords.Contains(keyword)) m_Keywords.Add(keyword); }
 		public void DisableKeyword(string keyword) { m_Keywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return m_Keywords.Contains(keyword); }
+		internal float GetFloatForTest(string name) { return Get(Shader.PropertyToID(name)).x; }
+		internal bool IsKeywordEnabledForTest(string keyword) { return m_Keywords.Contains(keyword); }
 	}
 
 	public class Renderer : Component

@@ -94,7 +94,7 @@ namespace UnityEngine
 
 	public struct Touch { }
 
-	// Mouse and keyboard as the host or a test sets them (EngineHost.Tap, Hold, Input.PressKey).
+	// Mouse and keyboard as the host or a test sets them (EngineHost.Tap, Hold, Input.PressKeyForTest).
 	public static class Input
 	{
 		static bool s_down, s_downThisFrame;
@@ -106,7 +106,7 @@ namespace UnityEngine
 		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
 
 		// Presses the key for the next frame.
-		public static void PressKey(KeyCode key) { s_keysDown.Add(key); }
+		internal static void PressKeyForTest(KeyCode key) { s_keysDown.Add(key); }
 		public static void Press(Vector3 position)
 		{
 			mousePosition = position;
