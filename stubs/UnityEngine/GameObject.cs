@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> m_components = new List<Component>();
 		internal bool m_activeSelf = true;
-		internal bool m_dontDestroy;
 		internal bool m_isAsset;
 		public int layer;
 

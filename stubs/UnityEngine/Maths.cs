@@ -285,15 +285,12 @@ namespace UnityEngine
 	[Serializable]
 	public struct Rect
 	{
-		public float x;
-		public float y;
+		// Only the size is read; the position is not kept.
 		public float width;
 		public float height;
 
 		public Rect(float x, float y, float width, float height)
 		{
-			this.x = x;
-			this.y = y;
 			this.width = width;
 			this.height = height;
 		}
@@ -395,8 +392,5 @@ namespace UnityEngine
 	[Serializable]
 	public struct Resolution
 	{
-		public int width;
-		public int height;
-		public int refreshRate;
 	}
 }
