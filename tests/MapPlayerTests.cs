@@ -313,7 +313,7 @@ public class MapPlayerTests : GameTestBase
 		EngineHost.Tap(rs.fbBtn.gameObject);		// Facebook log-in fails: the button comes back
 		Assert.True(rs.fbBtn.gameObject.activeSelf && !rs.fbLoading.activeSelf);
 		EngineHost.Tap(rs.twBtn.gameObject);		// Twitter opens the share page
-		Assert.Single(Application.OpenedURLs);
+		Assert.Single(EngineHost.Logs, l => l.StartsWith("Application.OpenURL"));
 		Assert.True(rs.cloudFailed.gameObject.activeSelf);	// no account to upload to
 		EngineHost.Tap(rs.rankingFailed.gameObject);	// not signed in: the ranking retry fails again
 		Assert.True(rs.rankingFailed.gameObject.activeSelf && !rs.rankingLoading.activeSelf);

@@ -210,7 +210,7 @@ public class NetworkTests : GameTestBase
 		Assert.NotNull(CGlobalMgr.C4News.getNewsDisplay().sprite);
 
 		TapBanner();
-		Assert.Equal(new[] { "http://localhost/news42" }, Application.OpenedURLs);
+		Assert.Single(EngineHost.Logs, "Application.OpenURL http://localhost/news42");
 	}
 
 	[Fact]
@@ -218,7 +218,7 @@ public class NetworkTests : GameTestBase
 	{
 		Boot();
 		TapBanner();
-		Assert.Equal(new[] { CGlobalMgr.C4News.defData[0].url }, Application.OpenedURLs);
+		Assert.Single(EngineHost.Logs, "Application.OpenURL " + CGlobalMgr.C4News.defData[0].url);
 	}
 
 	static void TapBanner()

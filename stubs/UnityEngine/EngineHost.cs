@@ -136,7 +136,6 @@ namespace UnityEngine
 			Input.Reset();
 			Resources.Reset();
 			SceneManagement.SceneManager.Reset();
-			Application.OpenedURLs.Clear();
 			GUIInput.Clear();
 		}
 

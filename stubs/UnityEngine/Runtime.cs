@@ -53,8 +53,6 @@ namespace UnityEngine
 		public static bool isEditor { get { return false; } }
 		public static SystemLanguage systemLanguage = SystemLanguage.English;
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		// Every URL the game asked the system to open.
-		public static readonly List<string> OpenedURLs = new List<string>();
 
 		public static string persistentDataPath
 		{
@@ -76,7 +74,6 @@ namespace UnityEngine
 		public static void OpenURL(string url)
 		{
 			Debug.Log("Application.OpenURL " + url);
-			OpenedURLs.Add(url);
 		}
 	}
 
@@ -107,13 +104,13 @@ namespace UnityEngine
 
 		// Presses the key for the next frame.
 		internal static void PressKeyForTest(KeyCode key) { s_keysDown.Add(key); }
-		public static void Press(Vector3 position)
+		internal static void Press(Vector3 position)
 		{
 			mousePosition = position;
 			if (!s_down) s_downThisFrame = true;
 			s_down = true;
 		}
-		public static void Release() { s_down = false; }
+		internal static void Release() { s_down = false; }
 		internal static void EndFrame()
 		{
 			s_downThisFrame = false;
