@@ -38,7 +38,6 @@ public class CFP_Avator : CSingleton<CFP_Avator>
 
     IEnumerator loadAvator(string id)
     {
-        // An unknown avatar ID falls back to the first avatar in the list.
         CAvatorList.AvatorInfo info = CAvatorList.g_avatorList[id];
         if (info == null)
         {

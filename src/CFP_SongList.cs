@@ -42,7 +42,6 @@ public class CFP_SongList : MonoBehaviour
             GameObject row = (GameObject)Instantiate(rowPrefab);
             row.transform.parent = transform;
             row.transform.localPosition = new Vector3(0, -i * spacing, 0);
-            // The name sprite is shown when the song has one, otherwise its name as text.
             row.GetComponentInChildren<SpriteRenderer>().sprite = songs[i].Asset.m_songNameSprite;
             row.GetComponentInChildren<TextMesh>().text = songs[i].Asset.m_songNameSprite != null ? "" : songs[i].Name;
             m_rows.Add(row);
