@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class iTween : MonoBehaviour
 {
-	public float alpha;
-	public float time;
+	float m_alpha;
+	float m_time;
 	SpriteRenderer[] m_renderers;
 	float[] m_from;
 	float m_start;
@@ -12,8 +12,8 @@ public class iTween : MonoBehaviour
 	public static void FadeTo(GameObject target, float alpha, float time)
 	{
 		iTween t = target.AddComponent<iTween>();
-		t.alpha = alpha;
-		t.time = time;
+		t.m_alpha = alpha;
+		t.m_time = time;
 	}
 
 	void Start()
@@ -27,13 +27,13 @@ public class iTween : MonoBehaviour
 
 	void Update()
 	{
-		float k = time > 0f ? Mathf.Clamp01((Time.time - m_start) / time) : 1f;
+		float k = m_time > 0f ? Mathf.Clamp01((Time.time - m_start) / m_time) : 1f;
 		for (int i = 0; i < m_renderers.Length; i++)
 		{
 			if (m_renderers[i] == null)
 				continue;
 			Color c = m_renderers[i].color;
-			c.a = Mathf.Lerp(m_from[i], alpha, k);
+			c.a = Mathf.Lerp(m_from[i], m_alpha, k);
 			m_renderers[i].color = c;
 		}
 		if (k >= 1f)
