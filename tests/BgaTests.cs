@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using BGAInvade;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -17,10 +16,10 @@ public class BgaTests : GameTestBase
 
 	// The chart player as the stages read it: map asset, audio, bar time, HP. Its own loading and
 	// judging are the chart player's tests, so once found it is held still (disabled).
-	internal static CMapPlayer MapPlayer(float barPerMin = 120f)
+	internal static CMapPlayer MapPlayer()
 	{
 		var asset = ScriptableObject.CreateInstance<CMapAsset>();
-		asset.m_barPerMin = barPerMin;
+		asset.m_barPerMin = 120f;
 		asset.m_audio = new AudioClip { length = 100f, frequency = 44100 };
 		CGlobalMgr.MapPlayer.get().m_asset = asset;
 		var go = new GameObject("MapPlayer");
@@ -28,25 +27,6 @@ public class BgaTests : GameTestBase
 		go.AddComponent<CMapPlayer>();
 		CSingleton<CMapPlayer>.Instance.enabled = false;
 		return CSingleton<CMapPlayer>.Instance;
-	}
-
-	// A scene's object: built inactive, so Awake runs once its fields are set (SetActive(true)).
-	internal static GameObject Go(string name, GameObject parent = null, bool active = true)
-	{
-		var go = new GameObject(name);
-		if (!active) go.SetActive(false);
-		if (parent != null) go.transform.parent = parent.transform;
-		return go;
-	}
-
-	internal static object Get(object target, string field)
-	{
-		return target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(target);
-	}
-
-	internal static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
 	}
 
 	static T Camera<T>(GameObject parent) where T : Component
@@ -75,7 +55,7 @@ public class BgaTests : GameTestBase
 	[Fact]
 	public void InvadeStageSyncsItsClipToBarTimeOnPlayAndFreezesItsSpinnersOnPause()
 	{
-		var mp = MapPlayer(120f);
+		var mp = MapPlayer();
 		mp.barTime = 8;
 		var root = Go("invade", null, false);
 		var bga = root.AddComponent<CMP_BGAnim>();
@@ -222,7 +202,7 @@ public class BgaTests : GameTestBase
 	[Fact]
 	public void TheSharedTunnelRunsOnHpFlashesRedOnAMissAndHoldsStillOnPause()
 	{
-		var mp = MapPlayer(120f);
+		var mp = MapPlayer();
 		var root = Go("tunnel", null, false);
 		var bga = root.AddComponent<CMP_BGAnim>();
 		var manager = root.AddComponent<BGA_SharedTunnelMasterManager>();
@@ -290,7 +270,7 @@ public class BgaTests : GameTestBase
 	[Fact]
 	public void BarTimedStagesStartTheirClipsAtTheirMarksAndStopThemOnPause()
 	{
-		var mp = MapPlayer(120f);
+		var mp = MapPlayer();
 		mp.barTime = 1;
 		var root = Go("stages", null, false);
 		var bga = root.AddComponent<CMP_BGAnim>();
@@ -377,11 +357,9 @@ public class BgaTests : GameTestBase
 		var bga = root.AddComponent<CMP_BGAnim>();
 		var tutorial = root.AddComponent<CBGA_Tutorial>();
 		tutorial.anim = bga;
-		var resumeGo = Go("resume", root);
-		resumeGo.AddComponent<BoxCollider2D>();
-		tutorial.resume = resumeGo.AddComponent<CUI_Button>();
-		tutorial.resume.sp = resumeGo.AddComponent<SpriteRenderer>();
-		tutorial.resume.btn_up = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+		tutorial.resume = Button(root, "resume");
+		var resumeGo = tutorial.resume.gameObject;
+		tutorial.resume.btn_up = NewSprite();
 		root.SetActive(true);
 		EngineHost.Frame();
 		Assert.False(info.activeSelf || system.activeSelf || sysBg.activeSelf || resumeGo.activeSelf);

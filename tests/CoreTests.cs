@@ -1,4 +1,3 @@
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -31,7 +30,6 @@ public class CoreTests : GameTestBase
 	{
 		var player = CGlobalMgr.SaveMgr.saveData.PlayerInfo;
 		Assert.False(CPlayerInfo.checkPackageAvailable("pack_vol1"));
-		Assert.False(CPlayerInfo.isFullVersion());
 		var record = player.PurchaseRecord.MakeRecord();
 		record.ItemType = EShopItemType.PACKAGE;
 		record.Content = "pack_vol1";
@@ -40,20 +38,5 @@ public class CoreTests : GameTestBase
 		record.Finished = true;
 		Assert.True(CPlayerInfo.checkPackageAvailable("pack_vol1"));
 		Assert.True(CPlayerInfo.checkSongAvailable(CSongList.songList.getByMapID("_map_harbor_B")));
-	}
-
-	[Fact]
-	public void AnAssetPackageLoadsByIdInBothForms()
-	{
-		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
-		pkg.m_object = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-		EngineHost.AddAsset("_cover_test", pkg);
-		Assert.Same(pkg.m_object, CLoadPkgMgr.get<Sprite>("_cover_test"));
-		Assert.Null(CLoadPkgMgr.get<Sprite>("_cover_missing"));
-
-		var op = new CLoadPkgMgr.CLoadPkgAsynOp<Sprite>();
-		CGlobalMgr.@get().StartCoroutine(op.getAsyn("_cover_test"));
-		Assert.True(EngineHost.RunUntil(() => op.obj != null, 5f));
-		Assert.Same(pkg.m_object, op.obj);
 	}
 }

@@ -29,8 +29,6 @@ public class MapPlayerTests : GameTestBase
 		Assert.True(error == null, error);
 	}
 
-	static object Get(object o, string field) { return o.GetType().GetField(field, Fields).GetValue(o); }
-	static void Set(object o, string field, object value) { o.GetType().GetField(field, Fields).SetValue(o, value); }
 	T Ref<T>(string field) where T : class { return Get(m_ref, field) as T; }
 
 	// Links every unset serialized reference as the scene's editor does: a child object with the
@@ -68,17 +66,11 @@ public class MapPlayerTests : GameTestBase
 	// A prefab: built inactive, then handed to the engine as an asset (wrapped in a package when it is loaded by id).
 	static GameObject Prefab(string id, bool package, params Type[] components)
 	{
-		var go = new GameObject(id);
-		go.SetActive(false);
+		var go = Go(id, null, false);
 		foreach (var t in components) Link(go.AddComponent(t), go.transform, 3);
 		EngineHost.AddAsset(id, go);
 		go.SetActive(true);
-		if (package)
-		{
-			var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
-			pkg.m_object = go;
-			EngineHost.AddAsset(id, pkg);
-		}
+		if (package) AddPackage(id, go);
 		return go;
 	}
 
@@ -90,8 +82,7 @@ public class MapPlayerTests : GameTestBase
 		rs.newBest.AddComponent<Animator>();
 		rs.newCombo.AddComponent<Animator>();
 		foreach (var grade in (GameObject[])Get(rs, "gradeGO")) grade.AddComponent<Animation>();
-		var graph = new GameObject("scoreGraph");
-		graph.transform.parent = go.transform;
+		var graph = Go("scoreGraph", go);
 		graph.AddComponent<MeshFilter>();
 		graph.AddComponent<MeshRenderer>();
 		graph.AddComponent<C4LineRenderer>();
@@ -103,8 +94,7 @@ public class MapPlayerTests : GameTestBase
 	// region and screens, and the camera.
 	void MapPlayerScene()
 	{
-		var root = new GameObject("MapPlayer");
-		root.SetActive(false);
+		var root = Go("MapPlayer", null, false);
 		m_player = root.AddComponent<CMapPlayer>();
 		root.AddComponent<AudioSource>();
 		root.AddComponent<Animation>();
@@ -116,9 +106,7 @@ public class MapPlayerTests : GameTestBase
 		Link(m_ref, root.transform, 3, "m_bgAnim");
 		Ref<Transform>("m_left").localPosition = new Vector3(-700, 0, 0);
 		Ref<Transform>("m_right").localPosition = new Vector3(700, 0, 0);
-		var piano = new GameObject("piano");
-		piano.transform.parent = Ref<Transform>("m_center");
-		Set(m_ref, "m_regionPiano", piano.AddComponent<CMP_RegionPiano>());
+		Set(m_ref, "m_regionPiano", Child<CMP_RegionPiano>(Ref<Transform>("m_center").gameObject, "piano"));
 		new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<CMP_Camera>();
 		root.SetActive(true);
 		m_clock.Restart();

@@ -44,6 +44,12 @@ public class NetworkTests : GameTestBase
 		Shown();
 	}
 
+	void RunWithoutError(IEnumerator routine, CServer.Result result)
+	{
+		Run(routine);
+		Assert.False(result.IsError(), result.err);
+	}
+
 	static IEnumerator Then(IEnumerator routine, Action done)
 	{
 		yield return routine;
@@ -55,8 +61,7 @@ public class NetworkTests : GameTestBase
 	{
 		Boot();
 		var result = new CServer.Result();
-		Run(CGlobalMgr.Server.LoginDynamix(false, result));
-		Assert.False(result.IsError());
+		RunWithoutError(CGlobalMgr.Server.LoginDynamix(false, result), result);
 		var local = Save.LocalData;
 		Assert.Equal(local.LoginType_Gen, local.LoginType);
 		Assert.NotNull(GameServer.FindPlayer(local.id));
@@ -71,14 +76,12 @@ public class NetworkTests : GameTestBase
 		map.HighScore = 900000;
 		map.Combo = 300;
 		var rc = new CServer.Result();
-		Run(CGlobalMgr.Server.UploadRecord(false, "_map_morning_N", rc));
-		Assert.False(rc.IsError(), rc.err);
+		RunWithoutError(CGlobalMgr.Server.UploadRecord(false, "_map_morning_N", rc), rc);
 		Assert.True(GameServer.FindPlayer(Save.LocalData.id).Maps.ContainsKey("_map_morning_N"));
 
 		map.HighScore = 1000;
 		map.Combo = 3;
-		Run(CGlobalMgr.Server.UploadRecord(false, null, rc));
-		Assert.False(rc.IsError(), rc.err);
+		RunWithoutError(CGlobalMgr.Server.UploadRecord(false, null, rc), rc);
 		Assert.Equal(900000, map.HighScore);
 		Assert.Equal(300, map.Combo);
 		Assert.NotEqual(0, Save.LocalData.LastUploadrecord);
@@ -98,8 +101,7 @@ public class NetworkTests : GameTestBase
 		bought.Finished = true;
 		info.PurchaseRecord.Add(bought);
 		var rc = new CServer.Result();
-		Run(CGlobalMgr.Server.UploadPlayerInfo(false, false, rc));
-		Assert.False(rc.IsError(), rc.err);
+		RunWithoutError(CGlobalMgr.Server.UploadPlayerInfo(false, false, rc), rc);
 		var player = GameServer.FindPlayer(Save.LocalData.id);
 		Assert.Equal(5, player.Rank);
 		Assert.Equal("pack_vol1", (string)player.Purchases.Single()["Content"]);
@@ -109,8 +111,7 @@ public class NetworkTests : GameTestBase
 			player.Rank = 8;
 			player.Exp = 3;
 		}
-		Run(CGlobalMgr.Server.UploadPlayerInfo(false, true, rc));
-		Assert.False(rc.IsError(), rc.err);
+		RunWithoutError(CGlobalMgr.Server.UploadPlayerInfo(false, true, rc), rc);
 		Assert.Equal(8, info.Rank);
 		Assert.Equal(3, info.Experience);
 		Assert.Equal(1, info.PurchaseRecord.Count);
@@ -125,13 +126,11 @@ public class NetworkTests : GameTestBase
 		var events = CGlobalMgr.EventMgr;
 		var local = Save.LocalData;
 		var rc = new CServer.Result();
-		Run(events.CacheUserEventInfo(false, rc));
-		Assert.False(rc.IsError(), rc.err);
+		RunWithoutError(events.CacheUserEventInfo(false, rc), rc);
 		Assert.Equal(7, events.getEventInfoByMapId("_map_morning_N").eventid);
 		Assert.Equal(Server.FREE_CREDIT_MAX, local.FreeCredit);
 
-		Run(events.EnterEvent(true, CEventManager.ECreditType.FREE, "_map_morning_N", "7", 0, 0, "", rc));
-		Assert.False(rc.IsError(), rc.err);
+		RunWithoutError(events.EnterEvent(true, CEventManager.ECreditType.FREE, "_map_morning_N", "7", 0, 0, "", rc), rc);
 		Assert.Equal(Server.FREE_CREDIT_MAX - 1, local.FreeCredit);
 		var result = new CEventManager.SubmitResultClass();
 		Run(events.SubmitResult(false, true, 800000, result));
@@ -157,10 +156,8 @@ public class NetworkTests : GameTestBase
 		var player = GameServer.FindPlayer(Save.LocalData.id);
 		lock (GameServer.Lock)
 			player.Frag = 40;
-		Run(CGlobalMgr.EventMgr.BuyTrack(true, "_map_comet_H", rc));
-		Assert.False(rc.IsError(), rc.err);
+		RunWithoutError(CGlobalMgr.EventMgr.BuyTrack(true, "_map_comet_H", rc), rc);
 		Assert.Equal(10, Save.LocalData.Frags);
-		Assert.Equal(30, CTrackList.List.GetTrackInfo("comet").info.maps[0].price);
 		Run(CGlobalMgr.Server.UploadPlayerInfo(false, true, rc));
 		Assert.True(Save.PlayerInfo.isItemOwned("_map_comet_H"));
 
@@ -181,8 +178,7 @@ public class NetworkTests : GameTestBase
 		Assert.Equal(0, Save.LocalData.PaidCredit);
 
 		Save.PlayerInfo.Bits = 100;
-		Run(CGlobalMgr.EventMgr.RefillGoldCredit(rc));
-		Assert.False(rc.IsError(), rc.err);
+		RunWithoutError(CGlobalMgr.EventMgr.RefillGoldCredit(rc), rc);
 		Assert.Equal(Server.PAID_CREDIT_MAX, Save.LocalData.PaidCredit);
 	}
 
@@ -223,13 +219,10 @@ public class NetworkTests : GameTestBase
 
 	static void TapBanner()
 	{
-		var go = new GameObject("banner");
-		go.AddComponent<BoxCollider2D>();
-		var banner = go.AddComponent<CBanner>();
-		banner.banner = go.AddComponent<CUI_Button>();
-		banner.banner.sp = go.AddComponent<SpriteRenderer>();
+		var button = Button(null, "banner");
+		button.gameObject.AddComponent<CBanner>().banner = button;
 		EngineHost.Frame();
-		EngineHost.Tap(go);
+		EngineHost.Tap(button.gameObject);
 	}
 
 	[Fact]

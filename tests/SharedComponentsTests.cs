@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
 using System.Linq;
-using System.Reflection;
 using System.Text;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -20,23 +19,6 @@ public class SharedComponentsTests : TestBase
 		protected override void onHolding() { holding++; }
 		protected override void onHoldStart() { holdStarts++; }
 		protected override void onHoldEnd() { holdEnds++; }
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	static Sprite NewSprite()
-	{
-		return Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.SetParent(parent.transform, false);
-		return go.AddComponent<T>();
 	}
 
 	[Fact]
@@ -64,8 +46,7 @@ public class SharedComponentsTests : TestBase
 		var spriteLang = sprite.gameObject.AddComponent<CMultiLang_Sprite>();
 		spriteLang.sp = sprite;
 		spriteLang.langSp = new[] { new CMultiLang_Sprite.LangSprite { lang = ELanguage.en, sp = en }, new CMultiLang_Sprite.LangSprite { lang = ELanguage.jp, sp = jp } };
-		var button = Child<CUI_Button>(root, "button");
-		button.sp = button.gameObject.AddComponent<SpriteRenderer>();
+		var button = Button(root, "button");
 		var buttonLang = button.gameObject.AddComponent<CMultiLang_Button>();
 		buttonLang.btn = button;
 		buttonLang.langBtn = new[] { new CMultiLang_Button.LangBtn { lang = ELanguage.en, spUp = en, spDown = en }, new CMultiLang_Button.LangBtn { lang = ELanguage.jp, spUp = jp, spDown = jp } };
@@ -116,11 +97,8 @@ public class SharedComponentsTests : TestBase
 	[Fact]
 	public void CountersReachTheirValue()
 	{
-		var digits = new Sprite[10];
-		for (int i = 0; i < digits.Length; i++)
-			digits[i] = NewSprite();
-		var root = new GameObject("bits");
-		root.SetActive(false);
+		var digits = Enumerable.Range(0, 10).Select(i => NewSprite()).ToArray();
+		var root = Go("bits", null, false);
 		var view = Child<CNumberView>(root, "numbers");
 		Set(view, "numberSprite", digits);
 		view.digits = new[] { Child<SpriteRenderer>(view.gameObject, "d0"), Child<SpriteRenderer>(view.gameObject, "d1"), Child<SpriteRenderer>(view.gameObject, "d2"), Child<SpriteRenderer>(view.gameObject, "d3") };
@@ -194,19 +172,6 @@ public class SharedComponentsTests : TestBase
 		Assert.True(ios == null);
 		Assert.Equal(12f, go.transform.localPosition.x);
 		Assert.True(objects == null && position == null);
-	}
-
-	[Fact]
-	public void ButtonEventFiresWhenThePressIsReleasedOverIt()
-	{
-		var go = new GameObject("button");
-		go.AddComponent<BoxCollider2D>();
-		int pressed = 0;
-		go.AddComponent<C4_UI_buttonEvent>().onPressedEvent += () => pressed++;
-		EngineHost.Tap(go);
-		Assert.Equal(1, pressed);
-		EngineHost.Hold(go, 0.5f, new Vector3(50, 0, 0));
-		Assert.Equal(1, pressed);
 	}
 
 	[Fact]

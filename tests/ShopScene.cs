@@ -1,6 +1,6 @@
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
+using static TestBase;
 
 // What the "Shop" scene holds: the scene manager with its item assets and currency counters, and the
 // shop UI prefab (four pages with their row prefabs, tabs, scrollers, audio and cover) it instantiates.
@@ -20,9 +20,7 @@ public static class ShopScene
 
 	public static CShopSceneMgr Build()
 	{
-		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
-		pkg.m_object = Sprite();
-		EngineHost.AddAsset("Shop_Background", pkg);
+		AddPackage("Shop_Background", NewSprite());
 
 		var go = new GameObject("ShopSceneMgr");
 		go.SetActive(false);
@@ -77,7 +75,7 @@ public static class ShopScene
 		pages.pages = new[] { master.packageManager.transform, master.itemManager.transform, master.musicManager.transform, master.bitManager.transform };
 		pages.pageButtons = new[] { "tab_package", "tab_item", "tab_music", "tab_bit" }.Select(n => Button(pages.gameObject, n)).ToArray();
 		foreach (var tab in pages.pageButtons)
-			tab.gameObject.AddComponent<C4_ShopUI_MultiLangCUIButton>().buttonSpriteSet = Languages.Select(l => new C4_ShopUI_MultiLangCUIButton.MultiLangCUIButtonData { lang = l, upSprite = Sprite(tab.name + l), downSprite = Sprite(tab.name + l) }).ToArray();
+			tab.gameObject.AddComponent<C4_ShopUI_MultiLangCUIButton>().buttonSpriteSet = Languages.Select(l => new C4_ShopUI_MultiLangCUIButton.MultiLangCUIButtonData { lang = l, upSprite = NewSprite(tab.name + l), downSprite = NewSprite(tab.name + l) }).ToArray();
 		scroll.pageSelectionScript = pages;
 
 		var audio = Child<C4_Shop_UI_AudioManager>(root, "audio");
@@ -116,14 +114,22 @@ public static class ShopScene
 		Button(Child<Transform>(row, "backHolder").gameObject, "detailBack");
 	}
 
+	// Points a row's buttons reference at the holders that Buttons made.
+	static T Holders<T>(T refs) where T : MonoBehaviour
+	{
+		var row = refs.transform;
+		Set(refs, "buyButtonHolder", row.Find("buyHolder"));
+		if (row.Find("detailHolder") == null) return refs;
+		Set(refs, "detailButtonHolder", row.Find("detailHolder"));
+		Set(refs, "detailButtonBackHolder", row.Find("backHolder"));
+		return refs;
+	}
+
 	static GameObject PackagePrefab()
 	{
 		var row = Prefab("package");
 		Buttons(row, true);
-		var refs = row.AddComponent<C4_ShopUI_PackagePrefabButtonsReference>();
-		refs.buyButtonHolder = row.transform.Find("buyHolder");
-		refs.detailButtonHolder = row.transform.Find("detailHolder");
-		refs.detailButtonBackHolder = row.transform.Find("backHolder");
+		var refs = Holders(row.AddComponent<C4_ShopUI_PackagePrefabButtonsReference>());
 		refs.priceString = Child<TextMesh>(row, "price");
 		refs.nameTextMesh = Child<TextMesh>(row, "name");
 		refs.nameSprite = Child<SpriteRenderer>(row, "nameSprite");
@@ -144,10 +150,7 @@ public static class ShopScene
 	{
 		var row = Prefab("item");
 		Buttons(row, true);
-		var refs = row.AddComponent<C4_ShopUI_ItemPrefabButtonsReference>();
-		refs.buyButtonHolder = row.transform.Find("buyHolder");
-		refs.detailButtonHolder = row.transform.Find("detailHolder");
-		refs.detailButtonBackHolder = row.transform.Find("backHolder");
+		var refs = Holders(row.AddComponent<C4_ShopUI_ItemPrefabButtonsReference>());
 		var anim = row.AddComponent<C4_ShopUI_ItemPrefabAnimator>();
 		anim.bottomWhiteLine = Child<SpriteRenderer>(row, "line").gameObject;
 		anim.buyButton = refs.buyButtonHolder.gameObject;
@@ -169,8 +172,7 @@ public static class ShopScene
 		var row = Prefab("musicRow");
 		Buttons(row, false);
 		var holder = row.AddComponent<C4_ShopUI_MusicHolderManager>();
-		holder.musicPrefabbuttonsRef = row.AddComponent<C4_ShopUI_MusicPrefabButtonReference>();
-		holder.musicPrefabbuttonsRef.buyButtonHolder = row.transform.Find("buyHolder");
+		holder.musicPrefabbuttonsRef = Holders(row.AddComponent<C4_ShopUI_MusicPrefabButtonReference>());
 		holder.setNameTextMeshScript = Child<C4_ShopUI_SetNameTextMesh>(row, "name");
 		holder.setNameTextMeshScript.gameObject.AddComponent<TextMesh>();
 		holder.setNameSpriteScript = Child<C4_ShopUI_SetNameSprite>(row, "nameSprite");
@@ -206,8 +208,8 @@ public static class ShopScene
 	{
 		var icon = Child<C4_ShopUI_SetPriceTypeIcon>(row, "priceType");
 		icon.gameObject.AddComponent<SpriteRenderer>();
-		icon.bitIcon = Sprite("bit");
-		icon.fragIcon = Sprite("frag");
+		icon.bitIcon = NewSprite("bit");
+		icon.fragIcon = NewSprite("frag");
 		return icon;
 	}
 
@@ -215,25 +217,16 @@ public static class ShopScene
 	{
 		var row = Prefab("bitRow");
 		Buttons(row, false);
-		row.AddComponent<C4_ShopUI_BitPrefabButtonsReference>().buyButtonHolder = row.transform.Find("buyHolder");
+		Holders(row.AddComponent<C4_ShopUI_BitPrefabButtonsReference>());
 		Child<TextMesh>(row, "name").gameObject.AddComponent<C4_ShopUI_BitPage_SetBitName>();
 		Child<TextMesh>(row, "price").gameObject.AddComponent<C4_ShopUI_BitPage_SetBitPrice>();
 		return Register(row, "bitRow");
 	}
 
-	public static Sprite Sprite(string name = "")
-	{
-		var sprite = UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-		sprite.name = name;
-		return sprite;
-	}
-
 	// A prefab is built inactive (no Awake), then handed to the engine as an asset.
 	static GameObject Prefab(string name)
 	{
-		var go = new GameObject(name);
-		go.SetActive(false);
-		return go;
+		return Go(name, null, false);
 	}
 
 	static GameObject Register(GameObject prefab, string id, params System.Type[] components)
@@ -243,25 +236,5 @@ public static class ShopScene
 		EngineHost.AddAsset(id, prefab);
 		prefab.SetActive(true);
 		return prefab;
-	}
-
-	static T Child<T>(GameObject parent, string name) where T : Component
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go.GetComponent<T>() ?? go.AddComponent<T>();
-	}
-
-	static CUI_Button Button(GameObject parent, string name)
-	{
-		var button = Child<CUI_Button>(parent, name);
-		button.gameObject.AddComponent<BoxCollider2D>();
-		button.sp = button.gameObject.AddComponent<SpriteRenderer>();
-		return button;
-	}
-
-	static void Set(object target, string field, object value)
-	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
 	}
 }

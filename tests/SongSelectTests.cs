@@ -181,9 +181,7 @@ public class SongSelectTests : GameTestBase
 	static void Prefab(string id, GameObject go)
 	{
 		EngineHost.AddAsset(id, go);
-		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
-		pkg.m_object = go;
-		EngineHost.AddAsset(id, pkg);
+		AddPackage(id, go);
 	}
 
 	static string[] Ids(CFreePlaySceneMgr mgr) { return mgr.m_songs.Select(s => s.id).ToArray(); }
@@ -278,8 +276,7 @@ public class SongSelectTests : GameTestBase
 		var cover = mgr._ref.m_cover;
 		Assert.True(cover.typeDownload.gameObject.activeSelf);
 		Assert.False(mgr._ref.m_startOverlay.gameObject.activeSelf);
-		var bundle = ScriptableObject.CreateInstance<CLoadPkg>();
-		EngineHost.AddAsset("song_morning", bundle);
+		AddPackage("song_morning", null);
 		EngineHost.Tap(GetBtn(cover.typeDownload).gameObject);
 		Answer("_mess_download_song", "YES", "Morning Rail");
 		Assert.True(EngineHost.RunUntil(() => mgr._ref.m_startOverlay.gameObject.activeSelf, 5));
@@ -291,10 +288,9 @@ public class SongSelectTests : GameTestBase
 		Assert.True(cover.typeShare.gameObject.activeSelf);
 		EngineHost.Tap(GetBtn(cover.typeShare, "AndBtn").gameObject);
 		Answer("_mess_unlock_by_share");
-		var dialog = (GameObject)typeof(CFP_CoverType_Share).GetField("Dialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare);
-		Assert.True(dialog.activeSelf);
+		Assert.True(((GameObject)Get(cover.typeShare, "Dialog")).activeSelf);
 		foreach (var share in new[] { "FacebookBtn", "TwitterBtn" })
-			EngineHost.Tap(((Component)typeof(CFP_CoverType_Share).GetField(share, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare)).gameObject);
+			EngineHost.Tap(((Component)Get(cover.typeShare, share)).gameObject);
 		EngineHost.Run(1);
 		Answer("_mess_shareFB_failed", "OK");
 		Assert.False(CPlayerInfo.checkSongAvailable(mgr.m_currentSong));
@@ -315,7 +311,7 @@ public class SongSelectTests : GameTestBase
 
 	static CFP_Cover_IconBtn GetBtn(Component type, string field = "btn")
 	{
-		return (CFP_Cover_IconBtn)type.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(type);
+		return (CFP_Cover_IconBtn)Get(type, field);
 	}
 
 	[Fact]
@@ -351,11 +347,6 @@ public class SongSelectTests : GameTestBase
 		Assert.Equal(1.5f, CGlobalMgr.MapPlayer.get().m_mode.speed, 3);
 		Assert.Equal("cover_morning", CLoadScene.g_instance.backgroundRenderer.sprite.name);
 		Assert.Contains("\"Mirror\":true", System.IO.File.ReadAllText(SaveFile));
-	}
-
-	static T Field<T>(object owner, string name)
-	{
-		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 	}
 
 	[Fact]
@@ -408,7 +399,7 @@ public class SongSelectTests : GameTestBase
 		Tap(overlay.EventHPBtn);
 		Assert.Equal(0, Save.Mod_Event.EventHPBoost);
 
-		EngineHost.Tap(Field<CUI_Button>(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn").gameObject);
+		EngineHost.Tap(((CUI_Button)Get(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn")).gameObject);
 		Answer("_mess_purchase_confrim_credit", "YES", 100);
 		Assert.True(EngineHost.RunUntil(() => local.PaidCredit == 3, 10), "paid credit not refilled");
 		EngineHost.Run(0.5f);
@@ -475,7 +466,7 @@ public class SongSelectTests : GameTestBase
 		});
 		EngineHost.Run(0.2f);
 		var exp = SongSelectScene.Get<CFP_DoubleExp>();
-		Assert.Equal(new[] { "01", "02" }, new[] { "h", "m" }.Select(f => Field<CNumberView>(exp, f).number));
+		Assert.Equal(new[] { "01", "02" }, new[] { "h", "m" }.Select(f => ((CNumberView)Get(exp, f)).number));
 		var credit = mgr._ref.m_startOverlay.freeCreditTimer;
 		Assert.Equal(new[] { "11", "59" }, new[] { credit.h, credit.m }.Select(v => v.number));
 		Save.PlayerInfo.DoubleExpTimeLeft = 0;

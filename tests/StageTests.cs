@@ -15,11 +15,11 @@ public class StageTests : GameTestBase
 		Program.BootScene();
 		EngineHost.Frame();
 		BgaTests.MapPlayer();
-		m_root = BgaTests.Go("rabi", null, false);
+		m_root = Go("rabi", null, false);
 		m_bga = m_root.AddComponent<CMP_BGAnim>();
 		m_root.AddComponent<ZENMELIN_RabiBGAMainController>();
 		m_root.AddComponent<Rabi_BullletPool>();
-		var sprites = new[] { Sprite(), Sprite() };
+		var sprites = new[] { NewSprite(), NewSprite() };
 		var ground = m_root.AddComponent<Rabi_GroundSpawner>();
 		ground.roadLength = 40;
 		// Never ground past the safe start: gaps of three with single pillars between them.
@@ -34,7 +34,7 @@ public class StageTests : GameTestBase
 			erina.animator = go.AddComponent<Animator>();
 			erina.spriteRenderer = go.AddComponent<SpriteRenderer>();
 			erina.spriteRenderer.sharedMaterial = m_erinaMaterial;
-			erina.weapon = BgaTests.Go("weapon", go).transform;
+			erina.weapon = Go("weapon", go).transform;
 			erina.weapon.localPosition = new Vector3(0.5f, 0, 0);
 			go.AddComponent<Rabi_ERINA_Controller>();
 			go.AddComponent<BoxCollider2D>();
@@ -70,7 +70,7 @@ public class StageTests : GameTestBase
 				missile.destoryBelowWorldY = -10;
 				missile.spriteListLoop = sprites;
 				missile.spriteRenderer = m.AddComponent<SpriteRenderer>();
-				missile.tailParticle = BgaTests.Go("tail", m).AddComponent<ParticleSystem>();
+				missile.tailParticle = Go("tail", m).AddComponent<ParticleSystem>();
 			}) };
 		});
 		var enemies = m_root.AddComponent<Rabi_EnemySpawner>();
@@ -80,7 +80,7 @@ public class StageTests : GameTestBase
 			var enemy = go.AddComponent<Rabi_Enemy_Fly01>();
 			enemy.spriteRenderer = go.AddComponent<SpriteRenderer>();
 			enemy.walkSpriteList = sprites;
-			enemy.deadSprite = Sprite();
+			enemy.deadSprite = NewSprite();
 			go.AddComponent<BoxCollider2D>();
 		}) };
 		var items = m_root.AddComponent<RabiItemSpawner>();
@@ -88,7 +88,7 @@ public class StageTests : GameTestBase
 		// The item bobs on its local position, so it sits on a child of the placed object.
 		items.possibleItemsToSpawn = new[] { Prefab("item", go =>
 		{
-			var sprite = BgaTests.Go("sprite", go);
+			var sprite = Go("sprite", go);
 			sprite.AddComponent<SpriteRenderer>().sharedMaterial = new Material((Shader)null);
 			sprite.AddComponent<Rabi_Item>();
 			sprite.AddComponent<Rabi_ItemCollision>();
@@ -98,14 +98,9 @@ public class StageTests : GameTestBase
 		decorations.groundSpawner = ground;
 		decorations.possibleDecorationSprite = sprites;
 		decorations.spawnPossibility = 1f;
-		BgaTests.Go("camera", m_root).AddComponent<Rabi_ERINA_Camera>();
+		Go("camera", m_root).AddComponent<Rabi_ERINA_Camera>();
 		m_root.SetActive(true);
 		EngineHost.Frame();
-	}
-
-	static Sprite Sprite()
-	{
-		return UnityEngine.Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
 	}
 
 	static GameObject Prefab(string name, System.Action<GameObject> build)
@@ -255,7 +250,7 @@ public class StageTests : GameTestBase
 	[Fact]
 	public void TheDebugButtonsShootTheRibbonsPooledBulletAndDamageTheCharacter()
 	{
-		var debug = BgaTests.Go("debug");
+		var debug = Go("debug");
 		debug.AddComponent<DebugRibbonShoot>();
 		debug.AddComponent<DebugErinaTakeDamage>();
 		EngineHost.Run(2.5f);

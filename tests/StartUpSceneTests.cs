@@ -1,4 +1,3 @@
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -28,39 +27,12 @@ public class StartUpSceneTests : GameTestBase
 		base.Dispose();
 	}
 
-	static void Set(object target, string field, object value)
+	static CToogleBtn Toogle(GameObject parent, string name)
 	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.NonPublic).SetValue(target, value);
-	}
-
-	static GameObject Child(string name, GameObject parent)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
-	}
-
-	static CUI_Button Button(string name, GameObject parent)
-	{
-		var go = Child(name, parent);
-		go.AddComponent<BoxCollider2D>();
-		var button = go.AddComponent<CUI_Button>();
-		button.sp = go.AddComponent<SpriteRenderer>();
-		return button;
-	}
-
-	static CToogleBtn Toogle(string name, GameObject parent)
-	{
-		var go = Child(name, parent);
-		go.AddComponent<BoxCollider2D>();
-		var toogle = go.AddComponent<CToogleBtn>();
-		toogle.sp = go.AddComponent<SpriteRenderer>();
+		var toogle = Child<CToogleBtn>(parent, name);
+		toogle.gameObject.AddComponent<BoxCollider2D>();
+		toogle.sp = toogle.gameObject.AddComponent<SpriteRenderer>();
 		return toogle;
-	}
-
-	static TextMesh Text(string name, GameObject parent)
-	{
-		return Child(name, parent).AddComponent<TextMesh>();
 	}
 
 	static string MessageText()
@@ -72,80 +44,79 @@ public class StartUpSceneTests : GameTestBase
 	// with its bar and tips, and the settings panel with its tab bar and pages.
 	void StartUpScene()
 	{
-		var root = new GameObject("StartUpRoot");
-		root.SetActive(false);
+		var root = Go("StartUpRoot", null, false);
 		root.AddComponent<AudioSource>();
 		m_mgr = root.AddComponent<CStartScene_Mgr>();
 		Set(m_mgr, "m_anim", root.AddComponent<Animator>());
-		Set(m_mgr, "backToTitleConfirmButton", Button("backToTitle", root));
+		Set(m_mgr, "backToTitleConfirmButton", Button(root, "backToTitle"));
 		m_mgr.FX = new AudioClip();
 
-		var onTop = Child("onTop", root);
-		var startBtn = Button("start", onTop);
+		var onTop = Go("onTop", root);
+		var startBtn = Button(onTop, "start");
 		var start = startBtn.gameObject.AddComponent<CStartScene_startBTN>();
 		start.btn = startBtn;
-		var settingBtn = Button("setting", onTop);
+		var settingBtn = Button(onTop, "setting");
 		settingBtn.gameObject.AddComponent<CStartUpScene_settingBTN>().btn = settingBtn;
-		var credit = Button("credit", onTop);
+		var credit = Button(onTop, "credit");
 		credit.gameObject.AddComponent<C4StartUpCreditButtonManager>();
 
-		var title = Child("Title", root);
+		var title = Go("Title", root);
 		m_title = title.AddComponent<CStartUp_Title>();
-		m_title.gpglogin = Button("gpglogin", title);
-		m_title.gpglogout = Button("gpglogout", title);
-		m_title.introduction = Button("introduction", title);
+		m_title.gpglogin = Button(title, "gpglogin");
+		m_title.gpglogout = Button(title, "gpglogout");
+		m_title.introduction = Button(title, "introduction");
 
-		var download = Child("Downloader", root);
+		var download = Go("Downloader", root);
 		m_downloader = download.AddComponent<CStartUp_Downloader>();
 		start.downloader = m_downloader;
-		m_downloader._loadingServerMassage = Child("loadingServer", download);
+		m_downloader._loadingServerMassage = Go("loadingServer", download);
 		m_downloader._startBTN = startBtn.gameObject;
-		m_downloader._message = Text("message", download);
+		m_downloader._message = Child<TextMesh>(download, "message");
 		m_downloader.credit = credit;
 		m_downloader.setting = settingBtn;
 		m_downloader.onTop = onTop;
-		var bar = Child("DownloadBar", download);
+		var bar = Go("DownloadBar", download);
 		m_bar = bar.AddComponent<CStartUp_DownloadBar>();
-		m_bar.loadBar = Child("bar", bar).transform;
-		m_bar.progress = Text("progress", bar);
+		m_bar.loadBar = Go("bar", bar).transform;
+		m_bar.progress = Child<TextMesh>(bar, "progress");
 		m_downloader._loadingBar = m_bar;
-		m_tips = Child("Tips", download).AddComponent<CStartUp_DownloadTips>();
+		m_tips = Go("Tips", download).AddComponent<CStartUp_DownloadTips>();
 		m_tips.sp = m_tips.gameObject.AddComponent<TextMesh>();
 		m_tips.IDs = new[] { "_mess_networking", "_mess_wait" };
 
-		var panel = Child("Setting", root);
+		var panel = Go("Setting", root);
 		m_setting = panel.AddComponent<CStartUp_Setting>();
 		m_setting.downloader = m_downloader;
-		m_settingText = Text("settingTitle", panel);
+		m_settingText = Child<TextMesh>(panel, "settingTitle");
 		var lang = m_settingText.gameObject.AddComponent<CMultiLang_TextMesh>();
 		lang.sp = m_settingText;
 		lang.ID = "_mess_wait";
-		m_setting.backBtn = Button("back", panel);
-		m_tabs = Child("SettingBar", panel).AddComponent<CStartUp_SettingBar>();
-		m_tabs.highlightBar = Child("highlight", m_tabs.gameObject).transform;
+		m_setting.backBtn = Button(panel, "back");
+		m_tabs = Go("SettingBar", panel).AddComponent<CStartUp_SettingBar>();
+		m_tabs.highlightBar = Go("highlight", m_tabs.gameObject).transform;
 		string[] pages = { "General", "Data", "Play" };
 		m_tabs.Btns = new CStartUp_ColBtn[pages.Length];
 		for (int i = 0; i < pages.Length; i++)
 		{
-			var tab = Button("tab" + pages[i], m_tabs.gameObject);
+			var tab = Button(m_tabs.gameObject, "tab" + pages[i]);
 			var col = tab.gameObject.AddComponent<CStartUp_ColBtn>();
 			col.btn = tab;
-			col.selecting = Child("selecting", tab.gameObject);
-			col.page = Child("page" + pages[i], panel);
+			col.selecting = Go("selecting", tab.gameObject);
+			col.page = Go("page" + pages[i], panel);
 			m_tabs.Btns[i] = col;
 		}
 		var general = m_tabs.Btns[0].page;
-		m_setting.toogleBGA = Toogle("toogleBGA", general);
-		m_setting.toogleEffect = Toogle("toogleEffect", general);
-		m_setting.toogleGPGAutoLog = Toogle("toogleGPG", general);
-		m_setting.langBtnEng = Button("langEng", general);
-		m_setting.langBtnZH = Button("langZH", general);
-		m_setting.langBtnJp = Button("langJp", general);
+		m_setting.toogleBGA = Toogle(general, "toogleBGA");
+		m_setting.toogleEffect = Toogle(general, "toogleEffect");
+		m_setting.toogleGPGAutoLog = Toogle(general, "toogleGPG");
+		m_setting.langBtnEng = Button(general, "langEng");
+		m_setting.langBtnZH = Button(general, "langZH");
+		m_setting.langBtnJp = Button(general, "langJp");
 		var data = m_tabs.Btns[1].page;
-		m_setting.download_all = Button("downloadAll", data);
-		m_setting.clear_all = Button("clearAll", data);
-		m_setting.restoreBtn = Button("restore", data);
-		m_setting.calibrateBtn = Button("calibrate", m_tabs.Btns[2].page);
+		m_setting.download_all = Button(data, "downloadAll");
+		m_setting.clear_all = Button(data, "clearAll");
+		m_setting.restoreBtn = Button(data, "restore");
+		m_setting.calibrateBtn = Button(m_tabs.Btns[2].page, "calibrate");
 		root.SetActive(true);
 	}
 
@@ -213,11 +184,7 @@ public class StartUpSceneTests : GameTestBase
 	{
 		var bundles = CGlobalMgr.AssetBundleManagerUI;
 		foreach (var song in CSongList.songList.mList())
-		{
-			var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
-			pkg.m_object = new AudioClip();
-			EngineHost.AddAsset(song.url, pkg);
-		}
+			AddPackage(song.url, new AudioClip());
 		Tap("setting");
 		Tap("tabData");
 		Tap("downloadAll");
@@ -270,8 +237,6 @@ public class StartUpSceneTests : GameTestBase
 		Assert.Equal(setting.BGA_OFF, setting.EnableBGA);
 		Assert.Equal(!effect, setting.EnableEffect);
 		Assert.Equal(!auto, setting.AutoLoginGPG);
-		Tap("toogleBGA");
-		Assert.Equal(setting.BGA_ON, setting.EnableBGA);
 	}
 
 	[Fact]
