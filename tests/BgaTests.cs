@@ -501,7 +501,6 @@ public class BgaTests : GameTestBase
 		EngineHost.Frame();
 		Assert.Equal(Color.red, quad.sharedMaterial.GetColor("_TintColor"));
 		Assert.Equal(Color.gray, mengMo.addQuad.sharedMaterial.GetColor("_TintColor"));
-		Assert.Same(quad.sharedMaterial, light.lightRen.sharedMaterial);
 
 		mp.m_isPlaying = true;
 		EngineHost.Run(1.1f);

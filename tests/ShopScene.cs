@@ -22,8 +22,7 @@ public static class ShopScene
 	{
 		AddPackage("Shop_Background", NewSprite());
 
-		var go = new GameObject("ShopSceneMgr");
-		go.SetActive(false);
+		var go = Go("ShopSceneMgr", null, false);
 		var mgr = go.AddComponent<CShopSceneMgr>();
 		mgr.Premium = Item("Premium", C4_ShopUI_PriceType.PriceType.Bit, "500");
 		mgr.Exp2 = Item("Exp2", C4_ShopUI_PriceType.PriceType.Bit, "100");
@@ -58,18 +57,10 @@ public static class ShopScene
 		master.bitManager.bitPrefab = BitPrefab();
 
 		var scroll = Child<C4_ShopUI_ScrollWhenBlockerHolding>(root, "scroll");
-		var package = Scroller<C4_ShopUI_UpdateScrollerLimit_Package>(root, master.packageManager);
-		package.packagePagemanager = master.packageManager;
-		scroll.packageScroller = package.scrollerScript;
-		var item = Scroller<C4_ShopUI_UpdateScrollerLimit_Item>(root, master.itemManager);
-		item.itemPagemanager = master.itemManager;
-		scroll.itemScroller = item.scrollerScript;
-		var music = Scroller<C4_ShopUI_UpdateScrollerLimit_Music>(root, master.musicManager);
-		music.musicPagemanager = master.musicManager;
-		scroll.musicScroller = music.scrollerScript;
-		var bit = Scroller<C4_ShopUI_UpdateScrollerLimit_Bit>(root, master.bitManager);
-		bit.bitPagemanager = master.bitManager;
-		scroll.bitScroller = bit.scrollerScript;
+		scroll.packageScroller = Scroller<C4_ShopUI_UpdateScrollerLimit_Package>(root, master.packageManager);
+		scroll.itemScroller = Scroller<C4_ShopUI_UpdateScrollerLimit_Item>(root, master.itemManager);
+		scroll.musicScroller = Scroller<C4_ShopUI_UpdateScrollerLimit_Music>(root, master.musicManager);
+		scroll.bitScroller = Scroller<C4_ShopUI_UpdateScrollerLimit_Bit>(root, master.bitManager);
 
 		var pages = Child<C4_ShopUI_PageSelection>(root, "pages");
 		pages.pages = new[] { master.packageManager.transform, master.itemManager.transform, master.musicManager.transform, master.bitManager.transform };
@@ -88,18 +79,18 @@ public static class ShopScene
 		return Register(root, "ShopUI");
 	}
 
-	// The page's drag area, with its scroller and its limit updater.
-	static TLimit Scroller<TLimit>(GameObject root, MonoBehaviour page) where TLimit : MonoBehaviour
+	// The page's drag area, with its scroller and its limit updater (which reads the page).
+	static C4_ShopUI_PageScroller Scroller<TLimit>(GameObject root, MonoBehaviour page) where TLimit : MonoBehaviour
 	{
-		var go = new GameObject("scroll_" + page.name);
-		go.transform.parent = root.transform;
+		var go = Go("scroll_" + page.name, root);
 		go.AddComponent<BoxCollider2D>();
 		var scroller = go.AddComponent<C4_ShopUI_PageScroller>();
 		scroller.page = page.transform;
-		page.GetType().GetField("scrollerScript").SetValue(page, go);
+		Set(page, "scrollerScript", go);
 		var limit = go.AddComponent<TLimit>();
-		typeof(TLimit).GetField("scrollerScript").SetValue(limit, scroller);
-		return limit;
+		Set(limit, "scrollerScript", scroller);
+		typeof(TLimit).GetFields().Single(f => f.FieldType == page.GetType()).SetValue(limit, page);
+		return scroller;
 	}
 
 	// Buy, detail and back holders (each with one button), an owned mark and a buy button manager.

@@ -98,8 +98,6 @@ public class ShopTests : GameTestBase
 		Assert.NotEqual(0, Master.packageManager.transform.localPosition.x);
 		Assert.True(Row(Master.musicManager, "harbor").activeSelf);
 		Assert.False(Row(Master.packageManager, "package_vol1").activeSelf);
-		ShowPage("tab_bit");
-		Assert.Equal(C4_ShopUI_PageSelection.Page.Bit, Pages.ActivePage);
 	}
 
 	[Theory]

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestBase;
 
 // What the scene "FreePlaySelection" holds: the scene manager on the root and every part under it,
 // with each serialized reference set. A reference to one of the scene's single parts points at that
@@ -15,8 +16,7 @@ public static class SongSelectScene
 
 	public static CFreePlaySceneMgr Build()
 	{
-		var root = new GameObject("FreePlaySceneMgr");
-		root.SetActive(false);
+		var root = Go("FreePlaySceneMgr", null, false);
 		s_parts = new Dictionary<Type, Component>();
 		var mgr = Part<CFreePlaySceneMgr>(root);
 		root.AddComponent<AudioSource>();
@@ -24,11 +24,7 @@ public static class SongSelectScene
 			typeof(CFP_SongList), typeof(CFP_StartOverlay), typeof(CFP_SortPanel), typeof(CFP_SortBtn), typeof(CFP_SortPanelAnim), typeof(CFP_AvatorFrame),
 			typeof(CFP_FullPlayerInfo), typeof(C4_PlayerInfoUI_PageSwitcher), typeof(CFP_AvatorPage), typeof(CFreePlayEventMgr), typeof(CFP_SongBar),
 			typeof(CFP_LevelBtn), typeof(CFP_EventNoSongMgr), typeof(CFP_PageBtn), typeof(CFP_DoubleExp), typeof(CFP_StartBtn_Anim), typeof(CFP_SpeedlLine), typeof(CFP_SpeedBtn) })
-		{
-			var go = new GameObject(t.Name);
-			go.transform.parent = root.transform;
-			Part(go, t);
-		}
+			Part(Go(t.Name, root), t);
 		foreach (var part in s_parts.Values.ToList())
 			Fill(part, new List<Component> { part });
 		foreach (var grade in root.GetComponentsInChildren<CFP_Grade>(true))
@@ -57,8 +53,7 @@ public static class SongSelectScene
 	// A prefab the scene refers to: an asset object with the component, its references set.
 	public static GameObject Prefab<T>(string name) where T : Component
 	{
-		var go = new GameObject(name);
-		go.SetActive(false);
+		var go = Go(name, null, false);
 		var c = go.AddComponent<T>();
 		Fill(c, new List<Component> { c });
 		EngineHost.AddAsset(name, go);
@@ -114,11 +109,7 @@ public static class SongSelectScene
 	static object New(Type t, string name, Component at, List<Component> chain, object owner)
 	{
 		if (t == typeof(Sprite))
-		{
-			var sp = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
-			sp.name = name;
-			return sp;
-		}
+			return NewSprite(name);
 		if (t == typeof(GameObject))
 			return Child(name, at).gameObject;
 		if (!typeof(Component).IsAssignableFrom(t)) return null;
@@ -142,8 +133,7 @@ public static class SongSelectScene
 
 	static Transform Child(string name, Component at)
 	{
-		var go = new GameObject(name);
-		go.transform.parent = at.transform;
+		var go = Go(name, at.gameObject);
 		go.AddComponent<SpriteRenderer>();
 		go.AddComponent<BoxCollider2D>();
 		return go.transform;
