@@ -10,8 +10,7 @@ public class BgaTests : GameTestBase
 {
 	public BgaTests()
 	{
-		Program.BootScene();
-		EngineHost.Frame();
+		Boot();
 	}
 
 	// The chart player as the stages read it: map asset, audio, bar time, HP. Its own loading and

@@ -4,12 +4,6 @@ using Xunit;
 
 public class BootSceneTests : GameTestBase
 {
-	void Boot()
-	{
-		Program.BootScene();
-		EngineHost.Frame();
-	}
-
 	void ChooseLanguageAndSave(string save)
 	{
 		Tap("eng");

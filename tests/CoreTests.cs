@@ -5,8 +5,7 @@ public class CoreTests : GameTestBase
 {
 	public CoreTests()
 	{
-		Program.BootScene();
-		EngineHost.Frame();
+		Boot();
 	}
 
 	[Fact]

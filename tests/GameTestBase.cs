@@ -1,3 +1,5 @@
+using System;
+using System.Collections;
 using System.IO;
 using GameServerStandIn;
 using UnityEngine;
@@ -31,11 +33,17 @@ public abstract class GameTestBase : TestBase
 		EngineHost.LoadedScenes.Clear();
 	}
 
-	// Boots as the host does, takes a new save in English, declines the tutorial and reaches the title.
-	protected static void BootToTitle()
+	// Builds the boot scene as the host does and runs its first frame.
+	protected static void Boot()
 	{
 		Program.BootScene();
 		EngineHost.Frame();
+	}
+
+	// Boots as the host does, takes a new save in English, declines the tutorial and reaches the title.
+	protected static void BootToTitle()
+	{
+		Boot();
 		Tap("eng");
 		Tap("langOK");
 		Tap("newSave");
@@ -49,5 +57,23 @@ public abstract class GameTestBase : TestBase
 		var go = GameObject.Find(name);
 		Xunit.Assert.True(go != null, "no object named " + name);
 		EngineHost.Tap(go);
+	}
+
+	// Runs a coroutine of the game to its end, calling eachFrame (if given) every frame.
+	protected static void RunCoroutine(IEnumerator routine, Action eachFrame = null)
+	{
+		bool done = false;
+		CGlobalMgr.@get().StartCoroutine(Then(routine, () => done = true));
+		Xunit.Assert.True(EngineHost.RunUntil(() =>
+		{
+			if (eachFrame != null) eachFrame();
+			return done;
+		}), "coroutine did not end");
+	}
+
+	static IEnumerator Then(IEnumerator routine, Action done)
+	{
+		yield return routine;
+		done();
 	}
 }

@@ -17,8 +17,7 @@ public class MapPlayerTests : GameTestBase
 
 	public MapPlayerTests()
 	{
-		Program.BootScene();
-		EngineHost.Frame();
+		Boot();
 	}
 
 	// Game code that throws is logged and the frame goes on: no test may leave such a line.
@@ -310,21 +309,14 @@ public class MapPlayerTests : GameTestBase
 		AssertLoads("FreePlaySelection");
 	}
 
-	System.Collections.IEnumerator EnterEvent(CServer.Result result, Action done)
-	{
-		yield return CGlobalMgr.EventMgr.StartCoroutine(CGlobalMgr.EventMgr.EnterEvent(false, CEventManager.ECreditType.FREE, "_map_morning_B", "7", 0, 0, "", result));
-		done();
-	}
-
 	// Enters the chart as an event play: the server holds an open event for it and takes a credit.
 	void EnterEvent(bool bleed)
 	{
 		lock (GameServer.Lock)
 			GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 7, SongId = "morning", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1), Maps = { "_map_morning_B" } });
 		var entered = new CServer.Result();
-		bool done = false;
-		CGlobalMgr.@get().StartCoroutine(EnterEvent(entered, () => done = true));
-		Assert.True(EngineHost.RunUntil(() => done, 30f) && !entered.IsError(), entered.err);
+		RunCoroutine(CGlobalMgr.EventMgr.EnterEvent(false, CEventManager.ECreditType.FREE, "_map_morning_B", "7", 0, 0, "", entered));
+		Assert.False(entered.IsError(), entered.err);
 		Enter("_map_morning_B", new CSaveFactory2.MapMod { isEvent = true, Bleed = bleed });
 		StartSong();
 	}

@@ -14,12 +14,6 @@ public class NetworkTests : GameTestBase
 
 	static CSaveFactory2.SaveData Save { get { return CGlobalMgr.SaveMgr.saveData; } }
 
-	static void Boot()
-	{
-		Program.BootScene();
-		EngineHost.Frame();
-	}
-
 	// Texts of the message boxes on screen now and earlier in the test.
 	HashSet<string> Shown()
 	{
@@ -31,16 +25,13 @@ public class NetworkTests : GameTestBase
 	// Runs a coroutine of the game to its end, pressing the named box button whenever one shows.
 	void Run(IEnumerator routine, string press = null)
 	{
-		bool done = false;
-		CGlobalMgr.@get().StartCoroutine(Then(routine, () => done = true));
-		Assert.True(EngineHost.RunUntil(() =>
+		RunCoroutine(routine, () =>
 		{
 			Shown();
 			var button = press == null ? null : GameObject.Find(press);
 			if (button != null)
 				EngineHost.Tap(button);
-			return done;
-		}), "coroutine did not end");
+		});
 		Shown();
 	}
 
@@ -48,12 +39,6 @@ public class NetworkTests : GameTestBase
 	{
 		Run(routine);
 		Assert.False(result.IsError(), result.err);
-	}
-
-	static IEnumerator Then(IEnumerator routine, Action done)
-	{
-		yield return routine;
-		done();
 	}
 
 	[Fact]

@@ -12,8 +12,7 @@ public class StageTests : GameTestBase
 
 	public StageTests()
 	{
-		Program.BootScene();
-		EngineHost.Frame();
+		Boot();
 		BgaTests.MapPlayer();
 		m_root = Go("rabi", null, false);
 		m_bga = m_root.AddComponent<CMP_BGAnim>();
