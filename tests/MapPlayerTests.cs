@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -9,7 +8,6 @@ using Xunit;
 // does; the test creates what the MapPlayer scene holds once it loads.
 public class MapPlayerTests : GameTestBase
 {
-	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 	CMapPlayer m_player;
 	object m_ref;
 	readonly Stopwatch m_clock = new Stopwatch();
@@ -34,10 +32,9 @@ public class MapPlayerTests : GameTestBase
 	// component (ten for an array), a fresh serializable class or curve.
 	static void Link(object target, Transform parent, int depth, params string[] skip)
 	{
-		for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-			foreach (var f in t.GetFields(Fields))
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Unset(f.GetValue(target)) && Array.IndexOf(skip, f.Name) < 0)
-					f.SetValue(target, Make(f.FieldType, parent, f.Name, depth));
+		foreach (var f in SerializedFields(target.GetType()))
+			if (Unset(f.GetValue(target)) && Array.IndexOf(skip, f.Name) < 0)
+				f.SetValue(target, Make(f.FieldType, parent, f.Name, depth));
 	}
 
 	static bool Unset(object v) { return v == null || v is Array && ((Array)v).Length == 0; }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static TestBase;
@@ -73,18 +72,10 @@ public static class SongSelectScene
 		return c;
 	}
 
-	static IEnumerable<FieldInfo> Fields(Type t)
-	{
-		for (; t != null && t.Assembly == typeof(CFreePlaySceneMgr).Assembly; t = t.BaseType)
-			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)))
-					yield return f;
-	}
-
 	static void Fill(object owner, List<Component> chain)
 	{
 		var at = chain[chain.Count - 1];
-		foreach (var f in Fields(owner.GetType()))
+		foreach (var f in SerializedFields(owner.GetType()))
 		{
 			Type ft = f.FieldType;
 			object value = f.GetValue(owner);
@@ -101,7 +92,7 @@ public static class SongSelectScene
 				object made = New(ft, f.Name, at, chain, owner);
 				if (made != null) f.SetValue(owner, made);
 			}
-			else if (ft.IsDefined(typeof(SerializableAttribute)) && ft.DeclaringType != null && typeof(Component).IsAssignableFrom(ft.DeclaringType))
+			else if (ft.IsDefined(typeof(SerializableAttribute), false) && ft.DeclaringType != null && typeof(Component).IsAssignableFrom(ft.DeclaringType))
 				Fill(value, chain);
 		}
 	}

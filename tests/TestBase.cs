@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
 using UnityEngine;
@@ -64,6 +65,15 @@ public abstract class TestBase : IDisposable
 		pkg.m_object = asset;
 		EngineHost.AddAsset(id, pkg);
 		return pkg;
+	}
+
+	// The fields the scene's editor sets (public or [SerializeField], not [NonSerialized]) of the game's own types.
+	public static IEnumerable<FieldInfo> SerializedFields(Type t)
+	{
+		for (; t != null && t.Assembly == typeof(CGlobalMgr).Assembly; t = t.BaseType)
+			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsDefined(typeof(NonSerializedAttribute), false))
+					yield return f;
 	}
 
 	// A serialized field the scene's editor sets, public or not.
