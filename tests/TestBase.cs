@@ -59,12 +59,11 @@ public abstract class TestBase : IDisposable
 	}
 
 	// An asset loaded by id: handed to the engine wrapped in a package.
-	public static CLoadPkg AddPackage(string id, UnityEngine.Object asset)
+	public static void AddPackage(string id, UnityEngine.Object asset)
 	{
 		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
 		pkg.m_object = asset;
 		EngineHost.AddAsset(id, pkg);
-		return pkg;
 	}
 
 	// The fields the scene's editor sets (public or [SerializeField], not [NonSerialized]) of the game's own types.
