@@ -1,6 +1,5 @@
 using System;
 using System.Diagnostics;
-using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
@@ -9,7 +8,6 @@ using Xunit;
 // does; the test creates what the MapPlayer scene holds once it loads.
 public class MapPlayerTests : GameTestBase
 {
-	const BindingFlags Fields = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 	CMapPlayer m_player;
 	object m_ref;
 	readonly Stopwatch m_clock = new Stopwatch();
@@ -17,8 +15,7 @@ public class MapPlayerTests : GameTestBase
 
 	public MapPlayerTests()
 	{
-		Program.BootScene();
-		EngineHost.Frame();
+		Boot();
 	}
 
 	// Game code that throws is logged and the frame goes on: no test may leave such a line.
@@ -29,18 +26,15 @@ public class MapPlayerTests : GameTestBase
 		Assert.True(error == null, error);
 	}
 
-	static object Get(object o, string field) { return o.GetType().GetField(field, Fields).GetValue(o); }
-	static void Set(object o, string field, object value) { o.GetType().GetField(field, Fields).SetValue(o, value); }
 	T Ref<T>(string field) where T : class { return Get(m_ref, field) as T; }
 
 	// Links every unset serialized reference as the scene's editor does: a child object with the
 	// component (ten for an array), a fresh serializable class or curve.
 	static void Link(object target, Transform parent, int depth, params string[] skip)
 	{
-		for (var t = target.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
-			foreach (var f in t.GetFields(Fields))
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && Unset(f.GetValue(target)) && Array.IndexOf(skip, f.Name) < 0)
-					f.SetValue(target, Make(f.FieldType, parent, f.Name, depth));
+		foreach (var f in SerializedFields(target.GetType()))
+			if (Unset(f.GetValue(target)) && Array.IndexOf(skip, f.Name) < 0)
+				f.SetValue(target, Make(f.FieldType, parent, f.Name, depth));
 	}
 
 	static bool Unset(object v) { return v == null || v is Array && ((Array)v).Length == 0; }
@@ -68,17 +62,11 @@ public class MapPlayerTests : GameTestBase
 	// A prefab: built inactive, then handed to the engine as an asset (wrapped in a package when it is loaded by id).
 	static GameObject Prefab(string id, bool package, params Type[] components)
 	{
-		var go = new GameObject(id);
-		go.SetActive(false);
+		var go = Go(id, null, false);
 		foreach (var t in components) Link(go.AddComponent(t), go.transform, 3);
 		EngineHost.AddAsset(id, go);
 		go.SetActive(true);
-		if (package)
-		{
-			var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
-			pkg.m_object = go;
-			EngineHost.AddAsset(id, pkg);
-		}
+		if (package) AddPackage(id, go);
 		return go;
 	}
 
@@ -90,8 +78,7 @@ public class MapPlayerTests : GameTestBase
 		rs.newBest.AddComponent<Animator>();
 		rs.newCombo.AddComponent<Animator>();
 		foreach (var grade in (GameObject[])Get(rs, "gradeGO")) grade.AddComponent<Animation>();
-		var graph = new GameObject("scoreGraph");
-		graph.transform.parent = go.transform;
+		var graph = Go("scoreGraph", go);
 		graph.AddComponent<MeshFilter>();
 		graph.AddComponent<MeshRenderer>();
 		graph.AddComponent<C4LineRenderer>();
@@ -103,8 +90,7 @@ public class MapPlayerTests : GameTestBase
 	// region and screens, and the camera.
 	void MapPlayerScene()
 	{
-		var root = new GameObject("MapPlayer");
-		root.SetActive(false);
+		var root = Go("MapPlayer", null, false);
 		m_player = root.AddComponent<CMapPlayer>();
 		root.AddComponent<AudioSource>();
 		root.AddComponent<Animation>();
@@ -116,9 +102,7 @@ public class MapPlayerTests : GameTestBase
 		Link(m_ref, root.transform, 3, "m_bgAnim");
 		Ref<Transform>("m_left").localPosition = new Vector3(-700, 0, 0);
 		Ref<Transform>("m_right").localPosition = new Vector3(700, 0, 0);
-		var piano = new GameObject("piano");
-		piano.transform.parent = Ref<Transform>("m_center");
-		Set(m_ref, "m_regionPiano", piano.AddComponent<CMP_RegionPiano>());
+		Set(m_ref, "m_regionPiano", Child<CMP_RegionPiano>(Ref<Transform>("m_center").gameObject, "piano"));
 		new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<CMP_Camera>();
 		root.SetActive(true);
 		m_clock.Restart();
@@ -322,21 +306,14 @@ public class MapPlayerTests : GameTestBase
 		AssertLoads("FreePlaySelection");
 	}
 
-	System.Collections.IEnumerator EnterEvent(CServer.Result result, Action done)
-	{
-		yield return CGlobalMgr.EventMgr.StartCoroutine(CGlobalMgr.EventMgr.EnterEvent(false, CEventManager.ECreditType.FREE, "_map_morning_B", "7", 0, 0, "", result));
-		done();
-	}
-
 	// Enters the chart as an event play: the server holds an open event for it and takes a credit.
 	void EnterEvent(bool bleed)
 	{
 		lock (GameServer.Lock)
 			GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 7, SongId = "morning", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1), Maps = { "_map_morning_B" } });
 		var entered = new CServer.Result();
-		bool done = false;
-		CGlobalMgr.@get().StartCoroutine(EnterEvent(entered, () => done = true));
-		Assert.True(EngineHost.RunUntil(() => done, 30f) && !entered.IsError(), entered.err);
+		RunCoroutine(CGlobalMgr.EventMgr.EnterEvent(false, CEventManager.ECreditType.FREE, "_map_morning_B", "7", 0, 0, "", entered));
+		Assert.False(entered.IsError(), entered.err);
 		Enter("_map_morning_B", new CSaveFactory2.MapMod { isEvent = true, Bleed = bleed });
 		StartSong();
 	}

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static TestBase;
 
 // What the scene "FreePlaySelection" holds: the scene manager on the root and every part under it,
 // with each serialized reference set. A reference to one of the scene's single parts points at that
@@ -15,8 +15,7 @@ public static class SongSelectScene
 
 	public static CFreePlaySceneMgr Build()
 	{
-		var root = new GameObject("FreePlaySceneMgr");
-		root.SetActive(false);
+		var root = Go("FreePlaySceneMgr", null, false);
 		s_parts = new Dictionary<Type, Component>();
 		var mgr = Part<CFreePlaySceneMgr>(root);
 		root.AddComponent<AudioSource>();
@@ -24,11 +23,7 @@ public static class SongSelectScene
 			typeof(CFP_SongList), typeof(CFP_StartOverlay), typeof(CFP_SortPanel), typeof(CFP_SortBtn), typeof(CFP_SortPanelAnim), typeof(CFP_AvatorFrame),
 			typeof(CFP_FullPlayerInfo), typeof(C4_PlayerInfoUI_PageSwitcher), typeof(CFP_AvatorPage), typeof(CFreePlayEventMgr), typeof(CFP_SongBar),
 			typeof(CFP_LevelBtn), typeof(CFP_EventNoSongMgr), typeof(CFP_PageBtn), typeof(CFP_DoubleExp), typeof(CFP_StartBtn_Anim), typeof(CFP_SpeedlLine), typeof(CFP_SpeedBtn) })
-		{
-			var go = new GameObject(t.Name);
-			go.transform.parent = root.transform;
-			Part(go, t);
-		}
+			Part(Go(t.Name, root), t);
 		foreach (var part in s_parts.Values.ToList())
 			Fill(part, new List<Component> { part });
 		foreach (var grade in root.GetComponentsInChildren<CFP_Grade>(true))
@@ -57,8 +52,7 @@ public static class SongSelectScene
 	// A prefab the scene refers to: an asset object with the component, its references set.
 	public static GameObject Prefab<T>(string name) where T : Component
 	{
-		var go = new GameObject(name);
-		go.SetActive(false);
+		var go = Go(name, null, false);
 		var c = go.AddComponent<T>();
 		Fill(c, new List<Component> { c });
 		EngineHost.AddAsset(name, go);
@@ -78,18 +72,10 @@ public static class SongSelectScene
 		return c;
 	}
 
-	static IEnumerable<FieldInfo> Fields(Type t)
-	{
-		for (; t != null && t.Assembly == typeof(CFreePlaySceneMgr).Assembly; t = t.BaseType)
-			foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-				if ((f.IsPublic || f.IsDefined(typeof(SerializeField))) && !f.IsDefined(typeof(NonSerializedAttribute)))
-					yield return f;
-	}
-
 	static void Fill(object owner, List<Component> chain)
 	{
 		var at = chain[chain.Count - 1];
-		foreach (var f in Fields(owner.GetType()))
+		foreach (var f in SerializedFields(owner.GetType()))
 		{
 			Type ft = f.FieldType;
 			object value = f.GetValue(owner);
@@ -106,7 +92,7 @@ public static class SongSelectScene
 				object made = New(ft, f.Name, at, chain, owner);
 				if (made != null) f.SetValue(owner, made);
 			}
-			else if (ft.IsDefined(typeof(SerializableAttribute)) && ft.DeclaringType != null && typeof(Component).IsAssignableFrom(ft.DeclaringType))
+			else if (ft.IsDefined(typeof(SerializableAttribute), false) && ft.DeclaringType != null && typeof(Component).IsAssignableFrom(ft.DeclaringType))
 				Fill(value, chain);
 		}
 	}
@@ -114,11 +100,7 @@ public static class SongSelectScene
 	static object New(Type t, string name, Component at, List<Component> chain, object owner)
 	{
 		if (t == typeof(Sprite))
-		{
-			var sp = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
-			sp.name = name;
-			return sp;
-		}
+			return NewSprite(name);
 		if (t == typeof(GameObject))
 			return Child(name, at).gameObject;
 		if (!typeof(Component).IsAssignableFrom(t)) return null;
@@ -142,8 +124,7 @@ public static class SongSelectScene
 
 	static Transform Child(string name, Component at)
 	{
-		var go = new GameObject(name);
-		go.transform.parent = at.transform;
+		var go = Go(name, at.gameObject);
 		go.AddComponent<SpriteRenderer>();
 		go.AddComponent<BoxCollider2D>();
 		return go.transform;
@@ -181,9 +162,7 @@ public class SongSelectTests : GameTestBase
 	static void Prefab(string id, GameObject go)
 	{
 		EngineHost.AddAsset(id, go);
-		var pkg = ScriptableObject.CreateInstance<CLoadPkg>();
-		pkg.m_object = go;
-		EngineHost.AddAsset(id, pkg);
+		AddPackage(id, go);
 	}
 
 	static string[] Ids(CFreePlaySceneMgr mgr) { return mgr.m_songs.Select(s => s.id).ToArray(); }
@@ -278,8 +257,7 @@ public class SongSelectTests : GameTestBase
 		var cover = mgr._ref.m_cover;
 		Assert.True(cover.typeDownload.gameObject.activeSelf);
 		Assert.False(mgr._ref.m_startOverlay.gameObject.activeSelf);
-		var bundle = ScriptableObject.CreateInstance<CLoadPkg>();
-		EngineHost.AddAsset("song_morning", bundle);
+		AddPackage("song_morning", null);
 		EngineHost.Tap(GetBtn(cover.typeDownload).gameObject);
 		Answer("_mess_download_song", "YES", "Morning Rail");
 		Assert.True(EngineHost.RunUntil(() => mgr._ref.m_startOverlay.gameObject.activeSelf, 5));
@@ -291,10 +269,9 @@ public class SongSelectTests : GameTestBase
 		Assert.True(cover.typeShare.gameObject.activeSelf);
 		EngineHost.Tap(GetBtn(cover.typeShare, "AndBtn").gameObject);
 		Answer("_mess_unlock_by_share");
-		var dialog = (GameObject)typeof(CFP_CoverType_Share).GetField("Dialog", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare);
-		Assert.True(dialog.activeSelf);
+		Assert.True(((GameObject)Get(cover.typeShare, "Dialog")).activeSelf);
 		foreach (var share in new[] { "FacebookBtn", "TwitterBtn" })
-			EngineHost.Tap(((Component)typeof(CFP_CoverType_Share).GetField(share, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(cover.typeShare)).gameObject);
+			EngineHost.Tap(((Component)Get(cover.typeShare, share)).gameObject);
 		EngineHost.Run(1);
 		Answer("_mess_shareFB_failed", "OK");
 		Assert.False(CPlayerInfo.checkSongAvailable(mgr.m_currentSong));
@@ -315,7 +292,7 @@ public class SongSelectTests : GameTestBase
 
 	static CFP_Cover_IconBtn GetBtn(Component type, string field = "btn")
 	{
-		return (CFP_Cover_IconBtn)type.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(type);
+		return (CFP_Cover_IconBtn)Get(type, field);
 	}
 
 	[Fact]
@@ -351,11 +328,6 @@ public class SongSelectTests : GameTestBase
 		Assert.Equal(1.5f, CGlobalMgr.MapPlayer.get().m_mode.speed, 3);
 		Assert.Equal("cover_morning", CLoadScene.g_instance.backgroundRenderer.sprite.name);
 		Assert.Contains("\"Mirror\":true", System.IO.File.ReadAllText(SaveFile));
-	}
-
-	static T Field<T>(object owner, string name)
-	{
-		return (T)owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
 	}
 
 	[Fact]
@@ -408,7 +380,7 @@ public class SongSelectTests : GameTestBase
 		Tap(overlay.EventHPBtn);
 		Assert.Equal(0, Save.Mod_Event.EventHPBoost);
 
-		EngineHost.Tap(Field<CUI_Button>(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn").gameObject);
+		EngineHost.Tap(((CUI_Button)Get(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn")).gameObject);
 		Answer("_mess_purchase_confrim_credit", "YES", 100);
 		Assert.True(EngineHost.RunUntil(() => local.PaidCredit == 3, 10), "paid credit not refilled");
 		EngineHost.Run(0.5f);
@@ -475,7 +447,7 @@ public class SongSelectTests : GameTestBase
 		});
 		EngineHost.Run(0.2f);
 		var exp = SongSelectScene.Get<CFP_DoubleExp>();
-		Assert.Equal(new[] { "01", "02" }, new[] { "h", "m" }.Select(f => Field<CNumberView>(exp, f).number));
+		Assert.Equal(new[] { "01", "02" }, new[] { "h", "m" }.Select(f => ((CNumberView)Get(exp, f)).number));
 		var credit = mgr._ref.m_startOverlay.freeCreditTimer;
 		Assert.Equal(new[] { "11", "59" }, new[] { credit.h, credit.m }.Select(v => v.number));
 		Save.PlayerInfo.DoubleExpTimeLeft = 0;
