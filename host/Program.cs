@@ -1,27 +1,34 @@
 using System;
+using System.Diagnostics;
+using System.Globalization;
 using System.IO;
-using System.Reflection;
+using System.Threading;
 using UnityEngine;
+using static SceneParts;
 
-// The start: does the engine host's part. It creates what the boot scene holds, runs the frame loop
-// and reads typed lines: "tap NAME", "wait SECONDS", "quit". No game logic lives here.
+// The start: does the engine host's part. It creates what each scene holds as the game loads it, runs
+// the frame loop at the wall clock's pace and reads typed lines: "tap NAME", "wait SECONDS", "show",
+// "quit". No game logic lives here.
 public static class Program
 {
 	public static string ServerUrl = "http://localhost:3001";
+	static readonly Stopwatch s_clock = new Stopwatch();
 
 	public static int Main(string[] args)
 	{
 		if (args.Length > 0) ServerUrl = args[0];
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_DIR")))
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Directory.GetCurrentDirectory(), "data"));
-		BootScene();
+		s_clock.Start();
+		Start();
 		EngineHost.Frame();
 		string line;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
 			var parts = line.Trim().Split(new[] { ' ' }, 2);
 			if (parts[0] == "quit") break;
-			if (parts[0] == "wait" && parts.Length > 1) Run(float.Parse(parts[1], System.Globalization.CultureInfo.InvariantCulture));
+			if (parts[0] == "wait" && parts.Length > 1) Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
+			else if (parts[0] == "show") Show();
 			else if (parts[0] == "tap" && parts.Length > 1)
 			{
 				var go = GameObject.Find(parts[1]);
@@ -29,44 +36,65 @@ public static class Program
 				else EngineHost.Tap(go);
 				Run(0.5f);
 			}
-			else if (parts[0] != "") Console.WriteLine("commands: tap NAME, wait SECONDS, quit");
+			else if (parts[0] != "") Console.WriteLine("commands: tap NAME, wait SECONDS, show, quit");
 		}
 		if (!EngineHost.QuitRequested) Run(3f);
 		return 0;
 	}
 
-	// Frames, with what each loaded scene holds created as it loads.
+	// Frames at the pace of the wall clock, which the chart player times a song with (a Stopwatch).
 	static void Run(float seconds)
 	{
 		for (float t = 0; t < seconds && !EngineHost.QuitRequested; t += 1f / 60)
 		{
 			EngineHost.Frame();
-			for (; s_scenes < EngineHost.LoadedScenes.Count; s_scenes++)
-				if (EngineHost.LoadedScenes[s_scenes] == "Loading") LoadingScene();
+			double lead = Time.time - s_clock.Elapsed.TotalSeconds;
+			if (lead > 0) Thread.Sleep((int)(lead * 1000));
 		}
 	}
-	static int s_scenes;
 
-	static void Set(object target, string field, object value)
+	// What the screen would show: each active object's text or number, by name.
+	static void Show()
 	{
-		target.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(target, value);
+		foreach (var text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
+			if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(text.name + ": " + text.text.Replace("\n", " "));
+		foreach (var text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
+			if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(text.name + ": " + text.text.Replace("\n", " "));
+		foreach (var number in UnityEngine.Object.FindObjectsOfType<CNumberView>())
+			if (!string.IsNullOrEmpty(number.number)) Console.WriteLine(number.name + ": " + number.number);
 	}
 
-	static CUI_Button Button(string name, Transform parent)
+	// The boot scene, with each later scene created as it loads and the prefabs the game loads by id.
+	public static void Start()
 	{
-		var go = new GameObject(name);
-		go.transform.parent = parent;
-		go.AddComponent<BoxCollider2D>();
-		var button = go.AddComponent<CUI_Button>();
-		button.sp = go.AddComponent<SpriteRenderer>();
-		return button;
+		EngineHost.SceneLoaded = BuildScene;
+		foreach (var a in CAvatorList.g_avatorList.avators)
+			AddPrefab(a.prefabId, new GameObject(a.prefabId));
+		AddPrefab("noevent", new GameObject("noevent"));
+		AddPrefab("EventTutorial", new GameObject("EventTutorial"));
+		AddPackage("_LoadingShowSongName", MapPlayerScene.Prefab("_LoadingShowSongName", false, typeof(C4_LoadingSongNameController)));
+		BootScene();
+	}
+
+	static void AddPrefab(string id, GameObject go)
+	{
+		EngineHost.AddAsset(id, go);
+		AddPackage(id, go);
+	}
+
+	static void BuildScene(string name)
+	{
+		if (name == "Loading") LoadingScene();
+		else if (name == "StartUp") StartUpScene.Build();
+		else if (name == "FreePlaySelection") SongSelectScene.Build();
+		else if (name == "MapPlayer") MapPlayerScene.Build();
+		else if (name == "Shop") ShopScene.Build();
 	}
 
 	// The boot scene: the global manager object with its services, and the first-launch screen.
-	public static void BootScene()
+	static void BootScene()
 	{
-		var global = new GameObject("CGlobalMgr");
-		global.SetActive(false);
+		var global = Go("CGlobalMgr", null, false);
 		var mgr = global.AddComponent<CGlobalMgr>();
 		var server = global.AddComponent<CServer>();
 		server.c4id = global.AddComponent<C4ID>();
@@ -85,28 +113,25 @@ public static class Program
 		Set(mgr, "assetBundleManagerUI", global.AddComponent<AssetBundleManagerUI>());
 		global.SetActive(true);
 
-		var prepare = new GameObject("PrepareScene");
-		prepare.SetActive(false);
+		var prepare = Go("PrepareScene", null, false);
 		var scene = prepare.AddComponent<CPrepareScene>();
-		var first = new GameObject("frist");
-		first.transform.parent = prepare.transform;
+		var first = Go("frist", prepare);
 		scene.frist = first;
 		scene.anim = first.AddComponent<Animation>();
-		scene.eng = Button("eng", first.transform);
-		scene.zh = Button("zh", first.transform);
-		scene.jp = Button("jp", first.transform);
-		scene.langOK = Button("langOK", first.transform);
-		scene.newSave = Button("newSave", first.transform);
-		scene.oldSave = Button("oldSave", first.transform);
-		scene.saveOK = Button("saveOK", first.transform);
+		scene.eng = Button(first, "eng");
+		scene.zh = Button(first, "zh");
+		scene.jp = Button(first, "jp");
+		scene.langOK = Button(first, "langOK");
+		scene.newSave = Button(first, "newSave");
+		scene.oldSave = Button(first, "oldSave");
+		scene.saveOK = Button(first, "saveOK");
 		prepare.SetActive(true);
 	}
 
 	// The loading scene: CLoadScene on its object, and the two animation events its clip sends.
-	public static void LoadingScene()
+	static void LoadingScene()
 	{
-		var go = new GameObject("Loading");
-		go.SetActive(false);
+		var go = Go("Loading", null, false);
 		go.AddComponent<Animator>();
 		var load = go.AddComponent<CLoadScene>();
 		load.backgroundRenderer = go.AddComponent<SpriteRenderer>();

@@ -3,6 +3,7 @@ using BGAInvade;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static SceneParts;
 
 // Background animations as the chart player holds them: the stage's objects under a root with its
 // CMP_BGAnim, beside a CMapPlayer. Play, pause, perfect and miss are raised through the CMP_BGAnim.

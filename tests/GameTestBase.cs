@@ -22,21 +22,19 @@ public abstract class GameTestBase : TestBase
 
 	protected string SaveFile { get { return Path.Combine(DataDir, "SaveData.json"); } }
 
-	// A scene change goes through the loading scene: it is created as it loads, as the host does.
+	// A scene change goes through the loading scene; the host's builders create each scene as it loads.
 	// The record of loads is then cleared, so the next call sees only later loads.
 	protected static void AssertLoads(string scene)
 	{
-		Xunit.Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Contains("Loading")), "no loading scene");
-		Program.LoadingScene();
 		Xunit.Assert.True(EngineHost.RunUntil(() => EngineHost.LoadedScenes.Contains(scene)), "scene " + scene + " not loaded");
 		EngineHost.Frame();
 		EngineHost.LoadedScenes.Clear();
 	}
 
-	// Builds the boot scene as the host does and runs its first frame.
+	// Starts as the host does and runs the first frame.
 	protected static void Boot()
 	{
-		Program.BootScene();
+		Program.Start();
 		EngineHost.Frame();
 	}
 

@@ -3,9 +3,10 @@ using System.Diagnostics;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static SceneParts;
 
 // The chart player, entered through CGlobalMgr.MapPlayer.load and the loading scene as the song list
-// does; the test creates what the MapPlayer scene holds once it loads.
+// does; the host's builder creates what the MapPlayer scene holds once it loads.
 public class MapPlayerTests : GameTestBase
 {
 	CMapPlayer m_player;
@@ -28,94 +29,14 @@ public class MapPlayerTests : GameTestBase
 
 	T Ref<T>(string field) where T : class { return Get(m_ref, field) as T; }
 
-	// Links every unset serialized reference as the scene's editor does: a child object with the
-	// component (ten for an array), a fresh serializable class or curve.
-	static void Link(object target, Transform parent, int depth, params string[] skip)
-	{
-		foreach (var f in SerializedFields(target.GetType()))
-			if (Unset(f.GetValue(target)) && Array.IndexOf(skip, f.Name) < 0)
-				f.SetValue(target, Make(f.FieldType, parent, f.Name, depth));
-	}
-
-	static bool Unset(object v) { return v == null || v is Array && ((Array)v).Length == 0; }
-
-	static object Make(Type t, Transform parent, string name, int depth)
-	{
-		if (t.IsArray)
-		{
-			var a = Array.CreateInstance(t.GetElementType(), 10);
-			for (int i = 0; i < a.Length; i++) a.SetValue(Make(t.GetElementType(), parent, name + i, depth), i);
-			return a;
-		}
-		if (t == typeof(AnimationCurve) || t.IsDefined(typeof(SerializableAttribute), false) && t.IsClass && !t.IsAbstract && t.GetConstructor(Type.EmptyTypes) != null && !typeof(Delegate).IsAssignableFrom(t))
-			return Activator.CreateInstance(t);
-		if (t != typeof(GameObject) && (!typeof(Component).IsAssignableFrom(t) || t.IsAbstract)) return null;
-		var go = new GameObject(name);
-		go.transform.parent = parent;
-		if (t == typeof(GameObject)) return go;
-		if (t == typeof(Transform)) return go.transform;
-		var c = go.AddComponent(t);
-		if (c is MonoBehaviour && depth > 0) Link(c, go.transform, depth - 1);
-		return c;
-	}
-
-	// A prefab: built inactive, then handed to the engine as an asset (wrapped in a package when it is loaded by id).
-	static GameObject Prefab(string id, bool package, params Type[] components)
-	{
-		var go = Go(id, null, false);
-		foreach (var t in components) Link(go.AddComponent(t), go.transform, 3);
-		EngineHost.AddAsset(id, go);
-		go.SetActive(true);
-		if (package) AddPackage(id, go);
-		return go;
-	}
-
-	static GameObject ResultScreen()
-	{
-		var go = Prefab("resultScreen", false, typeof(CMP_ResultScreen), typeof(Animation), typeof(AudioSource));
-		var rs = go.GetComponent<CMP_ResultScreen>();
-		rs.newBest.AddComponent<SpriteRenderer>();
-		rs.newBest.AddComponent<Animator>();
-		rs.newCombo.AddComponent<Animator>();
-		foreach (var grade in (GameObject[])Get(rs, "gradeGO")) grade.AddComponent<Animation>();
-		var graph = Go("scoreGraph", go);
-		graph.AddComponent<MeshFilter>();
-		graph.AddComponent<MeshRenderer>();
-		graph.AddComponent<C4LineRenderer>();
-		graph.AddComponent<C4LineRendererClient>();
-		return go;
-	}
-
-	// What the MapPlayer scene holds: the player with its lanes, meters, HP bar, time line, system
-	// region and screens, and the camera.
-	void MapPlayerScene()
-	{
-		var root = Go("MapPlayer", null, false);
-		m_player = root.AddComponent<CMapPlayer>();
-		root.AddComponent<AudioSource>();
-		root.AddComponent<Animation>();
-		m_ref = Get(m_player, "_reference");
-		Set(m_ref, "m_prefabPad", Prefab("pad", false, typeof(CMP_RegionPad)));
-		Set(m_ref, "m_prefabMixer", Prefab("mixer", false, typeof(CMP_RegionMixer)));
-		Set(m_ref, "m_resultScreen", ResultScreen());
-		Set(m_ref, "m_gameOverScreen", Prefab("gameOverScreen", false, typeof(CMP_GameOverScreen)));
-		Link(m_ref, root.transform, 3, "m_bgAnim");
-		Ref<Transform>("m_left").localPosition = new Vector3(-700, 0, 0);
-		Ref<Transform>("m_right").localPosition = new Vector3(700, 0, 0);
-		Set(m_ref, "m_regionPiano", Child<CMP_RegionPiano>(Ref<Transform>("m_center").gameObject, "piano"));
-		new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<CMP_Camera>();
-		root.SetActive(true);
-		m_clock.Restart();
-		m_clock0 = Time.time;
-	}
-
 	void Enter(string mapId, CSaveFactory2.MapMod mod)
 	{
-		Prefab("_LoadingShowSongName", true, typeof(C4_LoadingSongNameController));
-		Prefab("_avator_rin", true);
 		CGlobalMgr.MapPlayer.load(mapId, null, null, null, mod);
 		AssertLoads("MapPlayer");
-		MapPlayerScene();
+		m_player = CSingleton<CMapPlayer>.Instance;
+		m_ref = Get(m_player, "_reference");
+		m_clock.Restart();
+		m_clock0 = Time.time;
 	}
 
 	// Frames at the pace of the wall clock, which the player times the chart with (a Stopwatch).
@@ -142,12 +63,9 @@ public class MapPlayerTests : GameTestBase
 
 	bool PlayTo(double bar) { return Play(() => m_player.barTime >= bar, 20f); }
 
-	// Starts the song and shows the lanes and system region, as the start clip does.
 	void StartSong()
 	{
 		Assert.True(Play(() => m_player.m_isPlaying, 10f), "not playing");
-		foreach (var f in new[] { "m_center", "m_left", "m_right" }) Ref<Transform>(f).gameObject.SetActive(true);
-		Ref<CMP_RegionSystem>("m_system").gameObject.SetActive(true);
 	}
 
 	void Press(string region)
@@ -234,7 +152,7 @@ public class MapPlayerTests : GameTestBase
 	{
 		var map = CLoadPkgMgr.get<CMapAsset>("_map_morning_B");
 		map.m_timeOffset = 0.25f;
-		map.m_GPBackground = Prefab("bga", false, typeof(CMP_BGAnim));
+		map.m_GPBackground = MapPlayerScene.Prefab("bga", false, typeof(CMP_BGAnim));
 		Enter("_map_morning_B", new CSaveFactory2.MapMod());
 		StartSong();
 		var bga = Ref<CMP_BGAnim>("m_bgAnim");

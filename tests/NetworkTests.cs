@@ -7,6 +7,7 @@ using System.Text.Json.Nodes;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
+using static SceneParts;
 
 public class NetworkTests : GameTestBase
 {

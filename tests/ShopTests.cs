@@ -27,16 +27,16 @@ public class ShopTests : GameTestBase
 		return JsonNode.Parse(@"{""songId"": """ + song + @""", ""trackType"": ""NORMAL"", ""info"": {""maps"": [" + maps + "]}}").AsObject();
 	}
 
-	// Boots as the host does with a new save, declines the tutorial, then opens the shop from another
-	// scene (by default on no package) through the loading scene and builds what the scene holds.
+	// Boots as the host does with a new save, declines the tutorial, then opens the shop from the title
+	// (by default on no package) through the loading scene, where the host builds what the scene holds.
 	void Open(System.Action<GameObject> load = null, int bits = 0, System.Action prepare = null)
 	{
 		BootToTitle();
 		Save.PlayerInfo.Bits = bits;
 		if (prepare != null) prepare();
-		(load ?? (go => CGlobalMgr.Shop.loadAndOpenPackage(go, null, null, null)))(new GameObject("SongSelect"));
+		(load ?? (go => CGlobalMgr.Shop.loadAndOpenPackage(go, null, null, null)))(GameObject.Find("StartUpRoot"));
 		AssertLoads("Shop");
-		m_shop = ShopScene.Build();
+		m_shop = CSingleton<CShopSceneMgr>.Instance;
 		Assert.True(EngineHost.RunUntil(() => m_shop.m_setupEnd), "shop setup did not end");
 	}
 

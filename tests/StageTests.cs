@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static SceneParts;
 
 // The side-scrolling stage: a CMP_BGAnim root whose spawners build the road, the character, the
 // ribbon, the boss, enemies, items and decorations from prefabs.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Xunit;
+using static SceneParts;
 
 public class StartUpSceneTests : GameTestBase
 {
@@ -16,7 +17,14 @@ public class StartUpSceneTests : GameTestBase
 	public StartUpSceneTests()
 	{
 		BootToTitle();
-		StartUpScene();
+		m_mgr = Object.FindObjectOfType<CStartScene_Mgr>();
+		m_title = Object.FindObjectOfType<CStartUp_Title>();
+		m_downloader = Object.FindObjectOfType<CStartUp_Downloader>();
+		m_bar = Object.FindObjectOfType<CStartUp_DownloadBar>();
+		m_tips = Object.FindObjectOfType<CStartUp_DownloadTips>();
+		m_setting = Object.FindObjectOfType<CStartUp_Setting>();
+		m_tabs = Object.FindObjectOfType<CStartUp_SettingBar>();
+		m_settingText = GameObject.Find("settingTitle").GetComponent<TextMesh>();
 		Assert.True(EngineHost.RunUntil(() => m_mgr.setUpEnd));
 		CGlobalMgr.DownloadAllData = false;
 	}
@@ -27,97 +35,9 @@ public class StartUpSceneTests : GameTestBase
 		base.Dispose();
 	}
 
-	static CToogleBtn Toogle(GameObject parent, string name)
-	{
-		var toogle = Child<CToogleBtn>(parent, name);
-		toogle.gameObject.AddComponent<BoxCollider2D>();
-		toogle.sp = toogle.gameObject.AddComponent<SpriteRenderer>();
-		return toogle;
-	}
-
 	static string MessageText()
 	{
 		return GameObject.Find("MessageBox").GetComponent<TextMesh>().text;
-	}
-
-	// What the StartUp scene holds: the root with the scene manager, the title buttons, the downloader
-	// with its bar and tips, and the settings panel with its tab bar and pages.
-	void StartUpScene()
-	{
-		var root = Go("StartUpRoot", null, false);
-		root.AddComponent<AudioSource>();
-		m_mgr = root.AddComponent<CStartScene_Mgr>();
-		Set(m_mgr, "m_anim", root.AddComponent<Animator>());
-		Set(m_mgr, "backToTitleConfirmButton", Button(root, "backToTitle"));
-		m_mgr.FX = new AudioClip();
-
-		var onTop = Go("onTop", root);
-		var startBtn = Button(onTop, "start");
-		var start = startBtn.gameObject.AddComponent<CStartScene_startBTN>();
-		start.btn = startBtn;
-		var settingBtn = Button(onTop, "setting");
-		settingBtn.gameObject.AddComponent<CStartUpScene_settingBTN>().btn = settingBtn;
-		var credit = Button(onTop, "credit");
-		credit.gameObject.AddComponent<C4StartUpCreditButtonManager>();
-
-		var title = Go("Title", root);
-		m_title = title.AddComponent<CStartUp_Title>();
-		m_title.gpglogin = Button(title, "gpglogin");
-		m_title.gpglogout = Button(title, "gpglogout");
-		m_title.introduction = Button(title, "introduction");
-
-		var download = Go("Downloader", root);
-		m_downloader = download.AddComponent<CStartUp_Downloader>();
-		start.downloader = m_downloader;
-		m_downloader._loadingServerMassage = Go("loadingServer", download);
-		m_downloader._startBTN = startBtn.gameObject;
-		m_downloader._message = Child<TextMesh>(download, "message");
-		m_downloader.credit = credit;
-		m_downloader.setting = settingBtn;
-		m_downloader.onTop = onTop;
-		var bar = Go("DownloadBar", download);
-		m_bar = bar.AddComponent<CStartUp_DownloadBar>();
-		m_bar.loadBar = Go("bar", bar).transform;
-		m_bar.progress = Child<TextMesh>(bar, "progress");
-		m_downloader._loadingBar = m_bar;
-		m_tips = Go("Tips", download).AddComponent<CStartUp_DownloadTips>();
-		m_tips.sp = m_tips.gameObject.AddComponent<TextMesh>();
-		m_tips.IDs = new[] { "_mess_networking", "_mess_wait" };
-
-		var panel = Go("Setting", root);
-		m_setting = panel.AddComponent<CStartUp_Setting>();
-		m_setting.downloader = m_downloader;
-		m_settingText = Child<TextMesh>(panel, "settingTitle");
-		var lang = m_settingText.gameObject.AddComponent<CMultiLang_TextMesh>();
-		lang.sp = m_settingText;
-		lang.ID = "_mess_wait";
-		m_setting.backBtn = Button(panel, "back");
-		m_tabs = Go("SettingBar", panel).AddComponent<CStartUp_SettingBar>();
-		m_tabs.highlightBar = Go("highlight", m_tabs.gameObject).transform;
-		string[] pages = { "General", "Data", "Play" };
-		m_tabs.Btns = new CStartUp_ColBtn[pages.Length];
-		for (int i = 0; i < pages.Length; i++)
-		{
-			var tab = Button(m_tabs.gameObject, "tab" + pages[i]);
-			var col = tab.gameObject.AddComponent<CStartUp_ColBtn>();
-			col.btn = tab;
-			col.selecting = Go("selecting", tab.gameObject);
-			col.page = Go("page" + pages[i], panel);
-			m_tabs.Btns[i] = col;
-		}
-		var general = m_tabs.Btns[0].page;
-		m_setting.toogleBGA = Toogle(general, "toogleBGA");
-		m_setting.toogleEffect = Toogle(general, "toogleEffect");
-		m_setting.toogleGPGAutoLog = Toogle(general, "toogleGPG");
-		m_setting.langBtnEng = Button(general, "langEng");
-		m_setting.langBtnZH = Button(general, "langZH");
-		m_setting.langBtnJp = Button(general, "langJp");
-		var data = m_tabs.Btns[1].page;
-		m_setting.download_all = Button(data, "downloadAll");
-		m_setting.clear_all = Button(data, "clearAll");
-		m_setting.restoreBtn = Button(data, "restore");
-		m_setting.calibrateBtn = Button(m_tabs.Btns[2].page, "calibrate");
-		root.SetActive(true);
 	}
 
 	[Fact]

@@ -16,10 +16,18 @@ namespace UnityEngine
 		public static readonly List<string> Logs = new List<string>();
 		// Every scene the game has loaded, in order.
 		public static readonly List<string> LoadedScenes = new List<string>();
+		// Creates what a scene holds (the host's scene builders), at the start of the frame after its load.
+		public static Action<string> SceneLoaded;
+		static readonly Queue<string> s_loading = new Queue<string>();
 		public static bool QuitRequested { get; internal set; }
 		public static bool EchoLogs = true;
 
 		internal static void Register(GameObject go) { s_objects.Add(go); }
+		internal static void LoadScene(string name)
+		{
+			LoadedScenes.Add(name);
+			s_loading.Enqueue(name);
+		}
 		internal static IEnumerable<GameObject> SceneObjects() { return s_objects.Where(g => !g.m_destroyed && !g.m_isAsset).ToList(); }
 
 		// Makes obj (a GameObject hierarchy or any object) an asset that Resources and asset bundles return under id.
@@ -41,6 +49,11 @@ namespace UnityEngine
 		{
 			float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
 			Time.Advance(dt);
+			while (s_loading.Count > 0)
+			{
+				string scene = s_loading.Dequeue();
+				if (SceneLoaded != null) SceneLoaded(scene);
+			}
 			var behaviours = Behaviours();
 			foreach (var b in behaviours)
 				if (!b.m_started && Live(b))
@@ -130,6 +143,8 @@ namespace UnityEngine
 			s_assets.Clear();
 			Logs.Clear();
 			LoadedScenes.Clear();
+			s_loading.Clear();
+			SceneLoaded = null;
 			QuitRequested = false;
 			Application.targetFrameRate = -1;
 			Time.Reset();

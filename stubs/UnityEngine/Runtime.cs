@@ -187,7 +187,7 @@ namespace UnityEngine.SceneManagement
 		public string name { get; internal set; }
 	}
 
-	// Scenes are engine assets and are not written: a load is recorded and logged, and the host or a test creates what the scene holds.
+	// Scenes are engine assets and are not written: a load is recorded and logged, and the host's builder creates what the scene holds.
 	public static class SceneManager
 	{
 		static string s_active = "";
@@ -195,7 +195,7 @@ namespace UnityEngine.SceneManagement
 		public static void LoadScene(string sceneName, LoadSceneMode mode)
 		{
 			Debug.Log("Scene loaded: " + sceneName + (mode == LoadSceneMode.Additive ? " (additive)" : ""));
-			EngineHost.LoadedScenes.Add(sceneName);
+			EngineHost.LoadScene(sceneName);
 			if (mode == LoadSceneMode.Single || s_active == "") s_active = sceneName;
 			Time.LevelLoaded();
 		}

@@ -1,6 +1,6 @@
 using System.Linq;
 using UnityEngine;
-using static TestBase;
+using static SceneParts;
 
 // What the "Shop" scene holds: the scene manager with its item assets and currency counters, and the
 // shop UI prefab (four pages with their row prefabs, tabs, scrollers, audio and cover) it instantiates.
