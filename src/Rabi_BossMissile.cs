@@ -26,7 +26,12 @@ public class Rabi_BossMissile : MonoBehaviour
         target = CSingleton<Rabi_ERINAControl>.Instance.transform;
         rb = gameObject.AddComponent<Rigidbody2D>();
         speed = initSpeed;
-        // This lifetime uses Unity time, so it keeps counting while the stage is paused.
+    }
+
+    // Runs on every hand-out from the pool, as deactivating stops the coroutines. This lifetime
+    // uses Unity time, so it keeps counting while the stage is paused.
+    private void OnEnable()
+    {
         StartCoroutine(lifeTimeCounter());
         StartCoroutine(spriteAnimation());
     }
@@ -84,11 +89,11 @@ public class Rabi_BossMissile : MonoBehaviour
 
     private IEnumerator disableRenderThenRecycle()
     {
-        // Hides the sprite, then restores it after one second before pooling, so the reused
-        // missile is visible.
+        // Hides the sprite and stops the tail, then restores both after one second before pooling,
+        // so the reused missile is visible.
         spriteRenderer.enabled = false;
         ParticleSystem.EmissionModule em = tailParticle.emission;
-        em.enabled = true;
+        em.enabled = false;
         yield return new WaitForSeconds(1);
         spriteRenderer.enabled = true;
         em.enabled = true;

@@ -233,17 +233,20 @@ public class StageTests : GameTestBase
 		// The character is below and to the right of the missile flying right: it turns clockwise.
 		Assert.True(body.angularVelocity < 0f);
 		EngineHost.Run(1f);
-		Assert.False(missiles[0].spriteRenderer.enabled);
+		Assert.False(missiles[0].spriteRenderer.enabled || missiles[0].tailParticle.emission.enabled);
 		EngineHost.Run(0.6f);
 		Assert.False(missiles[0].gameObject.activeSelf);
 		EngineHost.Run(1f);
-		Assert.True(missiles[0].gameObject.activeSelf && missiles[0].spriteRenderer.enabled);
-		Assert.Equal(3, m_root.GetComponentsInChildren<Rabi_BossMissile>(true).Length);
+		Assert.True(missiles[0].gameObject.activeSelf && missiles[0].spriteRenderer.enabled && missiles[0].tailParticle.emission.enabled);
 
 		m_bga.pause();
 		EngineHost.Run(0.1f);
 		Assert.False(boss.floatingParticleSystem.emission.enabled);
 		Assert.True(missiles.Where(m => m.gameObject.activeSelf).All(m => m.GetComponent<Rigidbody2D>().isKinematic));
+		m_bga.play();
+		EngineHost.Run(2f);
+		// The second round's missiles expire too, so the third round reuses them.
+		Assert.Equal(3, m_root.GetComponentsInChildren<Rabi_BossMissile>(true).Length);
 	}
 
 	[Fact]
