@@ -57,7 +57,7 @@ public class ZENMELIN_BGAWorldDominationClockTextMesh : MonoBehaviour {
             seconds = 0;
             cs = 0;
         }
-        string formatedTime = string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, cs * 1000);
+        string formatedTime = string.Format("{0:00}:{1:00}:{2:00}", minutes, seconds, Mathf.FloorToInt(cs * 100));
 
         return formatedTime;
     }

@@ -149,6 +149,7 @@ public class BgaTests : GameTestBase
 		sekai.camBlurScript = Camera<C4CameraPauseCacheBlur>(root);
 		sekai.clockScript = Go("clock", root).AddComponent<ZENMELIN_BGAWorldDominationClockTextMesh>();
 		sekai.clockScript.textMesh = sekai.clockScript.gameObject.AddComponent<TextMesh>();
+		sekai.clockScript.totalTimeInSeconds = 150.5f;
 		var live = root.AddComponent<BGA_SpecialLiveController>();
 		live.bgAnimScript = bga;
 		live.fps24AnimScript = Stepped(root);
@@ -164,22 +165,22 @@ public class BgaTests : GameTestBase
 		root.SetActive(true);
 		EngineHost.Frame();
 		Assert.False(live.fps24AnimScript.enabled || live.additional.enabled);
-		Assert.Equal("02:29:00", sekai.clockScript.textMesh.text);
+		Assert.Equal("02:29:50", sekai.clockScript.textMesh.text);
 
 		bga.play();
 		var steppers = new[] { sekai.animationPlayScript, sekai.additionalAnim, live.fps24AnimScript, live.additional };
 		Assert.True(steppers.All(s => s.enabled) && connect.animationPlayScript.enabled && spine.skeletons[0].enabled);
 		EngineHost.Run(2.1f);
-		Assert.Equal("02:27:00", sekai.clockScript.textMesh.text);
+		Assert.Equal("02:27:50", sekai.clockScript.textMesh.text);
 
 		bga.pause();
 		Assert.False(steppers.Any(s => s.enabled) || connect.animationPlayScript.enabled || spine.skeletons[0].enabled);
 		Assert.True(root.GetComponentsInChildren<C4CameraPauseCacheBlur>().All(b => b.ProcessState == C4CameraPauseCacheBlur.State.FirstFrameCache));
 		EngineHost.Run(3f);
-		Assert.Equal("02:27:00", sekai.clockScript.textMesh.text);
+		Assert.Equal("02:27:50", sekai.clockScript.textMesh.text);
 		bga.play();
 		EngineHost.Run(1f);
-		Assert.Equal("02:26:00", sekai.clockScript.textMesh.text);
+		Assert.Equal("02:26:50", sekai.clockScript.textMesh.text);
 	}
 
 	[Fact]
