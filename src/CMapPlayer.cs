@@ -201,11 +201,11 @@ public class CMapPlayer : CSingleton<CMapPlayer>
     }
 
     /// <summary>
-    /// HP is only tracked when Bleed is on. Otherwise reads return 1000 and writes do nothing.
+    /// HP is only tracked when Bleed is on. Otherwise reads return m_hp_max (full) and writes do nothing.
     /// </summary>
     public int m_hp
     {
-        get { return m_mode.Bleed ? _hp : 1000; }
+        get { return m_mode.Bleed ? _hp : m_hp_max; }
         // The stored value is clamped to 0..m_hp_max, and a write of 0 or below triggers gameOver.
         set
         {

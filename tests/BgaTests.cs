@@ -225,13 +225,17 @@ public class BgaTests : GameTestBase
 		var glow = Go("glow", root).AddComponent<MeshRenderer>();
 		glow.sharedMaterial = new Material((Shader)null);
 		Set(share, "allGlowRendererWithSharedMaterial", new[] { glow });
+		root.SetActive(true);
+		EngineHost.Run(1f);
+		// Without Bleed HP is not tracked and reads as full: the slowest speed, the narrowest view.
+		Assert.Equal(70f, manager.BGACamera.fieldOfView);
+		Assert.Equal(1f, manager.cameraMoveLoopScript.speedMultiplier);
 		mp.m_mode.Bleed = true;
 		var hpBar = Go("hp").AddComponent<CMP_HPBar>();
 		hpBar.m_bar = hpBar.transform;
 		Set(Get(mp, "_reference"), "m_hpbar", hpBar);
 		mp.m_hp = 7500;
-		root.SetActive(true);
-		EngineHost.Run(1f);
+		EngineHost.Frame();
 		var shared = manager.OpaqueTunnelSharedMaterial;
 		Assert.NotSame(material, shared);
 		Assert.True(pieces.All(p => p.sharedMaterial == shared));
