@@ -31,7 +31,7 @@ public static class Program
 			else if (parts[0] == "show") Show();
 			else if (parts[0] == "tap" && parts.Length > 1)
 			{
-				var go = GameObject.Find(parts[1]);
+				var go = Find(parts[1]);
 				if (go == null) Console.WriteLine("no object named " + parts[1]);
 				else EngineHost.Tap(go);
 				Run(0.5f);
@@ -51,6 +51,19 @@ public static class Program
 			double lead = Time.time - s_clock.Elapsed.TotalSeconds;
 			if (lead > 0) Thread.Sleep((int)(lead * 1000));
 		}
+	}
+
+	// The active object of that name, or at the end of that path of names ("parent/child").
+	static GameObject Find(string path)
+	{
+		var names = path.Split('/');
+		foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>())
+		{
+			var at = t;
+			for (int i = names.Length - 1; at != null && at.name == names[i]; i--, at = at.parent)
+				if (i == 0) return t.gameObject;
+		}
+		return null;
 	}
 
 	// What the screen would show: each active object's text or number, by name.
