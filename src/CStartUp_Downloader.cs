@@ -28,8 +28,8 @@ public class CStartUp_Downloader : MonoBehaviour {
     Dictionary<string, float> timeout = new Dictionary<string, float>();
 
     /// <summary>
-    /// Hides the credit, setting and top controls for the length of the download; this method does
-    /// not show them again.
+    /// Hides the credit, setting and top controls for the length of the download; a download that
+    /// stays on the title shows them again at its end.
     /// </summary>
     public void StartDownload(bool all, bool goIngame, DOnResult res) {
         credit.setEnable(false);
@@ -256,10 +256,14 @@ public class CStartUp_Downloader : MonoBehaviour {
             current = totalAsset;
             _loadingBar.setFraction(totalAsset, totalAsset);
             CSingleton<CStartScene_Mgr>.Instance.SceneState = EStartSceneState.TITLE;
+            credit.setEnable(true);
+            credit.gameObject.SetActive(true);
+            setting.setEnable(true);
+            setting.gameObject.SetActive(true);
+            onTop.SetActive(true);
         }
         if (res != null) {
-            // res always receives true, even after a download error the player declined to retry.
-            res(true);
+            res(!downloadError);
         }
     }
     IEnumerator DownloadAssetBundle(string ab) {

@@ -132,8 +132,14 @@ public class StartUpSceneTests : GameTestBase
 		Tap("YES");
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("NO") != null));
 		Tap("NO");
-		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null));
+		// The title comes back with its buttons, and no box tells of a completed download.
+		Assert.True(EngineHost.RunUntil(() => m_downloader.onTop.activeSelf));
+		Assert.Null(GameObject.Find("MessageBox"));
 		Assert.False(CGlobalMgr.DownloadAllData);
+		Tap("setting");
+		Assert.Equal(EStartSceneState.SETTING, m_mgr.SceneState);
+		Tap("start");
+		Assert.False(m_downloader.onTop.activeSelf);
 	}
 
 	[Fact]
