@@ -44,8 +44,7 @@ public class CFP_DoubleExp : MonoBehaviour
                 left = (left - sec) / 60;
                 int min = (int)(left % 60);
                 left = (left - min) / 60;
-                // Hours are also taken modulo 60, so the display wraps past 59 hours.
-                int hour = (int)(left % 60);
+                int hour = (int)left;
 
                 s.number = System.String.Format("{0:00}", sec);
                 m.number = System.String.Format("{0:00}", min);

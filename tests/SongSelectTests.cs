@@ -304,13 +304,13 @@ public class SongSelectTests : GameTestBase
 		var mgr = Enter(EFreePlayPage.REGULAR, () =>
 		{
 			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_morning"), "");
-			Save.PlayerInfo.DoubleExpTimeLeft = 3723;
+			Save.PlayerInfo.DoubleExpTimeLeft = 61 * 3600 + 123;
 			Save.PlayerInfo.LastDoubleEXPTime = DateTime.UtcNow.Ticks / 10000000L;
 			Save.LocalData.FreeCreditAddedLastTime = DateTime.Now.Ticks;
 		});
 		EngineHost.Run(0.2f);
 		var exp = SongSelectScene.Get<CFP_DoubleExp>();
-		Assert.Equal(new[] { "01", "02" }, new[] { "h", "m" }.Select(f => ((CNumberView)Get(exp, f)).number));
+		Assert.Equal(new[] { "61", "02" }, new[] { "h", "m" }.Select(f => ((CNumberView)Get(exp, f)).number));
 		var credit = mgr._ref.m_startOverlay.freeCreditTimer;
 		Assert.Equal(new[] { "11", "59" }, new[] { credit.h, credit.m }.Select(v => v.number));
 		Save.PlayerInfo.DoubleExpTimeLeft = 0;
