@@ -118,6 +118,7 @@ public static class Program
 		var first = Go("frist", prepare);
 		scene.frist = first;
 		scene.anim = first.AddComponent<Animation>();
+		scene.anim.clip = new AnimationClip { name = "fristNext" };
 		scene.eng = Button(first, "eng");
 		scene.zh = Button(first, "zh");
 		scene.jp = Button(first, "jp");

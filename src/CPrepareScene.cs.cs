@@ -104,8 +104,7 @@ public class CPrepareScene : MonoBehaviour
 			langOK.sp.color=new Color(1,1,1,0.4f);
 			langOK.setEnable(false);
 			langOK.onPressedEvent+=()=>{
-				// Only the non-zh_tw languages play the animation.
-				if(CGlobalMgr.SaveMgr.saveData.Setting.Language!=ELanguage.zh_tw) anim.Play();
+				anim.Play();
 			};
 
 			newSave.onPressedEvent+=()=>{

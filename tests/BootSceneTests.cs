@@ -4,11 +4,12 @@ using Xunit;
 
 public class BootSceneTests : GameTestBase
 {
-	void ChooseLanguageAndSave(string save)
+	void ChooseLanguageAndSave(string save, string language = "eng")
 	{
-		Tap("eng");
-		Assert.Equal(0.4f, GameObject.Find("zh").GetComponent<SpriteRenderer>().color.a);
+		Tap(language);
+		Assert.Equal(0.4f, GameObject.Find("jp").GetComponent<SpriteRenderer>().color.a);
 		Tap("langOK");
+		Assert.True(GameObject.Find("frist").GetComponent<Animation>().IsPlayingForTest());
 		Tap(save);
 		Tap("saveOK");
 	}
@@ -42,7 +43,8 @@ public class BootSceneTests : GameTestBase
 	public void FirstLaunchDecliningTheTutorialGoesToTheTitle()
 	{
 		Boot();
-		ChooseLanguageAndSave("newSave");
+		ChooseLanguageAndSave("newSave", "zh");
+		Assert.Equal(ELanguage.zh_tw, CGlobalMgr.SaveMgr.saveData.Setting.Language);
 		Tap("NO");
 		AssertLoads("StartUp");
 	}
