@@ -53,7 +53,7 @@ public static class Program
 		}
 	}
 
-	// What the screen would show: each active object's text or number, by name.
+	// What the screen would show: each active object's text or number, by name, and each playing sound.
 	static void Show()
 	{
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
@@ -62,6 +62,8 @@ public static class Program
 			if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(text.name + ": " + text.text.Replace("\n", " "));
 		foreach (var number in UnityEngine.Object.FindObjectsOfType<CNumberView>())
 			if (!string.IsNullOrEmpty(number.number)) Console.WriteLine(number.name + ": " + number.number);
+		foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+			if (source.isPlaying) Console.WriteLine(source.name + " plays " + source.clip.name);
 	}
 
 	// The boot scene, with each later scene created as it loads and the prefabs the game loads by id.

@@ -61,6 +61,13 @@ public class CFP_SongMove_Float : MonoBehaviour
             m_selected = mgr.m_songCounter;
         }
 
+        // Once the list rests, the selected song's preview plays as soon as it has loaded.
+        if (!moving && mgr.m_currentAudio != null && mgr.GetComponent<AudioSource>().clip != mgr.m_currentAudio)
+        {
+            mgr.GetComponent<AudioSource>().clip = mgr.m_currentAudio;
+            mgr.GetComponent<AudioSource>().Play();
+        }
+
         songList.transform.localPosition = new Vector3(songList.transform.localPosition.x, m_pos * songList.spacing, songList.transform.localPosition.z);
         coverRoot.localPosition = new Vector3(coverRoot.localPosition.x, (m_pos - current) * coverSpacing, coverRoot.localPosition.z);
 

@@ -63,6 +63,11 @@ public class SongSelectTests : GameTestBase
 		mgr.setSong(2);
 		Tap(SongSelectScene.Get<CFP_SortBtn>());
 		var buttons = SongSelectScene.Get<CFP_SortPanel>().sortBtns;
+		// After a sort the selected song's preview plays once it has loaded.
+		Tap(buttons[(int)EFreePlaySort.TITLE]);
+		EngineHost.Run(0.5f);
+		Assert.Equal("preview_comet", mgr.GetComponent<AudioSource>().clip?.name);
+		Assert.True(mgr.GetComponent<AudioSource>().isPlaying);
 		// Ascending and descending orders by initial; unplayed songs go last both ways.
 		var orders = new Dictionary<EFreePlaySort, string> { { EFreePlaySort.BPM, "mhc chm" }, { EFreePlaySort.TITLE, "hmc cmh" }, { EFreePlaySort.GENRE, "mhc chm" },
 			{ EFreePlaySort.LEVEL, "mhc chm" }, { EFreePlaySort.SCORE, "cmh mch" }, { EFreePlaySort.MISS, "cmh mch" }, { EFreePlaySort.DEFAULT, "mhc chm" } };
@@ -100,6 +105,8 @@ public class SongSelectTests : GameTestBase
 		Tap(move.lowBtn);
 		EngineHost.Run(1);
 		Assert.Equal("harbor", mgr.m_currentSong.id);
+		Assert.Equal("preview_harbor", audio.clip.name);
+		Assert.True(audio.isPlaying);
 		EngineHost.Hold(move.upBtn.gameObject, 0.3f, new Vector3(0, move.coverSpacing, 0));
 		EngineHost.Run(1);
 		Assert.Equal("comet", CGlobalMgr.FreePlay.get().songID);
