@@ -66,15 +66,22 @@ public static class Program
 		return null;
 	}
 
-	// What the screen would show: each active object's text or number, by name.
+	// What the screen would show: each active object's text or number, by its path's last two names, and each playing sound.
 	static void Show()
 	{
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<TextMesh>())
-			if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(text.name + ": " + text.text.Replace("\n", " "));
+			if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(Label(text) + ": " + text.text.Replace("\n", " "));
 		foreach (var text in UnityEngine.Object.FindObjectsOfType<UnityEngine.UI.Text>())
-			if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(text.name + ": " + text.text.Replace("\n", " "));
+			if (!string.IsNullOrEmpty(text.text)) Console.WriteLine(Label(text) + ": " + text.text.Replace("\n", " "));
 		foreach (var number in UnityEngine.Object.FindObjectsOfType<CNumberView>())
-			if (!string.IsNullOrEmpty(number.number)) Console.WriteLine(number.name + ": " + number.number);
+			if (!string.IsNullOrEmpty(number.number)) Console.WriteLine(Label(number) + ": " + number.number);
+		foreach (var source in UnityEngine.Object.FindObjectsOfType<AudioSource>())
+			if (source.isPlaying) Console.WriteLine(Label(source) + " plays " + source.clip.name);
+	}
+
+	static string Label(Component c)
+	{
+		return c.transform.parent == null ? c.name : c.transform.parent.name + "/" + c.name;
 	}
 
 	// The boot scene, with each later scene created as it loads and the prefabs the game loads by id.
@@ -131,6 +138,7 @@ public static class Program
 		var first = Go("frist", prepare);
 		scene.frist = first;
 		scene.anim = first.AddComponent<Animation>();
+		scene.anim.clip = new AnimationClip { name = "fristNext" };
 		scene.eng = Button(first, "eng");
 		scene.zh = Button(first, "zh");
 		scene.jp = Button(first, "jp");
