@@ -61,6 +61,9 @@ public static class MapPlayerScene
 		graph.AddComponent<MeshRenderer>();
 		graph.AddComponent<C4LineRenderer>();
 		graph.AddComponent<C4LineRendererClient>();
+		var clip = go.AddComponent<ClipKeys>();
+		clip.clips = new[] { "_ui_result_screen", "_ui_result_screen_event" };
+		clip.rolls = new[] { rs.m_combo, rs.m_perfectNumber, rs.m_goodNumber, rs.m_missNumber, rs.m_score, rs.m_bestScore };
 		return go;
 	}
 
@@ -79,23 +82,11 @@ public static class MapPlayerScene
 		((Transform)Get(refs, "m_left")).localPosition = new Vector3(-700, 0, 0);
 		((Transform)Get(refs, "m_right")).localPosition = new Vector3(700, 0, 0);
 		Set(refs, "m_regionPiano", Child<CMP_RegionPiano>(((Transform)Get(refs, "m_center")).gameObject, "piano"));
-		root.AddComponent<StartClip>().shows = new[] { "m_center", "m_left", "m_right", "m_timeLine", "m_system" };
+		var start = root.AddComponent<ClipKeys>();
+		start.clips = new[] { "_anim_MapPlayer_start" };
+		start.shows = Array.ConvertAll(new[] { "m_center", "m_left", "m_right", "m_timeLine", "m_system" }, f => ((Component)Get(refs, f)).gameObject);
 		new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<CMP_Camera>();
 		root.SetActive(true);
 		return player;
-	}
-
-	// What the player's start clip does once it plays: it shows the lanes, the time line and the system region.
-	public class StartClip : MonoBehaviour
-	{
-		public string[] shows;
-
-		void Update()
-		{
-			if (!GetComponent<Animation>()["_anim_MapPlayer_start"].enabled) return;
-			var refs = Get(GetComponent<CMapPlayer>(), "_reference");
-			foreach (var field in shows) ((Component)Get(refs, field)).gameObject.SetActive(true);
-			enabled = false;
-		}
 	}
 }
