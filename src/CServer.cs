@@ -916,6 +916,12 @@ public class CServer : MonoBehaviour
                 if (purchasedRecordList.Contain(p) == null)
                 {
                     purchasedRecordList.Add(p);
+                    // A finished bits record new to the save moves the balance once (a spend is negative).
+                    int bits;
+                    if (p.Finished && p.ItemType == EShopItemType.BITS && int.TryParse(p.Content, out bits))
+                    {
+                        CGlobalMgr.SaveMgr.saveData.PlayerInfo.Bits += bits;
+                    }
                 }
             }
 

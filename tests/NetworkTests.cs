@@ -154,7 +154,7 @@ public class NetworkTests : GameTestBase
 	}
 
 	[Fact]
-	public void PaidCreditIsRefilledOnlyWithEnoughBits()
+	public void PaidCreditAndAssistsAreBoughtOnlyWithEnoughBitsAndTheSyncTakesTheBits()
 	{
 		Boot();
 		var rc = new CServer.Result();
@@ -163,9 +163,13 @@ public class NetworkTests : GameTestBase
 		Assert.Contains(CMultiLangMgr.getString("_error_not_enough_bits"), Shown());
 		Assert.Equal(0, Save.LocalData.PaidCredit);
 
-		Save.PlayerInfo.Bits = 100;
+		Save.PlayerInfo.Bits = 350;
 		RunWithoutError(CGlobalMgr.EventMgr.RefillGoldCredit(rc), rc);
 		Assert.Equal(Server.PAID_CREDIT_MAX, Save.LocalData.PaidCredit);
+		Assert.Equal(250, Save.PlayerInfo.Bits);
+		RunWithoutError(CGlobalMgr.EventMgr.BuyAssistWithUI(10, rc), rc);
+		Assert.Equal(10, Save.LocalData.eventAssist);
+		Assert.Equal(0, Save.PlayerInfo.Bits);
 	}
 
 	[Fact]

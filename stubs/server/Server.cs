@@ -27,7 +27,9 @@ namespace GameServerStandIn
 		public const string CODE_INVALID = "Code Invalid";
 		public const int FREE_CREDIT_MAX = 3;
 		public const int PAID_CREDIT_MAX = 3;
-		// ShopType of the purchase records this server writes (tracks and items bought with frags).
+		public const int REFILL_PRICE = 100;	// bits for a paid credit refill
+		public const int ASSIST_PRICE = 25;	// bits for one assist
+		// ShopType of the purchase records this server writes (tracks and items bought with frags, bit spends).
 		public const string SHOP_TYPE = "CODE";
 
 		public class Event
@@ -71,7 +73,7 @@ namespace GameServerStandIn
 		public readonly List<Event> Events = new List<Event>();
 		public readonly List<NewsItem> News = new List<NewsItem>();
 		public readonly List<JsonObject> Tracks = new List<JsonObject>();	// CTrackList.TrackSongInfo objects, sent as they are
-		public readonly Dictionary<string, int> ItemPrices = new Dictionary<string, int>();	// frag prices for /event/buyItem
+		public readonly Dictionary<string, int> ItemPrices = new Dictionary<string, int>();	// frag prices for /event/buyItem: the game's avatar list, items priced in frags
 		public readonly object Lock = new object();
 		public string Url { get; private set; }
 
@@ -91,6 +93,9 @@ namespace GameServerStandIn
 				l.Stop();
 			}
 			Server s = new Server();
+			foreach (JsonNode a in JsonNode.Parse(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "Resources", "_avatorlist.json")))["avators"].AsArray())
+				if ((string)a["curreny"] == "FRAG")
+					s.ItemPrices[(string)a["id"]] = Int(a, "price");
 			s.Url = "http://localhost:" + port;
 			s.m_listener = new HttpListener();
 			s.m_listener.Prefixes.Add(s.Url + "/");
@@ -323,12 +328,16 @@ namespace GameServerStandIn
 					}
 				case "/event/refillcredit":
 					p.PaidCredit = PAID_CREDIT_MAX;
+					Spend(p, "refillcredit", REFILL_PRICE);
 					break;
 				case "/event/buyAssist":
 					if (Int(Field(f, "number")) <= 0)
 						err = UNKNOWN_ERROR;
 					else
+					{
 						p.Assist += Int(Field(f, "number"));
+						Spend(p, "buyAssist", ASSIST_PRICE * Int(Field(f, "number")));
+					}
 					break;
 				case "/event/buyItem":
 					err = ItemPrices.TryGetValue(Field(f, "itemid"), out price) ? Buy(p, Field(f, "itemid"), price) : UNKNOWN_ERROR;
@@ -401,8 +410,17 @@ namespace GameServerStandIn
 			if (p.Frag < price)
 				return FRAG_NOT_ENOUGH;
 			p.Frag -= price;
-			p.Purchases.Add(new JsonObject { ["Content"] = id, ["ItemSku"] = id, ["OrderID"] = "S" + m_nextOrder++, ["ShopType"] = SHOP_TYPE, ["ItemType"] = "ITEM", ["Time"] = DateTime.Now.Ticks.ToString(), ["Cost"] = price, ["Finished"] = true });
+			Record(p, id, id, "ITEM", price);
 			return null;
+		}
+
+		// Bits are held on the device: a spend is a finished BITS record of minus the price, which the
+		// next player data pull-back brings to the save.
+		void Spend(Player p, string sku, int bits) => Record(p, (-bits).ToString(), sku, "BITS", bits);
+
+		void Record(Player p, string content, string sku, string type, int cost)
+		{
+			p.Purchases.Add(new JsonObject { ["Content"] = content, ["ItemSku"] = sku, ["OrderID"] = "S" + m_nextOrder++, ["ShopType"] = SHOP_TYPE, ["ItemType"] = type, ["Time"] = DateTime.Now.Ticks.ToString(), ["Cost"] = cost, ["Finished"] = true });
 		}
 
 		Player NewPlayer()
