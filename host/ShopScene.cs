@@ -26,7 +26,7 @@ public static class ShopScene
 		var mgr = go.AddComponent<CShopSceneMgr>();
 		mgr.Premium = Item("Premium", C4_ShopUI_PriceType.PriceType.Bit, "500");
 		mgr.Exp2 = Item("Exp2", C4_ShopUI_PriceType.PriceType.Bit, "100");
-		mgr.Chip = Item("Chip", C4_ShopUI_PriceType.PriceType.Frag, "50");
+		mgr.Chip = Item("Assist10", C4_ShopUI_PriceType.PriceType.Bit, "250");
 		mgr.setBit = Child<CShopSetBit>(go, "setBit");
 		mgr.setFrag = Child<CShopSetBit>(go, "setFrag");
 		mgr.setFrag.toChange = CShopSetBit.Curreny.FRAG;

@@ -4,7 +4,8 @@ using Billing;
 
 /// <summary>
 /// Wraps the platform store. Store purchases are granted into the save before their callback;
-/// items are paid with bits or frags straight from the save.
+/// items are paid with bits straight from the save, while items priced in frags and the assist
+/// item are bought from the event server, which holds frags and assists.
 /// </summary>
 public class CShopMgr
 {
@@ -19,6 +20,8 @@ public class CShopMgr
 
     static readonly string[] BIT_SKUS = { "bits_100", "bits_300", "bits_600", "bits_1000" };
     const string BIT_SKU_PREFIX = "bits_";
+    const string ASSIST_ITEM = "Assist10";
+    const int ASSIST_ITEM_COUNT = 10;
     const int EXP2_SECONDS = 3600;
 
     readonly Dictionary<string, SKUItem> m_skuItems = new Dictionary<string, SKUItem>();
@@ -73,7 +76,8 @@ public class CShopMgr
     }
 
     /// <summary>
-    /// Grants every purchase the store restores; succeeds only when it restored something.
+    /// Grants every package the store restores that the save has no record of; bit packs are used
+    /// up once granted. Nothing to restore is no failure.
     /// </summary>
     public void RestorePurchase(DShopResult cb)
     {
@@ -81,9 +85,10 @@ public class CShopMgr
         {
             foreach (string sku in skus)
             {
-                Grant(sku);
+                if (SkuToBitCount(sku) == 0 && CGlobalMgr.SaveMgr.saveData.PlayerInfo.PurchaseRecord.records.Find(r => r.ItemSku == sku) == null)
+                    Grant(sku);
             }
-            cb(skus, skus.Count > 0);
+            cb(skus, true);
         });
     }
 
@@ -119,7 +124,8 @@ public class CShopMgr
 
     /// <summary>
     /// Pays for a shop item with the bits or frags its shop entry asks; fails, changing nothing,
-    /// when the item is not in the shop or the player has too few.
+    /// when the item is not in the shop or the player has too few. The event server sells the
+    /// assist item and the items priced in frags, and its answer decides the result.
     /// </summary>
     public static void PurchaseItemInternal(string itemId, DItemResult cb)
     {
@@ -137,10 +143,14 @@ public class CShopMgr
             cb(false);
             return;
         }
-        if (frag)
-            save.LocalData.Frags -= price;
-        else
-            save.PlayerInfo.Bits -= price;
+        if (frag || itemId == ASSIST_ITEM)
+        {
+            CEventManager events = CGlobalMgr.EventMgr;
+            Action<string> done = (string err) => cb(string.IsNullOrEmpty(err));
+            events.StartCoroutine(frag ? events.BuyItemWithCB(true, itemId, done) : events.BuyAssistWithCB(true, ASSIST_ITEM_COUNT, done));
+            return;
+        }
+        save.PlayerInfo.Bits -= price;
 
         CSaveFactory2.PurchaseRecord r = save.PlayerInfo.PurchaseRecord.MakeRecord();
         r.ItemType = EShopItemType.ITEM;

@@ -87,7 +87,7 @@ public class ShopTests : GameTestBase
 		Assert.True(EngineHost.RunUntil(() => !Master.screenBlackOverlay.gameObject.activeSelf));
 		Assert.Equal(C4_ShopUI_PageSelection.Page.Package, Pages.ActivePage);
 		Assert.Single(Master.packageManager.concreteBuyableScriptableObjectList);
-		Assert.Equal(new[] { "Premium", "Exp2", "Chip", "avator_kai" }, Master.itemManager.concreteBuyableScriptableObjectList.Select(i => i.UID));
+		Assert.Equal(new[] { "Premium", "Exp2", "Assist10", "avator_kai" }, Master.itemManager.concreteBuyableScriptableObjectList.Select(i => i.UID));
 		Assert.Equal(new[] { "harbor", "morning", "comet" }, Master.musicManager.concreteBuyableScriptableObjectList.Select(m => m.UID));
 		Assert.Equal(4, Master.bitManager.concreteBuyableScriptableObjectList.Length);
 		Assert.True(EngineHost.RunUntil(() => Master.bitText.text == "120", 3f));
@@ -152,15 +152,18 @@ public class ShopTests : GameTestBase
 	[Fact]
 	public void AnItemIsBoughtWithBitsAfterConfirmingAndKeptAfterTheSaveReloads()
 	{
-		Open(bits: 650);
+		Open(bits: 900);
 		ShowPage("tab_item");
 		Buy(Master.itemManager, "Premium", true);
 		Assert.Equal(CMultiLangMgr.getString("_mess_wait_purchase"), Message());
 		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
 		Buy(Master.itemManager, "Exp2", true);
 		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
-		Assert.Equal(50, Save.PlayerInfo.Bits);
 		Assert.True(Save.PlayerInfo.DoubleExpTimeLeft > 0);
+		Buy(Master.itemManager, "Assist10", true);
+		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
+		Assert.Equal(10, Save.LocalData.eventAssist);
+		Assert.Equal(50, Save.PlayerInfo.Bits);
 		Buy(Master.itemManager, "Exp2", true);
 		AssertAnswer("_mess_purchase_failed");
 		Assert.True(CGlobalMgr.SaveMgr.Load());
@@ -201,6 +204,26 @@ public class ShopTests : GameTestBase
 		EngineHost.Tap(Find(row, "level_HARD"));
 		Assert.Equal(CMultiLangMgr.getString("_tracklock_clear") + "Glass Harbor[NORMAL]\nMorning Rail[NORMAL]", Message());
 		Tap("OK");
+	}
+
+	[Fact]
+	public void AnAvatarIsBoughtWithFragsFromTheServerAndStaysPaidAtTheNextOpen()
+	{
+		System.Action<GameObject> kai = go => CGlobalMgr.Shop.loadAndOpenItem(go, null, null, "avator_kai");
+		Open(kai);
+		lock (GameServer.Lock)
+			GameServer.FindPlayer(Save.LocalData.id).Frag = 400;
+		RunCoroutine(CGlobalMgr.EventMgr.CacheUserEventInfo(false, new CServer.Result()));
+		Buy(Master.itemManager, "avator_kai", true);
+		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
+		Assert.Equal(100, Save.LocalData.Frags);
+		Assert.True(Save.PlayerInfo.isItemOwned("avator_kai"));
+
+		kai(m_shop.gameObject);
+		AssertLoads("Shop");
+		Assert.True(EngineHost.RunUntil(() => CSingleton<CShopSceneMgr>.Instance.m_setupEnd));
+		Assert.Equal(100, Save.LocalData.Frags);
+		Assert.True(Master.itemManager.concreteBuyableScriptableObjectList.Single(i => i.UID == "avator_kai").alreadyFullyPurchased);
 	}
 
 	[Fact]
