@@ -127,14 +127,16 @@ public class CFreePlayEventMgr : CSingleton<CFreePlayEventMgr>
 
 
     /// <summary>
-    /// After the server refill, shows the paid count, hides the refill button, marks paid credit
-    /// for this page's mode, and re-enables start.
+    /// After a successful server refill, shows the paid count, hides the refill button, marks paid
+    /// credit for this page's mode, and re-enables start.
     /// </summary>
     IEnumerator refill()
     {
         CServer.Result r = new CServer.Result();
 
         yield return StartCoroutine(CGlobalMgr.EventMgr.RefillGoldCredit(r));
+        if (r.IsError())
+            yield break;
 
         PaidCreditBar.SetCreditNumber(CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit, CGlobalMgr.SaveMgr.saveData.Mod_Event.PaidCredit);
 
