@@ -139,6 +139,12 @@ public class SongSelectTests : GameTestBase
 		Answer("_mess_shareFB_failed", "OK");
 		Assert.False(CPlayerInfo.checkSongAvailable(mgr.m_currentSong));
 		Assert.True(cover.typeShare.gameObject.activeSelf);
+		Facebook.Unity.FB.LogInForTest(true);
+		EngineHost.Tap(((Component)Get(cover.typeShare, "FacebookBtn")).gameObject);
+		Facebook.Unity.FB.LogInForTest(false);
+		Answer("_mess_shareFB_succeed", "OK");
+		Assert.True(CPlayerInfo.checkSongAvailable(mgr.m_currentSong));
+		Assert.True(cover.typeDownload.gameObject.activeSelf);
 
 		mgr.m_songs[0].Type = CSongList.SongType.FREE_NEED_RANK;
 		mgr.m_songs[0].Rank = 5;
@@ -199,7 +205,6 @@ public class SongSelectTests : GameTestBase
 		var mgr = Enter(EFreePlayPage.EVENT, () =>
 		{
 			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_comet"), "");
-			Save.PlayerInfo.Bits = 150;
 		});
 		Assert.Empty(mgr.m_songs);
 		Assert.Contains(mgr.GetComponentsInChildren<Transform>(), t => t.name.StartsWith("noevent"));
@@ -243,10 +248,20 @@ public class SongSelectTests : GameTestBase
 		Tap(overlay.EventHPBtn);
 		Assert.Equal(0, Save.Mod_Event.EventHPBoost);
 
-		EngineHost.Tap(((CUI_Button)Get(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn")).gameObject);
+		var refill = ((CUI_Button)Get(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn")).gameObject;
+		EngineHost.Tap(refill);
+		Answer("_mess_purchase_confrim_credit", "YES", 100);
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null, 5));
+		Answer("_error_not_enough_bits", "OK");
+		EngineHost.Run(0.5f);
+		Assert.True(refill.activeSelf);
+		Assert.False(Save.Mod_Event.PaidCredit);
+		Save.PlayerInfo.Bits = 150;
+		EngineHost.Tap(refill);
 		Answer("_mess_purchase_confrim_credit", "YES", 100);
 		Assert.True(EngineHost.RunUntil(() => local.PaidCredit == 3, 10), "paid credit not refilled");
 		EngineHost.Run(0.5f);
+		Assert.Equal(50, Save.PlayerInfo.Bits);
 		Assert.True(Save.Mod_Event.PaidCredit);
 		Loads("MapPlayer", () => Tap(overlay.startBtn));
 		Assert.Equal("_map_comet_B", CGlobalMgr.MapPlayer.get().m_mapID);

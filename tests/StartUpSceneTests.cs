@@ -137,12 +137,25 @@ public class StartUpSceneTests : GameTestBase
 	}
 
 	[Fact]
-	public void RestoringWithNothingBoughtShowsTheError()
+	public void RestoringGrantsAPackageBoughtPaidOnceAndNothingToRestoreIsNoError()
 	{
 		Tap("tabData");
 		Tap("restore");
-		Assert.Single(Object.FindObjectsOfType<CUI_MessageBox>());
-		Assert.Equal(CMultiLangMgr.getString("_error_code_error"), MessageText());
+		EngineHost.Frame();
+		Assert.Empty(Object.FindObjectsOfType<CUI_MessageBox>());
+
+		Billing.Store.SetPaidForTest("package_vol1");
+		Billing.Store.SetPaidForTest("bits_300");
+		CGlobalMgr.ShopMgr.Purchase("package_vol1", (skus, paid) => Assert.True(paid));
+		CGlobalMgr.ShopMgr.Purchase("bits_300", (skus, paid) => Assert.True(paid));
+		// On a new save (as after a reinstall) a restore brings the package back once, and no bits.
+		CGlobalMgr.SaveMgr.Renew();
+		Tap("restore");
+		Tap("restore");
+		var info = CGlobalMgr.SaveMgr.saveData.PlayerInfo;
+		Assert.True(info.isPackageOwned("pack_vol1"));
+		Assert.Equal(1, info.PurchaseRecord.Count);
+		Assert.Equal(0, info.Bits);
 	}
 
 	[Fact]

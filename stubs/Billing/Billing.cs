@@ -1,4 +1,4 @@
-// Stands in for the app store's in-app billing service: purchases are answered unpaid and restore finds nothing bought; only a test's own call sets a purchase paid.
+// Stands in for the app store's in-app billing service: purchases are answered unpaid and restore answers what was bought paid; only a test's own call sets a purchase paid.
 using System;
 using System.Collections.Generic;
 
@@ -14,6 +14,7 @@ namespace Billing
 	public static class Store
 	{
 		static readonly HashSet<string> s_paid = new HashSet<string>();
+		static readonly List<string> s_bought = new List<string>();
 
 		// Test-only: the next purchase of this SKU is paid; nothing in the game or stubs calls it.
 		internal static void SetPaidForTest(string sku)
@@ -37,12 +38,15 @@ namespace Billing
 
 		public static void Purchase(string sku, Action<bool> callback)
 		{
-			callback(s_paid.Remove(sku));
+			bool paid = s_paid.Remove(sku);
+			if (paid)
+				s_bought.Add(sku);
+			callback(paid);
 		}
 
 		public static void RestorePurchases(Action<List<string>> callback)
 		{
-			callback(new List<string>());
+			callback(new List<string>(s_bought));
 		}
 	}
 }
