@@ -125,6 +125,7 @@ public class StartUpSceneTests : GameTestBase
 	[Fact]
 	public void AFailedDownloadOffersARetryAndDecliningLeavesTheDataIncomplete()
 	{
+		CGlobalMgr.SongList.mList()[0].url = "song_gone";	// a bundle that is not there
 		Tap("tabData");
 		Tap("downloadAll");
 		Tap("YES");

@@ -135,6 +135,10 @@ namespace UnityEngine
 			foreach (var k in s_loaded.Where(p => p.Value == assetToUnload).Select(p => p.Key).ToList()) s_loaded.Remove(k);
 		}
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
-		internal static void Reset() { s_loaded.Clear(); }
+		internal static void Reset()
+		{
+			foreach (var o in s_loaded.Values) o.m_destroyed = true;
+			s_loaded.Clear();
+		}
 	}
 }
