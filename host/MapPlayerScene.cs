@@ -78,6 +78,8 @@ public static class MapPlayerScene
 		Link(refs, root.transform, 3, "m_bgAnim");
 		((Transform)Get(refs, "m_left")).localPosition = new Vector3(-700, 0, 0);
 		((Transform)Get(refs, "m_right")).localPosition = new Vector3(700, 0, 0);
+		// The system region (the pause button) sits in the top right corner, above the lanes' judge areas.
+		((CMP_RegionSystem)Get(refs, "m_system")).transform.localPosition = new Vector3(860, 480, 0);
 		Set(refs, "m_regionPiano", Child<CMP_RegionPiano>(((Transform)Get(refs, "m_center")).gameObject, "piano"));
 		root.AddComponent<StartClip>().shows = new[] { "m_center", "m_left", "m_right", "m_timeLine", "m_system" };
 		new GameObject("Camera").AddComponent<Camera>().gameObject.AddComponent<CMP_Camera>();

@@ -3,10 +3,12 @@ using UnityEngine;
 
 /// <summary>
 /// One lane of the play field. Notes travel along the lane's local y and reach the judge line at
-/// y 0 on their bar time. A press on the lane (m_width wide around local x 0) takes the earliest
-/// TAP or HOLD in the miss window; the SUB after a hit HOLD is judged when it arrives while the
-/// press is held, or when the press lets go; a CHAIN is hit by a press held on the lane as it
-/// arrives. Notes nobody took past the miss window are misses. Each note is judged once. The
+/// y 0 on their bar time. A note stands across the lane at m_position (its centre, in lane widths
+/// from the lane's centre) and is m_width lane widths wide; the Narrow modifier narrows the lane
+/// and its notes to Narrow percent. Each touch that begins in the judge area takes the earliest
+/// TAP or HOLD in the miss window that it lands on; the SUB after a hit HOLD is judged when it
+/// arrives while a touch stays on it, or when no touch does; a CHAIN is hit by a touch held on it
+/// as it arrives. Notes nobody took past the miss window are misses. Each note is judged once. The
 /// region sits at the origin of the lane it is placed in.
 /// </summary>
 public abstract class CMP_NoteRegion : MonoBehaviour {
@@ -18,9 +20,12 @@ public abstract class CMP_NoteRegion : MonoBehaviour {
 		public bool m_judged;
 	}
 
+	// A note as wide as the lane at scale 1.
 	public GameObject m_prefabNote;
-	// Width of the lane's hit area, centred on its local x 0.
+	// Width of the lane at Narrow 100, centred on its local x 0.
 	public float m_width = 400f;
+	// Height of the judge area, centred on the judge line.
+	public float m_judgeHeight = 300f;
 	// Lane length of one bar at DROP_SPEED 1.
 	public float m_barLength = 400f;
 
@@ -47,6 +52,8 @@ public abstract class CMP_NoteRegion : MonoBehaviour {
 			n.m_noteAsset = na;
 			n.m_go = m_prefabNote != null ? Instantiate(m_prefabNote) as GameObject : new GameObject("note");
 			n.m_go.transform.parent = transform;
+			Vector3 scale = n.m_go.transform.localScale;
+			n.m_go.transform.localScale = new Vector3(scale.x * na.m_width * laneWidth / m_width, scale.y, scale.z);
 			m_list.Add(n);
 			m_byAsset[na] = n;
 		}
@@ -65,22 +72,32 @@ public abstract class CMP_NoteRegion : MonoBehaviour {
 	public void updateNoteTime(double barTime) {
 		CMP_Mode mode = CSingleton<CMapPlayer>.Instance.m_mode;
 		bool auto = m_side == EMapPlayRegionSide.LEFT ? mode.LAuto : m_side == EMapPlayRegionSide.RIGHT ? mode.RAuto : mode.PAuto;
-		Vector3 p = transform.InverseTransformPoint(CMP_Camera.g_camera.ScreenToWorldPoint(Input.mousePosition));
-		bool press = Input.GetMouseButton(0) && Mathf.Abs(p.x) <= m_width / 2;
+		List<Vector3> began = new List<Vector3>();
+		List<Vector3> held = new List<Vector3>();
+		foreach (Touch t in CInput.getTouches()) {
+			Vector3 p = transform.InverseTransformPoint(CMP_Camera.g_camera.ScreenToWorldPoint(t.position));
+			if (t.phase == TouchPhase.Began && !auto) {
+				began.Add(p);
+			}
+			if (t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled) {
+				held.Add(p);
+			}
+		}
 
 		if (m_holding != null && !auto) {
 			double dt = m_holding.m_noteAsset.m_time - barTime;
+			bool press = landsOn(m_holding, held);
 			if (!press || dt <= 0) {
 				Note sub = m_holding;
 				m_holding = null;
 				judge(sub, press ? 0 : dt);
 			}
 		}
-		if (!auto && press && Input.GetMouseButtonDown(0)) {
+		foreach (Vector3 p in began) {
 			Note hit = null;
 			foreach (Note n in m_list) {
 				if (!n.m_judged && (n.m_noteAsset.m_type == EMapNoteType.TAP || n.m_noteAsset.m_type == EMapNoteType.HOLD)
-					&& System.Math.Abs(n.m_noteAsset.m_time - barTime) <= CMapPlayer.MISS_TIME
+					&& System.Math.Abs(n.m_noteAsset.m_time - barTime) <= CMapPlayer.MISS_TIME && landsOn(n, p)
 					&& (hit == null || n.m_noteAsset.m_time < hit.m_noteAsset.m_time)) {
 					hit = n;
 				}
@@ -98,7 +115,7 @@ public abstract class CMP_NoteRegion : MonoBehaviour {
 			if (auto && dt <= 0) {
 				judge(n, 0);
 			}
-			else if (n.m_noteAsset.m_type == EMapNoteType.CHAIN && press && dt <= CMapPlayer.PREFECT_TIME) {
+			else if (n.m_noteAsset.m_type == EMapNoteType.CHAIN && landsOn(n, held) && dt <= CMapPlayer.PREFECT_TIME) {
 				judge(n, 0);
 			}
 			else if (dt < -CMapPlayer.MISS_TIME) {
@@ -106,6 +123,21 @@ public abstract class CMP_NoteRegion : MonoBehaviour {
 			}
 		}
 		updateNotePosition(barTime);
+	}
+
+	// The lane's width under the Narrow modifier.
+	private float laneWidth {
+		get { return m_width * CSingleton<CMapPlayer>.Instance.m_mode.Narrow / 100f; }
+	}
+
+	// Whether a point in the lane's space is in the judge area and across the lane on the note.
+	private bool landsOn(Note n, Vector3 p) {
+		return Mathf.Abs(p.y) <= m_judgeHeight / 2
+			&& Mathf.Abs(p.x - n.m_noteAsset.m_position * laneWidth) <= n.m_noteAsset.m_width * laneWidth / 2;
+	}
+
+	private bool landsOn(Note n, List<Vector3> points) {
+		return points.Exists(p => landsOn(n, p));
 	}
 
 	private ENoteHitGrade judge(Note n, double dt) {
@@ -125,9 +157,10 @@ public abstract class CMP_NoteRegion : MonoBehaviour {
 	}
 
 	private void updateNotePosition(double barTime) {
+		float lane = laneWidth;
 		foreach (Note n in m_list) {
 			if (!n.m_judged) {
-				n.m_go.transform.localPosition = new Vector3(0, (float)(n.m_noteAsset.m_time - barTime) * CMapPlayer.DROP_SPEED * m_barLength, 0);
+				n.m_go.transform.localPosition = new Vector3(n.m_noteAsset.m_position * lane, (float)(n.m_noteAsset.m_time - barTime) * CMapPlayer.DROP_SPEED * m_barLength, 0);
 			}
 		}
 	}

@@ -68,9 +68,10 @@ public class MapPlayerTests : GameTestBase
 		Assert.True(Play(() => m_player.m_isPlaying, 10f), "not playing");
 	}
 
-	void Press(string region)
+	// A finger put down on the lane's judge line, x across the lane from its centre.
+	void Press(string region, float x, int finger = 0)
 	{
-		Input.Press(Ref<CMP_NoteRegion>(region).transform.position);
+		Input.Press(Ref<CMP_NoteRegion>(region).transform.position + new Vector3(x, 0, 0), finger);
 		Step();
 	}
 
@@ -97,32 +98,38 @@ public class MapPlayerTests : GameTestBase
 	}
 
 	[Fact]
-	public void TapsAreJudgedByTheirTimingAndAnAutoLanePlaysItself()
+	public void TapsAreJudgedByTheirTimingAndWhereTheyLandAndAnAutoLanePlaysItself()
 	{
-		Enter("_map_morning_B", new CSaveFactory2.MapMod { LAuto = true });
+		Enter("_map_morning_B", new CSaveFactory2.MapMod { RAuto = true, Narrow = 50 });
 		StartSong();
-		Assert.True(PlayTo(0.99));
-		Press("m_regionPiano");		// the TAP at bar 1: perfect
+		var tap = Ref<CMP_NoteRegion>("m_regionPiano").transform.GetChild(0);	// the TAP at bar 1: a quarter lane left, half a lane wide
+		Assert.Equal(new[] { -50f, 0.25f }, new[] { tap.localPosition.x, tap.localScale.x });	// the lane is 200 wide at Narrow 50
+		Assert.True(PlayTo(0.97));
+		Press("m_regionPiano", 50);		// beside it, in the lane
 		Input.Release();
-		Assert.True(PlayTo(1.9));
-		Press("m_regionPiano");		// the HOLD at bar 2, a little early: good
-		Assert.True(PlayTo(2.55));	// held to its SUB: perfect
+		Press("m_regionPiano", -180);		// inside its edge at full width, outside at Narrow 50
 		Input.Release();
-		Assert.True(PlayTo(3.7));	// the CHAIN at bar 3 with no press: miss; the left lane is all perfect
-		Assert.Equal(new[] { 6, 1, 1, 1, 6 }, new[] { m_player.m_num_Perfect, m_player.m_num_Good, m_player.m_num_Miss, m_player.m_combo, m_player.m_combo_peak });
-		Assert.Equal(920000 * 6 / 12 + 552000 / 12 + 80000 * 6 / 12, m_player.m_score);
+		Assert.Empty(m_player.m_scoreMap);
+		Press("m_regionPiano", -50);		// on it: perfect
+		Input.Release();
+		Assert.True(PlayTo(1.9));		// the left TAP at 1.5 went by: miss
+		Press("m_regionPiano", 50);		// the HOLD at bar 2, a little early: good
+		Assert.True(PlayTo(2.47));
+		Press("m_regionLeft", -50, 1);		// a second finger on the left HOLD at 2.5: perfect
+		Assert.True(PlayTo(2.55));		// the first finger held to the piano's SUB: perfect
+		Input.Release();
+		Assert.True(PlayTo(2.7));
+		Input.Release(1);			// let go well before the left SUB: miss
+		Assert.True(PlayTo(3.45));		// the piano's CHAIN at 3 with no press: miss
+		Press("m_regionLeft", 0);		// held as the left CHAIN at 3.5 arrives: perfect
+		Input.Release();
+		Assert.Equal(new[] { 4, 1, 3, 1, 3 }, new[] { m_player.m_num_Perfect, m_player.m_num_Good, m_player.m_num_Miss, m_player.m_combo, m_player.m_combo_peak });
+		Assert.Equal(920000 * 4 / 12 + 552000 / 12 + 80000 * 3 / 12, m_player.m_score);
 		Assert.Equal(8, m_player.m_scoreMap.Count);
 
-		m_player.play(5.4f);		// on to the right lane
-		Assert.True(PlayTo(5.5));
-		Press("m_regionRight");		// the HOLD at 5.5: perfect
-		Assert.True(PlayTo(5.7));
-		Input.Release();		// let go well before its SUB: miss
-		Assert.True(PlayTo(6.45));
-		Press("m_regionRight");		// held as the CHAIN at 6.5 arrives: perfect
-		Assert.True(PlayTo(6.55));
-		Input.Release();
-		Assert.Equal(new[] { 8, 1, 2, 1, 6 }, new[] { m_player.m_num_Perfect, m_player.m_num_Good, m_player.m_num_Miss, m_player.m_combo, m_player.m_combo_peak });
+		m_player.play(4.4f);		// the right lane plays itself
+		Assert.True(PlayTo(4.55));
+		Assert.Equal(new[] { 5, 2 }, new[] { m_player.m_num_Perfect, m_player.m_combo });
 	}
 
 	[Fact]
@@ -190,7 +197,7 @@ public class MapPlayerTests : GameTestBase
 		Enter("_map_morning_B", new CSaveFactory2.MapMod());
 		StartSong();
 		Assert.True(PlayTo(0.99));
-		Press("m_regionPiano");
+		Press("m_regionPiano", -100);
 		Input.Release();
 		m_player.play(7.5f);
 		Assert.True(ResultShown());

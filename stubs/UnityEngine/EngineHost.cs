@@ -107,7 +107,7 @@ namespace UnityEngine
 			Frame();
 		}
 
-		// A press held on the object: OnMouseDown now, OnMouseDrag each frame, (OnMouseUpAsButton and) OnMouseUp at its end.
+		// A touch held on the object: OnMouseDown now, OnMouseDrag each frame, (OnMouseUpAsButton and) OnMouseUp at its end.
 		public static void Hold(GameObject go, float seconds, Vector3 drag = default(Vector3))
 		{
 			var start = go.transform.position;

@@ -89,36 +89,61 @@ namespace UnityEngine
 		public static string GetString(string key) { return Get(key) ?? ""; }
 	}
 
-	public struct Touch { }
+	public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }
 
-	// Mouse and keyboard as the host or a test sets them (EngineHost.Tap, Hold, Input.PressKeyForTest).
+	public struct Touch
+	{
+		public Vector2 position;
+		public TouchPhase phase;
+	}
+
+	// Touches and keyboard as the host or a test sets them (EngineHost.Tap, Hold, Input.PressKeyForTest).
+	// Each finger is one touch: Began the frame it lands, Ended the frame it lifts. The mouse position
+	// follows the last touch, as Unity's mouse simulation from touches does.
 	public static class Input
 	{
-		static bool s_down, s_downThisFrame;
+		static readonly SortedDictionary<int, Touch> s_fingers = new SortedDictionary<int, Touch>();
 		static readonly HashSet<KeyCode> s_keysDown = new HashSet<KeyCode>();
 		public static Vector3 mousePosition { get; private set; }
-		public static Touch[] touches { get { return new Touch[0]; } }
-		public static bool GetMouseButton(int button) { return button == 0 && s_down; }
-		public static bool GetMouseButtonDown(int button) { return button == 0 && s_downThisFrame; }
+		public static Touch[] touches { get { return s_fingers.Values.ToArray(); } }
 		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
 
 		// Presses the key for the next frame.
 		internal static void PressKeyForTest(KeyCode key) { s_keysDown.Add(key); }
-		internal static void Press(Vector3 position)
+		// Puts the finger down at the position, or moves it there.
+		internal static void Press(Vector3 position, int finger = 0)
 		{
+			Touch t;
+			if (!s_fingers.TryGetValue(finger, out t) || t.phase == TouchPhase.Ended) t.phase = TouchPhase.Began;
+			else if (t.phase != TouchPhase.Began && t.position != (Vector2)position) t.phase = TouchPhase.Moved;
+			t.position = position;
+			s_fingers[finger] = t;
 			mousePosition = position;
-			if (!s_down) s_downThisFrame = true;
-			s_down = true;
 		}
-		internal static void Release() { s_down = false; }
+		internal static void Release(int finger = 0)
+		{
+			var t = s_fingers[finger];
+			t.phase = TouchPhase.Ended;
+			s_fingers[finger] = t;
+		}
 		internal static void EndFrame()
 		{
-			s_downThisFrame = false;
+			foreach (var finger in s_fingers.Keys.ToList())
+			{
+				var t = s_fingers[finger];
+				if (t.phase == TouchPhase.Ended)
+				{
+					s_fingers.Remove(finger);
+					continue;
+				}
+				t.phase = TouchPhase.Stationary;
+				s_fingers[finger] = t;
+			}
 			s_keysDown.Clear();
 		}
 		internal static void Reset()
 		{
-			s_down = false;
+			s_fingers.Clear();
 			EndFrame();
 			mousePosition = Vector3.zero;
 		}
