@@ -29,9 +29,10 @@ public class MapPlayerTests : GameTestBase
 
 	T Ref<T>(string field) where T : class { return Get(m_ref, field) as T; }
 
+	// Loads the chart; a player already there goes as the result screen's retry lets it go.
 	void Enter(string mapId, CSaveFactory2.MapMod mod)
 	{
-		CGlobalMgr.MapPlayer.load(mapId, null, null, null, mod);
+		CGlobalMgr.MapPlayer.load(mapId, m_player ? m_player.gameObject : null, null, null, mod);
 		AssertLoads("MapPlayer");
 		m_player = CSingleton<CMapPlayer>.Instance;
 		m_ref = Get(m_player, "_reference");
@@ -130,6 +131,19 @@ public class MapPlayerTests : GameTestBase
 		m_player.play(4.4f);		// the right lane plays itself
 		Assert.True(PlayTo(4.55));
 		Assert.Equal(new[] { 5, 2 }, new[] { m_player.m_num_Perfect, m_player.m_combo });
+	}
+
+	[Fact]
+	public void AChartOfEachOfferedSongPlaysToItsResultScreen()
+	{
+		foreach (var song in CSongList.songList.Songs.FindAll(s => s.Availiable))	// the songs song select offers, each at its top level
+		{
+			Enter(song.Maps[song.Maps.Count - 1].id, new CSaveFactory2.MapMod());
+			StartSong();
+			var map = m_player.m_mapAsset;
+			m_player.play(map.m_audio.length / 60 * map.m_barPerMin - 0.5f);
+			Assert.True(ResultShown(), map.m_mapID);
+		}
 	}
 
 	[Fact]

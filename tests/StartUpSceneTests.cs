@@ -103,7 +103,8 @@ public class StartUpSceneTests : GameTestBase
 	public void DownloadAllCachesEverySongAndClearAllEmptiesTheCache()
 	{
 		var bundles = CGlobalMgr.AssetBundleManagerUI;
-		foreach (var song in CSongList.songList.mList())
+		var songs = CSongList.songList.mList().FindAll(s => s.Availiable);	// the tutorial and calibration have no bundle
+		foreach (var song in songs)
 			AddPackage(song.url, new AudioClip());
 		Tap("setting");
 		Tap("tabData");
@@ -111,14 +112,14 @@ public class StartUpSceneTests : GameTestBase
 		Tap("YES");
 		Assert.True(EngineHost.RunUntil(() => CGlobalMgr.DownloadAllData));
 		Assert.Equal(EStartSceneState.TITLE, m_mgr.SceneState);
-		Assert.All(CSongList.songList.mList(), song => Assert.True(bundles.isCached(song.url)));
+		Assert.All(songs, song => Assert.True(bundles.isCached(song.url)));
 		Assert.Equal(CMultiLangMgr.getString("_mess_download_complete"), MessageText());
 		Assert.Matches("^([1-9][0-9]*)/\\1$", m_bar.progress.text);
 		Tap("OK");
 
 		Tap("clearAll");
 		Tap("YES");
-		Assert.All(CSongList.songList.mList(), song => Assert.False(bundles.isCached(song.url)));
+		Assert.All(songs, song => Assert.False(bundles.isCached(song.url)));
 		Assert.Equal(CMultiLangMgr.getString("_mess_clear_complete"), MessageText());
 	}
 
@@ -172,7 +173,7 @@ public class StartUpSceneTests : GameTestBase
 	}
 
 	[Fact]
-	public void CalibrationSavesItsModAndLoadsTheCalibrationMap()
+	public void CalibrationSavesItsModAndPlaysTheCalibrationMapToItsResultScreen()
 	{
 		Tap("tabPlay");
 		Tap("calibrate");
@@ -183,6 +184,15 @@ public class StartUpSceneTests : GameTestBase
 		AssertLoads("MapPlayer");
 		Assert.Equal("_map_calibration", CGlobalMgr.MapPlayer.get().m_mapID);
 		Assert.True(CGlobalMgr.MapPlayer.get().m_mode.LAuto);
+
+		var player = CSingleton<CMapPlayer>.Instance;
+		Assert.True(EngineHost.RunUntil(() => player.m_isPlaying));
+		player.play(7.5f);
+		Assert.True(EngineHost.RunUntil(() => CMP_ResultScreen.Instance != null && CMP_ResultScreen.Instance.transform.localPosition.z == -2000f));
+		Assert.Equal("name_calibration", ((SpriteRenderer)Get(CMP_ResultScreen.Instance, "m_songName")).sprite.name);
+		Assert.DoesNotContain(EngineHost.Logs, l => l.StartsWith("Error"));
+		EngineHost.Tap(CMP_ResultScreen.Instance.menuBtn.gameObject);
+		AssertLoads("FreePlaySelection");
 	}
 
 	[Fact]
