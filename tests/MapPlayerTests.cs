@@ -246,14 +246,14 @@ public class MapPlayerTests : GameTestBase
 	}
 
 	// Enters the chart as an event play: the server holds an open event for it and takes a credit.
-	void EnterEvent(bool bleed)
+	void EnterEvent(bool bleed, string mapId = "_map_morning_B")
 	{
 		lock (GameServer.Lock)
-			GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 7, SongId = "morning", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1), Maps = { "_map_morning_B" } });
+			GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 7, SongId = "morning", Start = DateTime.Now.AddHours(-1), End = DateTime.Now.AddHours(1), Maps = { mapId } });
 		var entered = new CServer.Result();
-		RunCoroutine(CGlobalMgr.EventMgr.EnterEvent(false, CEventManager.ECreditType.FREE, "_map_morning_B", "7", 0, 0, "", entered));
+		RunCoroutine(CGlobalMgr.EventMgr.EnterEvent(false, CEventManager.ECreditType.FREE, mapId, "7", 0, 0, "", entered));
 		Assert.False(entered.IsError(), entered.err);
-		Enter("_map_morning_B", new CSaveFactory2.MapMod { isEvent = true, Bleed = bleed });
+		Enter(mapId, new CSaveFactory2.MapMod { isEvent = true, Bleed = bleed });
 		StartSong();
 	}
 
@@ -301,8 +301,7 @@ public class MapPlayerTests : GameTestBase
 	[Fact]
 	public void AnEventGameOverGoesOnToTheResultsAsNotCleared()
 	{
-		EnterEvent(true);
-		CGlobalMgr.MapPlayer.get().m_mode.damageMultiple = 900;
+		EnterEvent(true, "_map_morning_M");	// the event's chart: its misses drain the 10000 HP, 500 each
 		Assert.True(Play(() => m_player.isEnded, 10f));
 		var screen = UnityEngine.Object.FindObjectOfType<CMP_GameOverScreen>();
 		Assert.True(screen.noretry.activeSelf && screen.next.gameObject.activeSelf && !screen.menu.gameObject.activeSelf);

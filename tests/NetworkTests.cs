@@ -271,4 +271,26 @@ public class NetworkTests : GameTestBase
 			Social.SignInForTest(null, null);
 		}
 	}
+
+	[Fact]
+	public void TheStandInStartedAsItsProgramServesTheEventsTracksAndNewsOfItsContentFile()
+	{
+		using (Server content = GameServerStandIn.Program.Start(0))
+		{
+			Program.ServerUrl = content.Url;
+			Boot();
+			var rc = new CServer.Result();
+			RunWithoutError(CGlobalMgr.EventMgr.CacheUserEventInfo(false, rc), rc);
+			var events = CGlobalMgr.EventMgr.getEvent();
+			Assert.Equal(2, events.Count);
+			Assert.True(CGlobalMgr.EventMgr.isSongAvailableNow(events[0].info.songid));
+			Assert.True(CPlayerInfo.checkSongAvailable(CSongList.songList[events[0].info.songid]));
+			Assert.True(events[1].timestarttime > DateTime.Now);
+			var tracks = CTrackList.List.Tracks;
+			Assert.Contains(tracks, t => t.trackType == CTrackList.TrackSongType.TIME_LIMIT && t.timeendtime > DateTime.Now);
+			Assert.All(tracks.SelectMany(t => t.info.maps), m => Assert.True(m.price > 0 && CSongList.songList.getMapData(m.mapid) != null, m.mapid));
+			Assert.True(EngineHost.RunUntil(() => CGlobalMgr.C4News.NewsDownloaded != null));
+			Assert.Equal(content.News[0].Url, CGlobalMgr.C4News.NewsDownloaded[0].url);
+		}
+	}
 }

@@ -104,6 +104,29 @@ namespace GameServerStandIn
 			return s;
 		}
 
+		// What an operator would have set: events, tracks for sale and news from a JSON file, each time
+		// given in hours from now ("startHours", "endHours").
+		public void LoadContent(string file)
+		{
+			JsonNode c = JsonNode.Parse(File.ReadAllText(file));
+			DateTime now = DateTime.UtcNow;
+			lock (Lock)
+			{
+				foreach (JsonNode e in c["events"].AsArray())
+					Events.Add(new Event { Id = Int(e, "id"), SongId = (string)e["songId"], Start = now.AddHours((double)e["startHours"]), End = now.AddHours((double)e["endHours"]), Maps = e["maps"].AsArray().Select(m => (string)m).ToList() });
+				foreach (JsonNode t in c["tracks"].AsArray())
+				{
+					JsonObject o = (JsonObject)t.DeepClone();
+					foreach (string k in new[] { "start", "end" })
+						if (o.Remove(k + "Hours", out JsonNode h))
+							o["time" + k] = Ms(now.AddHours((double)h));
+					Tracks.Add(o);
+				}
+				foreach (JsonNode n in c["news"].AsArray())
+					News.Add(new NewsItem { Id = Int(n, "id"), Type = (string)n["type"], Message = (string)n["message"], Url = (string)n["url"] });
+			}
+		}
+
 		public Player FindPlayer(string userId)
 		{
 			lock (Lock)
