@@ -301,7 +301,7 @@ public class MapPlayerTests : GameTestBase
 	[Fact]
 	public void AnEventGameOverGoesOnToTheResultsAsNotCleared()
 	{
-		EnterEvent(true, "_map_morning_M");	// the event's chart: its misses drain the 10000 HP, 500 each
+		EnterEvent(true, "_map_morning_H");	// the event's chart: its misses drain the 10000 HP, 500 each
 		Assert.True(Play(() => m_player.isEnded, 10f));
 		var screen = UnityEngine.Object.FindObjectOfType<CMP_GameOverScreen>();
 		Assert.True(screen.noretry.activeSelf && screen.next.gameObject.activeSelf && !screen.menu.gameObject.activeSelf);
