@@ -2,7 +2,7 @@ using UnityEngine;
 using static SceneParts;
 
 // What the scene "StartUp" holds: the root with the scene manager, the title buttons, the downloader
-// with its bar and tips, and the settings panel with its tab bar and pages.
+// with its bar and tips, the news banner, and the settings panel with its tab bar and pages.
 public static class StartUpScene
 {
 	static CToogleBtn Toogle(GameObject parent, string name)
@@ -35,6 +35,8 @@ public static class StartUpScene
 		title.gpglogin = Button(title.gameObject, "gpglogin");
 		title.gpglogout = Button(title.gameObject, "gpglogout");
 		title.introduction = Button(title.gameObject, "introduction");
+		var banner = Button(title.gameObject, "banner");
+		banner.gameObject.AddComponent<CBanner>().banner = banner;
 
 		var downloader = Go("Downloader", root).AddComponent<CStartUp_Downloader>();
 		start.downloader = downloader;

@@ -38,10 +38,16 @@ public abstract class GameTestBase : TestBase
 		EngineHost.Frame();
 	}
 
-	// Boots as the host does, takes a new save in English, declines the tutorial and reaches the title.
+	// Boots as the host does and reaches the title.
 	protected static void BootToTitle()
 	{
 		Boot();
+		ToTitle();
+	}
+
+	// From the first-launch screen: a new save in English, no tutorial, the title.
+	protected static void ToTitle()
+	{
 		Tap("eng");
 		Tap("langOK");
 		Tap("newSave");

@@ -7,7 +7,6 @@ using System.Text.Json.Nodes;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
-using static SceneParts;
 
 public class NetworkTests : GameTestBase
 {
@@ -207,12 +206,11 @@ public class NetworkTests : GameTestBase
 		Assert.Single(EngineHost.Logs, "Application.OpenURL " + CGlobalMgr.C4News.defData[0].url);
 	}
 
+	// The title's news banner.
 	static void TapBanner()
 	{
-		var button = Button(null, "banner");
-		button.gameObject.AddComponent<CBanner>().banner = button;
-		EngineHost.Frame();
-		EngineHost.Tap(button.gameObject);
+		ToTitle();
+		Tap("banner");
 	}
 
 	[Fact]
