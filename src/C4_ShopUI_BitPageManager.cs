@@ -55,8 +55,8 @@ public class C4_ShopUI_BitPageManager : C4_ShopUI_BuyableObjectBaseManager<C4_Sh
         // concreteBuyableScriptableObjectList.
         holderGameObjectList[row].name = "bit - " + concreteBuyableScriptableObjectList[row].bitName;
 
-        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_BitPage_SetBitName>().SetBitName(concreteBuyableScriptableObjectList[row].bitName);
-        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_BitPage_SetBitPrice>().SetPrice(concreteBuyableScriptableObjectList[row].bitPrice);
+        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_BitPage_SetBitName>(true).SetBitName(concreteBuyableScriptableObjectList[row].bitName);
+        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_BitPage_SetBitPrice>(true).SetPrice(concreteBuyableScriptableObjectList[row].bitPrice);
 
         holderGameObjectList[row].GetComponent<C4_ShopUI_BitDataHolder>().bitDataScriptableObject
             = concreteBuyableScriptableObjectList[row];

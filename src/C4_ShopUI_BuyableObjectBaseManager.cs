@@ -52,7 +52,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManager<
 
 	private void updateBuyButtonIfAlreadyPurchased(int row) {
 		// Every row prefab needs a C4_ShopUI_BuyButtonManager somewhere under it.
-		holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_BuyButtonManager>().AlreadyPurchased
+		holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_BuyButtonManager>(true).AlreadyPurchased
 			= concreteBuyableScriptableObjectList[row].alreadyFullyPurchased;
 	}
 

@@ -107,16 +107,16 @@ public class C4_ShopUI_ItemPageManager : C4_ShopUI_BuyableObjectBaseManagerWithD
     public override void updateSingleBuyableObject(int row)
     {
         holderGameObjectList[row].name = "item - " + concreteBuyableScriptableObjectList[row].itemName;
-        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_ItemPage_SetItemName>().SetItemName(concreteBuyableScriptableObjectList[row].itemName);
-        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_SetPriceTypeIcon>().SetPriceTypeIcon(concreteBuyableScriptableObjectList[row].itemPriceType);
-        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_ItemPage_SetItemPrice>().SetItemPrice(concreteBuyableScriptableObjectList[row].itemPrice);
-        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_ItemPage_SetItemPreviewDescription>().SetItemDetail(getDescriptionText(concreteBuyableScriptableObjectList[row], DescriptionTextType.Preview));
+        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_ItemPage_SetItemName>(true).SetItemName(concreteBuyableScriptableObjectList[row].itemName);
+        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_SetPriceTypeIcon>(true).SetPriceTypeIcon(concreteBuyableScriptableObjectList[row].itemPriceType);
+        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_ItemPage_SetItemPrice>(true).SetItemPrice(concreteBuyableScriptableObjectList[row].itemPrice);
+        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_ItemPage_SetItemPreviewDescription>(true).SetItemDetail(getDescriptionText(concreteBuyableScriptableObjectList[row], DescriptionTextType.Preview));
 
-        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_SongIconSwitchSprite>().SetSprite(concreteBuyableScriptableObjectList[row].itemSprite);
+        holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_SongIconSwitchSprite>(true).SetSprite(concreteBuyableScriptableObjectList[row].itemSprite);
 
         holderGameObjectList[row].GetComponent<C4_ShopUI_ItemDataHolder>().itemDataScriptableObject = concreteBuyableScriptableObjectList[row];
 
-        C4_ShopUI_ItemPrefabAnimator itemPrefabAnimator = holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_ItemPrefabAnimator>();
+        C4_ShopUI_ItemPrefabAnimator itemPrefabAnimator = holderGameObjectList[row].GetComponentInChildren<C4_ShopUI_ItemPrefabAnimator>(true);
 
         itemPrefabAnimator.detailDescriptionSprite.sprite = getDescriptionSprite(concreteBuyableScriptableObjectList[row]);
 

@@ -72,7 +72,7 @@ public class C4_ShopUI_MusicPageManager : C4_ShopUI_BuyableObjectBaseManager<C4_
     {
         GameObject emptyHolder = holderGameObjectList[row];
         C4_ShopUI_MusicDataScriptableObject musicData = concreteBuyableScriptableObjectList[row];
-        C4_ShopUI_MusicHolderManager musicHolderManager = emptyHolder.GetComponentInChildren<C4_ShopUI_MusicHolderManager>();
+        C4_ShopUI_MusicHolderManager musicHolderManager = emptyHolder.GetComponentInChildren<C4_ShopUI_MusicHolderManager>(true);
         emptyHolder.name = "music - "+musicData.musicNameString;
         musicHolderManager.setNameTextMeshScript.SetName(musicData.musicNameString);
 

@@ -128,7 +128,7 @@ public class C4_ShopUI_PackagePageManager : C4_ShopUI_BuyableObjectBaseManagerWi
     {
         GameObject emptyHolder = holderGameObjectList[row];
         C4_ShopUI_PackageDataScriptableObject packageData = concreteBuyableScriptableObjectList[row];
-        C4_ShopUI_PackageHolderManager packageHolderManager = emptyHolder.GetComponentInChildren<C4_ShopUI_PackageHolderManager>();
+        C4_ShopUI_PackageHolderManager packageHolderManager = emptyHolder.GetComponentInChildren<C4_ShopUI_PackageHolderManager>(true);
         emptyHolder.name = "package - " + packageData.packageNameString;
 
         C4_ShopUI_PackagePrefabButtonsReference buttonsRef = packageHolderManager.packagePrefabButtonReference;

@@ -850,7 +850,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
             rs_screen.m_expBar.setup(CGlobalMgr.SaveMgr.saveData.PlayerInfo.Rank
            , CGlobalMgr.SaveMgr.saveData.PlayerInfo.Experience
            , 0
-           , 1);
+           , 0);
         }
 
 

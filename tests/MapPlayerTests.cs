@@ -296,6 +296,7 @@ public class MapPlayerTests : GameTestBase
 		Assert.True(ResultShown());
 		Assert.Equal(0, CGlobalMgr.SaveMgr.saveData.Maps["_map_morning_B"].HighScore);
 		Assert.Equal(new[] { rank, exp }, new[] { info.Rank, info.Experience });
+		Assert.False(CMP_ResultScreen.Instance.m_expBar.mulitple.activeSelf);	// no boost shown
 	}
 
 	[Fact]

@@ -218,6 +218,9 @@ public class ShopTests : GameTestBase
 		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
 		Assert.Equal(100, Save.LocalData.Frags);
 		Assert.True(Save.PlayerInfo.isItemOwned("avator_kai"));
+		EngineHost.Run(0.2f);		// the refresh goes through the rows above it, culled off the screen, to this one
+		Assert.False(Row(Master.itemManager, "Premium").activeSelf);
+		Assert.True(Find(Row(Master.itemManager, "avator_kai"), "owned").activeSelf);
 
 		kai(m_shop.gameObject);
 		AssertLoads("Shop");
