@@ -23,6 +23,12 @@ public static class SongSelectScene
 			typeof(CFP_FullPlayerInfo), typeof(C4_PlayerInfoUI_PageSwitcher), typeof(CFP_AvatorPage), typeof(CFreePlayEventMgr), typeof(CFP_SongBar),
 			typeof(CFP_LevelBtn), typeof(CFP_EventNoSongMgr), typeof(CFP_PageBtn), typeof(CFP_DoubleExp), typeof(CFP_StartBtn_Anim), typeof(CFP_SpeedlLine), typeof(CFP_SpeedBtn) })
 			Part(Go(t.Name, root), t);
+		// The event's countdown is one timer, on the start button in place of its caption; the overlay's
+		// refill button is the one the event manager handles.
+		var startBtn = s_parts.Get<CFP_StartBtn_Anim>();
+		var startOverlay = s_parts.Get<CFP_StartOverlay>();
+		startBtn.songTimer = startOverlay.songTimer = mgr._ref.eventSongTimer = (CFP_EventSongTimer)New(typeof(CFP_EventSongTimer), "songTimer", startBtn, new List<Component> { startBtn }, startBtn);
+		Set(s_parts.Get<CFreePlayEventMgr>(), "RefillGoldBtn", startOverlay.paidcreditRefill = (CUI_Button)New(typeof(CUI_Button), "paidcreditRefill", startOverlay, new List<Component> { startOverlay }, startOverlay));
 		foreach (var part in s_parts.Values.ToList())
 			Fill(part, new List<Component> { part });
 		foreach (var grade in root.GetComponentsInChildren<CFP_Grade>(true))
@@ -40,6 +46,10 @@ public static class SongSelectScene
 			overlay.AddComponent<C4_UI_buttonEvent>();
 		var pages = s_parts.Get<CFP_AvatorPage>();
 		pages.AvatorBtnPF = Prefab<CFP_Avator_Btn>("AvatorBtn");
+		var press = pages.AvatorBtnPF.AddComponent<CUI_Button>();
+		press.sp = pages.AvatorBtnPF.AddComponent<SpriteRenderer>();
+		pages.AvatorBtnPF.AddComponent<BoxCollider2D>();
+		pages.AvatorBtnPF.AddComponent<PressCalls>().method = "Pressed";
 		pages.EmptyAvatorBtnPF = new GameObject("EmptyAvatorBtn");
 		EngineHost.AddAsset("EmptyAvatorBtn", pages.EmptyAvatorBtnPF);
 		s_parts.Get<CFP_FullPlayerInfo>().gameObject.SetActive(false);
@@ -118,6 +128,13 @@ public static class SongSelectScene
 		var made = go.AddComponent(t == typeof(Collider2D) ? typeof(BoxCollider2D) : t);
 		if (t.Assembly == typeof(CFreePlaySceneMgr).Assembly)
 			Fill(made, new List<Component>(chain) { made });
+		var timer = made as CFP_EventSongTimer;
+		if (timer != null)
+		{
+			// The day count and its caption are under DayGo, which the timer hides within a day.
+			timer.d.transform.parent = timer.DayGo.transform;
+			timer.DayCap.transform.parent = timer.DayGo.transform;
+		}
 		return made;
 	}
 
@@ -127,5 +144,17 @@ public static class SongSelectScene
 		go.AddComponent<SpriteRenderer>();
 		go.AddComponent<BoxCollider2D>();
 		return go.transform;
+	}
+}
+
+// What a button's listener set in the editor does (listeners are engine data, and a prefab's copy
+// carries none): the button's press calls the named method on its object.
+public class PressCalls : MonoBehaviour
+{
+	public string method;
+
+	void Awake()
+	{
+		GetComponent<CUI_Button>().onPressedEvent += () => gameObject.SendMessage(method);
 	}
 }

@@ -268,6 +268,7 @@ public class CFP_AvatorPage : MonoBehaviour {
 				}
 				// Selection is applied to the buttons first, then the avatar change is passed on.
 				CSingleton<CFP_Avator>.Instance.setAvator(info.id);
+				setAvatorUI(info.id);
 			};
 
 		}
@@ -291,6 +292,7 @@ public class CFP_AvatorPage : MonoBehaviour {
 		// character, leaves nothing selected.
 		if (AvatorBtns.ContainsKey(CGlobalMgr.SaveMgr.saveData.PlayerInfo.AvatorID)){
 			AvatorBtns[CGlobalMgr.SaveMgr.saveData.PlayerInfo.AvatorID].Select(true, false);
+			setAvatorUI(CGlobalMgr.SaveMgr.saveData.PlayerInfo.AvatorID);
 		}
 
 	} 

@@ -223,6 +223,14 @@ public class SongSelectTests : GameTestBase
 		Loaded(() => Tap(SongSelectScene.Get<CFP_PageBtn>().normal));
 		mgr = Loaded(() => Tap(SongSelectScene.Get<CFP_PageBtn>().special));
 		Assert.Equal(new[] { "comet", "harbor" }, Ids(mgr));
+		// The start button's countdown runs to the song's event end; its day count shows from a day on.
+		var timer = SongSelectScene.Get<CFP_StartBtn_Anim>().songTimer;
+		Assert.Equal(new[] { "23", "59" }, new[] { timer.h.number, timer.m.number });
+		Assert.False(timer.d.gameObject.activeInHierarchy);
+		mgr.setSong(1);
+		Assert.Equal("2", timer.d.number);
+		mgr.setSong(0);
+		Assert.False(timer.d.gameObject.activeInHierarchy);
 		Assert.True(mgr._ref.m_coverLow.typeTime.gameObject.activeSelf);
 		EngineHost.Tap(GetBtn(mgr._ref.m_coverLow.typeTime).gameObject);
 		Answer("_mess_event_unlock_time", "OK", CGlobalMgr.EventMgr.getEventInfoBySongId("harbor").timestarttime);
@@ -255,7 +263,7 @@ public class SongSelectTests : GameTestBase
 		Tap(overlay.EventHPBtn);
 		Assert.Equal(0, Save.Mod_Event.EventHPBoost);
 
-		var refill = ((CUI_Button)Get(SongSelectScene.Get<CFreePlayEventMgr>(), "RefillGoldBtn")).gameObject;
+		var refill = overlay.paidcreditRefill.gameObject;	// shown at no paid credit
 		EngineHost.Tap(refill);
 		Answer("_mess_purchase_confrim_credit", "YES", 100);
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("OK") != null, 5));
@@ -288,6 +296,8 @@ public class SongSelectTests : GameTestBase
 			Save.PlayerInfo.Experience = 10;
 			Save.Maps["_map_morning_B"].HighScore = 950000;
 			Own(EShopItemType.ITEM, "avator_kai");
+			Own(EShopItemType.ITEM, "avator_rin");
+			Save.PlayerInfo.AvatorID = "avator_rin";
 		});
 		var avator = SongSelectScene.Get<CFP_Avator>();
 		var info = SongSelectScene.Get<CFP_FullPlayerInfo>();
@@ -310,9 +320,14 @@ public class SongSelectTests : GameTestBase
 		EngineHost.Run(1);
 		Assert.Equal(-1920f, info.pages.localPosition.x, 0);
 
-		UnityEngine.Object.FindObjectsOfType<CFP_Avator_Btn>().Single(b => b.info.id == "avator_kai").Pressed();
+		// The page shows the saved character's name and skills, and a press on another's button chooses it.
+		var page = SongSelectScene.Get<CFP_AvatorPage>();
+		Func<string> texts = () => page.AvatorName.text + string.Concat(Enumerable.Range(0, 3).Select(i => page.SKillEmpty[i].activeSelf ? " -" : " " + page.SKillType[i].text + page.SKillInfo[i].text + page.SKillDesc[i].text));
+		Assert.Equal("Rin Exp+10% - -", texts());
+		Tap(UnityEngine.Object.FindObjectsOfType<CFP_Avator_Btn>().Single(b => b.info.id == "avator_kai"));
 		EngineHost.Run(0.5f);
 		Assert.Equal("avator_kai", Save.PlayerInfo.AvatorID);
+		Assert.Equal("Kai Exp+20%(ELECTRONIC) Heal+50%(PERFECT) Damage-20%(MISS)", texts());
 		Assert.StartsWith("_avator_kai", avator.avatorTrs.GetChild(0).name);
 		Tap(info.back);
 		Assert.True(avator.avatorTrs.gameObject.activeSelf);
