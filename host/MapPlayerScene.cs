@@ -52,18 +52,29 @@ public static class MapPlayerScene
 	{
 		var go = Prefab("resultScreen", false, typeof(CMP_ResultScreen), typeof(Animation), typeof(AudioSource));
 		var rs = go.GetComponent<CMP_ResultScreen>();
-		rs.newBest.AddComponent<SpriteRenderer>();
+		// The new-best and new-combo marks stay hidden unless SetNewScore shows them.
+		rs.newBest.AddComponent<SpriteRenderer>().enabled = false;
 		rs.newBest.AddComponent<Animator>();
 		rs.newCombo.AddComponent<Animator>();
+		rs.newCombo.SetActive(false);
 		foreach (var grade in (GameObject[])Get(rs, "gradeGO")) grade.AddComponent<Animation>();
 		var graph = Go("scoreGraph", go);
 		graph.AddComponent<MeshFilter>();
 		graph.AddComponent<MeshRenderer>();
 		graph.AddComponent<C4LineRenderer>();
 		graph.AddComponent<C4LineRendererClient>();
+		// The prize after an event play: three cards to click, then the screen to confirm.
+		UnityEngine.Object.DestroyImmediate(rs.eventgacha.randomPrizePrefab);
+		rs.eventgacha.randomPrizePrefab = Prefab("randomPrize", false, typeof(C4_RandomPrizeAfterEventPlayController));
+		var prize = rs.eventgacha.randomPrizePrefab.GetComponent<C4_RandomPrizeAfterEventPlayController>();
+		foreach (var click in new[] { prize.leftClickScript, prize.middleClickScript, prize.rightClickScript, prize.fullScreenConfirmArea })
+			click.gameObject.AddComponent<BoxCollider2D>();
+		prize.fullScreenConfirmArea.GetComponent<BoxCollider2D>().enabled = false;
 		var clip = go.AddComponent<ClipKeys>();
 		clip.clips = new[] { "_ui_result_screen", "_ui_result_screen_event" };
+		clip.events = new[] { "showNewBest", "showNewCombo", "PlayGrade", "play_gacha" };
 		clip.rolls = new[] { rs.m_combo, rs.m_perfectNumber, rs.m_goodNumber, rs.m_missNumber, rs.m_score, rs.m_bestScore };
+		clip.bars = new[] { rs.m_expBar };
 		return go;
 	}
 

@@ -207,7 +207,8 @@ public class MapPlayerTests : GameTestBase
 	public void TheEndOfTheSongSavesTheRecordAddsExperienceAndFillsTheResultScreen()
 	{
 		var info = CGlobalMgr.SaveMgr.saveData.PlayerInfo;
-		int rank = info.Rank, exp = info.Experience;
+		int rank = info.Rank;
+		info.Experience = CPlayerInfo.getDeltaExp(rank) - 1;	// the play's gain goes over a rank
 		Enter("_map_morning_B", new CSaveFactory2.MapMod());
 		StartSong();
 		Assert.True(PlayTo(0.99));
@@ -218,18 +219,19 @@ public class MapPlayerTests : GameTestBase
 		int score = 920000 / 12 + 80000 / 12;
 		var record = CGlobalMgr.SaveMgr.saveData.Maps["_map_morning_B"];
 		Assert.Equal(new[] { score, 1, 0, 0, 1 }, new[] { record.HighScore, record.Prefect, record.Good, record.Miss, record.Combo });
-		Assert.True(info.Rank > rank || info.Experience > exp);
+		Assert.Equal(rank + 1, info.Rank);
 
 		var rs = CMP_ResultScreen.Instance;
 		Assert.Equal(new[] { 1, 0, 11, score, 1 }, new[] { rs.m_perfectNumber.To, rs.m_goodNumber.To, rs.m_missNumber.To, rs.m_score.To, rs.m_combo.To });
 		Assert.False(rs.m_fullCombo.activeSelf);
 		Assert.True(rs.newBest.GetComponent<SpriteRenderer>().enabled && rs.newCombo.activeSelf && rs.retryBtn.gameObject.activeSelf);
-		foreach (var clipEvent in new[] { "PlayGrade", "showNewCombo", "showNewBest" }) rs.gameObject.SendMessage(clipEvent);
+		// The result clip brings the grade in, rolls the best on to the new score and moves the exp bar over the rank-up.
 		Step();
 		var grade = ((Transform)Get(rs, "gradeParent")).GetChild(0);
 		Assert.Equal("gradeGO" + (int)CGameSetting.getGrade(score) + "(Clone)", grade.name);
 		Assert.Equal(Vector3.zero, grade.localPosition);
-		Assert.Equal(new[] { 0, score }, new[] { rs.m_bestScore.From, rs.m_bestScore.To });
+		Assert.Equal(score.ToString(), rs.m_bestScore.number.number);
+		Assert.Equal(new[] { (rank + 1).ToString().PadRight(4), "+0" }, new[] { rs.m_expBar.rankNumber.number, rs.m_expBar.expAddNumber.number });
 		var graph = rs.GetComponentInChildren<C4LineRenderer>().pointDatas;
 		Assert.Equal(250f, graph[0].localPos.y);
 
@@ -267,6 +269,16 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(5, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);	// the clear bonus
 		Assert.True(rs.eventPage.activeSelf && rs.noretryBtn.activeSelf && !rs.retryBtn.gameObject.activeSelf);
 		Assert.Equal("Frag\nx5", rs.eventAward.textmesh.text);
+
+		// The clip's last event brings the random prize: a card taken and the screen confirmed, the award comes in.
+		Assert.True(Play(() => GameObject.Find("randomPrize(Clone)") != null, 1f), "no prize");
+		EngineHost.Run(1);
+		EngineHost.Tap(GameObject.Find("middleClickScript"));
+		EngineHost.Run(3.5f);
+		EngineHost.Tap(GameObject.Find("fullScreenConfirmArea"));
+		EngineHost.Run(1.5f);
+		Assert.Null(GameObject.Find("randomPrize(Clone)"));
+		Assert.True(rs.GetComponent<Animation>()["_ui_result_screen_event_Award"].enabled);
 	}
 
 	[Fact]
