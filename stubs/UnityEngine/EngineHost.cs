@@ -238,9 +238,13 @@ namespace UnityEngine
 			if (go != null)
 			{
 				if (go.activeInHierarchy) go.Deactivate();
-				foreach (var g in go.Hierarchy(false).ToList())
-				{
+				var all = go.Hierarchy(false).ToList();
+				// Every OnDestroy runs before any of the components counts as destroyed, so each can still reach its siblings.
+				foreach (var g in all)
 					foreach (var c in g.m_components.ToList()) DestroyComponent(c);
+				foreach (var g in all)
+				{
+					foreach (var c in g.m_components) c.m_destroyed = true;
 					g.m_destroyed = true;
 					s_objects.Remove(g);
 				}
@@ -256,6 +260,7 @@ namespace UnityEngine
 					b.CallMessage("OnDisable");
 				}
 				DestroyComponent(comp);
+				comp.m_destroyed = true;
 				comp.m_gameObject.m_components.Remove(comp);
 			}
 			else obj.m_destroyed = true;
@@ -269,7 +274,6 @@ namespace UnityEngine
 				b.StopAllCoroutines();
 				if (b.m_awoken && !b.m_destroyed) b.CallMessage("OnDestroy");
 			}
-			c.m_destroyed = true;
 		}
 	}
 }
