@@ -93,6 +93,7 @@ public static class Program
 		AddPrefab("noevent", new GameObject("noevent"));
 		AddPrefab("EventTutorial", new GameObject("EventTutorial"));
 		AddPackage("_LoadingShowSongName", MapPlayerScene.Prefab("_LoadingShowSongName", false, typeof(C4_LoadingSongNameController)));
+		BgaPrefabs.Build();
 		BootScene();
 	}
 

@@ -29,27 +29,10 @@ public class BgaTests : GameTestBase
 		return CSingleton<CMapPlayer>.Instance;
 	}
 
-	static T Camera<T>(GameObject parent) where T : Component
+	// The host's prefab of a stage family, instantiated as the chart player instantiates its background.
+	internal static GameObject Stage(string id)
 	{
-		var go = Go("camera", parent);
-		go.AddComponent<Camera>();
-		return go.AddComponent<T>();
-	}
-
-	static C4PlayAnimationAtFrameRateStepped Stepped(GameObject parent)
-	{
-		var go = Go("stepped", parent);
-		var s = go.AddComponent<C4PlayAnimationAtFrameRateStepped>();
-		s.targetClip = go.AddComponent<Animation>();
-		s.ClipName = "clip";
-		return s;
-	}
-
-	static Animation Clip(GameObject parent, string name)
-	{
-		var a = Go(name, parent).AddComponent<Animation>();
-		a.clip = new AnimationClip { name = name, length = 4f };
-		return a;
+		return (GameObject)Object.Instantiate(Resources.Load<GameObject>(id));
 	}
 
 	[Fact]
@@ -57,15 +40,11 @@ public class BgaTests : GameTestBase
 	{
 		var mp = MapPlayer();
 		mp.barTime = 8;
-		var root = Go("invade", null, false);
-		var bga = root.AddComponent<CMP_BGAnim>();
-		var anim = root.AddComponent<Animation>();
-		anim.clip = new AnimationClip { name = "invade", length = 30f };
-		var spin = Go("spin", root).AddComponent<RotateZ>();
-		spin.speed = 90;
-		var bob = Go("bob", root).AddComponent<SinMove>();
-		root.AddComponent<BGAInvadeController>();
-		root.SetActive(true);
+		var root = Stage("bga_invade");
+		var bga = root.GetComponent<CMP_BGAnim>();
+		var anim = root.GetComponent<Animation>();
+		var spin = root.GetComponentInChildren<RotateZ>();
+		var bob = root.GetComponentInChildren<SinMove>();
 		EngineHost.Frame();
 		Assert.False(anim.IsPlayingForTest());
 
@@ -92,23 +71,9 @@ public class BgaTests : GameTestBase
 	public void APerfectHitFiresTheNextPooledMissileOnlyWhenEnabledAndAHitRecyclesIt()
 	{
 		MapPlayer();
-		var prefab = Go("missile");
-		prefab.AddComponent<SpriteRenderer>();
-		prefab.AddComponent<Missile>().lifeTime = 5f;
-		Go("smoke", prefab).AddComponent<ParticleSystem>().startLifetime = 0.5f;
-		EngineHost.AddAsset("missile", prefab);
-		var root = Go("invade", null, false);
-		var bga = root.AddComponent<CMP_BGAnim>();
-		root.AddComponent<Animation>();
-		var controller = root.AddComponent<BGAInvadeController>();
-		var spawner = Go("spawner", root);
-		spawner.transform.position = new Vector3(-3, 0, 0);
-		Go("point", spawner).transform.position = new Vector3(3, 0, 0);
-		var spawn = spawner.AddComponent<IxriTroGOSpawnInOrder>();
-		spawn.prefabToSpawn = prefab;
-		spawn.useAllChildTransformAsSpawnPoint = true;
-		spawn.cachSize = 2;
-		root.SetActive(true);
+		var root = Stage("bga_invade");
+		var bga = root.GetComponent<CMP_BGAnim>();
+		var controller = root.GetComponent<BGAInvadeController>();
 		EngineHost.Frame();
 		var pool = GameObject.Find("ObjectPoolRoot").transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
 		Assert.Equal(2, pool.Length);
@@ -141,45 +106,27 @@ public class BgaTests : GameTestBase
 	public void SteppedAndAnimatorStagesStopAndCacheTheBlurOnPauseAndTheClockHolds()
 	{
 		MapPlayer();
-		var root = Go("stages", null, false);
-		var bga = root.AddComponent<CMP_BGAnim>();
-		var sekai = root.AddComponent<BGA_SekaiSeifukuController>();
-		sekai.CMP_BGAnim = bga;
-		sekai.animationPlayScript = Stepped(root);
-		sekai.additionalAnim = Stepped(root);
-		sekai.camBlurScript = Camera<C4CameraPauseCacheBlur>(root);
-		sekai.clockScript = Go("clock", root).AddComponent<ZENMELIN_BGAWorldDominationClockTextMesh>();
-		sekai.clockScript.textMesh = sekai.clockScript.gameObject.AddComponent<TextMesh>();
-		sekai.clockScript.totalTimeInSeconds = 150.5f;
-		var live = root.AddComponent<BGA_SpecialLiveController>();
-		live.bgAnimScript = bga;
-		live.fps24AnimScript = Stepped(root);
-		live.additional = Stepped(root);
-		live.c4BlurCamScript = Camera<C4CameraPauseCacheBlur>(root);
-		var connect = root.AddComponent<BGA_WorldConnectController>();
-		connect.CMP_BGAnim = bga;
-		connect.animationPlayScript = root.AddComponent<Animator>();
-		connect.camBlurScript = Camera<C4CameraPauseCacheBlur>(root);
-		var spine = root.AddComponent<C4_SpineBGAPauseController>();
-		spine.CMP_BGAnimScript = bga;
-		spine.skeletons = new[] { root.AddComponent<Spine.Unity.SkeletonAnimation>() };
-		root.SetActive(true);
+		var stages = new[] { "bga_sekai", "bga_live", "bga_connect", "bga_spine" }.Select(Stage).ToArray();
+		var sekai = stages[0].GetComponent<BGA_SekaiSeifukuController>();
+		var live = stages[1].GetComponent<BGA_SpecialLiveController>();
+		var connect = stages[2].GetComponent<BGA_WorldConnectController>();
+		var spine = stages[3].GetComponent<C4_SpineBGAPauseController>();
 		EngineHost.Frame();
 		Assert.False(live.fps24AnimScript.enabled || live.additional.enabled);
 		Assert.Equal("02:29:50", sekai.clockScript.textMesh.text);
 
-		bga.play();
+		Raise(stages, b => b.play());
 		var steppers = new[] { sekai.animationPlayScript, sekai.additionalAnim, live.fps24AnimScript, live.additional };
 		Assert.True(steppers.All(s => s.enabled) && connect.animationPlayScript.enabled && spine.skeletons[0].enabled);
 		EngineHost.Run(2.1f);
 		Assert.Equal("02:27:50", sekai.clockScript.textMesh.text);
 
-		bga.pause();
+		Raise(stages, b => b.pause());
 		Assert.False(steppers.Any(s => s.enabled) || connect.animationPlayScript.enabled || spine.skeletons[0].enabled);
-		Assert.True(root.GetComponentsInChildren<C4CameraPauseCacheBlur>().All(b => b.ProcessState == C4CameraPauseCacheBlur.State.FirstFrameCache));
+		Assert.True(stages.SelectMany(s => s.GetComponentsInChildren<C4CameraPauseCacheBlur>()).All(b => b.ProcessState == C4CameraPauseCacheBlur.State.FirstFrameCache));
 		EngineHost.Run(3f);
 		Assert.Equal("02:27:50", sekai.clockScript.textMesh.text);
-		bga.play();
+		Raise(stages, b => b.play());
 		EngineHost.Run(1f);
 		Assert.Equal("02:26:50", sekai.clockScript.textMesh.text);
 	}
@@ -188,10 +135,7 @@ public class BgaTests : GameTestBase
 	public void TheSpecialLiveSpectrumGridReadsTheMapPlayersAudioAndStaysDarkInSilence()
 	{
 		var mp = MapPlayer();
-		var root = Go("live", null, false);
-		var grid = root.AddComponent<BGA_SpecialLiveAudioSpectrum>();
-		grid.audioSpecturmRoot = Go("grid", root).transform;
-		root.SetActive(true);
+		var grid = Stage("bga_live").GetComponent<BGA_SpecialLiveAudioSpectrum>();
 		EngineHost.Frame();
 		Assert.Same(mp.GetComponent<AudioSource>(), grid.audioSource);
 		var quads = grid.audioSpecturmRoot.Cast<Transform>().ToList();
@@ -204,29 +148,11 @@ public class BgaTests : GameTestBase
 	public void TheSharedTunnelRunsOnHpFlashesRedOnAMissAndHoldsStillOnPause()
 	{
 		var mp = MapPlayer();
-		var root = Go("tunnel", null, false);
-		var bga = root.AddComponent<CMP_BGAnim>();
-		var manager = root.AddComponent<BGA_SharedTunnelMasterManager>();
-		manager.bgAnimScript = bga;
-		manager.fadeInTimeInSecond = 0.5f;
-		manager.originalFogColor = Color.white;
-		manager.BGACameraFOVoffsetCurve = new AnimationCurve { keys = new[] { new Keyframe { value = 1 }, new Keyframe { time = 1 } } };
-		manager.BGACamera = Camera<BGA_SharedTunnelCameraLoop>(root).GetComponent<Camera>();
-		manager.cameraMoveLoopScript = manager.BGACamera.GetComponent<BGA_SharedTunnelCameraLoop>();
-		manager.cameraMoveLoopScript.startPos = Go("start", root).transform;
-		manager.cameraMoveLoopScript.endPos = Go("end", root).transform;
-		manager.cameraMoveLoopScript.endPos.position = new Vector3(0, 0, 100);
-		var material = new Material((Shader)null);
-		material.SetColor("_RimColor", Color.gray);
-		var pieces = new[] { Go("piece", root).AddComponent<MeshRenderer>(), Go("piece", root).AddComponent<MeshRenderer>() };
-		foreach (var piece in pieces)
-			piece.sharedMaterial = material;
-		var share = root.AddComponent<BGA_SharedTunnelGetSharedMaterial>();
-		Set(share, "allOpaqueRendererWithSharedMaterial", pieces);
-		var glow = Go("glow", root).AddComponent<MeshRenderer>();
-		glow.sharedMaterial = new Material((Shader)null);
-		Set(share, "allGlowRendererWithSharedMaterial", new[] { glow });
-		root.SetActive(true);
+		var root = Stage("bga_tunnel");
+		var bga = root.GetComponent<CMP_BGAnim>();
+		var manager = root.GetComponent<BGA_SharedTunnelMasterManager>();
+		var pieces = root.GetComponentsInChildren<MeshRenderer>().Where(r => r.name == "piece").ToArray();
+		var material = pieces[0].sharedMaterial;
 		EngineHost.Run(1f);
 		// Without Bleed HP is not tracked and reads as full: the slowest speed, the narrowest view.
 		Assert.Equal(70f, manager.BGACamera.fieldOfView);
@@ -277,20 +203,9 @@ public class BgaTests : GameTestBase
 	{
 		var mp = MapPlayer();
 		mp.barTime = 1;
-		var root = Go("stages", null, false);
-		var bga = root.AddComponent<CMP_BGAnim>();
-		var rose = root.AddComponent<CBGA_DesertRose>();
-		rose.bga = bga;
-		rose.particle = Go("sand", root).AddComponent<ParticleSystem>();
-		rose.character = Clip(root, "dance");
-		rose.add = Go("add", root).AddComponent<MeshRenderer>();
-		rose.add.sharedMaterial = new Material((Shader)null);
-		rose.addColor = Color.red;
-		var ceonguk = root.AddComponent<CBGA_ceonguk>();
-		ceonguk.bga = bga;
-		ceonguk.fragment = Clip(root, "fragment");
-		ceonguk.thrunder = Clip(root, "thunder");
-		root.SetActive(true);
+		var stages = new[] { Stage("bga_rose"), Stage("bga_ceonguk") };
+		var rose = stages[0].GetComponent<CBGA_DesertRose>();
+		var ceonguk = stages[1].GetComponent<CBGA_ceonguk>();
 		EngineHost.Frame();
 		Assert.Equal(Color.red, rose.add.sharedMaterial.GetColor("_TintColor"));
 		Assert.False(ceonguk.fragment.IsPlayingForTest() || rose.character.IsPlayingForTest());
@@ -305,9 +220,9 @@ public class BgaTests : GameTestBase
 		Assert.True(ceonguk.thrunder.IsPlayingForTest() && rose.character.IsPlayingForTest() && rose.particle.IsPlayingForTest());
 		Assert.Equal(2.5f, rose.character["dance"].time);
 
-		bga.pause();
+		Raise(stages, b => b.pause());
 		Assert.False(ceonguk.fragment.IsPlayingForTest() || ceonguk.thrunder.IsPlayingForTest() || rose.character.IsPlayingForTest() || rose.particle.IsPlayingForTest());
-		bga.play();
+		Raise(stages, b => b.play());
 		Assert.True(ceonguk.fragment.IsPlayingForTest() && ceonguk.thrunder.IsPlayingForTest() && rose.particle.IsPlayingForTest());
 		mp.barTime = 10;
 		EngineHost.Frame();
@@ -322,18 +237,11 @@ public class BgaTests : GameTestBase
 		var audio = mp.GetComponent<AudioSource>();
 		audio.clip = new AudioClip { length = 100f };
 		audio.Play();
-		var root = Go("sandwich", null, false);
-		var bga = root.AddComponent<CMP_BGAnim>();
-		var controller = root.AddComponent<CBGA_SandWich_Controller>();
-		controller.bgaScript = bga;
-		var post = Camera<IxriTroGeneralPostProcess>(root);
-		var scale = Go("scale", root).AddComponent<CBGA_Sandwich>();
-		var lift = Go("lift", root).AddComponent<CBGA_Sandwich>();
-		lift.animationMode = CBGA_Sandwich.AnimationMode.YPosition;
-		foreach (var bars in new[] { scale, lift })
-			bars.bars = new[] { Go("bar", bars.gameObject), Go("bar", bars.gameObject) }.Select(b => { b.AddComponent<SpriteRenderer>(); b.transform.localPosition = Vector3.up; return b.transform; }).ToArray();
-		controller.audioSpectrumScripts = new[] { scale, lift };
-		root.SetActive(true);
+		var root = Stage("bga_sandwich");
+		var bga = root.GetComponent<CMP_BGAnim>();
+		var post = root.GetComponentInChildren<IxriTroGeneralPostProcess>();
+		var scale = root.GetComponent<CBGA_SandWich_Controller>().audioSpectrumScripts[0];
+		var lift = root.GetComponent<CBGA_SandWich_Controller>().audioSpectrumScripts[1];
 		EngineHost.Frame();
 		Assert.True(post._Random_ChromaticAberrationFlicking);
 		Assert.Same(audio, scale.audioSource);
@@ -358,14 +266,10 @@ public class BgaTests : GameTestBase
 		var info = Go("SongInfo", mp.gameObject);
 		var system = Go("Region_System", mp.gameObject);
 		var sysBg = Go("SysBg", mp.gameObject);
-		var root = Go("tutorial", null, false);
-		var bga = root.AddComponent<CMP_BGAnim>();
-		var tutorial = root.AddComponent<CBGA_Tutorial>();
-		tutorial.anim = bga;
-		tutorial.resume = Button(root, "resume");
+		var root = Stage("bga_tutorial");
+		var bga = root.GetComponent<CMP_BGAnim>();
+		var tutorial = root.GetComponent<CBGA_Tutorial>();
 		var resumeGo = tutorial.resume.gameObject;
-		tutorial.resume.btn_up = NewSprite();
-		root.SetActive(true);
 		EngineHost.Frame();
 		Assert.False(info.activeSelf || system.activeSelf || sysBg.activeSelf || resumeGo.activeSelf);
 		mp.m_isPlaying = true;
@@ -465,6 +369,12 @@ public class BgaTests : GameTestBase
 		Assert.Equal(new[] { "Event", "Event" }, EngineHost.LoadedScenes);
 	}
 
+	static void Raise(GameObject[] stages, System.Action<CMP_BGAnim> raise)
+	{
+		foreach (var stage in stages)
+			raise(stage.GetComponent<CMP_BGAnim>());
+	}
+
 	static void Press(string label)
 	{
 		EngineHost.PressGUI(label);
@@ -489,20 +399,10 @@ public class BgaTests : GameTestBase
 	public void TintComponentsWriteTheirColourAndTheForgetMeNotLightPulsesOverTwoBarsWhilePlaying()
 	{
 		var mp = MapPlayer();
-		var root = Go("tints", null, false);
-		var quad = root.AddComponent<MeshRenderer>();
-		quad.sharedMaterial = new Material((Shader)null);
-		var lb = root.AddComponent<VFX_LB>();
-		lb.addQuad = quad;
-		lb.addColor = Color.red;
-		var mengMo = Go("mengMo", root).AddComponent<VFX_MengMo>();
-		mengMo.addQuad = mengMo.gameObject.AddComponent<MeshRenderer>();
-		mengMo.addQuad.sharedMaterial = new Material((Shader)null);
-		mengMo.addColor = Color.gray;
-		var light = Go("light", root).AddComponent<CGBA_forgetMeNot>();
-		light.lightRen = light.gameObject.AddComponent<MeshRenderer>();
-		light.lightRen.sharedMaterial = quad.sharedMaterial;
-		root.SetActive(true);
+		var root = Stage("bga_vfx");
+		var quad = root.GetComponent<VFX_LB>().addQuad;
+		var mengMo = root.GetComponentInChildren<VFX_MengMo>();
+		var light = Stage("bga_forgetmenot").GetComponentInChildren<CGBA_forgetMeNot>();
 		EngineHost.Frame();
 		Assert.Equal(Color.red, quad.sharedMaterial.GetColor("_TintColor"));
 		Assert.Equal(Color.gray, mengMo.addQuad.sharedMaterial.GetColor("_TintColor"));
@@ -543,14 +443,8 @@ public class BgaTests : GameTestBase
 	[Fact]
 	public void WorldConnectOutlinesDrawAboveTheirTextAndFollowIt()
 	{
-		var root = Go("texts", null, false);
-		var pairs = Enumerable.Range(0, 5).Select(i => Go("text" + i, root).AddComponent<MeshRenderer>()).ToArray();
-		var shared = new Material((Shader)null);
-		foreach (var r in pairs)
-			r.sharedMaterial = shared;
-		root.AddComponent<WorldConnectTextMaterialOrder>();
-		root.AddComponent<WorldConnectTextOutlineMeshFollow>();
-		root.SetActive(true);
+		var pairs = Stage("bga_connect").GetComponentInChildren<WorldConnectTextMaterialOrder>().GetComponentsInChildren<MeshRenderer>();
+		var shared = pairs[0].sharedMaterial;
 		EngineHost.Frame();
 		Assert.Equal(new[] { 3000, 3001, 3000, 3001, 2000 }, pairs.Select(r => r.material.renderQueue));
 		Assert.Equal(2000, shared.renderQueue);
@@ -566,24 +460,13 @@ public class BgaTests : GameTestBase
 	public void TunnelPiecesScaleWithTheCameraDistanceAndSpawnTheirChildInPlace()
 	{
 		MapPlayer();
-		var root = Go("tunnel", null, false);
-		var manager = root.AddComponent<BGA_SharedTunnelMasterManager>();
-		manager.BGACamera = Go("camera", root).AddComponent<Camera>();
-		var ring = Go("ring", root);
-		ring.transform.position = new Vector3(0, 0, 4);
-		var scale = ring.AddComponent<BGA_SharedTunnelMeshScaleToCamDistance>();
-		scale.meshRenderer = ring.AddComponent<MeshRenderer>();
-		scale.scaleCurve = new AnimationCurve { keys = new[] { new Keyframe { value = 1 }, new Keyframe { time = 1 } } };
-		scale.offset = 2;
-		scale.lerpDistance = 4;
+		var root = Stage("bga_tunnel");
+		var manager = root.GetComponent<BGA_SharedTunnelMasterManager>();
+		var scale = root.GetComponentInChildren<BGA_SharedTunnelMeshScaleToCamDistance>();
+		var ring = scale.gameObject;
 		scale.showPossibility = 1;
-		var child = Go("child");
-		child.AddComponent<MeshFilter>();
-		EngineHost.AddAsset("child", child);
-		ring.AddComponent<BGA_SharedTunnelSpawnGameObjectOnStart>().goToSpawn = child;
-		root.SetActive(true);
-		// Only its camera is read here: once found, the manager is held still.
-		CSingleton<BGA_SharedTunnelMasterManager>.Instance.enabled = false;
+		// Only its camera is read here: once found, the manager is held still, and so is the camera's loop.
+		CSingleton<BGA_SharedTunnelMasterManager>.Instance.enabled = manager.cameraMoveLoopScript.enabled = false;
 		EngineHost.Frame();
 		var spawned = ring.GetComponentInChildren<MeshFilter>().transform;
 		Assert.Equal(ring.transform.position, spawned.position);

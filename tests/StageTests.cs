@@ -9,106 +9,22 @@ public class StageTests : GameTestBase
 {
 	readonly CMP_BGAnim m_bga;
 	readonly GameObject m_root;
-	readonly Material m_erinaMaterial = new Material((Shader)null);
+	readonly Material m_erinaMaterial;
 
 	public StageTests()
 	{
 		Boot();
 		BgaTests.MapPlayer();
-		m_root = Go("rabi", null, false);
-		m_bga = m_root.AddComponent<CMP_BGAnim>();
-		m_root.AddComponent<ZENMELIN_RabiBGAMainController>();
-		m_root.AddComponent<Rabi_BullletPool>();
-		var sprites = new[] { NewSprite(), NewSprite() };
-		var ground = m_root.AddComponent<Rabi_GroundSpawner>();
+		var prefab = Resources.Load<GameObject>("bga_rabi");
+		var ground = prefab.GetComponent<Rabi_GroundSpawner>();
 		ground.roadLength = 40;
 		// Never ground past the safe start: gaps of three with single pillars between them.
 		ground.isGroundChance = 0f;
-		ground.groundPossible = ground.topRightConnerPossible = ground.rightWallPossible = sprites;
-		ground.inner = ground.pillarTop = ground.pillarInner = sprites[0];
-
-		var players = m_root.AddComponent<Rabi_PlayerSpawner>();
-		players.erina = Prefab("erina", go =>
-		{
-			var erina = go.AddComponent<Rabi_ERINAControl>();
-			erina.animator = go.AddComponent<Animator>();
-			erina.spriteRenderer = go.AddComponent<SpriteRenderer>();
-			erina.spriteRenderer.sharedMaterial = m_erinaMaterial;
-			erina.weapon = Go("weapon", go).transform;
-			erina.weapon.localPosition = new Vector3(0.5f, 0, 0);
-			go.AddComponent<Rabi_ERINA_Controller>();
-			go.AddComponent<BoxCollider2D>();
-		});
-		players.ribbon = Prefab("ribbon", go =>
-		{
-			go.AddComponent<Animator>();
-			go.AddComponent<Rabi_RIBBONControl>().bullet = Prefab("bullet", b =>
-			{
-				b.AddComponent<Rabi_PoolObj>().PrefabID = "bullet";
-				var bullet = b.AddComponent<Rabi_Bullet>();
-				bullet.speed = 10;
-				bullet.lifeTime = 1;
-				b.AddComponent<Animator>();
-			});
-		});
-		var bosses = m_root.AddComponent<Rabi_BossSpawner>();
-		bosses.boss = Prefab("boss", go =>
-		{
-			var boss = go.AddComponent<Rabi_Boss>();
-			boss.spriteRenderer = go.AddComponent<SpriteRenderer>();
-			boss.floatingParticleSystem = go.AddComponent<ParticleSystem>();
-			boss.floatingSpriteList = boss.shootingSpriteList = sprites;
-			boss.shootCountPerRound = 3;
-			boss.missileList = new[] { Prefab("missile", m =>
-			{
-				m.AddComponent<Rabi_PoolObj>().PrefabID = "missile";
-				var missile = m.AddComponent<Rabi_BossMissile>();
-				missile.lifeTimeInSecond = 1;
-				missile.initSpeed = 5;
-				missile.accelaration = 0.5f;
-				missile.trackStrength = 100;
-				missile.destoryBelowWorldY = -10;
-				missile.spriteListLoop = sprites;
-				missile.spriteRenderer = m.AddComponent<SpriteRenderer>();
-				missile.tailParticle = Go("tail", m).AddComponent<ParticleSystem>();
-			}) };
-		});
-		var enemies = m_root.AddComponent<Rabi_EnemySpawner>();
-		enemies.groundSpawner = ground;
-		enemies.possibleEnemyList = new[] { Prefab("enemy", go =>
-		{
-			var enemy = go.AddComponent<Rabi_Enemy_Fly01>();
-			enemy.spriteRenderer = go.AddComponent<SpriteRenderer>();
-			enemy.walkSpriteList = sprites;
-			enemy.deadSprite = NewSprite();
-			go.AddComponent<BoxCollider2D>();
-		}) };
-		var items = m_root.AddComponent<RabiItemSpawner>();
-		items.groundSpawner = ground;
-		// The item bobs on its local position, so it sits on a child of the placed object.
-		items.possibleItemsToSpawn = new[] { Prefab("item", go =>
-		{
-			var sprite = Go("sprite", go);
-			sprite.AddComponent<SpriteRenderer>().sharedMaterial = new Material((Shader)null);
-			sprite.AddComponent<Rabi_Item>();
-			sprite.AddComponent<Rabi_ItemCollision>();
-			sprite.AddComponent<CircleCollider2D>();
-		}) };
-		var decorations = m_root.AddComponent<Rabi_DecorationSpawner>();
-		decorations.groundSpawner = ground;
-		decorations.possibleDecorationSprite = sprites;
-		decorations.spawnPossibility = 1f;
-		Go("camera", m_root).AddComponent<Rabi_ERINA_Camera>();
-		m_root.SetActive(true);
+		prefab.GetComponent<Rabi_DecorationSpawner>().spawnPossibility = 1f;
+		m_erinaMaterial = Resources.Load<GameObject>("bga_rabi_erina").GetComponent<SpriteRenderer>().sharedMaterial;
+		m_root = BgaTests.Stage("bga_rabi");
+		m_bga = m_root.GetComponent<CMP_BGAnim>();
 		EngineHost.Frame();
-	}
-
-	static GameObject Prefab(string name, System.Action<GameObject> build)
-	{
-		var go = new GameObject(name);
-		build(go);
-		EngineHost.AddAsset(name, go);
-		return go;
 	}
 
 	static Rabi_ERINAControl Erina { get { return CSingleton<Rabi_ERINAControl>.Instance; } }
