@@ -83,6 +83,7 @@ public static class MapPlayerScene
 		((Transform)Get(refs, "m_right")).localPosition = new Vector3(700, 0, 0);
 		// The system region (the pause button) sits in the top right corner, above the lanes' judge areas.
 		((CMP_RegionSystem)Get(refs, "m_system")).transform.localPosition = new Vector3(860, 480, 0);
+		((CMP_RegionSystem)Get(refs, "m_system")).name = "Region_System";
 		Set(refs, "m_regionPiano", Child<CMP_RegionPiano>(((Transform)Get(refs, "m_center")).gameObject, "piano"));
 		var start = root.AddComponent<ClipKeys>();
 		start.clips = new[] { "_anim_MapPlayer_start" };

@@ -23,7 +23,7 @@ public class BootSceneTests : GameTestBase
 	}
 
 	[Fact]
-	public void FirstLaunchWithANewSaveOffersTheTutorialAndStartsItWithTheTutorialMod()
+	public void FirstLaunchWithANewSaveOffersTheTutorialWhichPlaysWithTheTutorialModAndEndsOnTheTitle()
 	{
 		Boot();
 		Assert.False(File.Exists(SaveFile));
@@ -37,6 +37,14 @@ public class BootSceneTests : GameTestBase
 		Assert.Equal(0.6f, mod.speed);
 		Assert.Equal("_map_tutorial", CGlobalMgr.MapPlayer.get().m_mapID);
 		Assert.Contains("\"speed\":0.6", File.ReadAllText(SaveFile));
+
+		// The tutorial's background hides the system region and, once the song ends past bar 33, goes back to the title.
+		Assert.True(EngineHost.RunUntil(() => CSingleton<CMapPlayer>.Instance.m_isPlaying));
+		Assert.Null(GameObject.Find("Region_System"));
+		CSingleton<CMapPlayer>.Instance.play(34.5f);
+		AssertLoads("StartUp");
+		EngineHost.Run(5f);
+		Assert.Empty(EngineHost.LoadedScenes);
 	}
 
 	[Fact]

@@ -311,4 +311,29 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(0, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);
 		Assert.Equal("None", CMP_ResultScreen.Instance.eventAward.textmesh.text);
 	}
+
+	[Fact]
+	public void AChartOfEachBackgroundFamilyPlaysWithItsBackgroundRaisedOnPlayNotesAndPause()
+	{
+		var families = new System.Collections.Generic.HashSet<string>();
+		foreach (var song in CSongList.songList.Songs.FindAll(s => s.Availiable))	// the charts song select offers, one of each family
+			foreach (var chart in song.Maps)
+			{
+				string family = CLoadPkgMgr.get<CMapAsset>(chart.id).m_GPBackground.name;
+				if (!families.Add(family)) continue;
+				Enter(chart.id, new CSaveFactory2.MapMod { PAuto = true });
+				StartSong();
+				var bga = Ref<CMP_BGAnim>("m_bgAnim");
+				Assert.Equal(family + "(Clone)", bga.name);
+				int pauses = 0, plays = 0, perfects = 0;
+				bga.onPause += () => pauses++;
+				bga.onPlay += () => plays++;
+				bga.onPerfect += note => perfects++;
+				EngineHost.Tap(Ref<CMP_RegionSystem>("m_system").m_pause.gameObject);
+				m_player.play(0.95f);		// resumes just before the first note, which the piano lane plays itself
+				Assert.True(Play(() => perfects == 1, 3f), family);
+				Assert.Equal(new[] { 1, 1 }, new[] { pauses, plays });
+			}
+		Assert.Equal(13, families.Count);
+	}
 }
