@@ -45,6 +45,7 @@ public class BootSceneTests : GameTestBase
 		AssertLoads("StartUp");
 		EngineHost.Run(5f);
 		Assert.Empty(EngineHost.LoadedScenes);
+		Assert.DoesNotContain(EngineHost.Logs, l => l.StartsWith("Error"));
 	}
 
 	[Fact]

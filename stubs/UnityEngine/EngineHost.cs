@@ -49,6 +49,8 @@ namespace UnityEngine
 		{
 			float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
 			Time.Advance(dt);
+			// A coroutine that yields during this frame's Start or Update goes on in the next frame, as in Unity.
+			var waiting = new HashSet<Coroutine>(Behaviours().SelectMany(b => b.m_coroutines));
 			while (s_loading.Count > 0)
 			{
 				string scene = s_loading.Dequeue();
@@ -63,7 +65,7 @@ namespace UnityEngine
 				}
 			Call(behaviours, "FixedUpdate");
 			Call(behaviours, "Update");
-			RunCoroutines(false);
+			RunCoroutines(false, waiting);
 			Call(behaviours, "LateUpdate");
 			Call(behaviours, "OnGUI");
 			GUIInput.Clear();
@@ -167,11 +169,11 @@ namespace UnityEngine
 				if (b.m_started && Live(b)) b.CallMessage(message);
 		}
 
-		static void RunCoroutines(bool endOfFrame)
+		static void RunCoroutines(bool endOfFrame, HashSet<Coroutine> waiting = null)
 		{
 			foreach (var b in Behaviours())
 				foreach (var co in b.m_coroutines.ToList())
-					if (!co.m_done && (co.m_waitFor is WaitForEndOfFrame) == endOfFrame && Ready(co.m_waitFor))
+					if (!co.m_done && (co.m_waitFor is WaitForEndOfFrame) == endOfFrame && (waiting == null || waiting.Contains(co)) && Ready(co.m_waitFor))
 						Step(co);
 		}
 
