@@ -396,7 +396,7 @@ public class BgaTests : GameTestBase
 	}
 
 	[Fact]
-	public void TintComponentsWriteTheirColourAndTheForgetMeNotLightPulsesOverTwoBarsWhilePlaying()
+	public void TintComponentsWriteTheirColourTheForgetMeNotLightPulsesOverTwoBarsAndTheParticlesStartAtTheirBar()
 	{
 		var mp = MapPlayer();
 		var root = Stage("bga_vfx");
@@ -420,6 +420,16 @@ public class BgaTests : GameTestBase
 		mp.barTime = 2;
 		EngineHost.Frame();
 		Assert.Equal(0.1f, light.lightRen.material.GetColor("_TintColor").a, 4);
+
+		// The particles start at bar 67 and only then follow pause and play.
+		var particles = root.GetComponentInChildren<CAnim_PA_particle>().paticle_system;
+		root.GetComponent<CMP_BGAnim>().play();
+		Assert.False(particles.IsPlayingForTest());
+		mp.barTime = 67;
+		EngineHost.Frame();
+		Assert.True(particles.IsPlayingForTest());
+		root.GetComponent<CMP_BGAnim>().pause();
+		Assert.False(particles.IsPlayingForTest());
 	}
 
 	[Fact]
