@@ -2,68 +2,109 @@ using System;
 using System.Diagnostics;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using UnityEngine;
 using static SceneParts;
 
 // The start: does the engine host's part. It creates what each scene holds as the game loads it, runs
-// the frame loop at the wall clock's pace and reads typed lines: "tap NAME", "wait SECONDS", "show",
-// "quit". No game logic lives here.
+// the frame loop at the wall clock's pace and reads typed lines: "tap NAME", "drag NAME DX DY",
+// "hold NAME SECONDS", "type NAME TEXT", "key KEY", "wait SECONDS", "show", "quit". No game logic lives here.
 public static class Program
 {
 	public static string ServerUrl = "http://localhost:3001";
 	static readonly Stopwatch s_clock = new Stopwatch();
+	static float s_time0;
 
 	public static int Main(string[] args)
 	{
 		if (args.Length > 0) ServerUrl = args[0];
 		if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("GAME_DATA_DIR")))
 			Environment.SetEnvironmentVariable("GAME_DATA_DIR", Path.Combine(Directory.GetCurrentDirectory(), "data"));
-		s_clock.Start();
 		Start();
 		EngineHost.Frame();
 		string line;
-		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
-		{
-			var parts = line.Trim().Split(new[] { ' ' }, 2);
-			if (parts[0] == "quit") break;
-			if (parts[0] == "wait" && parts.Length > 1) Run(float.Parse(parts[1], CultureInfo.InvariantCulture));
-			else if (parts[0] == "show") Show();
-			else if (parts[0] == "tap" && parts.Length > 1)
-			{
-				var go = Find(parts[1]);
-				if (go == null) Console.WriteLine("no object named " + parts[1]);
-				else EngineHost.Tap(go);
-				Run(0.5f);
-			}
-			else if (parts[0] != "") Console.WriteLine("commands: tap NAME, wait SECONDS, show, quit");
-		}
-		if (!EngineHost.QuitRequested) Run(3f);
+		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null && line.Trim() != "quit")
+			Command(line);
+		if (!EngineHost.QuitRequested) Command("wait 3");
 		return 0;
 	}
 
-	// Frames at the pace of the wall clock, which the chart player times a song with (a Stopwatch).
+	// One typed line. NAME is an object's name (it may hold "/" or spaces) or a path of names; NAME#N is
+	// the Nth active object it names. A line's other words come after the name.
+	public static void Command(string line)
+	{
+		s_clock.Restart();
+		s_time0 = Time.time;
+		var words = line.Trim().Split(' ');
+		string command = words[0];
+		int after = command == "drag" ? 2 : command == "hold" || command == "type" ? 1 : 0;
+		GameObject go = null;
+		if ((command == "tap" || after > 0) && words.Length > after + 1)
+		{
+			string name = string.Join(" ", words, 1, words.Length - 1 - after);
+			go = Find(name);
+			if (go == null)
+			{
+				Console.WriteLine("no object named " + name);
+				return;
+			}
+		}
+		if (command == "wait" && words.Length > 1) Run(Number(words[1]));
+		else if (command == "show") Show();
+		else if (command == "key" && words.Length > 1)
+		{
+			EngineHost.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1]));
+			Run(0.5f);
+		}
+		else if (go != null)
+		{
+			if (command == "drag") EngineHost.Hold(go, 0.5f, new Vector3(Number(words[words.Length - 2]), Number(words[words.Length - 1]), 0), Step);
+			else if (command == "hold") EngineHost.Hold(go, Number(words[words.Length - 1]), Vector3.zero, Step);
+			else EngineHost.Tap(go);
+			if (command == "type") EngineHost.TypeText(words[words.Length - 1]);
+			Run(0.5f);
+		}
+		else if (command != "") Console.WriteLine("commands: tap NAME, drag NAME DX DY, hold NAME SECONDS, type NAME TEXT, key KEY, wait SECONDS, show, quit");
+	}
+
+	static float Number(string word) { return float.Parse(word, CultureInfo.InvariantCulture); }
+
+	// Frames at the pace of the wall clock since the line began, which the chart player times a song with (a Stopwatch).
 	static void Run(float seconds)
 	{
 		for (float t = 0; t < seconds && !EngineHost.QuitRequested; t += 1f / 60)
-		{
-			EngineHost.Frame();
-			double lead = Time.time - s_clock.Elapsed.TotalSeconds;
-			if (lead > 0) Thread.Sleep((int)(lead * 1000));
-		}
+			Step();
 	}
 
-	// The active object of that name, or at the end of that path of names ("parent/child").
-	static GameObject Find(string path)
+	// A frame, then a sleep while the game is ahead of the wall clock.
+	static void Step()
 	{
-		var names = path.Split('/');
-		foreach (var t in UnityEngine.Object.FindObjectsOfType<Transform>())
+		EngineHost.Frame();
+		double lead = Time.time - s_time0 - s_clock.Elapsed.TotalSeconds;
+		if (lead > 0) Thread.Sleep((int)(lead * 1000));
+	}
+
+	// The Nth (NAME#N, by default the first) active object of that name or at the end of that path of names.
+	static GameObject Find(string name)
+	{
+		int n = 1, hash = name.LastIndexOf('#');
+		if (hash > 0 && int.TryParse(name.Substring(hash + 1), out n)) name = name.Substring(0, hash);
+		else n = 1;
+		return UnityEngine.Object.FindObjectsOfType<Transform>().Where(t => Named(t, name)).Select(t => t.gameObject).ElementAtOrDefault(n - 1);
+	}
+
+	// Whether the object's name, or its path of names up from it ("parent/child"), is that name.
+	static bool Named(Transform at, string name)
+	{
+		string path = at.name;
+		while (path != name)
 		{
-			var at = t;
-			for (int i = names.Length - 1; at != null && at.name == names[i]; i--, at = at.parent)
-				if (i == 0) return t.gameObject;
+			at = at.parent;
+			if (at == null || path.Length >= name.Length) return false;
+			path = at.name + "/" + path;
 		}
-		return null;
+		return true;
 	}
 
 	// What the screen would show: each active object's text or number, by its path's last two names, and each playing sound.

@@ -108,8 +108,10 @@ namespace UnityEngine
 		}
 
 		// A touch held on the object: OnMouseDown now, OnMouseDrag each frame, (OnMouseUpAsButton and) OnMouseUp at its end.
-		public static void Hold(GameObject go, float seconds, Vector3 drag = default(Vector3))
+		// Each frame runs through frame when given (a host pacing its frames), else Frame.
+		public static void Hold(GameObject go, float seconds, Vector3 drag = default(Vector3), Action frame = null)
 		{
+			frame = frame ?? Frame;
 			var start = go.transform.position;
 			Input.Press(start);
 			go.Deliver("OnMouseDown", null, false);
@@ -117,15 +119,21 @@ namespace UnityEngine
 			for (int i = 1; i <= frames; i++)
 			{
 				Input.Press(start + drag * ((float)i / frames));
-				Frame();
+				frame();
 				if (go) go.Deliver("OnMouseDrag", null, false);
 			}
 			Input.Release();
 			if (!go) return;
 			if (drag == Vector3.zero) go.Deliver("OnMouseUpAsButton", null, false);
 			go.Deliver("OnMouseUp", null, false);
-			Frame();
+			frame();
 		}
+
+		// Presses the key for the next frame (Input.GetKeyDown).
+		public static void PressKey(KeyCode key) { Input.PressKeyForTest(key); }
+
+		// Types the characters in the next frame (Input.inputString).
+		public static void TypeText(string text) { Input.Type(text); }
 
 		// Presses the GUI button with that label in the next frame's OnGUI.
 		public static void PressGUI(string label) { GUIInput.Press(label); }

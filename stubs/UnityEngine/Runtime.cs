@@ -107,9 +107,13 @@ namespace UnityEngine
 		public static Vector3 mousePosition { get; private set; }
 		public static Touch[] touches { get { return s_fingers.Values.ToArray(); } }
 		public static bool GetKeyDown(KeyCode key) { return s_keysDown.Contains(key); }
+		// The characters typed in this frame.
+		public static string inputString { get; private set; } = "";
 
 		// Presses the key for the next frame.
 		internal static void PressKeyForTest(KeyCode key) { s_keysDown.Add(key); }
+		// Types the characters in the next frame.
+		internal static void Type(string text) { inputString += text; }
 		// Puts the finger down at the position, or moves it there.
 		internal static void Press(Vector3 position, int finger = 0)
 		{
@@ -140,6 +144,7 @@ namespace UnityEngine
 				s_fingers[finger] = t;
 			}
 			s_keysDown.Clear();
+			inputString = "";
 		}
 		internal static void Reset()
 		{
