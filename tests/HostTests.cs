@@ -33,7 +33,7 @@ public class HostTests : GameTestBase
 		AssertLoads("FreePlaySelection");
 		Assert.True(EngineHost.RunUntil(() => CSingleton<CFreePlaySceneMgr>.Instance.m_setupEnd));
 
-		// A code typed into the profile's field reaches the code server, which refuses it.
+		// The code typed into the profile's field is the one entered, and refused.
 		Program.Command("tap CFP_AvatorFrame");
 		Program.Command("type codeText ABC123");
 		Program.Command("tap codeEntry");
@@ -43,7 +43,7 @@ public class HostTests : GameTestBase
 		Program.Command("tap OK");
 		Program.Command("tap back");
 
-		// The speed knob dragged 300 right: 1.6. A lane held from the HOLD at bar 2 (4 s) past its end at 2.5.
+		// The speed knob dragged 300 right: 1.6. The middle lane held from its HOLD at bar 2 past its end at 2.5.
 		Program.Command("tap startBtn");
 		Assert.True(EngineHost.RunUntil(() => GameObject.Find("CFP_SpeedBtn") != null, 5));
 		Program.Command("drag CFP_SpeedBtn 300 0");
@@ -52,7 +52,7 @@ public class HostTests : GameTestBase
 		var player = CSingleton<CMapPlayer>.Instance;
 		Assert.Equal(1.6f, player.m_mode.speed, 3);
 		Assert.True(EngineHost.RunUntil(() => player.m_isPlaying));
-		Program.Command("wait 3.9");
+		while (player.barTime < 1.97) Program.Command("wait 0.02");
 		Program.Command("hold piano 1.5");
 		Assert.Equal(2, player.m_num_Perfect + player.m_num_Good);
 	}
