@@ -39,7 +39,12 @@ public static class SongSelectScene
 			sortBtns[i].sortType = (EFreePlaySort)i;
 		s_parts.Get<CFP_AvatorFrame>().fullPlayerInfo = s_parts.Get<CFP_FullPlayerInfo>().gameObject;
 		foreach (var cover in root.GetComponentsInChildren<CFP_Cover>(true))
+		{
 			cover.startOverlay = s_parts.Get<CFP_StartOverlay>().gameObject;
+			// A cover shows no lock until its song is set (the one above the first song never is).
+			foreach (var type in new Component[] { cover.typeFree, cover.typeTime, cover.typeShop, cover.typeShare, cover.typeDownload })
+				type.gameObject.SetActive(false);
+		}
 		s_parts.Get<CFP_SongList>().rowPrefab.AddComponent<TextMesh>();
 		var switcher = s_parts.Get<C4_PlayerInfoUI_PageSwitcher>();
 		foreach (var overlay in new[] { switcher.statusOverlay, switcher.characterOverlay, switcher.codeOverlay })

@@ -126,6 +126,7 @@ public class SongSelectTests : GameTestBase
 		var mgr = Enter(EFreePlayPage.REGULAR);
 		var cover = mgr._ref.m_cover;
 		Assert.True(cover.typeDownload.gameObject.activeSelf);
+		Assert.Empty(mgr._ref.m_coverUp.GetComponentsInChildren<CFP_EventSongTimer>());
 		Assert.False(mgr._ref.m_startOverlay.gameObject.activeSelf);
 		AddPackage("song_morning", null);
 		EngineHost.Tap(GetBtn(cover.typeDownload).gameObject);
