@@ -48,6 +48,17 @@ public static class MapPlayerScene
 		return go;
 	}
 
+	// The prize after an event play: three cards to click, then the screen to confirm.
+	public static GameObject RandomPrize()
+	{
+		var go = Prefab("randomPrize", false, typeof(C4_RandomPrizeAfterEventPlayController));
+		var prize = go.GetComponent<C4_RandomPrizeAfterEventPlayController>();
+		foreach (var click in new[] { prize.leftClickScript, prize.middleClickScript, prize.rightClickScript, prize.fullScreenConfirmArea })
+			click.gameObject.AddComponent<BoxCollider2D>();
+		prize.fullScreenConfirmArea.GetComponent<BoxCollider2D>().enabled = false;
+		return go;
+	}
+
 	static GameObject ResultScreen()
 	{
 		var go = Prefab("resultScreen", false, typeof(CMP_ResultScreen), typeof(Animation), typeof(AudioSource));
@@ -63,13 +74,8 @@ public static class MapPlayerScene
 		graph.AddComponent<MeshRenderer>();
 		graph.AddComponent<C4LineRenderer>();
 		graph.AddComponent<C4LineRendererClient>();
-		// The prize after an event play: three cards to click, then the screen to confirm.
 		UnityEngine.Object.DestroyImmediate(rs.eventgacha.randomPrizePrefab);
-		rs.eventgacha.randomPrizePrefab = Prefab("randomPrize", false, typeof(C4_RandomPrizeAfterEventPlayController));
-		var prize = rs.eventgacha.randomPrizePrefab.GetComponent<C4_RandomPrizeAfterEventPlayController>();
-		foreach (var click in new[] { prize.leftClickScript, prize.middleClickScript, prize.rightClickScript, prize.fullScreenConfirmArea })
-			click.gameObject.AddComponent<BoxCollider2D>();
-		prize.fullScreenConfirmArea.GetComponent<BoxCollider2D>().enabled = false;
+		rs.eventgacha.randomPrizePrefab = RandomPrize();
 		var clip = go.AddComponent<ClipKeys>();
 		clip.clips = new[] { "_ui_result_screen", "_ui_result_screen_event" };
 		clip.events = new[] { "showNewBest", "showNewCombo", "PlayGrade", "play_gacha" };

@@ -329,7 +329,7 @@ public class BgaTests : GameTestBase
 		var prize = debug.AddComponent<DebugRandomPrizePrefabUser>();
 		prize.randomPrizeManager = debug.AddComponent<C4_RandomPrizeAfterEventPlayMasterManager>();
 		prize.randomPrizeManager.cameraToBlur = Go("camera", debug).AddComponent<Camera>();
-		prize.randomPrizeManager.randomPrizePrefab = PrizePrefab();
+		prize.randomPrizeManager.randomPrizePrefab = MapPlayerScene.RandomPrize();
 		debug.SetActive(true);
 		EngineHost.Frame();
 		Assert.Null(debug.GetComponent<DebugConsole>());
@@ -361,7 +361,7 @@ public class BgaTests : GameTestBase
 		Press("Start");
 		EngineHost.Run(0.2f);
 		Assert.NotNull(prize.randomPrizeManager.cameraToBlur.GetComponent<C4CameraPauseCacheBlur>());
-		var shown = GameObject.Find("prize(Clone)").GetComponent<C4_RandomPrizeAfterEventPlayController>();
+		var shown = GameObject.Find("randomPrize(Clone)").GetComponent<C4_RandomPrizeAfterEventPlayController>();
 		Assert.True(shown.randomPriceCamera.enabled);
 		Assert.Equal(1f, shown.randomPriceCamera.depth);
 		SceneManager.LoadScene("Event");
@@ -379,20 +379,6 @@ public class BgaTests : GameTestBase
 	{
 		EngineHost.PressGUI(label);
 		EngineHost.Frame();
-	}
-
-	static GameObject PrizePrefab()
-	{
-		var go = Go("prize");
-		var c = go.AddComponent<C4_RandomPrizeAfterEventPlayController>();
-		c.randomPriceCamera = go.AddComponent<Camera>();
-		c.platformAnimator = c.playerClicked = c.playerNotClicked01 = c.playerNotClicked02 = go.AddComponent<Animator>();
-		c.leftHolder = c.midHolder = c.rightHolder = Go("holder", go);
-		c.selectedPrize = c.discardedPrizeA = c.discardedPrizeB = c.whiteOverSpriteRenderer = go.AddComponent<SpriteRenderer>();
-		c.selectedEpicLight = Go("epic", go).AddComponent<MeshRenderer>();
-		c.selectNormalLight = Go("normal", go).AddComponent<MeshRenderer>();
-		EngineHost.AddAsset("prize", go);
-		return go;
 	}
 
 	[Fact]
