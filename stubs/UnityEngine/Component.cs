@@ -56,6 +56,7 @@ namespace UnityEngine
 		internal string m_method;
 		internal object m_waitFor;
 		internal bool m_done;
+		internal int m_frame;	// the frame it last ran in
 		internal Coroutine(MonoBehaviour owner, IEnumerator routine)
 		{
 			m_owner = owner;

@@ -49,8 +49,6 @@ namespace UnityEngine
 		{
 			float dt = 1f / (Application.targetFrameRate > 0 ? Application.targetFrameRate : 60);
 			Time.Advance(dt);
-			// A coroutine that yields during this frame's Start or Update goes on in the next frame, as in Unity.
-			var waiting = new HashSet<Coroutine>(Behaviours().SelectMany(b => b.m_coroutines));
 			while (s_loading.Count > 0)
 			{
 				string scene = s_loading.Dequeue();
@@ -65,7 +63,7 @@ namespace UnityEngine
 				}
 			Call(behaviours, "FixedUpdate");
 			Call(behaviours, "Update");
-			RunCoroutines(false, waiting);
+			RunCoroutines(false);
 			Call(behaviours, "LateUpdate");
 			Call(behaviours, "OnGUI");
 			GUIInput.Clear();
@@ -177,11 +175,12 @@ namespace UnityEngine
 				if (b.m_started && Live(b)) b.CallMessage(message);
 		}
 
-		static void RunCoroutines(bool endOfFrame, HashSet<Coroutine> waiting = null)
+		// A coroutine that yielded during this frame (its Start or Update) goes on in the next frame, as in Unity.
+		static void RunCoroutines(bool endOfFrame)
 		{
 			foreach (var b in Behaviours())
 				foreach (var co in b.m_coroutines.ToList())
-					if (!co.m_done && (co.m_waitFor is WaitForEndOfFrame) == endOfFrame && (waiting == null || waiting.Contains(co)) && Ready(co.m_waitFor))
+					if (!co.m_done && (co.m_waitFor is WaitForEndOfFrame) == endOfFrame && (endOfFrame || co.m_frame != Time.frameCount) && Ready(co.m_waitFor))
 						Step(co);
 		}
 
@@ -203,6 +202,7 @@ namespace UnityEngine
 		internal static void Step(Coroutine co)
 		{
 			co.m_waitFor = null;
+			co.m_frame = Time.frameCount;
 			while (!co.m_done && co.m_stack.Count > 0)
 			{
 				var top = co.m_stack.Peek();
