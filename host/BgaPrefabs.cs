@@ -75,12 +75,13 @@ public static class BgaPrefabs
 		return go.AddComponent<T>();
 	}
 
-	// The invade stage: its clip on the root, spinners and bobbers, and a spawner of pooled missiles with two spawn points.
+	// The invade stage: its clip on the root, spinners and bobbers, and a spawner of pooled missiles with two spawn points,
+	// fired on perfect hits.
 	static void Invade()
 	{
 		var root = Root("bga_invade").gameObject;
 		root.AddComponent<Animation>().clip = new AnimationClip { name = "invade", length = 30f };
-		root.AddComponent<BGAInvadeController>();
+		root.AddComponent<BGAInvadeController>().shouldSpawnMissile = true;
 		Go("spin", root).AddComponent<RotateZ>().speed = 90;
 		Go("bob", root).AddComponent<SinMove>();
 		var spawner = Go("spawner", root);

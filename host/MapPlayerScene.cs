@@ -78,7 +78,7 @@ public static class MapPlayerScene
 		rs.eventgacha.randomPrizePrefab = RandomPrize();
 		var clip = go.AddComponent<ClipKeys>();
 		clip.clips = new[] { "_ui_result_screen", "_ui_result_screen_event" };
-		clip.events = new[] { "showNewBest", "showNewCombo", "PlayGrade", "play_gacha" };
+		clip.events = new[] { "showNewBest", "showNewCombo", "PlayGrade", "play_gacha", "showRankLocked" };
 		clip.rolls = new[] { rs.m_combo, rs.m_perfectNumber, rs.m_goodNumber, rs.m_missNumber, rs.m_score, rs.m_bestScore };
 		clip.bars = new[] { rs.m_expBar };
 		return go;
@@ -101,6 +101,9 @@ public static class MapPlayerScene
 		// The system region (the pause button) sits in the top right corner, above the lanes' judge areas.
 		((CMP_RegionSystem)Get(refs, "m_system")).transform.localPosition = new Vector3(860, 480, 0);
 		((CMP_RegionSystem)Get(refs, "m_system")).name = "Region_System";
+		// The song info line and the system background, under the names the tutorial hides them by.
+		((CMP_PianoUnderInfo)Get(refs, "m_songInfo")).name = "SongInfo";
+		Go("SysBg", root).AddComponent<SpriteRenderer>();
 		Set(refs, "m_regionPiano", Child<CMP_RegionPiano>(((Transform)Get(refs, "m_center")).gameObject, "piano"));
 		var start = root.AddComponent<ClipKeys>();
 		start.clips = new[] { "_anim_MapPlayer_start" };

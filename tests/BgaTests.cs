@@ -78,9 +78,8 @@ public class BgaTests : GameTestBase
 		var pool = GameObject.Find("ObjectPoolRoot").transform.Cast<Transform>().Select(t => t.gameObject).ToArray();
 		Assert.Equal(2, pool.Length);
 
-		bga.notePerfect(null);
+		// The stage as its prefab holds it fires on each perfect hit, from the next spawn point in turn.
 		Assert.DoesNotContain(pool, m => m.activeSelf);
-		controller.shouldSpawnMissile = true;
 		bga.notePerfect(null);
 		bga.notePerfect(null);
 		Assert.Equal(-3f, pool[0].transform.position.x);
@@ -100,6 +99,9 @@ public class BgaTests : GameTestBase
 
 		bga.notePerfect(null);
 		Assert.Equal(new Vector3(-3, 0, 0), pool[0].transform.position);
+		controller.shouldSpawnMissile = false;
+		bga.notePerfect(null);
+		Assert.False(pool[1].activeSelf);
 	}
 
 	[Fact]
@@ -263,15 +265,13 @@ public class BgaTests : GameTestBase
 	public void TheTutorialHidesTheSystemUiPausesWhenBackgroundedAndReturnsToTheTitlePastItsLastBar()
 	{
 		var mp = MapPlayer();
-		var info = Go("SongInfo", mp.gameObject);
 		var system = Go("Region_System", mp.gameObject);
-		var sysBg = Go("SysBg", mp.gameObject);
 		var root = Stage("bga_tutorial");
 		var bga = root.GetComponent<CMP_BGAnim>();
 		var tutorial = root.GetComponent<CBGA_Tutorial>();
 		var resumeGo = tutorial.resume.gameObject;
 		EngineHost.Frame();
-		Assert.False(info.activeSelf || system.activeSelf || sysBg.activeSelf || resumeGo.activeSelf);
+		Assert.False(system.activeSelf || resumeGo.activeSelf);
 		mp.m_isPlaying = true;
 		EngineHost.Run(1.1f);
 		Assert.True(mp.m_isPlaying);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -38,8 +39,11 @@ public class BootSceneTests : GameTestBase
 		Assert.Equal("_map_tutorial", CGlobalMgr.MapPlayer.get().m_mapID);
 		Assert.Contains("\"speed\":0.6", File.ReadAllText(SaveFile));
 
-		// The tutorial's background hides the system region and, once the song ends past bar 33, goes back to the title.
+		// The tutorial's background hides the song info, the system region and its background and, once
+		// the song ends past bar 33, goes back to the title.
 		Assert.True(EngineHost.RunUntil(() => CSingleton<CMapPlayer>.Instance.m_isPlaying));
+		var parts = CSingleton<CMapPlayer>.Instance.GetComponentsInChildren<Transform>(true);
+		Assert.False(parts.Single(t => t.name == "SongInfo").gameObject.activeSelf || parts.Single(t => t.name == "SysBg").gameObject.activeSelf);
 		Assert.Null(GameObject.Find("Region_System"));
 		CSingleton<CMapPlayer>.Instance.play(34.5f);
 		AssertLoads("StartUp");

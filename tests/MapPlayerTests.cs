@@ -232,6 +232,7 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(Vector3.zero, grade.localPosition);
 		Assert.Equal(score.ToString(), rs.m_bestScore.number.number);
 		Assert.Equal(new[] { (rank + 1).ToString().PadRight(4), "+0" }, new[] { rs.m_expBar.rankNumber.number, rs.m_expBar.expAddNumber.number });
+		Assert.Null(GameObject.Find("MessageBox"));	// under the rank cap: no prompt
 		var graph = rs.GetComponentInChildren<C4LineRenderer>().pointDatas;
 		Assert.Equal(250f, graph[0].localPos.y);
 
@@ -309,6 +310,22 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(0, CGlobalMgr.SaveMgr.saveData.Maps["_map_morning_B"].HighScore);
 		Assert.Equal(new[] { rank, exp }, new[] { info.Rank, info.Experience });
 		Assert.False(CMP_ResultScreen.Instance.m_expBar.mulitple.activeSelf);	// no boost shown
+	}
+
+	[Fact]
+	public void AFreePlayerAtTheRankCapIsOfferedPremiumOnTheResultScreen()
+	{
+		CGlobalMgr.SaveMgr.saveData.PlayerInfo.Rank = CGameSetting.getRankLimit();
+		Enter("_map_morning_B", new CSaveFactory2.MapMod());
+		StartSong();
+		m_player.play(7.5f);
+		Assert.True(ResultShown());
+		Step();
+		Assert.Equal(CMultiLangMgr.getString("_mess_rank_lock_FREE"), GameObject.Find("MessageBox").GetComponent<TextMesh>().text);
+		EngineHost.Tap(GameObject.Find("YES"));
+		AssertLoads("Shop");
+		EngineHost.Run(2f);
+		Assert.Equal(C4_ShopUI_PageSelection.Page.Item, CSingleton<C4_ShopUI_PageSelection>.Instance.ActivePage);
 	}
 
 	[Fact]
