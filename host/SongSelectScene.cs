@@ -31,6 +31,19 @@ public static class SongSelectScene
 		Set(s_parts.Get<CFreePlayEventMgr>(), "RefillGoldBtn", startOverlay.paidcreditRefill = (CUI_Button)New(typeof(CUI_Button), "paidcreditRefill", startOverlay, new List<Component> { startOverlay }, startOverlay));
 		foreach (var part in s_parts.Values.ToList())
 			Fill(part, new List<Component> { part });
+		// The overlay's parts under its headers "Normal" and "Event" stand under normalGO and eventGO,
+		// which it shows by page; the event timer stays on the start button.
+		GameObject group = null;
+		foreach (var f in typeof(CFP_StartOverlay).GetFields(System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.DeclaredOnly))
+		{
+			if (f.IsDefined(typeof(HeaderAttribute), false)) group = (GameObject)f.GetValue(startOverlay);
+			else if (group != null)
+				foreach (var value in f.FieldType.IsArray ? (Array)f.GetValue(startOverlay) : new[] { f.GetValue(startOverlay) })
+				{
+					var t = value is GameObject ? ((GameObject)value).transform : value is Component ? ((Component)value).transform : null;
+					if (t != null && t.parent == startOverlay.transform) t.parent = group.transform;
+				}
+		}
 		foreach (var grade in root.GetComponentsInChildren<CFP_Grade>(true))
 			foreach (var g in grade.gradeGO.Concat(new[] { grade.gradeNo }))
 				g.AddComponent<CGrade>();

@@ -184,6 +184,9 @@ public class SongSelectTests : GameTestBase
 		Tap(overlay.startBtn);
 		EngineHost.Run(1.5f);
 		Assert.True(overlay.BtnEnable);
+		// The regular page's overlay shows the mode buttons, not the event's assists and credits.
+		Assert.True(overlay.autoBtn.gameObject.activeInHierarchy);
+		Assert.False(overlay.AssistNumber.gameObject.activeInHierarchy || overlay.freeCreditTimer.gameObject.activeInHierarchy || overlay.paidcreditRefill.gameObject.activeInHierarchy);
 		foreach (var b in new[] { overlay.autoBtn, overlay.mirrorBtn, overlay.narrowBtn, overlay.bleedBtn, overlay.accelBtn })
 			Tap(b);
 		EngineHost.Hold(overlay.line.lineBtn.gameObject, 0.2f, new Vector3(250, 0, 0));
@@ -243,6 +246,9 @@ public class SongSelectTests : GameTestBase
 		var overlay = mgr._ref.m_startOverlay;
 		Tap(overlay.startBtn);
 		EngineHost.Run(1.5f);
+		Assert.True(overlay.AssistNumber.gameObject.activeInHierarchy);
+		Assert.False(overlay.autoBtn.gameObject.activeInHierarchy);
+		Assert.Equal(new[] { "11", "59" }, new[] { overlay.freeCreditTimer.h, overlay.freeCreditTimer.m }.Select(v => v.number));
 		Tap(overlay.startBtn);
 		EngineHost.Run(0.5f);
 		Answer("_error_not_enough_credit", "OK");
@@ -344,13 +350,10 @@ public class SongSelectTests : GameTestBase
 			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_morning"), "");
 			Save.PlayerInfo.DoubleExpTimeLeft = 61 * 3600 + 123;
 			Save.PlayerInfo.LastDoubleEXPTime = DateTime.UtcNow.Ticks / 10000000L;
-			Save.LocalData.FreeCreditAddedLastTime = DateTime.Now.Ticks;
 		});
 		EngineHost.Run(0.2f);
 		var exp = SongSelectScene.Get<CFP_DoubleExp>();
 		Assert.Equal(new[] { "61", "02" }, new[] { "h", "m" }.Select(f => ((CNumberView)Get(exp, f)).number));
-		var credit = mgr._ref.m_startOverlay.freeCreditTimer;
-		Assert.Equal(new[] { "11", "59" }, new[] { credit.h, credit.m }.Select(v => v.number));
 		Save.PlayerInfo.DoubleExpTimeLeft = 0;
 		EngineHost.Run(3);
 		Assert.False(exp.gameObject.activeSelf);
