@@ -130,15 +130,23 @@ public class CStartUp_Downloader : MonoBehaviour {
             _loadingBar.setFraction(0, totalAsset);
             // A new batch starts only when no earlier download is still tracked.
             if (downloadThread.Count <= 0) {
+                // The newest bundles, songs and avatars are downloaded after the full download's URLs.
+                UrlName.AddRange(AssetVariant);
                 for (int n = 0; n < UrlName.Count;n++) {
                     if (!downloadThread.ContainsKey(UrlName[n])) {
                         downloadThread[UrlName[n]] = DownloadAssetBundle(UrlName[n]);
 
                         bool isContainMaxDownloadThread = false;
                         foreach (KeyValuePair<string, IEnumerator> pair in new List<KeyValuePair<string, IEnumerator>>(downloadThread)) {
-                            // Each coroutine is stepped in turn; the loop stops launching once
-                            // MaxDownloadThread, which is 8, is reached.
-                            yield return StartCoroutine(pair.Value);
+                            // Each new download is waited for in turn, at most until the 16 second limit
+                            // on which the wait below stops it; the loop stops launching once
+                            // MaxDownloadThread, which is 8, are left running.
+                            if (!timeout.ContainsKey(pair.Key)) {
+                                StartCoroutine(pair.Value);
+                                while (timeout.ContainsKey(pair.Key) && Time.time - timeout[pair.Key] < 16.0f) {
+                                    yield return null;
+                                }
+                            }
                             if (DownloadThread >= MaxDownloadThread) {
                                 isContainMaxDownloadThread = true;
                                 break;
@@ -162,6 +170,7 @@ public class CStartUp_Downloader : MonoBehaviour {
                                 CGlobalMgr.AssetBundleManagerUI.DeleteAssetBundle(pair.Key);
                                 downloadThread.Remove(pair.Key);
                             }
+                            downloadError = true;
                             removekey.Add(pair.Key);
                             DownloadThread--;
                         }
@@ -198,6 +207,7 @@ public class CStartUp_Downloader : MonoBehaviour {
                                     CGlobalMgr.AssetBundleManagerUI.DeleteAssetBundle(pair.Key);
                                     downloadThread.Remove(pair.Key);
                                 }
+                                downloadError = true;
                                 removekey.Add(pair.Key);
                                 DownloadThread--;
                             }

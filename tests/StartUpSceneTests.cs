@@ -1,3 +1,5 @@
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static SceneParts;
@@ -32,6 +34,15 @@ public class StartUpSceneTests : GameTestBase
 	public override void Dispose()
 	{
 		Social.SignInForTest(null, null);
+		// A start's downloads may still be under way: the bundle manager's static lists would carry
+		// them into the next test, which has its own data folder.
+		foreach (FieldInfo f in typeof(AssetBundles.AssetBundleManager).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			var dict = f.GetValue(null) as IDictionary;
+			if (dict != null) dict.Clear();
+			var list = f.GetValue(null) as IList;
+			if (list != null) list.Clear();
+		}
 		base.Dispose();
 	}
 
@@ -49,7 +60,10 @@ public class StartUpSceneTests : GameTestBase
 		Tap("start");
 		Assert.False(m_downloader.onTop.activeSelf);
 		Assert.True(EngineHost.RunUntil(() => m_mgr.SceneState == EStartSceneState.END));
-		Assert.Matches("^[0-9]+/[1-9][0-9]*$", m_bar.progress.text);
+		// Every available song's and avatar's bundle is downloaded on the way.
+		Assert.Matches("^([1-9][0-9]*)/\\1$", m_bar.progress.text);
+		Assert.All(CSongList.songList.mList().FindAll(s => s.Availiable), song => Assert.True(CGlobalMgr.AssetBundleManagerUI.isCached(song.url)));
+		Assert.All(CAvatorList.g_avatorList.avators, a => Assert.True(CGlobalMgr.AssetBundleManagerUI.isCached(a.v_name)));
 		var local = CGlobalMgr.SaveMgr.saveData.LocalData;
 		Assert.NotNull(GameServer.FindPlayer(local.id));
 		Assert.True(local.LastUploadPlayerInfo > 0 && local.LastUploadrecord > 0);
@@ -70,6 +84,17 @@ public class StartUpSceneTests : GameTestBase
 		{
 			Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
 		}
+	}
+
+	[Fact]
+	public void AStartWhoseDownloadsStallGivesUpOnThemAndOffersARetry()
+	{
+		AssetBundles.AssetBundleManager.Instance.enabled = false;	// no bundle download gets any further
+		Tap("start");
+		Assert.True(EngineHost.RunUntil(() => GameObject.Find("NO") != null, 150));
+		Assert.Equal(CMultiLangMgr.getString("_download_error_message"), MessageText());
+		Tap("NO");
+		AssertLoads("FreePlaySelection");
 	}
 
 	[Fact]
