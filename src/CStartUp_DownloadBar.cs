@@ -3,8 +3,8 @@ public class CStartUp_DownloadBar : MonoBehaviour {
     public Transform loadBar;
     public TextMesh progress;
 
-    private float buffer = 1.0f;
-    private float target = 1.0f;
+    private float buffer = 0.0f;
+    private float target = 0.0f;
 
 
     // Use this for initialization
