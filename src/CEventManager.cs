@@ -407,10 +407,16 @@ public class CEventManager : MonoBehaviour {
 		CGlobalMgr.Server.zenmelin.SubmitEventResult(CGlobalMgr.SaveMgr.saveData.LocalData.eventcode, clear, score, delegate(string err, string json) {
 			src.err = err;
 			if (string.IsNullOrEmpty(src.err)) {
-				// This parse is not guarded, unlike the one in UpdateCahce, so malformed JSON
-				// throws inside the callback before ended is set.
-				UserEventDataClass r = JsonUtility.FromJson<UserEventDataClass>( json );
-				src.eventResult = r.eventresult;
+				// Guarded like the parse in UpdateCahce, so a malformed or empty body leaves
+				// eventResult null and ended is still set.
+				UserEventDataClass r = null;
+				try {
+					r = JsonUtility.FromJson<UserEventDataClass>( json );
+				} catch (Exception) {
+				}
+				if (r != null) {
+					src.eventResult = r.eventresult;
+				}
 				UpdateCahce(json);
 			}
 			result.err = src.err;
@@ -770,14 +776,14 @@ public class CEventManager : MonoBehaviour {
 			CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist = sl.userdata.assist;
 			CGlobalMgr.SaveMgr.saveData.LocalData.Frags = sl.userdata.frag;
 			CGlobalMgr.SaveMgr.saveData.LocalData.FreeCreditRecoverTime = sl.userdata.frtime;
-			// This parses straight into the saved field, so a failed parse leaves that field set
-			// to 0 and the conversion below is skipped.
-			if (long.TryParse(sl.userdata.freecredittime, out CGlobalMgr.SaveMgr.saveData.LocalData.FreeCreditAddedLastTime)) {
+			// A failed parse keeps the saved time, and the conversion below is skipped.
+			long addedLastTime;
+			if (long.TryParse(sl.userdata.freecredittime, out addedLastTime)) {
 				// The server sends milliseconds since the Unix epoch; times 10000 gives 100 ns
 				// ticks, plus 621355968000000000, the tick count of 1970-01-01. For example, 1000
 				// ms becomes 621355968010000000. The value is read as UTC, converted to local time
 				// and stored back as ticks.
-				CGlobalMgr.SaveMgr.saveData.LocalData.FreeCreditAddedLastTime = CGlobalMgr.SaveMgr.saveData.LocalData.FreeCreditAddedLastTime * 10000 + 621355968000000000;
+				CGlobalMgr.SaveMgr.saveData.LocalData.FreeCreditAddedLastTime = addedLastTime * 10000 + 621355968000000000;
 				CGlobalMgr.SaveMgr.saveData.LocalData.FreeCreditAddedLastTime = DateTime.FromBinary(CGlobalMgr.SaveMgr.saveData.LocalData.FreeCreditAddedLastTime).ToLocalTime().Ticks;
 			}
 		}

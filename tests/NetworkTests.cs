@@ -3,7 +3,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Net;
 using System.Text.Json.Nodes;
+using System.Threading;
 using GameServerStandIn;
 using UnityEngine;
 using Xunit;
@@ -122,6 +124,24 @@ public class NetworkTests : GameTestBase
 		Assert.Null(result.err);
 		Assert.True(result.eventResult.frag > 0);
 		Assert.Equal(GameServer.FindPlayer(local.id).Frag, local.Frags);
+
+		// A submit the server takes with an empty body still ends, with no event result.
+		using (var empty = new HttpListener())
+		{
+			var free = new System.Net.Sockets.TcpListener(IPAddress.Loopback, 0);
+			free.Start();
+			string url = "http://localhost:" + ((IPEndPoint)free.LocalEndpoint).Port;
+			free.Stop();
+			empty.Prefixes.Add(url + "/");
+			empty.Start();
+			new Thread(() => { try { while (true) empty.GetContext().Response.Close(); } catch (Exception) { } }) { IsBackground = true }.Start();
+			SceneParts.Set(CGlobalMgr.Server.zenmelin, "_serverurl", url);
+			result = new CEventManager.SubmitResultClass();
+			Run(events.SubmitResult(false, true, 800000, result));
+			Assert.Null(result.err);
+			Assert.Null(result.eventResult);
+			SceneParts.Set(CGlobalMgr.Server.zenmelin, "_serverurl", GameServer.Url);
+		}
 
 		while (local.FreeCredit > 0)
 			Run(events.EnterEvent(true, CEventManager.ECreditType.FREE, "_map_morning_N", "7", 0, 0, "", rc));
