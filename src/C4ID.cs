@@ -56,7 +56,7 @@ public class C4ID : CWebServiceBase
                     return;
                 }
 
-                var jret = JsonUtility.FromJson<GetNewUser_Result>(reqClass.Respond);
+                var jret = this.FromJson<GetNewUser_Result>(reqClass.Respond);
                 if (jret == null)
                 {
                     jret = new GetNewUser_Result();
@@ -95,7 +95,7 @@ public class C4ID : CWebServiceBase
                     return;
                 }
 
-                var jret = JsonUtility.FromJson<GetNewUserGoogleId_Result>(reqClass.Respond);
+                var jret = this.FromJson<GetNewUserGoogleId_Result>(reqClass.Respond);
                 if (jret == null)
                 {
                     jret = new GetNewUserGoogleId_Result();
@@ -131,7 +131,7 @@ public class C4ID : CWebServiceBase
                     return;
                 }
 
-                var jret = JsonUtility.FromJson<GetNewUserGameCenterId_Result>(reqClass.Respond);
+                var jret = this.FromJson<GetNewUserGameCenterId_Result>(reqClass.Respond);
                 if (jret == null)
                 {
                     jret = new GetNewUserGameCenterId_Result();
