@@ -156,7 +156,10 @@ public class C4News : MonoBehaviour
                     yield return load;
                     if (string.IsNullOrEmpty(load.error))
                     {
-                        byte[] bs = load.texture.EncodeToJPG();
+                        // Each read of load.texture makes a new texture, so this one is destroyed after use.
+                        Texture2D tex = load.texture;
+                        byte[] bs = tex.EncodeToJPG();
+                        Destroy(tex);
                         File.WriteAllBytes(getImagePath(News[i].id), bs);
                     }
                 }
