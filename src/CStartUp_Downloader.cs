@@ -308,7 +308,8 @@ public class CStartUp_Downloader : MonoBehaviour {
             yield return Resources.UnloadUnusedAssets();
         }
         timeout.Remove(ab);
-        // current is counted even for failed bundles, so the bar also reaches the total on errors.
+        // current is counted even for failed bundles, so the bar also reaches the total on errors,
+        // but not for one stopped at the time limit.
         _loadingBar.setFraction(++current, totalAsset);
         DownloadThread--;
         if (downloadThread.ContainsKey(ab)) {
