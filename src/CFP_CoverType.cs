@@ -134,9 +134,10 @@ public class CFP_CoverType_Download : MonoBehaviour
                 }
             }
 
-            // Runs every frame while downloading. If the package is available and the song is not
-            // downloading, the tile is reset to DOWNLOAD, which also runs setSongData again.
-            if (CPlayerInfo.checkPackageAvailable(this.songData.Package) && 
+            // Runs every frame while downloading and not yet done. If the package is available and
+            // the song is no longer downloading, the tile is reset to DOWNLOAD, which also runs
+            // setSongData again.
+            else if (CPlayerInfo.checkPackageAvailable(this.songData.Package) && 
                     CGlobalMgr.AssetBundleManagerUI.IsSongDownloading(this.songData) == false
                )
             {
