@@ -36,9 +36,9 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
     }
 
     /// <summary>
-    /// Returns the cached preview for the current song, or null after starting a load. Callers poll
-    /// until it is non-null, and every null read starts another LoadPreview; duplicate ids are
-    /// dropped by the queue.
+    /// Returns the cached preview for the current song (null when its load failed), or null after
+    /// starting a load. Callers poll while it is null and a load runs, and every uncached read
+    /// starts another LoadPreview; duplicate ids are dropped by the queue.
     /// </summary>
     public AudioClip m_currentAudio
     {
@@ -138,15 +138,15 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
 
         CGlobalMgr.EventMgr.ReCalEvent();
 
-        // An event page with no active events skips sorting and shows the no-event panel instead,
-        // because resetSong would index an empty list.
-        if (pageType != EFreePlayPage.EVENT || CGlobalMgr.EventMgr.getEvent().Count > 0)
+        // An event page with no active event whose song and maps are in the song list skips sorting
+        // and shows the no-event panel instead, because resetSong would index an empty list.
+        if (pageType != EFreePlayPage.EVENT || CGlobalMgr.EventMgr.getEvent().Exists(e => CSongList.songList[e.info.songid] != null && e.info.maps.Count > 0))
         {
             SortSong(sortType, sortAscend);
 
             // Waits until the first preview clip has loaded, so resetSong can assign a non-null
-            // clip to the AudioSource.
-            while (m_currentAudio == null)
+            // clip to the AudioSource; a load that failed leaves the song without a preview.
+            while (m_currentAudio == null && loadingPreview)
             {
                 yield return 0;
             }
@@ -247,8 +247,8 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
             for (int i = 0; i < es.Count; i++)
             {
                 // Event songs are looked up by id; an id missing from the song list is skipped.
-                // Event maps that cannot be found are left out, but the song is still added even
-                // if its map list ends up empty.
+                // Event maps that cannot be found are left out, and a song left with none is
+                // dropped.
                 CSongList.SongData sd = _songlist[es[i].info.songid];
                 if (sd == null)
                 {
@@ -265,7 +265,10 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
                         sd.Maps.Add(md);
                     }
                 }
-                m_songs.Add(sd);
+                if (sd.Maps.Count > 0)
+                {
+                    m_songs.Add(sd);
+                }
             }
         }
 
@@ -865,6 +868,7 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
                 case EFreePlaySort.BPM:
                 case EFreePlaySort.LEVEL:
                 case EFreePlaySort.SCORE:
+                case EFreePlaySort.MISS:
                     SortSong(sortType, sortAscend);
                     break;
             }

@@ -213,6 +213,8 @@ public class SongSelectTests : GameTestBase
 	[Fact]
 	public void EventPlayRegainsCreditsEntersAgainstTheServerAndRefillsPaidCredit()
 	{
+		// An event that names no map gives no song: the page has none to show.
+		GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 3, SongId = "signal", Start = DateTime.UtcNow.AddHours(-1), End = DateTime.UtcNow.AddDays(1) });
 		var mgr = Enter(EFreePlayPage.EVENT, () =>
 		{
 			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_comet"), "");
@@ -359,7 +361,10 @@ public class SongSelectTests : GameTestBase
 		Assert.False(exp.gameObject.activeSelf);
 
 		Loads("StartUp", () => Tap(mgr._ref.m_toTitle));
-		Loaded(() => CGlobalMgr.FreePlay.load(null, EFreePlayPage.REGULAR));
+		// A preview that fails to load leaves the song without one.
+		CSongList.songList["morning"].PreviewAudio.id = "_preview_lost";
+		mgr = Loaded(() => CGlobalMgr.FreePlay.load(null, EFreePlayPage.REGULAR));
+		Assert.Null(mgr.GetComponent<AudioSource>().clip);
 		Loads("Shop", () => Tap(SongSelectScene.Get<CFP_PageBtn>().store));
 		Assert.Equal("", CGlobalMgr.Shop.get().loadPackage);
 	}
