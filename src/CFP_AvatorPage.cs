@@ -463,13 +463,13 @@ public class CFP_AvatorPage : MonoBehaviour {
 		if (page == Page.Parts) {
 			CharIndicator.SetActive(true);
 			PartsIndicator.SetActive(false);
-			PartsBtn.gameObject.SetActive(true);
-			CharPageBtn.gameObject.SetActive(false);
+			PartsBtn.gameObject.SetActive(false);
+			CharPageBtn.gameObject.SetActive(true);
 		} else {
 			PartsIndicator.SetActive(true);
 			CharIndicator.SetActive(false);
-			PartsBtn.gameObject.SetActive(false);
-			CharPageBtn.gameObject.SetActive(true);
+			PartsBtn.gameObject.SetActive(true);
+			CharPageBtn.gameObject.SetActive(false);
 		}
 	}
 

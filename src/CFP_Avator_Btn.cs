@@ -100,11 +100,12 @@ public class CFP_Avator_Btn : CAnim
 	}
 
 	override public void Animate(){
-		// Handles the end of the reverse run: the flick and frame are hidden once the timer drops
+		// Handles the end of the reverse run: the flick and frames are hidden once the timer drops
 		// below 0.001.
 		if (under (0.001f)) {
 			flick.gameObject.SetActive(false);
 			selectedFrame.gameObject.SetActive(false);
+			selectedFrameAnim.gameObject.SetActive(false);
 		}
 
 		if (over (0.001f)) {

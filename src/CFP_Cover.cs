@@ -124,6 +124,7 @@ public class CFP_Cover : CAnim{
 
 		switch (t) {
 		case CSongList.SongType.FREE:
+		case CSongList.SongType.FREE_NEED_RANK:
 		case CSongList.SongType.PURCHASE:
 		case CSongList.SongType.SHARE_FB:
 		case CSongList.SongType.HIDDEN:

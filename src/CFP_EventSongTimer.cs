@@ -74,7 +74,7 @@ public class CFP_EventSongTimer : MonoBehaviour
         {
             s.number = System.String.Format("{0:00}", ts.Seconds);
         }
-        Color c = Colons[0].color;
+        Color c = Color.white;
         // Abs keeps the blink working when the span is negative.
         c.a = ((Mathf.Abs(ts.Milliseconds) < 500) ? 0 : 1);
         for (int i = 0; i < Colons.Length; i++)
