@@ -604,10 +604,13 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
                 if (_audioClips.Count > 3)
                 {
                     // The clip's data, its package and the asset are released together so the
-                    // memory is actually freed.
-                    _audioClips[0].ac.UnloadAudioData();
-                    CLoadPkgMgr.UnloadLoadPkg(_audioClips[0].id);
-                    Resources.UnloadAsset(_audioClips[0].ac);
+                    // memory is actually freed; a failed load left no clip to release.
+                    if (_audioClips[0].ac != null)
+                    {
+                        _audioClips[0].ac.UnloadAudioData();
+                        CLoadPkgMgr.UnloadLoadPkg(_audioClips[0].id);
+                        Resources.UnloadAsset(_audioClips[0].ac);
+                    }
                     _audioClips[0].ac = null;
 
 

@@ -167,6 +167,27 @@ public class SongSelectTests : GameTestBase
 		Assert.Equal("package_vol1", CGlobalMgr.Shop.get().loadPackage);
 	}
 
+	[Fact]
+	public void APreviewThatFailsToLoadLeavesItsSongSilent()
+	{
+		// Four songs on the page (Night Signal listed too), the first one's preview lost.
+		var mgr = Enter(EFreePlayPage.REGULAR, () =>
+		{
+			CSongList.songList["morning"].PreviewAudio.id = "_preview_lost";
+			CSongList.songList["signal"].Type = CSongList.SongType.FREE;
+		});
+		var audio = mgr.GetComponent<AudioSource>();
+		Assert.Null(audio.clip);
+		// Three more previews: the fourth kept drops the lost one.
+		for (int i = 1; i < 4; i++)
+		{
+			mgr.setSong(i);
+			EngineHost.Run(0.5f);
+			Assert.Equal("preview_" + mgr.m_currentSong.id, audio.clip?.name);
+		}
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
+	}
+
 	static CFP_Cover_IconBtn GetBtn(Component type, string field = "btn")
 	{
 		return (CFP_Cover_IconBtn)Get(type, field);
@@ -361,10 +382,7 @@ public class SongSelectTests : GameTestBase
 		Assert.False(exp.gameObject.activeSelf);
 
 		Loads("StartUp", () => Tap(mgr._ref.m_toTitle));
-		// A preview that fails to load leaves the song without one.
-		CSongList.songList["morning"].PreviewAudio.id = "_preview_lost";
-		mgr = Loaded(() => CGlobalMgr.FreePlay.load(null, EFreePlayPage.REGULAR));
-		Assert.Null(mgr.GetComponent<AudioSource>().clip);
+		Loaded(() => CGlobalMgr.FreePlay.load(null, EFreePlayPage.REGULAR));
 		Loads("Shop", () => Tap(SongSelectScene.Get<CFP_PageBtn>().store));
 		Assert.Equal("", CGlobalMgr.Shop.get().loadPackage);
 	}
