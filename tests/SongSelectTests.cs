@@ -167,6 +167,27 @@ public class SongSelectTests : GameTestBase
 		Assert.Equal("package_vol1", CGlobalMgr.Shop.get().loadPackage);
 	}
 
+	[Fact]
+	public void APreviewThatFailsToLoadLeavesItsSongSilent()
+	{
+		// Four songs on the page (Night Signal listed too), the first one's preview lost.
+		var mgr = Enter(EFreePlayPage.REGULAR, () =>
+		{
+			CSongList.songList["morning"].PreviewAudio.id = "_preview_lost";
+			CSongList.songList["signal"].Type = CSongList.SongType.FREE;
+		});
+		var audio = mgr.GetComponent<AudioSource>();
+		Assert.Null(audio.clip);
+		// Three more previews: the fourth kept drops the lost one.
+		for (int i = 1; i < 4; i++)
+		{
+			mgr.setSong(i);
+			EngineHost.Run(0.5f);
+			Assert.Equal("preview_" + mgr.m_currentSong.id, audio.clip?.name);
+		}
+		Assert.DoesNotContain(EngineHost.Logs, l => l.Contains("Exception"));
+	}
+
 	static CFP_Cover_IconBtn GetBtn(Component type, string field = "btn")
 	{
 		return (CFP_Cover_IconBtn)Get(type, field);
@@ -213,6 +234,8 @@ public class SongSelectTests : GameTestBase
 	[Fact]
 	public void EventPlayRegainsCreditsEntersAgainstTheServerAndRefillsPaidCredit()
 	{
+		// An event that names no map gives no song: the page has none to show.
+		GameServer.Events.Add(new GameServerStandIn.Server.Event { Id = 3, SongId = "signal", Start = DateTime.UtcNow.AddHours(-1), End = DateTime.UtcNow.AddDays(1) });
 		var mgr = Enter(EFreePlayPage.EVENT, () =>
 		{
 			System.IO.File.WriteAllText(AssetBundles.AssetBundleManager.CachedPath("song_comet"), "");
