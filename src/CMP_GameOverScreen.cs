@@ -48,6 +48,7 @@ public class CMP_GameOverScreen : MonoBehaviour
         {
             retry.setEnable(false);
             menu.setEnable(false);
+            next.setEnable(false);
             if (CSingleton<CMapPlayer>.Instance.m_mode.isEvent)
             {
                 CSingleton<CMapPlayer>.Instance.GameOverEventEndGame();

@@ -336,7 +336,9 @@ public class MapPlayerTests : GameTestBase
 		var screen = UnityEngine.Object.FindObjectOfType<CMP_GameOverScreen>();
 		Assert.True(screen.noretry.activeSelf && screen.next.gameObject.activeSelf && !screen.menu.gameObject.activeSelf);
 		EngineHost.Tap(screen.next.gameObject);
+		EngineHost.Tap(screen.next.gameObject);	// a second tap goes on to the results once only
 		Assert.True(ResultShown());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<CMP_ResultScreen>());
 		Assert.Equal(0, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);
 		Assert.Equal("None", CMP_ResultScreen.Instance.eventAward.textmesh.text);
 	}
