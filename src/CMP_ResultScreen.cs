@@ -358,12 +358,12 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		// The glow is 1 only when rarity is exactly 1. Every other rarity gets 0.
 		this.eventgacha.clickedPrize.prizeGlowColor = (C4_RandomPrizeAfterEventPlayController.PrizeGlowColor)((src.eventResult.itemRarity != 1) ? 0 : 1);
 		for (int k = 0; k < src.eventResult.itemid.Length; k++) {
-			// An empty entry sets the award text for any slot, not only slot 0, so a later empty
-			// slot overwrites it.
 			if (string.IsNullOrEmpty(src.eventResult.itemid[k])) {
 				ps[k].prizeSprite = this.gachaItem_NO;
-				AwardIcon = this.gachaItem_NO;
-				AwardDesc = "None";
+				if (k == 0) {
+					AwardIcon = this.gachaItem_NO;
+					AwardDesc = "None";
+				}
 			} else {
 				// Entries have the form "TYPE:value". Anything that does not split into exactly
 				// two parts leaves that slot's sprite unchanged.

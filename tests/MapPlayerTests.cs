@@ -263,6 +263,7 @@ public class MapPlayerTests : GameTestBase
 	[Fact]
 	public void AnEventPlaySubmitsItsResultToTheServerAndShowsTheEventPage()
 	{
+		GameServer.Discarded[1] = "";	// a prize not taken that is none: the award stays the one won
 		EnterEvent(false);
 		m_player.play(7.5f);
 		Assert.True(ResultShown());

@@ -74,6 +74,7 @@ namespace GameServerStandIn
 		public readonly List<NewsItem> News = new List<NewsItem>();
 		public readonly List<JsonObject> Tracks = new List<JsonObject>();	// CTrackList.TrackSongInfo objects, sent as they are
 		public readonly Dictionary<string, int> ItemPrices = new Dictionary<string, int>();	// frag prices for /event/buyItem: the game's avatar list, items priced in frags
+		public readonly string[] Discarded = { "NONE:0", "NONE:0" };	// the two prizes an event result offers beside the one won ("" for none)
 		public readonly object Lock = new object();
 		public string Url { get; private set; }
 
@@ -346,7 +347,7 @@ namespace GameServerStandIn
 						}
 						p.Frag += frag + (clear ? 5 : 0);
 						p.PlayCode = "";
-						result = new JsonObject { ["frag"] = frag, ["fragBonus"] = bonus, ["fragBonusPc"] = pc, ["itemid"] = new JsonArray(clear ? "FRAG:5" : "NONE:0", "NONE:0", "NONE:0"), ["itemRarity"] = 0 };
+						result = new JsonObject { ["frag"] = frag, ["fragBonus"] = bonus, ["fragBonusPc"] = pc, ["itemid"] = new JsonArray(clear ? "FRAG:5" : "NONE:0", Discarded[0], Discarded[1]), ["itemRarity"] = 0 };
 						break;
 					}
 				case "/event/refillcredit":
