@@ -143,6 +143,7 @@ public class C4_RandomPrizeAfterEventPlayController : MonoBehaviour {
     /// the object destroys itself one second later.
     /// </summary>
     public void confirmAndFadeOut() {
+        fullScreenConfirmArea.onClick -= confirmAndFadeOut;
         platformAnimator.SetTrigger("AfterConfirm");
         playerClicked.SetTrigger("AfterConfirm");
         playerNotClicked01.SetTrigger("AfterConfirm");

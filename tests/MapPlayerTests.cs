@@ -277,7 +277,13 @@ public class MapPlayerTests : GameTestBase
 		EngineHost.Run(1);
 		EngineHost.Tap(GameObject.Find("middleClickScript"));
 		EngineHost.Run(3.5f);
+		var light = GameObject.Find("randomPrize(Clone)").GetComponent<C4_RandomPrizeAfterEventPlayController>().selectNormalLight.material;
 		EngineHost.Tap(GameObject.Find("fullScreenConfirmArea"));
+		EngineHost.Run(0.25f);
+		float alpha = light.GetFloatForTest("_Alpha");
+		EngineHost.Tap(GameObject.Find("fullScreenConfirmArea"));	// a second tap confirms nothing more: the light fades on
+		EngineHost.Frame();
+		Assert.InRange(light.GetFloatForTest("_Alpha"), 0f, alpha);
 		EngineHost.Run(1.5f);
 		Assert.Null(GameObject.Find("randomPrize(Clone)"));
 		Assert.True(rs.GetComponent<Animation>()["_ui_result_screen_event_Award"].enabled);
