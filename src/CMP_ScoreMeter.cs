@@ -31,11 +31,11 @@ public class CMP_ScoreMeter : MonoBehaviour {
 		_target = 0;
 	}
 	void Update() {
-		if ((int)_current != _target) {
+		if ((int)(_current + 0.5f) != _target) {
 			// With a per-second factor of about 31.25 the counter closes most of the gap within a
-			// few frames. It stops once the integer part equals the target.
+			// few frames. It stops once the value rounds to the target.
 			_current = Mathf.Lerp(_current, _target, 31.249998f * Time.deltaTime);
-			_setNumbers((int)_current);
+			_setNumbers((int)(_current + 0.5f));
 		}
 	}
 	

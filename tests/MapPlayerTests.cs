@@ -128,9 +128,11 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(920000 * 4 / 12 + 552000 / 12 + 80000 * 3 / 12, m_player.m_score);
 		Assert.Equal(8, m_player.m_scoreMap.Count);
 
+		Application.targetFrameRate = 120;	// frames faster than 60 a second
 		m_player.play(4.4f);		// the right lane plays itself
 		Assert.True(PlayTo(4.55));
 		Assert.Equal(new[] { 5, 2 }, new[] { m_player.m_num_Perfect, m_player.m_combo });
+		Assert.True(Play(() => Ref<CMP_ScoreMeter>("m_score").m_numberView.number == m_player.m_score.ToString("0000000"), 0.5f));	// the meter counts up to the score
 	}
 
 	[Fact]
