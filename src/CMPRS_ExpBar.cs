@@ -45,7 +45,8 @@ public class CMPRS_ExpBar : MonoBehaviour
         factionLast=-1;
         expMulti=multi;
         rankNow = rankFrom;
-        expFromNow=expAddFrom;
+        expAddNow = expAddFrom;
+        expFromNow=expFrom;
         // Shows the gain before boost; e.g. expAdd 150 with multi 50 shows 100.
         setExp((int)(expAddNow/(1+expMulti/100f)));
         setRank(rankNow);

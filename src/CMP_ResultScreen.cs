@@ -239,6 +239,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 			if (mode.LAuto && mode.RAuto && mode.PAuto) {
 				this.modes[0].sprite = this.modeBlue;  //1st Mode
 				this.modeCaption[0].sprite = this.modeAutoSprite[3];
+				this.modesFlick[0].SetActive(true);
 			} else if (mode.LAuto && mode.RAuto) {
 				this.modes[0].sprite = this.modeBlue;  //1st Mode
 				this.modeCaption[0].sprite = this.modeAutoSprite[2];
