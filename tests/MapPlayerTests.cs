@@ -128,9 +128,11 @@ public class MapPlayerTests : GameTestBase
 		Assert.Equal(920000 * 4 / 12 + 552000 / 12 + 80000 * 3 / 12, m_player.m_score);
 		Assert.Equal(8, m_player.m_scoreMap.Count);
 
+		Application.targetFrameRate = 120;	// frames faster than 60 a second
 		m_player.play(4.4f);		// the right lane plays itself
 		Assert.True(PlayTo(4.55));
 		Assert.Equal(new[] { 5, 2 }, new[] { m_player.m_num_Perfect, m_player.m_combo });
+		Assert.True(Play(() => Ref<CMP_ScoreMeter>("m_score").m_numberView.number == m_player.m_score.ToString("0000000"), 0.5f));	// the meter counts up to the score
 	}
 
 	[Fact]
@@ -263,6 +265,7 @@ public class MapPlayerTests : GameTestBase
 	[Fact]
 	public void AnEventPlaySubmitsItsResultToTheServerAndShowsTheEventPage()
 	{
+		GameServer.Discarded[1] = "";	// a prize not taken that is none: the award stays the one won
 		EnterEvent(false);
 		m_player.play(7.5f);
 		Assert.True(ResultShown());
@@ -276,7 +279,13 @@ public class MapPlayerTests : GameTestBase
 		EngineHost.Run(1);
 		EngineHost.Tap(GameObject.Find("middleClickScript"));
 		EngineHost.Run(3.5f);
+		var light = GameObject.Find("randomPrize(Clone)").GetComponent<C4_RandomPrizeAfterEventPlayController>().selectNormalLight.material;
 		EngineHost.Tap(GameObject.Find("fullScreenConfirmArea"));
+		EngineHost.Run(0.25f);
+		float alpha = light.GetFloatForTest("_Alpha");
+		EngineHost.Tap(GameObject.Find("fullScreenConfirmArea"));	// a second tap confirms nothing more: the light fades on
+		EngineHost.Frame();
+		Assert.InRange(light.GetFloatForTest("_Alpha"), 0f, alpha);
 		EngineHost.Run(1.5f);
 		Assert.Null(GameObject.Find("randomPrize(Clone)"));
 		Assert.True(rs.GetComponent<Animation>()["_ui_result_screen_event_Award"].enabled);
@@ -336,7 +345,9 @@ public class MapPlayerTests : GameTestBase
 		var screen = UnityEngine.Object.FindObjectOfType<CMP_GameOverScreen>();
 		Assert.True(screen.noretry.activeSelf && screen.next.gameObject.activeSelf && !screen.menu.gameObject.activeSelf);
 		EngineHost.Tap(screen.next.gameObject);
+		EngineHost.Tap(screen.next.gameObject);	// a second tap goes on to the results once only
 		Assert.True(ResultShown());
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<CMP_ResultScreen>());
 		Assert.Equal(0, GameServer.FindPlayer(CGlobalMgr.SaveMgr.saveData.LocalData.id).Frag);
 		Assert.Equal("None", CMP_ResultScreen.Instance.eventAward.textmesh.text);
 	}
