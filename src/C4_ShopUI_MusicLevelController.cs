@@ -45,11 +45,12 @@ public class C4_ShopUI_MusicLevelController : MonoBehaviour
     }
 
     /// <summary>
-    /// Parameters mean locked, despite their names: true sets Locked, false leaves the lock state
-    /// unchanged.
+    /// Parameters mean locked, despite their names: true sets Locked, false sets NotLocked.
     /// </summary>
     public void setEventMusicLockedLevel(bool isCasualAvailable, bool isNormalAvailable, bool isHardAvailable, bool isMegaAvailable, bool isGigaAvailable)
     {
+        casual.lockState = normal.lockState = hard.lockState = mega.lockState = giga.lockState = C4_ShopUI_MusicLevelPrefabControl.LockState.NotLocked;
+
         if (isCasualAvailable)
         {
             casual.lockState = C4_ShopUI_MusicLevelPrefabControl.LockState.Locked;

@@ -204,6 +204,19 @@ public class ShopTests : GameTestBase
 		EngineHost.Tap(Find(row, "level_HARD"));
 		Assert.Equal(CMultiLangMgr.getString("_tracklock_clear") + "Glass Harbor[NORMAL]\nMorning Rail[NORMAL]", Message());
 		Tap("OK");
+
+		// HARD, owned from elsewhere, is the offered level once NORMAL is bought: its lock goes.
+		lock (GameServer.Lock)
+		{
+			var player = GameServer.FindPlayer(Save.LocalData.id);
+			player.Frag = 200;
+			player.Purchases.Add(JsonNode.Parse(@"{""Content"": ""_map_harbor_H"", ""ItemSku"": ""_map_harbor_H"", ""OrderID"": ""S2"", ""ShopType"": ""CODE"", ""ItemType"": ""ITEM"", ""Time"": ""2"", ""Cost"": 300, ""Finished"": true}").AsObject());
+		}
+		Buy(Master.musicManager, "harbor", true);
+		Assert.True(EngineHost.RunUntil(() => !m_shop.m_actionBlock));
+		EngineHost.Run(0.5f);
+		Assert.Equal("300", Find(row, "price").GetComponent<TextMesh>().text);
+		Assert.False(Find(row, "level_HARD").GetComponent<C4_ShopUI_MusicLevelPrefabControl>().lockIcon.enabled);
 	}
 
 	[Fact]
