@@ -81,7 +81,11 @@ public class C4_Shop_UI_AudioPlayer : C4_ClickHoldEvent
             yield return acload.getAsyn(AudioClipID, false);
             AudioSource.clip = acload.obj;
         }
-        AudioSource.Play();
+        // A stop while the clip was loading leaves it unplayed.
+        if (isPlaying)
+        {
+            AudioSource.Play();
+        }
     }
     public void Stop()
     {

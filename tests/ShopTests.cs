@@ -257,6 +257,14 @@ public class ShopTests : GameTestBase
 		Assert.False(icon.AudioSource.isPlaying);
 		Assert.Null(icon.AudioSource.clip);
 		Assert.True(bgm.isPlaying);
+
+		// A second preview started while the first still loads: only the second plays.
+		var first = Row(Master.packageManager, "package_vol1").GetComponentsInChildren<C4_Shop_UI_AudioPlayer>()[0];
+		EngineHost.Tap(first.gameObject);
+		EngineHost.Tap(icon.gameObject);
+		Assert.True(EngineHost.RunUntil(() => icon.AudioSource.isPlaying, 2f));
+		EngineHost.Run(0.5f);
+		Assert.False(first.AudioSource.isPlaying);
 	}
 
 	[Fact]
