@@ -13,6 +13,8 @@ public class C4_ShopUI_BGCoverManager : CSingleton<C4_ShopUI_BGCoverManager>
 	}
 
 	public void SwitchTo(string BGCoverID) {
+		// A switch still under way gives way to this one.
+		StopAllCoroutines();
 
 		// The visible sprite moves to the back renderer so it can fade out while the new one fades
 		// in.
@@ -67,10 +69,13 @@ public class C4_ShopUI_BGCoverManager : CSingleton<C4_ShopUI_BGCoverManager>
 		Color finalColor = oldSpriteRenderer.color;
 		finalColor.a = 0;
 		oldSpriteRenderer.color = finalColor;
-		// The old sprite is detached before unloading, so nothing still renders it.
+		// The old sprite is detached before unloading, so nothing still renders it; the cover shown
+		// again stays loaded.
 		Sprite spriteToUnload = oldSpriteRenderer.sprite;
 		oldSpriteRenderer.sprite = null;
-		Resources.UnloadAsset(spriteToUnload);
+		if (spriteToUnload != currentSpriteRenderer.sprite) {
+			Resources.UnloadAsset(spriteToUnload);
+		}
 		spriteToUnload = null;
 		yield return null;
 		// Waits one frame, then frees assets that nothing refers to any more.
