@@ -123,12 +123,11 @@ public class C4_ShopUI_ItemPageManager : C4_ShopUI_BuyableObjectBaseManagerWithD
         if (itemPrefabAnimator.detailDescriptionSprite.sprite == null)
         {
             itemPrefabAnimator.detailDescriptionText.text = getDescriptionText(concreteBuyableScriptableObjectList[row], DescriptionTextType.Detail);
+            itemPrefabAnimator.detailDescriptionText.GetComponent<MeshRenderer>().enabled = true;
         }
         else
         {
             itemPrefabAnimator.detailDescriptionText.text = string.Empty;
-            // The renderer is disabled here but never re-enabled in this method, so a row once
-            // given a sprite keeps its text hidden after an update that has no sprite.
             itemPrefabAnimator.detailDescriptionText.GetComponent<MeshRenderer>().enabled = false;
         }
     }
