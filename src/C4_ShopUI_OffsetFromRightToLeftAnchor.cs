@@ -13,13 +13,13 @@ public class C4_ShopUI_OffsetFromRightToLeftAnchor : MonoBehaviour
 
 	void Update()
 	{
-		// Waits until a sprite renderer is assigned, applies the offset once, then disables
-		// itself.
+		// Waits until a sprite renderer and its sprite are assigned, applies the offset once, then
+		// disables itself.
 		if (songNameSprite != null) {
-			if (songNameSprite.sprite == null) // JUST FOR LOG PURPOSE NOT NECCESSARY!!!
+			if (songNameSprite.sprite == null)
 			{
 				Debug.LogError("Sprite missing", this);
-				
+				return;
 			}
 			
 			// Full sprite width is twice the extents. Example: an extent of 1.2 shifts by 2.4.
