@@ -60,8 +60,7 @@ public class CShop_PageItem : MonoBehaviour {
                                                                     , CMath.smLerp(t));
                 }
             }
-            // Clamping caps the timer at the limit, so this strict check cannot pass as written.
-            if (speed > 0 && _timer > 0.1f * (items.Count - 1) + 0.3f + 0.5f) {
+            if (speed > 0 && _timer >= 0.1f * (items.Count - 1) + 0.3f + 0.5f) {
                 gameObject.SetActive(false);
             }
 
