@@ -64,7 +64,7 @@ public class C4_Shop_UI_AudioPlayer : C4_ClickHoldEvent
         isPlaying = true;
         if (!AudioSource.isPlaying)
         {
-            //eventually calls AudioSource.Play()
+            //eventually calls AudioSource.Play(), unless stopped while the clip loads
             StartCoroutine(loadAudioThenPlay());
         }
         //this place cannot call AudioSource.Play() directly because AudioSource.clip is not loaded yet
@@ -81,7 +81,6 @@ public class C4_Shop_UI_AudioPlayer : C4_ClickHoldEvent
             yield return acload.getAsyn(AudioClipID, false);
             AudioSource.clip = acload.obj;
         }
-        // A stop while the clip was loading leaves it unplayed.
         if (isPlaying)
         {
             AudioSource.Play();
