@@ -64,7 +64,7 @@ public class C4_Shop_UI_AudioPlayer : C4_ClickHoldEvent
         isPlaying = true;
         if (!AudioSource.isPlaying)
         {
-            //eventually calls AudioSource.Play()
+            //eventually calls AudioSource.Play(), unless stopped while the clip loads
             StartCoroutine(loadAudioThenPlay());
         }
         //this place cannot call AudioSource.Play() directly because AudioSource.clip is not loaded yet
@@ -81,7 +81,10 @@ public class C4_Shop_UI_AudioPlayer : C4_ClickHoldEvent
             yield return acload.getAsyn(AudioClipID, false);
             AudioSource.clip = acload.obj;
         }
-        AudioSource.Play();
+        if (isPlaying)
+        {
+            AudioSource.Play();
+        }
     }
     public void Stop()
     {
