@@ -65,6 +65,13 @@ namespace UnityEngine
 			Call(behaviours, "Update");
 			RunCoroutines(false);
 			Call(behaviours, "LateUpdate");
+			// Each enabled camera then renders, lowest depth first: the scripts on its object get OnPreRender and OnPostRender.
+			foreach (var cam in Camera.allCameras.OrderBy(c => c.depth))
+			{
+				var scripts = behaviours.Where(b => b.m_gameObject == cam.m_gameObject).ToList();
+				Call(scripts, "OnPreRender");
+				Call(scripts, "OnPostRender");
+			}
 			Call(behaviours, "OnGUI");
 			GUIInput.Clear();
 			RunCoroutines(true);

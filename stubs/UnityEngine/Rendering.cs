@@ -197,14 +197,21 @@ namespace UnityEngine
 
 	public class RenderTexture : Texture
 	{
+		static readonly HashSet<RenderTexture> s_taken = new HashSet<RenderTexture>();
 		public int depth;
 
 		public static RenderTexture active { get; set; }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0)
 		{
-			return new RenderTexture { width = width, height = height, depth = depthBuffer };
+			var rt = new RenderTexture { width = width, height = height, depth = depthBuffer };
+			s_taken.Add(rt);
+			return rt;
 		}
-		public static void ReleaseTemporary(RenderTexture temp) { }
+		// Releasing a texture that is not out (released already) is refused with Unity's error.
+		public static void ReleaseTemporary(RenderTexture temp)
+		{
+			if (temp != null && !s_taken.Remove(temp)) Debug.LogError("Attempting to release RenderTexture that was not gotten as a temp buffer");
+		}
 	}
 
 	public class Sprite : Object
