@@ -254,6 +254,7 @@ public class C4CameraPauseCacheBlur : MonoBehaviour
                     Cam.targetTexture = blurCacheRTB;
                     Graphics.Blit(blurCacheRTA, blurCacheRTB, blurMat, 0);
                     RenderTexture.ReleaseTemporary(blurCacheRTA);
+                    blurCacheRTA = null;
                 }
                 else
                 {
@@ -261,6 +262,7 @@ public class C4CameraPauseCacheBlur : MonoBehaviour
                     Cam.targetTexture = blurCacheRTA;
                     Graphics.Blit(blurCacheRTB, blurCacheRTA, blurMat, 0);
                     RenderTexture.ReleaseTemporary(blurCacheRTB);
+                    blurCacheRTB = null;
                 }
                 blurFrameCounter++;
             }
@@ -293,8 +295,13 @@ public class C4CameraPauseCacheBlur : MonoBehaviour
     void OnDestroy()
     {
         ReleaseAllRT();
-        Cam.cullingMask = (int)originalLayerMask;
-        Cam.clearFlags = originalClearFlags;
+        Destroy(_blurMat);
+        // The camera's own settings are kept only once a blur has begun.
+        if (ProcessState != State.Disable)
+        {
+            Cam.cullingMask = (int)originalLayerMask;
+            Cam.clearFlags = originalClearFlags;
+        }
         for (int i = 0; i < earlyCamList.Count; i++)
         {
             earlyCamList[i].cam.enabled = true;

@@ -176,6 +176,30 @@ public class SharedComponentsTests : TestBase
 	}
 
 	[Fact]
+	public void ThePauseBlurReleasesEachTextureOnceAndAnUnusedOneLeavesItsCameraAlone()
+	{
+		var cam = Go("bgaCam").AddComponent<Camera>();
+		var blur = cam.gameObject.AddComponent<C4CameraPauseCacheBlur>();
+		EngineHost.Frame();
+		blur.SetBlurCacheEnable(true);
+		EngineHost.Run(0.5f);
+		Assert.Equal(C4CameraPauseCacheBlur.State.BlurFinBlit, blur.ProcessState);
+		Assert.Equal(0, cam.cullingMask);
+		blur.SetBlurCacheEnable(false);
+		EngineHost.Run(1.5f);
+		Assert.Equal(C4CameraPauseCacheBlur.State.Disable, blur.ProcessState);
+		Assert.Equal(-1, cam.cullingMask);
+		Assert.DoesNotContain(EngineHost.Logs, l => l.StartsWith("Error"));
+
+		var ui = Go("uiCam").AddComponent<Camera>();
+		ui.clearFlags = CameraClearFlags.Depth;
+		UnityEngine.Object.Destroy(ui.gameObject.AddComponent<C4CameraPauseCacheBlur>());
+		EngineHost.Frame();
+		Assert.Equal(-1, ui.cullingMask);
+		Assert.Equal(CameraClearFlags.Depth, ui.clearFlags);
+	}
+
+	[Fact]
 	public void AddSortedKeepsTheListInOrder()
 	{
 		var list = new List<int>();
