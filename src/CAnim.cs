@@ -70,7 +70,8 @@ public abstract class CAnim : MonoBehaviour {
 
 	/// <summary>
 	/// Draws the pose at time now without changing the running timer. _timerLast is set outside the
-	/// range on the side the motion comes from, so over and under can react.
+	/// range on the side the motion comes from, and animateSpeed is speed while it draws, so over
+	/// and under can react.
 	/// </summary>
 	public void AnimateAt(float now, float speed)
 	{
@@ -78,24 +79,26 @@ public abstract class CAnim : MonoBehaviour {
 		if( speed > 0f ){
 			float 	_timer = timer;
 			float  	_timeLast = _timerLast;
-			float 	_speed = speed;
+			float 	_speed = animateSpeed;
+			animateSpeed = speed;
 			timer = now;
 			_timerLast = -1f;
 	    	Animate();
 			timer = _timer;
 			_timerLast = _timeLast;
-			speed = _speed;
+			animateSpeed = _speed;
 		}
 		else if (speed < 0f){
 			float 	_timer = timer;
 			float  	_timeLast = _timerLast;
-			float 	_speed = speed;
+			float 	_speed = animateSpeed;
+			animateSpeed = speed;
 			timer = now;
 			_timerLast = length + 1f ;
 	    	Animate();
 			timer = _timer;
 			_timerLast = _timeLast;
-			speed = _speed;
+			animateSpeed = _speed;
 		}
 	}
 }

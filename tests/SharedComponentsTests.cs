@@ -22,6 +22,17 @@ public class SharedComponentsTests : TestBase
 		protected override void onHoldEnd() { holdEnds++; }
 	}
 
+	// A timeline with one mark at its middle, as the song select's animations derive it.
+	class Timeline : CAnim
+	{
+		public int overs, unders;
+		public override void Animate()
+		{
+			if (over(0.5f)) overs++;
+			if (under(0.5f)) unders++;
+		}
+	}
+
 	[Fact]
 	public void EveryKeyHasTextInEachLanguageAndTheTextFollowsALanguageChange()
 	{
@@ -173,6 +184,19 @@ public class SharedComponentsTests : TestBase
 		Assert.True(ios == null);
 		Assert.Equal(12f, go.transform.localPosition.x);
 		Assert.True(objects == null && position == null);
+	}
+
+	[Fact]
+	public void APoseDrawnAtATimeCrossesTheMarksInTheDirectionGiven()
+	{
+		var anim = new GameObject("panel").AddComponent<Timeline>();
+		anim.length = 1f;
+		anim.AnimateAt(1f, 1f);
+		Assert.Equal(new[] { 1, 0 }, new[] { anim.overs, anim.unders });
+		anim.animateSpeed = 1f;
+		anim.AnimateAt(0f, -1f);
+		Assert.Equal(new[] { 1, 1 }, new[] { anim.overs, anim.unders });
+		Assert.Equal(1f, anim.animateSpeed);
 	}
 
 	[Fact]
