@@ -196,7 +196,7 @@ public class CGeo2D_Cricle : CGeo2D {
 		}
 
 		for (int i = 0; i < _sidesGenerated + 1; i++) {
-			float t = (float)i / (float)_sidesGenerated;
+			float t = (2 * Mathf.PI / _sidesOfCircle) * i;
 
 			uvs[i] = new Vector2 (0.5f, 0.5f);
 			uvs[i+_sidesGenerated+1] = new Vector2 (0.5f * (Mathf.Sin(t)+1), 0.5f*(Mathf.Cos(t)+1));
@@ -223,6 +223,7 @@ public class CGeo2D_Cricle : CGeo2D {
 		mesh.colors = colors;
 
 		MeshFilter meshFilter = GetComponent<MeshFilter> ();
+		DestroyImmediate(meshFilter.sharedMesh);
 		meshFilter.sharedMesh = mesh;
 
 	}

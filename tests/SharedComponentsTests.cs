@@ -200,6 +200,31 @@ public class SharedComponentsTests : TestBase
 	}
 
 	[Fact]
+	public void TheDownloadRingKeepsOneMeshAsItEasesToThePercent()
+	{
+		var root = Go("typeDownload");
+		var icon = root.AddComponent<CFP_Cover_Icon_Download>();
+		icon.download = Go("download", root);
+		icon.downloading = Go("downloading", root);
+		icon.percentText = Child<TextMesh>(icon.downloading, "percent");
+		var bar = Go("bar", icon.downloading);
+		var filter = bar.AddComponent<MeshFilter>();
+		bar.AddComponent<MeshRenderer>();
+		icon.downloaderBar = bar.AddComponent<CGeo2D_Cricle>();
+		icon.SetView(false, 50);
+		var meshes = new List<Mesh>();
+		for (int i = 0; i < 30; i++)
+		{
+			EngineHost.Frame();
+			if (!meshes.Contains(filter.sharedMesh)) meshes.Add(filter.sharedMesh);
+		}
+		Assert.Equal("49%", icon.percentText.text);
+		Assert.True(meshes.Count > 10);
+		Assert.All(meshes.Take(meshes.Count - 1), m => Assert.True(m == null));
+		Assert.Equal(2 * (4 + 1), filter.sharedMesh.vertices.Length);
+	}
+
+	[Fact]
 	public void ThePauseBlurReleasesEachTextureOnceAndAnUnusedOneLeavesItsCameraAlone()
 	{
 		var cam = Go("bgaCam").AddComponent<Camera>();
