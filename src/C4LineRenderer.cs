@@ -50,6 +50,7 @@ public class C4LineRenderer : MonoBehaviour
     {
         if (pointDatas.Length < 2)
         {
+            Destroy(lineMesh);
             lineMesh = null;
             return;
         }
@@ -85,6 +86,7 @@ public class C4LineRenderer : MonoBehaviour
     private void regenerateWholeMeshFromStarch()
     {
         Debug.Log("regenerateMesh");
+        Destroy(lineMesh);
         lineMesh = null;
 
         lineMesh = new Mesh();
@@ -118,21 +120,22 @@ public class C4LineRenderer : MonoBehaviour
         {
             Vector3 now = pointDatas[i].localPos;
             float width = pointDatas[i].width;
-            // End points have no neighbour, so horizontal neighbours one unit away are used, which
-            // always gives a vertical offset with r of 0.4.
+            // End points have one neighbour, so their one segment is mirrored to the other side,
+            // which always gives a straight run with r of 0.4.
             if (i == 0 || i == pointDatas.Length - 1)
             {
-                Vector3 previous = pointDatas[i].localPos - new Vector2(1, 0);
+                Vector3 along = i == 0 ? pointDatas[1].localPos - pointDatas[0].localPos : pointDatas[i].localPos - pointDatas[i - 1].localPos;
+                Vector3 previous = now - along;
                 Vector3 now1 = pointDatas[i].localPos;
-                Vector3 next = pointDatas[i].localPos + new Vector2(1, 0);
+                Vector3 next = now + along;
                 Vector3 left = (previous - now1).normalized;
                 Vector3 right = (next - now1).normalized;
 
                 Vector3 dir = (left + right) / 2;
-                // A near-horizontal bisector, including a straight line where left and right
-                // cancel, would produce a zero or sideways offset; it is forced to point up.
-                if (Mathf.Abs(dir.y) < 0.01f) {
-                    dir = new Vector3(0f, 1f, 0f);
+                // On a straight run left and right cancel and leave no bisector, so the offset is
+                // taken square to the line (up for a line running right).
+                if (dir.magnitude < 0.01f) {
+                    dir = new Vector3(-right.y, right.x, 0f);
                 }
                 dir.Normalize();
                 // r scales width by the bend: 0.4 for a straight run (dot -1) up to 1.0 when the
@@ -166,8 +169,8 @@ public class C4LineRenderer : MonoBehaviour
                 Vector3 right = (next - now2).normalized;
 
                 Vector3 dir = (left + right) / 2;
-                if (Mathf.Abs(dir.y) < 0.01f) {
-                    dir = new Vector3(0f, 1f, 0f);
+                if (dir.magnitude < 0.01f) {
+                    dir = new Vector3(-right.y, right.x, 0f);
                 }
                 dir.Normalize();
 
@@ -196,9 +199,9 @@ public class C4LineRenderer : MonoBehaviour
     {
         for (int i = 0; i < pointDatas.Length; i++)
         {
-            // u runs from 0 to (n-1)/n, so the last point never reaches 1; with 4 points the
-            // values are 0, 0.25, 0.5 and 0.75.
-            float u = (float)i / pointDatas.Length;
+            // u runs from 0 at the first point to 1 at the last; with 4 points the values are 0,
+            // 1/3, 2/3 and 1.
+            float u = (float)i / (pointDatas.Length - 1);
             uvs[2 * i] = new Vector2(u, 0);
             uvs[2 * i + 1] = new Vector2(u, 1);
         }

@@ -225,6 +225,23 @@ public class SharedComponentsTests : TestBase
 	}
 
 	[Fact]
+	public void AVerticalLineIsDrawnAsWideAsAFlatOne()
+	{
+		var go = Go("scoreGraph");
+		var filter = go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>();
+		var line = go.AddComponent<C4LineRenderer>();
+		line.pointDatas = new[] { 0f, 100f, 200f }.Select(y => new C4LineRenderer.PointData { localPos = new Vector2(0, y), width = 10 }).ToArray();
+		line.Init();
+		var v = filter.sharedMesh.vertices;
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(8f, v[2 * i].x - v[2 * i + 1].x, 3);
+			Assert.Equal(v[2 * i].y, v[2 * i + 1].y, 3);
+		}
+	}
+
+	[Fact]
 	public void ThePauseBlurReleasesEachTextureOnceAndAnUnusedOneLeavesItsCameraAlone()
 	{
 		var cam = Go("bgaCam").AddComponent<Camera>();
