@@ -296,7 +296,8 @@ public class C4CameraPauseCacheBlur : MonoBehaviour
     {
         ReleaseAllRT();
         Destroy(_blurMat);
-        // The camera's own settings are kept only once a blur has begun.
+        // The camera's mask and clear flags are read when a blur begins and put back by its
+        // restore, so they are put back here only while a blur is under way.
         if (ProcessState != State.Disable)
         {
             Cam.cullingMask = (int)originalLayerMask;
