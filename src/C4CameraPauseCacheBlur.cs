@@ -254,6 +254,7 @@ public class C4CameraPauseCacheBlur : MonoBehaviour
                     Cam.targetTexture = blurCacheRTB;
                     Graphics.Blit(blurCacheRTA, blurCacheRTB, blurMat, 0);
                     RenderTexture.ReleaseTemporary(blurCacheRTA);
+                    blurCacheRTA = null;
                 }
                 else
                 {
@@ -261,6 +262,7 @@ public class C4CameraPauseCacheBlur : MonoBehaviour
                     Cam.targetTexture = blurCacheRTA;
                     Graphics.Blit(blurCacheRTB, blurCacheRTA, blurMat, 0);
                     RenderTexture.ReleaseTemporary(blurCacheRTB);
+                    blurCacheRTB = null;
                 }
                 blurFrameCounter++;
             }
@@ -293,8 +295,14 @@ public class C4CameraPauseCacheBlur : MonoBehaviour
     void OnDestroy()
     {
         ReleaseAllRT();
-        Cam.cullingMask = (int)originalLayerMask;
-        Cam.clearFlags = originalClearFlags;
+        Destroy(_blurMat);
+        // The camera's mask and clear flags are read when a blur begins and put back by its
+        // restore, so they are put back here only while a blur is under way.
+        if (ProcessState != State.Disable)
+        {
+            Cam.cullingMask = (int)originalLayerMask;
+            Cam.clearFlags = originalClearFlags;
+        }
         for (int i = 0; i < earlyCamList.Count; i++)
         {
             earlyCamList[i].cam.enabled = true;

@@ -22,6 +22,17 @@ public class SharedComponentsTests : TestBase
 		protected override void onHoldEnd() { holdEnds++; }
 	}
 
+	// A timeline with one mark at its middle, as the song select's animations derive it.
+	class Timeline : CAnim
+	{
+		public int overs, unders;
+		public override void Animate()
+		{
+			if (over(0.5f)) overs++;
+			if (under(0.5f)) unders++;
+		}
+	}
+
 	[Fact]
 	public void EveryKeyHasTextInEachLanguageAndTheTextFollowsALanguageChange()
 	{
@@ -173,6 +184,85 @@ public class SharedComponentsTests : TestBase
 		Assert.True(ios == null);
 		Assert.Equal(12f, go.transform.localPosition.x);
 		Assert.True(objects == null && position == null);
+	}
+
+	[Fact]
+	public void APoseDrawnAtATimeCrossesTheMarksInTheDirectionGiven()
+	{
+		var anim = new GameObject("panel").AddComponent<Timeline>();
+		anim.length = 1f;
+		anim.AnimateAt(1f, 1f);
+		Assert.Equal(new[] { 1, 0 }, new[] { anim.overs, anim.unders });
+		anim.animateSpeed = 1f;
+		anim.AnimateAt(0f, -1f);
+		Assert.Equal(new[] { 1, 1 }, new[] { anim.overs, anim.unders });
+		Assert.Equal(1f, anim.animateSpeed);
+	}
+
+	[Fact]
+	public void TheDownloadRingKeepsOneMeshAsItEasesToThePercent()
+	{
+		var root = Go("typeDownload");
+		var icon = root.AddComponent<CFP_Cover_Icon_Download>();
+		icon.download = Go("download", root);
+		icon.downloading = Go("downloading", root);
+		icon.percentText = Child<TextMesh>(icon.downloading, "percent");
+		var bar = Go("bar", icon.downloading);
+		var filter = bar.AddComponent<MeshFilter>();
+		bar.AddComponent<MeshRenderer>();
+		icon.downloaderBar = bar.AddComponent<CGeo2D_Cricle>();
+		icon.SetView(false, 50);
+		var meshes = new List<Mesh>();
+		for (int i = 0; i < 30; i++)
+		{
+			EngineHost.Frame();
+			if (!meshes.Contains(filter.sharedMesh)) meshes.Add(filter.sharedMesh);
+		}
+		Assert.Equal("49%", icon.percentText.text);
+		Assert.True(meshes.Count > 10);
+		Assert.All(meshes.Take(meshes.Count - 1), m => Assert.True(m == null));
+		Assert.Equal(2 * (4 + 1), filter.sharedMesh.vertices.Length);
+	}
+
+	[Fact]
+	public void AVerticalLineIsDrawnAsWideAsAFlatOne()
+	{
+		var go = Go("scoreGraph");
+		var filter = go.AddComponent<MeshFilter>();
+		go.AddComponent<MeshRenderer>();
+		var line = go.AddComponent<C4LineRenderer>();
+		line.pointDatas = new[] { 0f, 100f, 200f }.Select(y => new C4LineRenderer.PointData { localPos = new Vector2(0, y), width = 10 }).ToArray();
+		line.Init();
+		var v = filter.sharedMesh.vertices;
+		for (int i = 0; i < 3; i++)
+		{
+			Assert.Equal(8f, v[2 * i].x - v[2 * i + 1].x, 3);
+			Assert.Equal(v[2 * i].y, v[2 * i + 1].y, 3);
+		}
+	}
+
+	[Fact]
+	public void ThePauseBlurReleasesEachTextureOnceAndAnUnusedOneLeavesItsCameraAlone()
+	{
+		var cam = Go("bgaCam").AddComponent<Camera>();
+		var blur = cam.gameObject.AddComponent<C4CameraPauseCacheBlur>();
+		EngineHost.Frame();
+		blur.SetBlurCacheEnable(true);
+		EngineHost.Run(0.5f);
+		Assert.Equal(C4CameraPauseCacheBlur.State.BlurFinBlit, blur.ProcessState);
+		Assert.Equal(0, cam.cullingMask);
+		blur.SetBlurCacheEnable(false);
+		EngineHost.Run(1.5f);
+		Assert.Equal(C4CameraPauseCacheBlur.State.Disable, blur.ProcessState);
+		Assert.Equal(-1, cam.cullingMask);
+		Assert.DoesNotContain(EngineHost.Logs, l => l.StartsWith("Error"));
+
+		var ui = Go("uiCam").AddComponent<Camera>();
+		ui.clearFlags = CameraClearFlags.Depth;
+		UnityEngine.Object.Destroy(ui.gameObject.AddComponent<C4CameraPauseCacheBlur>());
+		EngineHost.Frame();
+		Assert.Equal(-1, ui.cullingMask);
+		Assert.Equal(CameraClearFlags.Depth, ui.clearFlags);
 	}
 
 	[Fact]
