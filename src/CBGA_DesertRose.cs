@@ -20,6 +20,11 @@ public class CBGA_DesertRose : MonoBehaviour {
 
         bga.onPlay += delegate {
             particle.Play(true);
+            // The pause stopped the character, so past bar 15 it starts again in phase.
+            if (lastBarTime >= 15)
+            {
+                playAnimation(character);
+            }
             // Re-checks the crossing at once on resume, so a seek made while paused takes effect
             // without waiting a frame.
             updateTime();

@@ -225,7 +225,8 @@ public class BgaTests : GameTestBase
 		Raise(stages, b => b.pause());
 		Assert.False(ceonguk.fragment.IsPlayingForTest() || ceonguk.thrunder.IsPlayingForTest() || rose.character.IsPlayingForTest() || rose.particle.IsPlayingForTest());
 		Raise(stages, b => b.play());
-		Assert.True(ceonguk.fragment.IsPlayingForTest() && ceonguk.thrunder.IsPlayingForTest() && rose.particle.IsPlayingForTest());
+		Assert.True(ceonguk.fragment.IsPlayingForTest() && ceonguk.thrunder.IsPlayingForTest() && rose.particle.IsPlayingForTest() && rose.character.IsPlayingForTest());
+		Assert.Equal(2.5f, rose.character["dance"].time);
 		mp.barTime = 10;
 		EngineHost.Frame();
 		Assert.False(ceonguk.thrunder.IsPlayingForTest() || rose.character.IsPlayingForTest() || rose.particle.gameObject.activeSelf);
