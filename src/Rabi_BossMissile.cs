@@ -58,8 +58,9 @@ public class Rabi_BossMissile : MonoBehaviour
     {
         if (CSingleton<Rabi_BGATimer>.Instance.timeScale == 0)
         {
-            // Kinematic while paused, so gravity and the physics step stop moving it.
+            // Kinematic and asleep while paused, so neither gravity nor its velocity moves it.
             rb.isKinematic = true;
+            rb.Sleep();
             return;
         }
 

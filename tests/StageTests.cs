@@ -159,7 +159,7 @@ public class StageTests : GameTestBase
 		m_bga.pause();
 		EngineHost.Run(0.1f);
 		Assert.False(boss.floatingParticleSystem.emission.enabled);
-		Assert.True(missiles.Where(m => m.gameObject.activeSelf).All(m => m.GetComponent<Rigidbody2D>().isKinematic));
+		Assert.True(missiles.Where(m => m.gameObject.activeSelf).All(m => m.GetComponent<Rigidbody2D>().isKinematic && m.GetComponent<Rigidbody2D>().velocity == Vector2.zero));
 		m_bga.play();
 		EngineHost.Run(2f);
 		// The second round's missiles expire too, so the third round reuses them.
