@@ -48,8 +48,8 @@ public class CBGA_Sandwich : MonoBehaviour {
                 average /= (1024 / bars.Length);
                 average = Mathf.Sqrt(average);
                 // Scaling by i keeps bar 0 always at zero. The lerp starts from the current Y
-                // scale even in position mode.
-                average = Mathf.Lerp(bars[i].localScale.y, amplitude * Mathf.Pow(average, power) * i, followSpeed * Time.deltaTime);
+                // scale, or in position mode from the current Y position.
+                average = Mathf.Lerp(animationMode == AnimationMode.YPosition ? bars[i].localPosition.y : bars[i].localScale.y, amplitude * Mathf.Pow(average, power) * i, followSpeed * Time.deltaTime);
                 switch(animationMode)
                 {
                     case AnimationMode.YScale :

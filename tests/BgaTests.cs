@@ -251,8 +251,8 @@ public class BgaTests : GameTestBase
 		EngineHost.Run(1f);
 		// Silence: every bar eases down to nothing and fades out.
 		Assert.True(scale.bars.All(b => b.localScale.y < 0.01f && b.GetComponent<SpriteRenderer>().color.a < 0.01f));
-		// Position mode eases from the bar's Y scale, which it leaves at 1.
-		Assert.True(lift.bars.All(b => Mathf.Abs(b.localPosition.y - (1f - 10f / 60)) < 1e-4f && b.localScale.y == 1f));
+		// Position mode eases the bar's Y position down the same way and leaves its Y scale at 1.
+		Assert.True(lift.bars.All(b => b.localPosition.y < 0.01f && b.localScale.y == 1f));
 
 		bga.pause();
 		EngineHost.Frame();
