@@ -349,8 +349,8 @@ public class C4_ZENMELINKanbanMusumeController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Each frame adds the time elapsed since the coroutine began, not the frame time, so t grows
-	/// faster and faster. Overlapping fades on one renderer both write _LerpT.
+	/// t follows the time elapsed since the coroutine began. Overlapping fades on one renderer both
+	/// write _LerpT.
 	/// </summary>
 	IEnumerator meshRendererCrossFade(MeshRenderer target, Texture2D from, Texture2D to)
 	{
@@ -364,7 +364,7 @@ public class C4_ZENMELINKanbanMusumeController : MonoBehaviour
 		while (t < 1)
 		{
 			float deltaTime = Time.time - currentTime;
-			t += crossFadeSpeed * deltaTime;
+			t = crossFadeSpeed * deltaTime;
 			target.material.SetFloat("_LerpT",t);
 
 			yield return null;
