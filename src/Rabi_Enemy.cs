@@ -59,7 +59,9 @@ public abstract class Rabi_Enemy : MonoBehaviour {
 	}
 
 	private void Update() {
-		transform.Translate(moveDirection * CSingleton<Rabi_BGATimer>.Instance.DeltaTime * moveSpeed);
+		if (isAlive) {
+			transform.Translate(moveDirection * CSingleton<Rabi_BGATimer>.Instance.DeltaTime * moveSpeed);
+		}
 	}
 
 	/// <summary>
