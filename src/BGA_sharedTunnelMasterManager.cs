@@ -202,6 +202,7 @@ public class BGA_SharedTunnelMasterManager : CSingleton<BGA_SharedTunnelMasterMa
 	{
 		OpaqueTunnelSharedMaterial.SetColor("_RimColor",originalRimColor);
 		Shader.SetGlobalFloat("_LerpToDamageTex", 0);
+		GlowTunnelSharedMaterial.SetFloat("_LerpToDamageTex", 0);
 		BGACamera.backgroundColor = originalCamClearColor;
 		OpaqueTunnelSharedMaterial.SetColor("_FogColor", originalCamClearColor);
 		OpaqueTunnelSharedMaterial.DisableKeyword("DamageTexLerp_ON");
