@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Reflection;
 using GameServerStandIn;
 using UnityEngine;
 
@@ -17,6 +18,15 @@ public abstract class GameTestBase : TestBase
 	public override void Dispose()
 	{
 		GameServer.Stop();
+		// A start's downloads may still be under way: the bundle manager's static lists would carry
+		// them into the next test, which has its own data folder.
+		foreach (FieldInfo f in typeof(AssetBundles.AssetBundleManager).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
+		{
+			var dict = f.GetValue(null) as IDictionary;
+			if (dict != null) dict.Clear();
+			var list = f.GetValue(null) as IList;
+			if (list != null) list.Clear();
+		}
 		base.Dispose();
 	}
 

@@ -1,5 +1,3 @@
-using System.Collections;
-using System.Reflection;
 using UnityEngine;
 using Xunit;
 using static SceneParts;
@@ -34,15 +32,6 @@ public class StartUpSceneTests : GameTestBase
 	public override void Dispose()
 	{
 		Social.SignInForTest(null, null);
-		// A start's downloads may still be under way: the bundle manager's static lists would carry
-		// them into the next test, which has its own data folder.
-		foreach (FieldInfo f in typeof(AssetBundles.AssetBundleManager).GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic))
-		{
-			var dict = f.GetValue(null) as IDictionary;
-			if (dict != null) dict.Clear();
-			var list = f.GetValue(null) as IList;
-			if (list != null) list.Clear();
-		}
 		base.Dispose();
 	}
 
