@@ -38,11 +38,11 @@ public class CGlobalMgr : MonoBehaviour
     {
         get
         {
-            if (CGlobalMgr.@get().saveMgr == null)
+            if (CGlobalMgr.get().saveMgr == null)
             {
-                CGlobalMgr.@get().saveMgr = new CSaveMgr<CSaveFactory2.SaveData>(new CSaveFactory2());
+                CGlobalMgr.get().saveMgr = new CSaveMgr<CSaveFactory2.SaveData>(new CSaveFactory2());
             }
-            return CGlobalMgr.@get().saveMgr;
+            return CGlobalMgr.get().saveMgr;
         }
     }
 
@@ -55,12 +55,12 @@ public class CGlobalMgr : MonoBehaviour
     {
         get
         {
-            if (CGlobalMgr.@get().networkSave == null)
+            if (CGlobalMgr.get().networkSave == null)
             {
-                CGlobalMgr.@get().networkSave = new CNetworkSave<CSaveFactory2.SaveData>();
-                CGlobalMgr.@get().networkSave.Init();
+                CGlobalMgr.get().networkSave = new CNetworkSave<CSaveFactory2.SaveData>();
+                CGlobalMgr.get().networkSave.Init();
             }
-            return CGlobalMgr.@get().networkSave;
+            return CGlobalMgr.get().networkSave;
         }
     }
 
@@ -70,12 +70,12 @@ public class CGlobalMgr : MonoBehaviour
     {
         get
         {
-            if (CGlobalMgr.@get().shopMgr == null)
+            if (CGlobalMgr.get().shopMgr == null)
             {
-                CGlobalMgr.@get().shopMgr = new CShopMgr();
-                CGlobalMgr.@get().shopMgr.SetUp();
+                CGlobalMgr.get().shopMgr = new CShopMgr();
+                CGlobalMgr.get().shopMgr.SetUp();
             }
-            return CGlobalMgr.@get().shopMgr;
+            return CGlobalMgr.get().shopMgr;
         }
     }
 
@@ -89,13 +89,13 @@ public class CGlobalMgr : MonoBehaviour
     {
         get
         {
-            return CGlobalMgr.@get().c4news;
+            return CGlobalMgr.get().c4news;
         }
     }
 
     public static CServer Server
 	{
-		get{ return CGlobalMgr.@get().server; }
+		get{ return CGlobalMgr.get().server; }
 	}
 	[SerializeField]
 	private CServer server;
@@ -103,7 +103,7 @@ public class CGlobalMgr : MonoBehaviour
     {
         get
         {
-            return CGlobalMgr.@get().eventMgr;
+            return CGlobalMgr.get().eventMgr;
         }
     }
     [SerializeField]
@@ -112,7 +112,7 @@ public class CGlobalMgr : MonoBehaviour
     {
         get
         {
-            return CGlobalMgr.@get().assetBundleManagerUI;
+            return CGlobalMgr.get().assetBundleManagerUI;
         }
     }
     [SerializeField]
@@ -252,9 +252,9 @@ public class CGlobalMgr : MonoBehaviour
         /// </summary>
         private IEnumerator _loadMapAsset()
         {
-            CGlobalMgr.@get()._page = CGlobalMgr.Page.MAP_PLAYER;
+            CGlobalMgr.get()._page = CGlobalMgr.Page.MAP_PLAYER;
 
-            yield return CGlobalMgr.@get().StartCoroutine(this.showLoading());
+            yield return CGlobalMgr.get().StartCoroutine(this.showLoading());
             yield break;
         }
 
@@ -268,10 +268,10 @@ public class CGlobalMgr : MonoBehaviour
                 yield break;
             }
             CLoadPkgMgr.CLoadPkgAsynOp<CMapAsset> loadAsy = new CLoadPkgMgr.CLoadPkgAsynOp<CMapAsset>();
-            yield return CGlobalMgr.@get().StartCoroutine(loadAsy.getAsyn(this.m_mapID, false));
+            yield return CGlobalMgr.get().StartCoroutine(loadAsy.getAsyn(this.m_mapID, false));
             CGlobalMgr.MapPlayer.get().m_asset = loadAsy.obj;
             // Not waited for, so this coroutine finishes while the banner is still on screen.
-            CGlobalMgr.@get().StartCoroutine(this.hideLoading());
+            CGlobalMgr.get().StartCoroutine(this.hideLoading());
             yield break;
         }
 
@@ -297,7 +297,7 @@ public class CGlobalMgr : MonoBehaviour
             if (this.loadingSongName == null)
             {
                 CLoadPkgMgr.CLoadPkgAsynOp<UnityEngine.GameObject> loadC4 = new CLoadPkgMgr.CLoadPkgAsynOp<GameObject>();
-                yield return CGlobalMgr.@get().StartCoroutine(loadC4.getAsyn("_LoadingShowSongName", true));
+                yield return CGlobalMgr.get().StartCoroutine(loadC4.getAsyn("_LoadingShowSongName", true));
                 UnityEngine.GameObject loadingObj = UnityEngine.GameObject.Instantiate(loadC4.obj) as UnityEngine.GameObject;
                 this.loadingSongName = loadingObj.GetComponent<C4_LoadingSongNameController>();
             }
@@ -381,7 +381,7 @@ public class CGlobalMgr : MonoBehaviour
             CGlobalMgr.SaveMgr.Load();
             CGlobalMgr.FreePlay.get().pageType = page;
             // Unlike MapPlayer, the page switches before the scene load starts.
-            CGlobalMgr.@get()._page = CGlobalMgr.Page.FREE_PLAY;
+            CGlobalMgr.get()._page = CGlobalMgr.Page.FREE_PLAY;
             CLoadScene.load("FreePlaySelection", unloadObj, unload, background, showAds);
         }
     }
@@ -394,7 +394,7 @@ public class CGlobalMgr : MonoBehaviour
     {
         public static void load(GameObject unloadObj, CLoadScene.OnUnload unload = null, UnityEngine.Sprite bg = null)
         {
-            CGlobalMgr.@get()._page = CGlobalMgr.Page.TITLE;
+            CGlobalMgr.get()._page = CGlobalMgr.Page.TITLE;
             CLoadScene.load("StartUp", unloadObj, unload, bg, false);
         }
     }
@@ -416,7 +416,7 @@ public class CGlobalMgr : MonoBehaviour
         {
             CGlobalMgr.Shop.get().loadItem = string.Empty;
             CGlobalMgr.Shop.get().loadPackage = string.Empty;
-            CGlobalMgr.@get()._page = CGlobalMgr.Page.SHOP;
+            CGlobalMgr.get()._page = CGlobalMgr.Page.SHOP;
             if (!string.IsNullOrEmpty(packageName))
             {
                 // g_packageList must be loaded whenever a package name is given.
@@ -436,7 +436,7 @@ public class CGlobalMgr : MonoBehaviour
             // Both fields are cleared first so a request from an earlier visit can't carry over.
             CGlobalMgr.Shop.get().loadItem = string.Empty;
             CGlobalMgr.Shop.get().loadPackage = string.Empty;
-            CGlobalMgr.@get()._page = CGlobalMgr.Page.SHOP;
+            CGlobalMgr.get()._page = CGlobalMgr.Page.SHOP;
             CGlobalMgr.Shop.get().loadItem = itemId;
             CLoadScene.load("Shop", unloadObj, unload, bg, false);
         }
@@ -483,7 +483,7 @@ public class CGlobalMgr : MonoBehaviour
 	/// <summary>
 	/// Null until the first Awake.
 	/// </summary>
-	public static CGlobalMgr @get()
+	public static CGlobalMgr get()
 	{
 		return CGlobalMgr.g_instance;
 	}

@@ -41,7 +41,7 @@ public class CLoadScene : MonoBehaviour {
 		_unload = unload;
 		_background = background;
 
-		CGlobalMgr.@get ().StartCoroutine (loadSceneAdditive(showAds));
+		CGlobalMgr.get ().StartCoroutine (loadSceneAdditive(showAds));
 	}
 	
 	static IEnumerator loadSceneAdditive(bool showAds) {
