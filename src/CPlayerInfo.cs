@@ -19,7 +19,7 @@ public class CPlayerInfo : MonoBehaviour
             gradeFac = 1.2f;
         }
 
-        float exp = (float)score / 1000000f * 45f * Mathf.Pow((float)Mathf.Clamp(level, 3, 15), 1.08f) + 40f;
+        float exp = score / 1000000f * 45f * Mathf.Pow(Mathf.Clamp(level, 3, 15), 1.08f) + 40f;
 
         exp *= gradeFac;
 
@@ -43,7 +43,7 @@ public class CPlayerInfo : MonoBehaviour
                 if (expTemp + exp > needExp)
                 {
                     gainExp += Mathf.Max(needExp - expTemp, 0);
-                    exp -= (float)Mathf.Max(needExp - expTemp, 0);
+                    exp -= Mathf.Max(needExp - expTemp, 0);
                     expTemp = 0;
                     rankTemp++;
                 }
@@ -52,7 +52,7 @@ public class CPlayerInfo : MonoBehaviour
                     break;
                 }
             }
-            gainExp += (int)Mathf.Min(exp, (float)(getDeltaExp(rankTemp) - expTemp));
+            gainExp += (int)Mathf.Min(exp, getDeltaExp(rankTemp) - expTemp);
             return gainExp;
         }
         return (int)exp;
@@ -62,7 +62,7 @@ public class CPlayerInfo : MonoBehaviour
     {
         // Cost of the next rank: rank 0 → 1, rank 50 → 1955, rank 100 → 1999, approaching 2000
         // above that.
-        return (int)(2000f - Mathf.Exp(-0.076f * (float)(Rank - 100)));
+        return (int)(2000f - Mathf.Exp(-0.076f * (Rank - 100)));
     }
 
     public static void addExp(int exp)
@@ -105,14 +105,14 @@ public class CPlayerInfo : MonoBehaviour
 
             // Hidden songs unlock through the package or through owning any one of their maps.
             case CSongList.SongType.HIDDEN:
-                if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isPackageOwned(sd.Package) == true)
+                if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isPackageOwned(sd.Package))
                 {
                     return true;
                 }
 
                 for (int i = 0; i < sd.Maps.Count; i++)
                 {
-                    if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isItemOwned(sd.Maps[i].id) == true)
+                    if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isItemOwned(sd.Maps[i].id))
                     {
                         return true;
                     }
