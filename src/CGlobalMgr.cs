@@ -298,7 +298,7 @@ public class CGlobalMgr : MonoBehaviour
             {
                 CLoadPkgMgr.CLoadPkgAsynOp<UnityEngine.GameObject> loadC4 = new CLoadPkgMgr.CLoadPkgAsynOp<GameObject>();
                 yield return CGlobalMgr.get().StartCoroutine(loadC4.getAsyn("_LoadingShowSongName", true));
-                UnityEngine.GameObject loadingObj = UnityEngine.GameObject.Instantiate(loadC4.obj) as UnityEngine.GameObject;
+                UnityEngine.GameObject loadingObj = UnityEngine.GameObject.Instantiate(loadC4.obj);
                 this.loadingSongName = loadingObj.GetComponent<C4_LoadingSongNameController>();
             }
             this.loadingSongName.gameObject.SetActive(true);
