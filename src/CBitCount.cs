@@ -72,7 +72,7 @@ public class CBitCount : MonoBehaviour {
         else if (!Mathf.Approximately(bitsSp.localScale.x,1f))
         {
             // Once the count matches, the icon eases back to scale 1.
-            bitsSp.localScale = Vector3.Lerp(bitsSp.localScale, new Vector3(1, 1, 1), 8f * Time.deltaTime); ;
+            bitsSp.localScale = Vector3.Lerp(bitsSp.localScale, new Vector3(1, 1, 1), 8f * Time.deltaTime);
         }
         
 	}
