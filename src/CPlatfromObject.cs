@@ -21,16 +21,16 @@ public class CPlatfromObject : MonoBehaviour {
 #if UNITY_IOS   
         ptf = Platfrom.IOS;
 #endif   
-        foreach (var q in platfromObj)
+        foreach (var entry in platfromObj)
         {
-            if (q.platfrom == ptf)
+            if (entry.platfrom == ptf)
             {
-                if (q.obj != null)
-                    q.obj.SetActive(true);
+                if (entry.obj != null)
+                    entry.obj.SetActive(true);
             }
-            else if (q.obj != null)
+            else if (entry.obj != null)
             {
-                Destroy(q.obj);
+                Destroy(entry.obj);
             }
         }
         Destroy(this);

@@ -21,12 +21,12 @@ public class CPlatfromObjectPosition : MonoBehaviour {
 #if UNITY_IOS   
         ptf = Platfrom.IOS;
 #endif   
-        foreach (var q in platfromObj)
+        foreach (var entry in platfromObj)
         {
-            if (q.platfrom == ptf)
+            if (entry.platfrom == ptf)
             {
                 Vector3 v = transform.localPosition;
-                v.x = q.posX;
+                v.x = entry.posX;
                 transform.localPosition = v;
                 break;
             }
