@@ -61,11 +61,11 @@ public class CLoadPkgMgr : MonoBehaviour
             }
             if (lodpkg == null)
             {
-                string lid = id.ToLower();
+                string assetBundleName = id.ToLower();
                 AssetBundleManagerUI.LoadClass<CLoadPkg> loadClass = CGlobalMgr.AssetBundleManagerUI.GetLoadClass<CLoadPkg>();
                 // Waits on the global coroutine runner so the bundle load survives this object's
                 // lifetime.
-                yield return CGlobalMgr.get().StartCoroutine(CGlobalMgr.AssetBundleManagerUI.LoadAync<CLoadPkg>(lid, lid, loadClass));
+                yield return CGlobalMgr.get().StartCoroutine(CGlobalMgr.AssetBundleManagerUI.LoadAync<CLoadPkg>(assetBundleName, assetBundleName, loadClass));
                 lodpkg = loadClass.obj;
                 if (lodpkg != null)
                 {
@@ -73,7 +73,7 @@ public class CLoadPkgMgr : MonoBehaviour
                     {
                         // With autounload the bundle is released right after the package is read;
                         // the package itself is unloaded further down once m_object is taken.
-                        CGlobalMgr.AssetBundleManagerUI.Unload(lid);
+                        CGlobalMgr.AssetBundleManagerUI.Unload(assetBundleName);
                     }
                     else
                     {
@@ -83,11 +83,11 @@ public class CLoadPkgMgr : MonoBehaviour
             }
             if (lodpkg == null)
             {
-                ResourceRequest pkg = Resources.LoadAsync<CLoadPkg>(id);
-                if (pkg != null)
+                ResourceRequest request = Resources.LoadAsync<CLoadPkg>(id);
+                if (request != null)
                 {
-                    yield return pkg;
-                    lodpkg = (CLoadPkg)pkg.asset;
+                    yield return request;
+                    lodpkg = (CLoadPkg)request.asset;
                 }
             }
 
