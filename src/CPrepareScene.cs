@@ -40,11 +40,11 @@ public class CPrepareScene : MonoBehaviour
 	{
 		if (CGlobalMgr.SaveMgr.exist ()) {
 			frist.SetActive (false);
-			bool ret = CGlobalMgr.SaveMgr.Load ();
+			bool saveValid = CGlobalMgr.SaveMgr.Load ();
 			// A save that loaded but whose two sysinfo identifiers differ is treated as corrupted,
 			// the same as a failed load.
-			if(ret && CGlobalMgr.SaveMgr.saveData.sysinfo0.identifier!= CGlobalMgr.SaveMgr.saveData.sysinfo1.identifier) ret=false;
-            if (!ret)
+			if(saveValid && CGlobalMgr.SaveMgr.saveData.sysinfo0.identifier!= CGlobalMgr.SaveMgr.saveData.sysinfo1.identifier) saveValid=false;
+            if (!saveValid)
             {
 				// Recreating a corrupt save takes two YES answers in a row; a NO at either step
 				// quits the application.
