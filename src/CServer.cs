@@ -553,7 +553,7 @@ public class CServer : MonoBehaviour
                 }
             }
 
-            bool? error = null; ;
+            bool? error = null;
 
             c4id.BindGooglePlay(google_result.googleId, google_result.authcode, google_result.email, google_result.name, (string err) =>
                 {
@@ -743,7 +743,7 @@ public class CServer : MonoBehaviour
     }
     private IEnumerator showError(bool userInput, string errCode, CShowErrorResult res)
     {
-		bool lo = false;
+		bool finished = false;
 		CUILayer.MessageBox(CMultiLangMgr.getString(errCode), userInput ?
 			CUI_MessageBox.MB_Type.Y_AErr :
 			CUI_MessageBox.MB_Type.AErr,
@@ -758,10 +758,10 @@ public class CServer : MonoBehaviour
 					res.yes = false;
 				}
 				mb.Dismiss();
-				lo = true;
+				finished = true;
 			});
 		
-		while(!lo)
+		while(!finished)
 		{
 			yield return 0;
 		}
