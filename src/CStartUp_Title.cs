@@ -19,7 +19,7 @@ public class CStartUp_Title : MonoBehaviour {
                 CUILayer.MessageBox(CMultiLangMgr.getString("_mess_logout_confrim"), CUI_MessageBox.MB_Type.YES_NO, (CUI_MessageBox mb, CUI_MessageBox.MB_ActionType yes) => {
                     mb.Dismiss();
                     if (yes == CUI_MessageBox.MB_ActionType.YES) {
-                        CUI_MessageBox mmmb = CUILayer.MessageBoxNoBtn(CMultiLangMgr.getString("_wait_gpg_logouting"));
+                        CUI_MessageBox waitBox = CUILayer.MessageBoxNoBtn(CMultiLangMgr.getString("_wait_gpg_logouting"));
                         // Logout order matters: records and player info are uploaded first, then
                         // both server sessions end, server work stops and state resets, and only
                         // then does the Google Play sign-out run.
@@ -30,7 +30,7 @@ public class CStartUp_Title : MonoBehaviour {
                                         CGlobalMgr.Server.StopAllWork();
                                         CGlobalMgr.Server.Reset();
                                         CGooglePlayGameMgr.Logout((bool res) => {
-                                            mmmb.Dismiss();
+                                            waitBox.Dismiss();
                                             // The buttons follow the actual authentication state
                                             // after the callback, not the result flag.
                                             if (CGooglePlayGameMgr.isAuthenticated()) {
