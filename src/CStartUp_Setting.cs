@@ -52,17 +52,17 @@ public class CStartUp_Setting : MonoBehaviour {
             if (CSingleton<CStartScene_Mgr>.Instance.setUpEnd) {
                 // The shared Mod_Other record is changed in place and saved, so these calibration
                 // values persist into later play.
-                CSaveFactory2.MapMod data_2 = CGlobalMgr.SaveMgr.saveData.Mod_Other;
+                CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.Mod_Other;
 
-                data_2.LAuto = true;
-                data_2.RAuto = true;
-                data_2.PAuto = false;
-                data_2.BGAnimMode = data_2.BGA_ON;
+                mod.LAuto = true;
+                mod.RAuto = true;
+                mod.PAuto = false;
+                mod.BGAnimMode = mod.BGA_ON;
                 // Calibration runs at speed 1 with both lanes on auto and P left to the player.
-                data_2.speed = 1;
+                mod.speed = 1;
                 CGlobalMgr.SaveMgr.Save();
 
-                CGlobalMgr.MapPlayer.load("_map_calibration", GameObject.Find("StartUpRoot"), null, null, data_2);
+                CGlobalMgr.MapPlayer.load("_map_calibration", GameObject.Find("StartUpRoot"), null, null, mod);
             }
         };
 
