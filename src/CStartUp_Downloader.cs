@@ -14,13 +14,13 @@ public class CStartUp_Downloader : MonoBehaviour {
     public GameObject onTop;
     
     /// <summary>
-    /// DownloadThread counts running bundle downloads, and downloadThread maps bundle name to its
+    /// runningDownloads counts running bundle downloads, and downloadThread maps bundle name to its
     /// coroutine; timeout holds each start time for the 16 second limit.
     /// </summary>
     bool syncfinish = false;
     int totalAsset = 0;
     int current = 0;
-    int DownloadThread = 0;
+    int runningDownloads = 0;
     int countToUnload = 5;
     int MaxDownloadThread = 8;
     bool downloadError = false;
@@ -147,7 +147,7 @@ public class CStartUp_Downloader : MonoBehaviour {
                                     yield return null;
                                 }
                             }
-                            if (DownloadThread >= MaxDownloadThread) {
+                            if (runningDownloads >= MaxDownloadThread) {
                                 isContainMaxDownloadThread = true;
                                 break;
                             }
@@ -159,7 +159,7 @@ public class CStartUp_Downloader : MonoBehaviour {
                 }
                 // Wait for asset 
                 float lastTime = Time.time;
-                while (DownloadThread > 0) {
+                while (runningDownloads > 0) {
                     List<string> removekey = new List<string>();
                     foreach (KeyValuePair<string, float> pair in timeout) {
                         // Any download older than 16 seconds is stopped, its bundle deleted and
@@ -172,7 +172,7 @@ public class CStartUp_Downloader : MonoBehaviour {
                             }
                             downloadError = true;
                             removekey.Add(pair.Key);
-                            DownloadThread--;
+                            runningDownloads--;
                         }
                     }
                     foreach (string key in removekey) {
@@ -196,7 +196,7 @@ public class CStartUp_Downloader : MonoBehaviour {
                 }
 
                 lastTime = Time.time;
-                while (DownloadThread > 0) {
+                while (runningDownloads > 0) {
                     if (Time.time - lastTime >= 2) {
                         lastTime = Time.time;
                         List<string> removekey = new List<string>();
@@ -209,7 +209,7 @@ public class CStartUp_Downloader : MonoBehaviour {
                                 }
                                 downloadError = true;
                                 removekey.Add(pair.Key);
-                                DownloadThread--;
+                                runningDownloads--;
                             }
                         }
                         foreach (string key in removekey) {
@@ -277,7 +277,7 @@ public class CStartUp_Downloader : MonoBehaviour {
         }
     }
     IEnumerator DownloadAssetBundle(string ab) {
-        DownloadThread++;
+        runningDownloads++;
         CLoadPkgMgr.CLoadPkgAsynOp<Object> abobj = new CLoadPkgMgr.CLoadPkgAsynOp<Object>();
         timeout[ab] = Time.time;
         yield return StartCoroutine(abobj.getAsyn(ab, true));
@@ -311,7 +311,7 @@ public class CStartUp_Downloader : MonoBehaviour {
         // current is counted even for failed bundles, so the bar also reaches the total on errors,
         // but not for one stopped at the time limit.
         _loadingBar.setFraction(++current, totalAsset);
-        DownloadThread--;
+        runningDownloads--;
         if (downloadThread.ContainsKey(ab)) {
             downloadThread.Remove(ab);
         }
