@@ -99,9 +99,9 @@ public class CStartUp_Downloader : MonoBehaviour {
                 }
             }
         }
-        CAvatorList a;
-        CGlobalMgr.get().tryGetCAvatorList(out a);
-        foreach (CAvatorList.AvatorInfo info in a.mList()) {
+        CAvatorList avatorList;
+        CGlobalMgr.get().tryGetCAvatorList(out avatorList);
+        foreach (CAvatorList.AvatorInfo info in avatorList.mList()) {
             if (info.available == 1) {
                 if (!AssetVariant.Contains(info.v_name.ToLower())) {
                     AssetVariant.Add(info.v_name.ToLower());
