@@ -36,7 +36,7 @@ public class C4News : MonoBehaviour
     {
         get
         {
-            if (setupEnded == true && News.Count > 0)
+            if (setupEnded && News.Count > 0)
                 return News;
             else
                 return null;
@@ -63,7 +63,7 @@ public class C4News : MonoBehaviour
     /// </summary>
     public CNewsDisplay getNewsDisplay()
     {
-        if (setupEnded == true)
+        if (setupEnded)
         {
             int r = UnityEngine.Random.Range(0, News.Count);
             var nd = News[r];
@@ -186,7 +186,7 @@ public class C4News : MonoBehaviour
     private string getImageDir()
     {
         string DIR = System.IO.Path.Combine(CSaveMgr<CSaveDataBase>.SAVE_DIR, "News");
-        if (Directory.Exists(DIR) == false)
+        if (!Directory.Exists(DIR))
         {
             Directory.CreateDirectory(DIR);
         }
@@ -194,8 +194,7 @@ public class C4News : MonoBehaviour
     }
     private string getImagePath(Int64 id)
     {
-        string Path = System.IO.Path.Combine(getImageDir(), id + ".jpg");
-        return Path;
+        return System.IO.Path.Combine(getImageDir(), id + ".jpg");
     }
     public void getGeographicalCoordinates()
     {
