@@ -68,7 +68,7 @@ public class CFacebook {
         }
 
         // rankimage[rank] throws for any grade without an entry here.
-        Dictionary<EGameGrade, string> rankimage = new Dictionary<EGameGrade, string>(); ;
+        Dictionary<EGameGrade, string> rankimage = new Dictionary<EGameGrade, string>();
         rankimage[EGameGrade.A] = "https://assets.example/ZENMELIN_WebAsset/A.jpg";
         rankimage[EGameGrade.B] = "https://assets.example/ZENMELIN_WebAsset/B.jpg";
         rankimage[EGameGrade.C] = "https://assets.example/ZENMELIN_WebAsset/C.jpg";
