@@ -28,7 +28,7 @@ public class BGA_SharedTunnelMeshScaleToCamDistance : MonoBehaviour
 		bool isPassed = cameraTransform.position.z > transform.position.z;
 		// Acts only on the frame the camera's z moves past this object, so the show-or-hide roll
 		// happens once per pass.
-		if (isPassed != previousIsPassed && isPassed == true)
+		if (isPassed != previousIsPassed && isPassed)
 		{
 			onCameraPassObject();
 		}

@@ -32,7 +32,7 @@ public class CBGA_Sandwich : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	    if(audioSource.isPlaying == true)
+	    if(audioSource.isPlaying)
         {
             audioSource.GetSpectrumData(dataArray, 0, FFTWindow.Hanning);
             for(int i = 0; i < bars.Length; i++)
