@@ -62,7 +62,7 @@ public class CBGA_ceonguk : MonoBehaviour {
     private void playAnimation(Animation anim)
     {
         anim.Rewind();
-        anim[anim.clip.name].speed = (float)(CSingleton<CMapPlayer>.Instance.m_mapAsset.m_barPerMin / 60);
+        anim[anim.clip.name].speed = CSingleton<CMapPlayer>.Instance.m_mapAsset.m_barPerMin / 60;
 
         if (CSingleton<CMapPlayer>.Instance.barTime != 0)
         {

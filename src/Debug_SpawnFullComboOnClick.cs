@@ -8,7 +8,7 @@ public class Debug_SpawnFullComboOnClick : MonoBehaviour
     {
         if(GUI.Button(new Rect(200,200,200,50),"Spawn FullCombo"))
         {
-            var go = GameObject.Instantiate(fullComboPrefab) as GameObject;
+            var go = GameObject.Instantiate(fullComboPrefab);
 
             go.SetActive(true);
             // The handler is attached right after Instantiate and SetActive, before the new

@@ -10,7 +10,7 @@ public class Rabi_BossSpawner : MonoBehaviour {
 	/// </summary>
 	private void Awake() {
 		if (shouldSpawn) {
-			GameObject rabi = Instantiate(boss) as GameObject;
+			GameObject rabi = Instantiate(boss);
 			rabi.transform.parent = CSingleton<ZENMELIN_RabiBGAMainController>.Instance.transform;
 		}
 	}

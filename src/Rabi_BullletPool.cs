@@ -74,7 +74,7 @@ public class Rabi_BullletPool : CSingleton<Rabi_BullletPool> {
 		}
 
 		// Copies are parented under the scene root so they share its transform.
-		GameObject g = Instantiate(obj) as GameObject;
+		GameObject g = Instantiate(obj);
 		g.transform.parent = CSingleton<ZENMELIN_RabiBGAMainController>.Instance.transform;
 
 		return g;

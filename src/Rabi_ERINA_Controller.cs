@@ -47,7 +47,7 @@ public class Rabi_ERINA_Controller : MonoBehaviour {
 			erina.StartJump();
 		}
 
-		Rabi_Enemy enemy = col.GetComponent<Rabi_Enemy>() as Rabi_Enemy;
+		Rabi_Enemy enemy = col.GetComponent<Rabi_Enemy>();
 		if (enemy) {
 			erina.StartMeleeAttack();
 			enemy.DeadNow();

@@ -8,10 +8,10 @@ public class Rabi_PlayerSpawner : MonoBehaviour {
 	/// runs.
 	/// </summary>
 	private void Awake() {
-		GameObject erinaGO = Instantiate(erina) as GameObject;
+		GameObject erinaGO = Instantiate(erina);
 		erinaGO.transform.parent = CSingleton<ZENMELIN_RabiBGAMainController>.Instance.transform;
 
-		GameObject ribbonGO = Instantiate(ribbon) as GameObject;
+		GameObject ribbonGO = Instantiate(ribbon);
 		ribbonGO.transform.parent = CSingleton<ZENMELIN_RabiBGAMainController>.Instance.transform;
 	}
 }

@@ -58,7 +58,7 @@ namespace BGAInvade
                 anim.Rewind();
                 // Speed is bars per second times 12/96 times 1.65, so one bar advances the clip
                 // 0.20625 seconds.
-                anim[anim.clip.name].speed = (float)(CSingleton<CMapPlayer>.Instance.m_mapAsset.m_barPerMin / 60 * 12f / 96f * 1.65f);
+                anim[anim.clip.name].speed = CSingleton<CMapPlayer>.Instance.m_mapAsset.m_barPerMin / 60 * 12f / 96f * 1.65f;
 
                 if (CSingleton<CMapPlayer>.Instance.barTime != 0)
                 {
