@@ -23,11 +23,9 @@ public class BGA_SpecialLiveAudioSpectrum : MonoBehaviour {
     void Start()
     {
         quads2D = new GameObject[width, height];
-        // Here y walks columns up to width and h walks rows up to height, matching quads2D[width,
-        // height].
-        for(int y = 0; y < width; y++)
+        for(int x = 0; x < width; x++)
         {
-            for(int h = 0; h < height; h++)
+            for(int y = 0; y < height; y++)
             {
                 GameObject quadObject = new GameObject("AudioSpectrum");
                 quadObject.layer = gameObject.layer;
@@ -35,7 +33,7 @@ public class BGA_SpecialLiveAudioSpectrum : MonoBehaviour {
 
                 // Integer division centres the grid. With width 23 the columns run from -11 to 11
                 // times 0.30.
-                quadObject.transform.localPosition = new Vector3((y - width / 2) * .30f, (h - height / 2) * .15f, 10f);
+                quadObject.transform.localPosition = new Vector3((x - width / 2) * .30f, (y - height / 2) * .15f, 10f);
                 quadObject.transform.localRotation = Quaternion.Euler(0f, 0f, 0f);
                 quadObject.transform.localScale = new Vector3(.25f, .12f);
 
@@ -46,7 +44,7 @@ public class BGA_SpecialLiveAudioSpectrum : MonoBehaviour {
 
                 meshFilter.sharedMesh = audioSpectrumMesh;
 
-                quads2D[y, h] = quadObject;
+                quads2D[x, y] = quadObject;
             }
         }
 
