@@ -8,8 +8,8 @@ public class WorldConnectTextOutlineMeshFollow : MonoBehaviour
 {
     struct Pair
     {
-        public Transform parentTransform;
-        public Transform childTransform;
+        public Transform leaderTransform;
+        public Transform followerTransform;
     }
 
     Pair[] allTextPairs;
@@ -18,17 +18,17 @@ public class WorldConnectTextOutlineMeshFollow : MonoBehaviour
     {
         // The pairs are rebuilt each time the object is enabled, so children added later only join
         // on the next enable.
-        int allGO = transform.childCount;
-        int numGO = allGO / 2;
+        int childCount = transform.childCount;
+        int pairCount = childCount / 2;
 
-        allTextPairs = new Pair[numGO];
+        allTextPairs = new Pair[pairCount];
 
         for(int no = 0; no < allTextPairs.Length; no++)
         {
             
             Pair pair = new Pair();
-            pair.parentTransform = transform.GetChild(no * 2);
-            pair.childTransform = transform.GetChild(no * 2 + 1);
+            pair.leaderTransform = transform.GetChild(no * 2);
+            pair.followerTransform = transform.GetChild(no * 2 + 1);
 
             allTextPairs[no] = pair;
         }
@@ -39,14 +39,14 @@ public class WorldConnectTextOutlineMeshFollow : MonoBehaviour
     {
         for(int no = 0; no< allTextPairs.Length; no++)
         {
-            Transform child = allTextPairs[no].childTransform;
-            Transform parent = allTextPairs[no].parentTransform;
+            Transform follower = allTextPairs[no].followerTransform;
+            Transform leader = allTextPairs[no].leaderTransform;
 
             // This copies local values only, so both children must share the same parent for the
             // result to match.
-            child.localPosition = parent.localPosition;
-            child.localRotation = parent.localRotation;
-            child.localScale = parent.localScale;
+            follower.localPosition = leader.localPosition;
+            follower.localRotation = leader.localRotation;
+            follower.localScale = leader.localScale;
         }
     }
 }
