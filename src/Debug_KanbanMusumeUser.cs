@@ -35,12 +35,12 @@ public class Debug_KanbanMusumeUser : MonoBehaviour
 
 		if (GUI.Button(new Rect(750, 350, 200, 100), "2. switch to random conbination"))
 		{			
-			var temp = kanbanRoot.GetComponent<C4_ZENMELINKanbanMusumeController>();
+			var kanban = kanbanRoot.GetComponent<C4_ZENMELINKanbanMusumeController>();
 
 			// Setting the public fields directly is enough, because Update starts the cross-fades.
-			temp.eyeControl = GetRandomEnum<C4_ZENMELINKanbanMusumeController.EyeControl>();
-			temp.mouthControl = GetRandomEnum<C4_ZENMELINKanbanMusumeController.MouthControl>();
-			temp.bodyControl = GetRandomEnum<C4_ZENMELINKanbanMusumeController.BodyControl>();
+			kanban.eyeControl = GetRandomEnum<C4_ZENMELINKanbanMusumeController.EyeControl>();
+			kanban.mouthControl = GetRandomEnum<C4_ZENMELINKanbanMusumeController.MouthControl>();
+			kanban.bodyControl = GetRandomEnum<C4_ZENMELINKanbanMusumeController.BodyControl>();
 		}
 
 		// shutdown
@@ -53,10 +53,9 @@ public class Debug_KanbanMusumeUser : MonoBehaviour
 
 	T GetRandomEnum<T>()
 	{
-		System.Array A = System.Enum.GetValues(typeof(T));
+		System.Array values = System.Enum.GetValues(typeof(T));
 		// Random.Range with int arguments excludes the maximum, so every enum member can be picked
 		// and the index never goes out of range.
-		T V = (T)A.GetValue(UnityEngine.Random.Range(0,A.Length));
-		return V;
+		return (T)values.GetValue(UnityEngine.Random.Range(0,values.Length));
 	}
 }
