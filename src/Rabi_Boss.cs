@@ -123,19 +123,19 @@ public class Rabi_Boss : MonoBehaviour
         // The sum of two sines lies in [-2, 2]. Scaled by 0.3, the horizontal drift stays within
         // ±0.6.
         mixSin *= 0.3f;
-        var v = erina.position + new Vector3(offsetToErina.x + mixSin, 0) + startAdditionalOffset;
+        var position = erina.position + new Vector3(offsetToErina.x + mixSin, 0) + startAdditionalOffset;
         // Height ignores the player character's y. It bobs around offsetToErina.y.
-        v.y = offsetToErina.y + Mathf.Sin(CSingleton<Rabi_BGATimer>.Instance.Time * SinWaveFloatingFrequency) * SinWaveFloatingAmplitude;
-        transform.position = v;
+        position.y = offsetToErina.y + Mathf.Sin(CSingleton<Rabi_BGATimer>.Instance.Time * SinWaveFloatingFrequency) * SinWaveFloatingAmplitude;
+        transform.position = position;
 
-        ParticleSystem.EmissionModule modu = floatingParticleSystem.emission;
+        ParticleSystem.EmissionModule emission = floatingParticleSystem.emission;
         if (CSingleton<Rabi_BGATimer>.Instance.timeScale != 0)
         {
-            modu.enabled = true;
+            emission.enabled = true;
         }
         else
         {
-            modu.enabled = false;
+            emission.enabled = false;
         }
     }
 
