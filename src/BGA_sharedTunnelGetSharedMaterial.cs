@@ -24,9 +24,9 @@ public class BGA_SharedTunnelGetSharedMaterial : MonoBehaviour
 			CSingleton<BGA_SharedTunnelMasterManager>.Instance.OpaqueTunnelSharedMaterial = Instantiate(sharedMaterial);					
 		}
 
-		foreach (var i in allOpaqueRendererWithSharedMaterial)
+		foreach (var renderer in allOpaqueRendererWithSharedMaterial)
 		{
-			i.sharedMaterial = CSingleton<BGA_SharedTunnelMasterManager>.Instance.OpaqueTunnelSharedMaterial;
+			renderer.sharedMaterial = CSingleton<BGA_SharedTunnelMasterManager>.Instance.OpaqueTunnelSharedMaterial;
 		}
 
 		Material glowSharedMaterial = allGlowRendererWithSharedMaterial[0].sharedMaterial;
@@ -37,9 +37,9 @@ public class BGA_SharedTunnelGetSharedMaterial : MonoBehaviour
 		}
 		
 		
-		foreach (var i in allGlowRendererWithSharedMaterial)
+		foreach (var renderer in allGlowRendererWithSharedMaterial)
 		{
-			i.sharedMaterial = CSingleton<BGA_SharedTunnelMasterManager>.Instance.GlowTunnelSharedMaterial ;
+			renderer.sharedMaterial = CSingleton<BGA_SharedTunnelMasterManager>.Instance.GlowTunnelSharedMaterial ;
 		}
 	}
 }
