@@ -123,7 +123,7 @@ public class Rabi_GroundSpawner : MonoBehaviour {
 		jumpGo.transform.position = go.transform.position + Vector3.up + Vector3.right;
 		BoxCollider2D col = jumpGo.AddComponent<BoxCollider2D>();
 		col.isTrigger = true;
-		Rabi_JumpLocation loc = jumpGo.AddComponent<Rabi_JumpLocation>();
+		jumpGo.AddComponent<Rabi_JumpLocation>();
 		jumpGo.transform.parent = jumpLocationGOParent.transform;
 	}
 
@@ -133,7 +133,7 @@ public class Rabi_GroundSpawner : MonoBehaviour {
 		turnGo.transform.position = go.transform.position + Vector3.up;
 		BoxCollider2D col = turnGo.AddComponent<BoxCollider2D>();
 		col.isTrigger = true;
-		Rabi_EnemyTurnAroundLocator loc = turnGo.AddComponent<Rabi_EnemyTurnAroundLocator>();
+		turnGo.AddComponent<Rabi_EnemyTurnAroundLocator>();
 		turnGo.transform.parent = enemyTurnAroundGOParent.transform;
 	}
 
