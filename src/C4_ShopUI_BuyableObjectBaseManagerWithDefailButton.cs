@@ -60,7 +60,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<
 		float pushSpeed = 10f;
 
 		// Each row is 316 units, so row 2 scrolls to y 632.
-		float targetY = row * 316;
+		float targetY = row * C4_ShopUI_Utility.DEFAULT_ROWHEIGHT;
 		// Lerp only approaches the target, so the loop stops within 10 units rather than at an
 		// exact match.
 		while (Mathf.Abs(transform.position.y - targetY) > (10f)) {
@@ -97,7 +97,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<
 				Vector3 newOffset = holderGameObjectList[i].transform.localPosition;
 				// Rows below the target move down to their one-row-lower slot less 150, which
 				// makes room for the expanded details.
-				newOffset.y = Mathf.Lerp(newOffset.y, C4_ShopUI_Utility.GetWorldHeight(i+1, 316) - 150, Time.deltaTime * speed);
+				newOffset.y = Mathf.Lerp(newOffset.y, C4_ShopUI_Utility.GetWorldHeight(i+1, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT) - 150, Time.deltaTime * speed);
 				holderGameObjectList[i].transform.localPosition = newOffset;
 			}
 			process = Mathf.Lerp(process, 1f, Time.deltaTime * speed);
@@ -121,7 +121,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<
 			{
 				Vector3 newOffset = holderGameObjectList[i].transform.localPosition;
 				// Rows return to their normal slot for their own index.
-				newOffset.y = Mathf.Lerp(newOffset.y, C4_ShopUI_Utility.GetWorldHeight(i, 316), Time.deltaTime * speed);
+				newOffset.y = Mathf.Lerp(newOffset.y, C4_ShopUI_Utility.GetWorldHeight(i, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT), Time.deltaTime * speed);
 				holderGameObjectList[i].transform.localPosition = newOffset;
 			}
 			
@@ -140,7 +140,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<
 			float process = 0;
 			while (process < 0.99f) {
 				Vector3 newScrollPosition = transform.position;
-				newScrollPosition.y = Mathf.Lerp(transform.position.y, 316 * (row - 1), Time.deltaTime * speed);
+				newScrollPosition.y = Mathf.Lerp(transform.position.y, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT * (row - 1), Time.deltaTime * speed);
 				transform.position = newScrollPosition;
 				
 				process = Mathf.Lerp(process, 1f, Time.deltaTime * speed);
@@ -148,7 +148,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManagerWithDefailButton<
 			}
 			Vector3 newPosition = transform.position;
 			// Snaps to the exact spot, because the easing stops short of it.
-			newPosition.y = 316 * (row - 1);
+			newPosition.y = C4_ShopUI_Utility.DEFAULT_ROWHEIGHT * (row - 1);
 			transform.position = newPosition;
 		}
 		// State goes back to Normal only after input is re-enabled, so a new detail request is

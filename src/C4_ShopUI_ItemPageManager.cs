@@ -25,7 +25,7 @@ public class C4_ShopUI_ItemPageManager : C4_ShopUI_BuyableObjectBaseManagerWithD
         GameObject itemHolderGameObjectLocal = new GameObject("item - " + concreteBuyableScriptableObjectList[row].itemName);
 
         holderGameObjectList[row] = itemHolderGameObjectLocal;
-        Vector3 itemPosition = new Vector3(0, C4_ShopUI_Utility.GetWorldHeight(row, 316), 0);
+        Vector3 itemPosition = new Vector3(0, C4_ShopUI_Utility.GetWorldHeight(row, C4_ShopUI_Utility.DEFAULT_ROWHEIGHT), 0);
 
 
 
