@@ -57,9 +57,9 @@ public class CShop_Item_Item : MonoBehaviour {
     bool inside(float a, float b) {
         _ta = a;
         _tb = b;
-        bool bo = _timer >= a && _timer <= b;
-        bool lb = _timerLast >= a && _timerLast <= b;
-        return bo || lb;
+        bool isInside = _timer >= a && _timer <= b;
+        bool wasInside = _timerLast >= a && _timerLast <= b;
+        return isInside || wasInside;
     }
     float t {
         // Progress 0..1 within the segment last passed to inside; for 0..0.3 a timer of 0.15 gives

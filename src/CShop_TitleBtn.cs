@@ -49,9 +49,9 @@ public class CShop_TitleBtn : MonoBehaviour {
     bool inside(float a, float b) {
         _ta = a;
         _tb = b;
-        bool bo = _timer >= a && _timer <= b;
-        bool lb = _timerLast >= a && _timerLast <= b;
-        return bo || lb;
+        bool isInside = _timer >= a && _timer <= b;
+        bool wasInside = _timerLast >= a && _timerLast <= b;
+        return isInside || wasInside;
     }
     float t {
         get { return Mathf.Clamp01((_timer - _ta) / (_tb - _ta)); }
