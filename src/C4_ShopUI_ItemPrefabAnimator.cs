@@ -268,17 +268,17 @@ public class C4_ShopUI_ItemPrefabAnimator : MonoBehaviour
     private void finalize_expand()
     {
         // Expanded layout: line at y -580, buy and back buttons at y -500.
-        Vector3 t1Pos = bottomWhiteLine.transform.localPosition;
-        t1Pos.y = -580f;
-        bottomWhiteLine.transform.localPosition = t1Pos;
+        Vector3 linePos = bottomWhiteLine.transform.localPosition;
+        linePos.y = -580f;
+        bottomWhiteLine.transform.localPosition = linePos;
 
-        Vector3 t2Pos = buyButton.transform.localPosition;
-        t2Pos.y = -500f;
-        buyButton.transform.localPosition = t2Pos;
+        Vector3 buyButtonPos = buyButton.transform.localPosition;
+        buyButtonPos.y = -500f;
+        buyButton.transform.localPosition = buyButtonPos;
 
-        Vector3 t3Pos = detailBackButton.transform.localPosition;
-        t3Pos.y = -500f;
-        detailBackButton.transform.localPosition = t3Pos;
+        Vector3 backButtonPos = detailBackButton.transform.localPosition;
+        backButtonPos.y = -500f;
+        detailBackButton.transform.localPosition = backButtonPos;
 
         previewDescriptionText.gameObject.SetActive(false);
     }
