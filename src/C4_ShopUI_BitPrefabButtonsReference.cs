@@ -6,7 +6,7 @@ public class C4_ShopUI_BitPrefabButtonsReference : MonoBehaviour {
 	public Transform buyButtonHolder;
 
 	public delegate void OnPackageButtonPressEvent(
-		C4_ShopUI_BitDataScriptableObject packageData
+		C4_ShopUI_BitDataScriptableObject bitData
 	);
 	public event OnPackageButtonPressEvent onBuyButtonPressEvent;
 	/// <summary>

@@ -61,7 +61,7 @@ public abstract class C4_ShopUI_BuyableObjectBaseManager<
 	public abstract void updateSingleBuyableObject(int row);
 
 	public delegate void OnBuyButtonPressed(
-		ConcreteBuyableScriptableObject buyPackageData
+		ConcreteBuyableScriptableObject buyData
 	);
 
 	public event OnBuyButtonPressed onBuyButtonPressedEvent;

@@ -13,7 +13,7 @@ public class C4_ShopUI_ItemPrefabButtonsReference : MonoBehaviour
 
 
 
-    public delegate void OnItemButtonPressEvent(C4_ShopUI_ItemDataScriptableObject packageData);
+    public delegate void OnItemButtonPressEvent(C4_ShopUI_ItemDataScriptableObject itemData);
     public event OnItemButtonPressEvent onBuyButtonPressEvent;
     public event OnItemButtonPressEvent onDetailButtonPressEvent;
 

@@ -20,7 +20,7 @@ public class C4_ShopUI_MasterManager : CSingleton<C4_ShopUI_MasterManager>
     public delegate void OnPackageBuyButtonPressed(C4_ShopUI_PackageDataScriptableObject buyPackageData);
     public delegate void OnItemBuyButtonPressed(C4_ShopUI_ItemDataScriptableObject buyItemData);
     public delegate void OnMusicBuyButtonPressed(C4_ShopUI_MusicDataScriptableObject buyMusicData);
-    public delegate void OnBitBuyButtonPressed(C4_ShopUI_BitDataScriptableObject buyPackageData);
+    public delegate void OnBitBuyButtonPressed(C4_ShopUI_BitDataScriptableObject buyBitData);
 
     public event OnPackageBuyButtonPressed onPackageBuyButtonPressedEvent;
     public event OnItemBuyButtonPressed onItemBuyButtonPressedEvent;
