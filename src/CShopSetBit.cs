@@ -15,7 +15,7 @@ public class CShopSetBit : MonoBehaviour {
 	public AudioClip m_fx;
 	float now = -1;
 	float target;
-	float bitTemp;
+	float lastTickValue;
 	public Curreny toChange = Curreny.BIT;
 	
 	public void SetBit(int bit)
@@ -52,10 +52,10 @@ public class CShopSetBit : MonoBehaviour {
 		
 		// Plays the tick at most every third frame and only after the shown value moved by at
 		// least one since the last tick.
-		if(Time.frameCount%3 == 0 && Mathf.Abs(now-bitTemp)>=1)
+		if(Time.frameCount%3 == 0 && Mathf.Abs(now-lastTickValue)>=1)
 		{
 			CSFX_Mgr.Play(m_fx, 1);
-			bitTemp = now;
+			lastTickValue = now;
 		}
 	}
 }
