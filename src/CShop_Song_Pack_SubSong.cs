@@ -40,16 +40,16 @@ public class CShop_Song_Pack_SubSong : MonoBehaviour {
 			if(soundfade!=null)
 			{
 				AudioSource source = soundfade.audioMain.m_audioSource;
-				float[] spectrum = source.GetOutputData(1024, 0);
+				float[] samples = source.GetOutputData(1024, 0);
 				float sum = 0;
 				// Samples every fourth value of the 1024-sample output to estimate loudness.
-				for (int i=0; i<spectrum.Length; i+=4) {
-					sum += spectrum[i] * spectrum[i];
+				for (int i=0; i<samples.Length; i+=4) {
+					sum += samples[i] * samples[i];
 				}
 				
 				// Mean square over the 256 samples taken (length/4), then square root gives RMS;
 				// louder audio brightens and enlarges the frame.
-				sum = Mathf.Sqrt(sum / spectrum.Length*4);
+				sum = Mathf.Sqrt(sum / samples.Length*4);
 				frame.color =new Color(1,1,1,sum*0.7f+0.5f);
 				frame.transform.localScale = Vector3.Lerp(new Vector3(2.5f,2.5f,2.5f), new Vector3(2.6f,2.6f,2.6f), sum); 
 			}
