@@ -44,7 +44,7 @@ public class CShopSceneMgr : CSingleton<CShopSceneMgr> {
             yield return StartCoroutine(CGlobalMgr.EventMgr.CacheUserEventInfo(false, re));
         }
 
-        GameObject shop = (GameObject)Instantiate(shopPrefab);
+        GameObject shop = Instantiate(shopPrefab);
         shop.transform.parent = this.transform;
         shop.transform.localPosition = Vector3.zero;
 
