@@ -319,13 +319,13 @@ public class CShopSceneMgr : CSingleton<CShopSceneMgr> {
             }
 
 
-            CAvatorList.AvatorSkill.DamageBonus dd = s.GetDamageBonus();
-            if (dd != null) {
+            CAvatorList.AvatorSkill.DamageBonus db = s.GetDamageBonus();
+            if (db != null) {
 
 
                 // "+00;-00" shows the sign and two digits. Example: 5 becomes "+05" and -12
                 // becomes "-12".
-                sb.AppendFormat("<color=\"cyan\">Damage</color>\t{0:+00;-00}%", dd.percent);
+                sb.AppendFormat("<color=\"cyan\">Damage</color>\t{0:+00;-00}%", db.percent);
                 continue;
             }
         }
