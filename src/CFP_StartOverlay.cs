@@ -99,37 +99,37 @@ public class CFP_StartOverlay : CAnim
                 mod.RAuto = false;
                 mod.PAuto = false;
             }
-            else if (index == 1)
+            else if (index == AUTO_OFF)
             {
-                btn.setBtnSprite(2);
+                btn.setBtnSprite(AUTO_R);
                 mod.LAuto = false;
                 mod.RAuto = true;
                 mod.PAuto = false;
             }
-            else if (index == 2)
+            else if (index == AUTO_R)
             {
-                btn.setBtnSprite(3);
+                btn.setBtnSprite(AUTO_L);
                 mod.LAuto = true;
                 mod.RAuto = false;
                 mod.PAuto = false;
             }
-            else if (index == 3)
+            else if (index == AUTO_L)
             {
-                btn.setBtnSprite(4);
+                btn.setBtnSprite(AUTO_LR);
                 mod.LAuto = true;
                 mod.RAuto = true;
                 mod.PAuto = false;
             }
-            else if (index == 4)
+            else if (index == AUTO_LR)
             {
-                btn.setBtnSprite(5);
+                btn.setBtnSprite(AUTO_FULL);
                 mod.LAuto = true;
                 mod.RAuto = true;
                 mod.PAuto = true;
             }
-            else if (index == 5)
+            else if (index == AUTO_FULL)
             {
-                btn.setBtnSprite(1);
+                btn.setBtnSprite(AUTO_OFF);
                 mod.LAuto = false;
                 mod.RAuto = false;
                 mod.PAuto = false;
@@ -157,15 +157,15 @@ public class CFP_StartOverlay : CAnim
         // only in setVisible.
         bleedBtn.onPressed = delegate (CFP_LoopBtn btn, int index) {
             CSaveFactory2.MapMod mod3 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
-            if (index == 1)
+            if (index == BLEED_OFF)
             {
                 mod3.Bleed = true;
-                btn.setBtnSprite(2);
+                btn.setBtnSprite(BLEED_ON);
             }
-            else if (index == 2)
+            else if (index == BLEED_ON)
             {
                 mod3.Bleed = false;
-                btn.setBtnSprite(1);
+                btn.setBtnSprite(BLEED_OFF);
             }
         };
         // These handlers use += while the ones above use =. Start runs once per object, so each
@@ -777,23 +777,23 @@ public class CFP_StartOverlay : CAnim
             CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (mod.PAuto)
             {
-                autoBtn.setBtnSprite(5);
+                autoBtn.setBtnSprite(AUTO_FULL);
             }
             else if (mod.LAuto && mod.RAuto)
             {
-                autoBtn.setBtnSprite(4);
+                autoBtn.setBtnSprite(AUTO_LR);
             }
             else if (mod.LAuto)
             {
-                autoBtn.setBtnSprite(3);
+                autoBtn.setBtnSprite(AUTO_L);
             }
             else if (mod.RAuto)
             {
-                autoBtn.setBtnSprite(2);
+                autoBtn.setBtnSprite(AUTO_R);
             }
             else
             {
-                autoBtn.setBtnSprite(1);
+                autoBtn.setBtnSprite(AUTO_OFF);
             }
             if (mod.Mirror)
             {
@@ -834,11 +834,11 @@ public class CFP_StartOverlay : CAnim
             }
             if (mod.Bleed)
             {
-                bleedBtn.setBtnSprite(2);
+                bleedBtn.setBtnSprite(BLEED_ON);
             }
             else
             {
-                bleedBtn.setBtnSprite(1);
+                bleedBtn.setBtnSprite(BLEED_OFF);
             }
             // Saved boost values outside 0 to 2 are reset to 0, so the sprite index and the assist
             // calculation stay valid.
@@ -939,19 +939,19 @@ public class CFP_StartOverlay : CAnim
             {
                 mirrorBtn.setBtnSprite(0);
                 mod.Mirror = false;
-                autoBtn.setBtnSprite(0);
+                autoBtn.setBtnSprite(AUTO_DIS);
                 mod.LAuto = false;
                 mod.RAuto = false;
                 mod.PAuto = false;
                 narrowBtn.setBtnSprite(0);
                 mod.Narrow = 100;
-                bleedBtn.setBtnSprite(0);
+                bleedBtn.setBtnSprite(BLEED_DIS);
                 mod.Bleed = false;
                 mod.Accel = 0;
                 accelBtn.setBtnSprite(0);
                 if (CGlobalMgr.FreePlay.get().pageType == EFreePlayPage.EXTRA)
                 {
-                    bleedBtn.setBtnSprite(3);
+                    bleedBtn.setBtnSprite(BLEED_ON_LOCK);
                     mod.Bleed = true;
                 }
             }
