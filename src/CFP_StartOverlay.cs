@@ -136,100 +136,100 @@ public class CFP_StartOverlay : CAnim
             }
         };
         mirrorBtn.onPressed = delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod2 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
-                mod2.Mirror = false;
+                mod.Mirror = false;
             }
             else if (index == 1)
             {
-                mod2.Mirror = true;
+                mod.Mirror = true;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                mod2.Mirror = false;
+                mod.Mirror = false;
                 btn.setBtnSprite(1);
             }
         };
         // Bleed has no full-version check here. Locking it outside the full version is handled
         // only in setVisible.
         bleedBtn.onPressed = delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod3 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (index == BLEED_OFF)
             {
-                mod3.Bleed = true;
+                mod.Bleed = true;
                 btn.setBtnSprite(BLEED_ON);
             }
             else if (index == BLEED_ON)
             {
-                mod3.Bleed = false;
+                mod.Bleed = false;
                 btn.setBtnSprite(BLEED_OFF);
             }
         };
         // These handlers use += while the ones above use =. Start runs once per object, so each
         // handler is still attached only once.
         narrowBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod4 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
                 // Narrow is a lane-width value where 100 means normal width. The cycle goes 75,
                 // then 50, then 25, then back to 100.
-                mod4.Narrow = 100;
+                mod.Narrow = 100;
             }
             else if (index == 1)
             {
-                mod4.Narrow = 75;
+                mod.Narrow = 75;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                mod4.Narrow = 50;
+                mod.Narrow = 50;
                 btn.setBtnSprite(3);
             }
             else if (index == 3)
             {
-                mod4.Narrow = 25;
+                mod.Narrow = 25;
                 btn.setBtnSprite(4);
             }
             else if (index == 4)
             {
-                mod4.Narrow = 100;
+                mod.Narrow = 100;
                 btn.setBtnSprite(1);
             }
         };
         accelBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod5 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
-                mod5.Accel = 0;
+                mod.Accel = 0;
             }
             else if (index == 1)
             {
-                mod5.Accel = 1;
+                mod.Accel = 1;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                    mod5.Accel = 2;
+                    mod.Accel = 2;
                 btn.setBtnSprite(3);
             }
             else if (index == 3)
             {
-                mod5.Accel = 0;
+                mod.Accel = 0;
                 btn.setBtnSprite(1);
             }
         };
         // On the event HP assist, indices 0, 1 and 2 move the boost to 1, 2 and back to 0. A boost
         // of 1 costs 1 assist and a boost of 2 costs 3.
         EventHPBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod6 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (index == 0)
             {
-                mod6.EventHPBoost = 1;
+                mod.EventHPBoost = 1;
                 btn.setBtnSprite(1);
                 AssistNumber.setMinusNumber(1);
                 EventHpEffect.show();
@@ -237,7 +237,7 @@ public class CFP_StartOverlay : CAnim
             }
             else if (index == 1)
             {
-                mod6.EventHPBoost = 2;
+                mod.EventHPBoost = 2;
                 btn.setBtnSprite(2);
                 AssistNumber.setMinusNumber(2);
                 CSFX_Mgr.Play(assistUp2FX, 1f);
@@ -245,37 +245,37 @@ public class CFP_StartOverlay : CAnim
             }
             else if (index == 2)
             {
-                mod6.EventHPBoost = 0;
+                mod.EventHPBoost = 0;
                 btn.setBtnSprite(0);
                 CSFX_Mgr.Play(assistNoFX, 1f);
             }
             // The remaining assist count is rebuilt from the saved total and both boosts, not only
             // the button just pressed. For example, with 5 assists, HP at 2 and heal at 1, the
             // display shows 5 - 3 - 1 = 1. Nothing here stops the result from going negative.
-            int num = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
-            if (mod6.EventHPBoost == 1)
+            int assistCount = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
+            if (mod.EventHPBoost == 1)
             {
-                num--;
+                assistCount--;
             }
-            else if (mod6.EventHPBoost == 2)
+            else if (mod.EventHPBoost == 2)
             {
-                num -= 3;
+                assistCount -= 3;
             }
-            if (mod6.EventHealBoost == 1)
+            if (mod.EventHealBoost == 1)
             {
-                num--;
+                assistCount--;
             }
-            else if (mod6.EventHealBoost == 2)
+            else if (mod.EventHealBoost == 2)
             {
-                num -= 3;
+                assistCount -= 3;
             }
-            AssistNumber.setAssistNumber(num);
+            AssistNumber.setAssistNumber(assistCount);
         };
         EventHealBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod7 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (index == 0)
             {
-                mod7.EventHealBoost = 1;
+                mod.EventHealBoost = 1;
                 btn.setBtnSprite(1);
                 AssistNumber.setMinusNumber(1);
                 EventHealEffect.show();
@@ -283,7 +283,7 @@ public class CFP_StartOverlay : CAnim
             }
             else if (index == 1)
             {
-                mod7.EventHealBoost = 2;
+                mod.EventHealBoost = 2;
                 btn.setBtnSprite(2);
                 AssistNumber.setMinusNumber(2);
                 CSFX_Mgr.Play(assistUp2FX, 1f);
@@ -291,39 +291,39 @@ public class CFP_StartOverlay : CAnim
             }
             else if (index == 2)
             {
-                mod7.EventHealBoost = 0;
+                mod.EventHealBoost = 0;
                 btn.setBtnSprite(0);
                 CSFX_Mgr.Play(assistNoFX, 1f);
             }
             // This must match the calculation in the HP handler and in setVisible, or the assist
             // count would change depending on which button was pressed last.
-            int num2 = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
-            if (mod7.EventHPBoost == 1)
+            int assistCount = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
+            if (mod.EventHPBoost == 1)
             {
-                num2--;
+                assistCount--;
             }
-            else if (mod7.EventHPBoost == 2)
+            else if (mod.EventHPBoost == 2)
             {
-                num2 -= 3;
+                assistCount -= 3;
             }
-            if (mod7.EventHealBoost == 1)
+            if (mod.EventHealBoost == 1)
             {
-                num2--;
+                assistCount--;
             }
-            else if (mod7.EventHealBoost == 2)
+            else if (mod.EventHealBoost == 2)
             {
-                num2 -= 3;
+                assistCount -= 3;
             }
-            AssistNumber.setAssistNumber(num2);
+            AssistNumber.setAssistNumber(assistCount);
         };
         // Both credit buttons do the same thing: flip between free and paid credit. If the chosen
         // pool is empty, it falls back to the other pool, and if both are empty it ends on free
         // with both buttons showing sprite 0.
         EventCreditFreeBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
             CSFX_Mgr.Play(creditFX, 1f);
-            CSaveFactory2.MapMod mod8 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
-            mod8.PaidCredit = !mod8.PaidCredit;
-            if (mod8.PaidCredit)
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            mod.PaidCredit = !mod.PaidCredit;
+            if (mod.PaidCredit)
             {
                 EventCreditPaidBtn.setBtnSprite(2);
                 EventCreditFreeBtn.setBtnSprite(1);
@@ -333,12 +333,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(0);
                     EventCreditFreeBtn.setBtnSprite(2);
-                    mod8.PaidCredit = false;
+                    mod.PaidCredit = false;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod8.PaidCredit = false;
+                        mod.PaidCredit = false;
                     }
                 }
             }
@@ -352,12 +352,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(2);
                     EventCreditFreeBtn.setBtnSprite(0);
-                    mod8.PaidCredit = true;
+                    mod.PaidCredit = true;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod8.PaidCredit = false;
+                        mod.PaidCredit = false;
                     }
                 }
             }
@@ -369,9 +369,9 @@ public class CFP_StartOverlay : CAnim
         };
         EventCreditPaidBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
             CSFX_Mgr.Play(creditFX, 1f);
-            CSaveFactory2.MapMod mod9 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
-            mod9.PaidCredit = !mod9.PaidCredit;
-            if (mod9.PaidCredit)
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            mod.PaidCredit = !mod.PaidCredit;
+            if (mod.PaidCredit)
             {
                 EventCreditPaidBtn.setBtnSprite(2);
                 EventCreditFreeBtn.setBtnSprite(1);
@@ -379,12 +379,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(0);
                     EventCreditFreeBtn.setBtnSprite(2);
-                    mod9.PaidCredit = false;
+                    mod.PaidCredit = false;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod9.PaidCredit = false;
+                        mod.PaidCredit = false;
                     }
                 }
             }
@@ -396,12 +396,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(2);
                     EventCreditFreeBtn.setBtnSprite(0);
-                    mod9.PaidCredit = true;
+                    mod.PaidCredit = true;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod9.PaidCredit = false;
+                        mod.PaidCredit = false;
                     }
                 }
             }
@@ -422,10 +422,10 @@ public class CFP_StartOverlay : CAnim
                 BtnEnable = false;
                 CSingleton<CFreePlaySceneMgr>.Instance.m_actionBlock = true;
                 string mapID = CSingleton<CFreePlaySceneMgr>.Instance.m_currentMap.id;
-                CSaveFactory2.MapMod mod10 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+                CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
                 // The current background-animation setting is copied into the mod before saving,
                 // so the song uses the setting in place at launch.
-                mod10.BGAnimMode = CGlobalMgr.SaveMgr.saveData.Setting.EnableBGA;
+                mod.BGAnimMode = CGlobalMgr.SaveMgr.saveData.Setting.EnableBGA;
                 CGlobalMgr.SaveMgr.Save();
                 // Event songs are loaded through the event manager's own loader, and every other
                 // page uses the local one.
@@ -734,9 +734,9 @@ public class CFP_StartOverlay : CAnim
             }
             modeCaption.gameObject.SetActive(false);
             modeCaptionPanel.gameObject.SetActive(false);
-            for (int num = 0; num < 8; num++)
+            for (int i = 0; i < 8; i++)
             {
-                Btn[num].gameObject.SetActive(false);
+                Btn[i].gameObject.SetActive(false);
             }
             line.gameObject.SetActive(false);
             fpui.Show(1f, false);
@@ -860,26 +860,26 @@ public class CFP_StartOverlay : CAnim
                 mod.EventHealBoost = 0;
                 EventHealBtn.setBtnSprite(0);
             }
-            int num = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
+            int assistCount = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
             if (mod.EventHPBoost == 1)
             {
-                num--;
+                assistCount--;
             }
             else if (mod.EventHPBoost == 2)
             {
-                num -= 3;
+                assistCount -= 3;
             }
             if (mod.EventHealBoost == 1)
             {
-                num--;
+                assistCount--;
             }
             else if (mod.EventHealBoost == 2)
             {
-                num -= 3;
+                assistCount -= 3;
             }
             freeCreditTimer.gameObject.SetActive(CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit <= 0);
             paidcreditRefill.gameObject.SetActive(CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit <= 0);
-            AssistNumber.setAssistNumber(num);
+            AssistNumber.setAssistNumber(assistCount);
             FreeCreditBar.SetCreditNumber(CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit, !CGlobalMgr.SaveMgr.saveData.Mod_Event.PaidCredit);
             PaidCreditBar.SetCreditNumber(CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit, CGlobalMgr.SaveMgr.saveData.Mod_Event.PaidCredit);
             // Same fallback rules as the credit button handlers, applied to the saved choice. An
@@ -964,9 +964,9 @@ public class CFP_StartOverlay : CAnim
             animateSpeed = -1.3f;
             exitCollider.enabled = false;
             base.transform.localPosition = new Vector3(0f, 0f, -1930f);
-            for (int num = 0; num < 8; num++)
+            for (int i = 0; i < 8; i++)
             {
-                Btn[num].setEnable(false);
+                Btn[i].setEnable(false);
             }
         }
     }
