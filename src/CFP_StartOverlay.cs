@@ -452,7 +452,7 @@ public class CFP_StartOverlay : CAnim
             // The start offsets here use a 100 spacing and a 96 row height, unlike the -129
             // spacing and 130 row height in Animate. The first animated frame snaps each button
             // onto Animate's path.
-            Btn[j].transform.localPosition = new Vector3((float)(j * -100 - 200), (float)((j % 2 != 0) ? 96 : 0), -180f);
+            Btn[j].transform.localPosition = new Vector3(j * -100 - 200, (j % 2 != 0) ? 96 : 0, -180f);
         }
         line.anim(0f);
     }
@@ -576,10 +576,9 @@ public class CFP_StartOverlay : CAnim
         }
         if (inside(0.5f, 0.8f))
         {
-            SpriteRenderer spriteRenderer = this.bg2;
             Color color = Color.Lerp(new Color(1f, 1f, 1f, 0f), Color.white, t);
-            this.bg.color=color;
-            spriteRenderer.color = color;
+            bg.color = color;
+            bg2.color = color;
             bg.transform.localScale = Vector3.Lerp(new Vector3(2000f, 1.25f, 1f), new Vector3(2000f, 1f, 1f), sm_t);
             bg2.transform.localScale = Vector3.Lerp(new Vector3(2000f, -1.25f, 1f), new Vector3(2000f, -1f, 1f), sm_t);
             // Deactivates the background at t == 0 so that nothing hidden at zero alpha stays
@@ -603,12 +602,12 @@ public class CFP_StartOverlay : CAnim
         {
             // Each button starts 0.05 later and lasts 0.04 longer than the previous one. For
             // example, button 0 runs from 0.45 to 0.65 and button 7 from 0.80 to 0.93.
-            if (inside(0.45f + (float)k * 0.05f, 0.65f + (float)k * 0.04f))
+            if (inside(0.45f + k * 0.05f, 0.65f + k * 0.04f))
             {
                 Btn[k].color = Color.Lerp(new Color(0f, 0f, 0f, 0f), Color.white, t);
                 // Each button slides 250 units in from the left to a column spaced 129 apart, and
                 // odd indices sit on a row 130 higher.
-                Btn[k].transform.localPosition = Vector3.Lerp(new Vector3((float)(k * -129 - 250), (float)((k % 2 != 0) ? 130 : 0), -180f), new Vector3((float)(k * -129), (float)((k % 2 != 0) ? 130 : 0), -180f), CMath.smLerp(t));
+                Btn[k].transform.localPosition = Vector3.Lerp(new Vector3(k * -129 - 250, (k % 2 != 0) ? 130 : 0, -180f), new Vector3(k * -129, (k % 2 != 0) ? 130 : 0, -180f), CMath.smLerp(t));
                 // Buttons become clickable only on the way in. While closing they stay disabled,
                 // as setVisible(false) left them.
                 if (animateSpeed > 0f)
@@ -714,7 +713,7 @@ public class CFP_StartOverlay : CAnim
             for (int m = 0; m < 8; m++)
             {
                 Btn[m].color = Color.white;
-                Btn[m].transform.localPosition = new Vector3((float)(m * -129), (float)((m % 2 != 0) ? 130 : 0), -180f);
+                Btn[m].transform.localPosition = new Vector3(m * -129, (m % 2 != 0) ? 130 : 0, -180f);
             }
         }
         if (under(0.4f))
@@ -730,7 +729,7 @@ public class CFP_StartOverlay : CAnim
             for (int n = 0; n < 8; n++)
             {
                 Btn[n].color = new Color(0f, 0f, 0f, 0f);
-                Btn[n].transform.localPosition = new Vector3((float)(n * -129 - 250), (float)((n % 2 != 0) ? 130 : 0), -180f);
+                Btn[n].transform.localPosition = new Vector3(n * -129 - 250, (n % 2 != 0) ? 130 : 0, -180f);
             }
             modeCaption.gameObject.SetActive(false);
             modeCaptionPanel.gameObject.SetActive(false);
