@@ -34,7 +34,7 @@ public class CFP_EventNoSongMgr : MonoBehaviour
 
         if (lc.obj != null)
         {
-            GameObject go = Instantiate(lc.obj) as GameObject;
+            GameObject go = Instantiate(lc.obj);
             go.transform.parent = CFreePlaySceneMgr.InstanceGameObject.transform;
         }
 

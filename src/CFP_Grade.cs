@@ -16,7 +16,7 @@ public class CFP_Grade : MonoBehaviour {
         }
         // The grade enum value is used directly as the index into gradeGO, so the array order must
         // follow the enum.
-        now = (GameObject.Instantiate(gradeGO[(int)grade]) as GameObject).GetComponent<CGrade>();
+        now = GameObject.Instantiate(gradeGO[(int)grade]).GetComponent<CGrade>();
         now.transform.parent = transform;
         now.transform.localPosition = Vector3.zero;
         now.transform.localScale = Vector3.one;
@@ -31,7 +31,7 @@ public class CFP_Grade : MonoBehaviour {
             GameObject.Destroy(now.gameObject);
             now = null;
         }
-        now = (GameObject.Instantiate(gradeNo) as GameObject).GetComponent<CGrade>();
+        now = GameObject.Instantiate(gradeNo).GetComponent<CGrade>();
         now.transform.parent = transform;
         now.transform.localPosition = Vector3.zero;
         now.transform.localScale = Vector3.one;

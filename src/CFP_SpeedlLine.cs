@@ -48,11 +48,11 @@ public class CFP_SpeedlLine : MonoBehaviour {
         // (200−1000)/1.6 = −500.
         if (sp <= 1)
         {
-            lineBtn.fadeTo(((float)sp * 1000 - 1000) / 1.6f);
+            lineBtn.fadeTo((sp * 1000 - 1000) / 1.6f);
         }
         else
         {
-            lineBtn.fadeTo(((float)sp * 1000 - 1000) / 2f);
+            lineBtn.fadeTo((sp * 1000 - 1000) / 2f);
         }
         // The speed is saved for the current page's game mode.
         CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType).speed = sp;

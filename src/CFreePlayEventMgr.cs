@@ -66,7 +66,7 @@ public class CFreePlayEventMgr : CSingleton<CFreePlayEventMgr>
             GameObject prefabTuto = CLoadPkgMgr.get<GameObject>("EventTutorial");
             if(prefabTuto != null){
                 
-               GameObject eventTutorial = Instantiate(prefabTuto) as  GameObject;
+               GameObject eventTutorial = Instantiate(prefabTuto);
                eventTutorial.transform.parent = transform; 
             }
 
@@ -80,7 +80,7 @@ public class CFreePlayEventMgr : CSingleton<CFreePlayEventMgr>
             GameObject prefabTuto = CLoadPkgMgr.get<GameObject>("EventTutorial");
             if(prefabTuto != null){
 
-               GameObject eventTutorial = Instantiate(prefabTuto) as  GameObject;
+               GameObject eventTutorial = Instantiate(prefabTuto);
                eventTutorial.transform.parent = transform; 
             }
         }
