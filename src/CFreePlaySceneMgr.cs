@@ -23,16 +23,16 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
     /// Read-only here; the page type is chosen before this scene loads and decides which maps
     /// SortSong collects.
     /// </summary>
-    public EFreePlayPage pageType { get { return CGlobalMgr.FreePlay.@get().pageType; } }
+    public EFreePlayPage pageType { get { return CGlobalMgr.FreePlay.get().pageType; } }
     public EFreePlaySort sortType
     {
-        get { return CGlobalMgr.FreePlay.@get().sortType; }
-        set { CGlobalMgr.FreePlay.@get().sortType = value; }
+        get { return CGlobalMgr.FreePlay.get().sortType; }
+        set { CGlobalMgr.FreePlay.get().sortType = value; }
     }
     public bool sortAscend
     {
-        get { return CGlobalMgr.FreePlay.@get().sortAscend; }
-        set { CGlobalMgr.FreePlay.@get().sortAscend = value; }
+        get { return CGlobalMgr.FreePlay.get().sortAscend; }
+        set { CGlobalMgr.FreePlay.get().sortAscend = value; }
     }
 
     /// <summary>
@@ -78,14 +78,14 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
 
     public int m_songCounter
     {
-        get { return CGlobalMgr.FreePlay.@get().songCounter; }
-        set { CGlobalMgr.FreePlay.@get().songCounter = value; }
+        get { return CGlobalMgr.FreePlay.get().songCounter; }
+        set { CGlobalMgr.FreePlay.get().songCounter = value; }
     }
 
     public int m_levelCounter
     {
-        get { return CGlobalMgr.FreePlay.@get().levelCounter; }
-        set { CGlobalMgr.FreePlay.@get().levelCounter = value; }
+        get { return CGlobalMgr.FreePlay.get().levelCounter; }
+        set { CGlobalMgr.FreePlay.get().levelCounter = value; }
     }
 
     public float songListAppearTime = 1.0f;
@@ -122,9 +122,9 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
         if (pageType == EFreePlayPage.MAIN_MENU || pageType == EFreePlayPage.EVENT)
         {
             m_currentLeveName = EMapLevelName.BASIC;
-            if (!string.IsNullOrEmpty(CGlobalMgr.MapPlayer.@get().m_mapID))
+            if (!string.IsNullOrEmpty(CGlobalMgr.MapPlayer.get().m_mapID))
             {
-                CSongList.MapData md = CSongList.songList.getMapData(CGlobalMgr.MapPlayer.@get().m_mapID);
+                CSongList.MapData md = CSongList.songList.getMapData(CGlobalMgr.MapPlayer.get().m_mapID);
                 if (md != null)
                 {
                     m_currentLeveName = md.LevelName;
@@ -198,7 +198,7 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
         sortAscend = sortAs;
         m_songs.Clear();
 
-        EFreePlayPage type = CGlobalMgr.FreePlay.@get().pageType;
+        EFreePlayPage type = CGlobalMgr.FreePlay.get().pageType;
 
         CSongList.SongList _songlist = CSongList.songList;
         foreach (CSongList.SongData sd in _songlist.Songs)
@@ -537,11 +537,11 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
         }
 
         //scroll to last play song
-        if (!string.IsNullOrEmpty(CGlobalMgr.FreePlay.@get().songID))
+        if (!string.IsNullOrEmpty(CGlobalMgr.FreePlay.get().songID))
         {
             for (int i = 0; i < m_songs.Count; i++)
             {
-                if (m_songs[i].id == CGlobalMgr.FreePlay.@get().songID)
+                if (m_songs[i].id == CGlobalMgr.FreePlay.get().songID)
                 {
                     m_songCounter = i;
                     break;
@@ -659,7 +659,7 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
             }
         }
 
-        CGlobalMgr.FreePlay.@get().songID = m_currentSong.id;
+        CGlobalMgr.FreePlay.get().songID = m_currentSong.id;
         CSongList.SongData sd = m_currentSong;
 
 
@@ -795,7 +795,7 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
             }
         }
 
-        CGlobalMgr.FreePlay.@get().songID = m_currentSong.id;
+        CGlobalMgr.FreePlay.get().songID = m_currentSong.id;
         CSongList.SongData sd = m_currentSong;
 
 
@@ -841,7 +841,7 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
     /// </summary>
     public void setSongLevel()
     {
-        CGlobalMgr.FreePlay.@get().songID = m_currentSong.id;
+        CGlobalMgr.FreePlay.get().songID = m_currentSong.id;
         if (m_songs[m_songCounter].Maps.Count == 1)
         {
             CSFX_Mgr.Play(m_failSound, 1f);
