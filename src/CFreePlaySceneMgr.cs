@@ -660,7 +660,6 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
         }
 
         CGlobalMgr.FreePlay.get().songID = m_currentSong.id;
-        CSongList.SongData sd = m_currentSong;
 
 
         if (m_songCounter - 1 >= 0)
@@ -796,7 +795,6 @@ public class CFreePlaySceneMgr : CSingleton<CFreePlaySceneMgr>
         }
 
         CGlobalMgr.FreePlay.get().songID = m_currentSong.id;
-        CSongList.SongData sd = m_currentSong;
 
 
         if (m_songCounter - 1 >= 0)
