@@ -13,7 +13,7 @@ public class CFP_EventAssist : MonoBehaviour
     /// <summary>
     /// Starts at -1 so the first value set never counts as a drop.
     /// </summary>
-    private int o = -1;
+    private int lastNumber = -1;
 
     public SpriteRenderer light;
 
@@ -72,7 +72,7 @@ public class CFP_EventAssist : MonoBehaviour
     {
         // Only a decrease flashes: white while the count is still 0 or more, red once it is
         // negative.
-        if (a < o)
+        if (a < lastNumber)
         {
             if (a >= 0)
             {
@@ -83,7 +83,7 @@ public class CFP_EventAssist : MonoBehaviour
                 light.color = Color.red;
             }
         }
-        o = a;
+        lastNumber = a;
 
         string t = a.ToString();
         number.number = t;

@@ -23,7 +23,7 @@ public class CFP_EventSongTimer : MonoBehaviour
 
     private long timetick;
 
-    Color c1 = Color.white;
+    Color tint = Color.white;
 
     public Color color
     {
@@ -39,7 +39,7 @@ public class CFP_EventSongTimer : MonoBehaviour
             d.color = value;
             DayCap.color = value;
             // Saved so the per-frame colon blink multiplies it in instead of drawing plain white.
-            c1 = value;
+            tint = value;
         }
     }
 
@@ -79,7 +79,7 @@ public class CFP_EventSongTimer : MonoBehaviour
         c.a = ((Mathf.Abs(ts.Milliseconds) < 500) ? 0 : 1);
         for (int i = 0; i < Colons.Length; i++)
         {
-            Colons[i].color = c * c1;
+            Colons[i].color = c * tint;
         }
 
         // Hours show only the part within a day, so the day count carries everything from 24 hours
