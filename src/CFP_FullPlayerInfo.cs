@@ -118,7 +118,7 @@ public class CFP_FullPlayerInfo : MonoBehaviour {
 
     void reload() {
         // get save data
-        System.Action<CNumberView, int, int> processing = delegate(CNumberView view, int start, int length) {
+        System.Action<CNumberView, int, int> dimPadding = delegate(CNumberView view, int start, int length) {
             for (int i = start; i < length; ++i) {
                 view.digits[i].color = new Color(0.2f, 0.2f, 0.2f);
                 view.digits[i].gameObject.SetActive(true);
@@ -143,12 +143,12 @@ public class CFP_FullPlayerInfo : MonoBehaviour {
         exp.number = (saveData.PlayerInfo.Experience - CPlayerInfo.getDeltaExp(saveData.PlayerInfo.Rank)).ToString();
         // Total experience is every earlier rank's requirement (ranks 1 to Rank-1) plus the
         // experience held in the current rank.
-        long TotalExpound = 0;
+        long totalExperience = 0;
         for (int i = 1; i < saveData.PlayerInfo.Rank; ++i) {
-            TotalExpound += CPlayerInfo.getDeltaExp(i);
+            totalExperience += CPlayerInfo.getDeltaExp(i);
         }
-        TotalExpound += saveData.PlayerInfo.Experience;
-        TotalExp.number = TotalExpound.ToString();
+        totalExperience += saveData.PlayerInfo.Experience;
+        TotalExp.number = totalExperience.ToString();
 
         int O = 0;
         int X = 0;
@@ -212,19 +212,19 @@ public class CFP_FullPlayerInfo : MonoBehaviour {
         DNum.number = D.ToString();
         TotalNum.number = TotalScore.ToString();
         // TotalNum is padded twice, to 10 and then to 12 slots; the second call covers the first.
-        processing(TotalNum, TotalScore.ToString().Length, 10);
-        processing(ONum, O.ToString().Length, 3);
-        processing(YNum, Y.ToString().Length, 3);
-        processing(XNum, X.ToString().Length, 3);
-        processing(SNum, S.ToString().Length, 3);
-        processing(ANum, A.ToString().Length, 3);
-        processing(BNum, B.ToString().Length, 3);
-        processing(CNum, C.ToString().Length, 3);
-        processing(DNum, D.ToString().Length, 3);
-        processing(TotalNum, TotalScore.ToString().Length, 12);
-        processing(rank, saveData.PlayerInfo.Rank.ToString().Length, 3);
-        processing(limit, CGameSetting.getRankLimit().ToString().Length, 3);
-        processing(TotalExp, TotalExpound.ToString().Length, 12);
+        dimPadding(TotalNum, TotalScore.ToString().Length, 10);
+        dimPadding(ONum, O.ToString().Length, 3);
+        dimPadding(YNum, Y.ToString().Length, 3);
+        dimPadding(XNum, X.ToString().Length, 3);
+        dimPadding(SNum, S.ToString().Length, 3);
+        dimPadding(ANum, A.ToString().Length, 3);
+        dimPadding(BNum, B.ToString().Length, 3);
+        dimPadding(CNum, C.ToString().Length, 3);
+        dimPadding(DNum, D.ToString().Length, 3);
+        dimPadding(TotalNum, TotalScore.ToString().Length, 12);
+        dimPadding(rank, saveData.PlayerInfo.Rank.ToString().Length, 3);
+        dimPadding(limit, CGameSetting.getRankLimit().ToString().Length, 3);
+        dimPadding(TotalExp, totalExperience.ToString().Length, 12);
 
         // process premium string
         if (CPlayerInfo.isFullVersion()) {
@@ -243,11 +243,11 @@ public class CFP_FullPlayerInfo : MonoBehaviour {
         };
 
         // Shows the later of the last record upload and the last player info upload.
-        long LocalRecord = saveData.LocalData.LastUploadrecord;
+        long lastSync = saveData.LocalData.LastUploadrecord;
         if (saveData.LocalData.LastUploadPlayerInfo > saveData.LocalData.LastUploadrecord) {
-            LocalRecord = saveData.LocalData.LastUploadPlayerInfo;
+            lastSync = saveData.LocalData.LastUploadPlayerInfo;
         }
-        SyncTime(LocalRecord);
+        SyncTime(lastSync);
 
         if (!string.IsNullOrEmpty(saveData.LocalData.id)) {
             playerid.text = saveData.LocalData.id;
