@@ -92,12 +92,11 @@ public class CFP_UIAnimation : CAnim {
 
 
 		// Lower is shown just past zero, so playing backward to the start hides it again.
-		float oo = 0;
-        if (under(oo + 0.01f))
+        if (under(0.01f))
             Lower.gameObject.SetActive(false);
-        if (over(oo + 0.01f))
+        if (over(0.01f))
             Lower.gameObject.SetActive(true);
-        if (inside(oo, oo + 0.25f))
+        if (inside(0, 0.25f))
         {
             BaseF.colorTo = (Color.Lerp(new Color(1, 1, 1, 0), new Color(1, 1, 1, 1), t));
             Lower.transform.localPosition = Vector3.Lerp(new Vector3(0, -200, Lower.transform.localPosition.z), new Vector3(0, 0, Lower.transform.localPosition.z), qu_t);
