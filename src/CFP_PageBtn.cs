@@ -27,10 +27,10 @@ public class CFP_PageBtn : MonoBehaviour {
             extra.sp.color = new Color(0.5f, 0.5f, 0.5f, 1f);
 
         }
-        FreePlayLoadEndedd();
+        SetUpButtons();
 
     }
-    private void FreePlayLoadEndedd() {
+    private void SetUpButtons() {
         //add new icon
         if (CGlobalMgr.EventMgr.getEvent().Count > 0) {
             if (NewIcon_Menu != null) {
@@ -93,7 +93,7 @@ public class CFP_PageBtn : MonoBehaviour {
         // Shows the badge that is about to be hidden: the menu badge when the page list is
         // closing, the event badge when it is opening.
         menuBtn.onPressedEvent += delegate() {
-            if (pageBtn.visible == true) {
+            if (pageBtn.visible) {
                 if (NewIcon_Menu != null) {
                     NewIcon_Menu.SetActive(true);
                 }
