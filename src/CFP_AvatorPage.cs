@@ -408,17 +408,17 @@ public class CFP_AvatorPage : MonoBehaviour {
 
 			case CAvatorList.EAvatorSkill.HEAL_BOOST_TYPE:
 				
-				CAvatorList.AvatorSkill.HealBoostType healBoost2 = skill.GetHealBoostType();
+				CAvatorList.AvatorSkill.HealBoostType healBoostType = skill.GetHealBoostType();
 				
-				if (healBoost2 != null){
+				if (healBoostType != null){
 
 					SKillType[i].text = "Heal";
 					SKillType[i].gameObject.SetActive(true);
 					
-					SKillInfo[i].text = string.Format("{0:+00;-00}%", healBoost2.percent);
+					SKillInfo[i].text = string.Format("{0:+00;-00}%", healBoostType.percent);
 					SKillInfo[i].gameObject.SetActive(true);
 
-					SKillDesc[i].text = "(" + healBoost2.type + ")";
+					SKillDesc[i].text = "(" + healBoostType.type + ")";
 					SKillDesc[i].gameObject.SetActive(true);
 					
 				}
