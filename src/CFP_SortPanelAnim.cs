@@ -20,8 +20,8 @@ public class CFP_SortPanelAnim : CAnim {
         // Parks each button 12 rows past its slot, off the visible area, until its slide-in window
         // starts.
         for(int x=0; x<sortPanel.sortBtns.Length; x++) {
-            int num = x + 12;
-            sortPanel.sortBtns[x].transform.localPosition = new Vector3(num*widthOffset, num*heightOffset, -2);
+            int row = x + 12;
+            sortPanel.sortBtns[x].transform.localPosition = new Vector3(row*widthOffset, row*heightOffset, -2);
         }
         sortPanel.selector.transform.localPosition = sortPanel.sortBtns[0].transform.localPosition;
         // Matches the end of the last button's window (0.6 + x*0.04). For 8 buttons this is 0.6 +
@@ -62,8 +62,8 @@ public class CFP_SortPanelAnim : CAnim {
             // Windows are staggered by index, so buttons cascade in. Each slides from 10 rows
             // below its slot to its slot.
             if(inside(0.3f+x*0.02f, 0.6f+x*0.04f)) {
-                int num = x + 10;
-                sortPanel.sortBtns[x].transform.localPosition = Vector3.Lerp(new Vector3(num*widthOffset, num*heightOffset, -2), new Vector3(x*widthOffset, x*heightOffset, -2), qu_t);
+                int row = x + 10;
+                sortPanel.sortBtns[x].transform.localPosition = Vector3.Lerp(new Vector3(row*widthOffset, row*heightOffset, -2), new Vector3(x*widthOffset, x*heightOffset, -2), qu_t);
             }
             if(inside(0.4f+x*0.02f, 0.6f+x*0.04f)) {
                 sortPanel.sortBtns[x].button.sp.color = Color.Lerp(new Color(1, 1, 1, 0), Color.white, sm_t);
