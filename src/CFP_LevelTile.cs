@@ -11,9 +11,9 @@ public class CFP_LevelTile : MonoBehaviour {
 
     public float startSize;
 
-    Vector3 pos1;
-    float size0;
-    float size1;
+    Vector3 targetPos;
+    float currentSize;
+    float targetSize;
 
     /// <summary>
     /// -10 is never a real size, so the first Update always applies the size.
@@ -22,18 +22,18 @@ public class CFP_LevelTile : MonoBehaviour {
     // Use this for initialization
     void Start() {
         setSize(startSize);
-        pos1 = transform.localPosition;
-        size0 = startSize;
-        size1 = startSize;
+        targetPos = transform.localPosition;
+        currentSize = startSize;
+        targetSize = startSize;
     }
 
     // Update is called once per frame
     void Update() {
-        transform.localPosition = Vector3.Lerp(transform.localPosition, pos1, 20 * Time.deltaTime);
-        size0 = Mathf.Lerp(size0, size1, 20 * Time.deltaTime);
-        if (size0 != lastSize) {
-            setSize(size0);
-            lastSize = size0;
+        transform.localPosition = Vector3.Lerp(transform.localPosition, targetPos, 20 * Time.deltaTime);
+        currentSize = Mathf.Lerp(currentSize, targetSize, 20 * Time.deltaTime);
+        if (currentSize != lastSize) {
+            setSize(currentSize);
+            lastSize = currentSize;
         }
     }
 
@@ -55,7 +55,7 @@ public class CFP_LevelTile : MonoBehaviour {
     }
 
     public void setTarget(Vector3 pos, float size) {
-        pos1 = pos;
-        size1 = size;
+        targetPos = pos;
+        targetSize = size;
     }
 }
