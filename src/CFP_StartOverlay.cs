@@ -99,137 +99,137 @@ public class CFP_StartOverlay : CAnim
                 mod.RAuto = false;
                 mod.PAuto = false;
             }
-            else if (index == 1)
+            else if (index == AUTO_OFF)
             {
-                btn.setBtnSprite(2);
+                btn.setBtnSprite(AUTO_R);
                 mod.LAuto = false;
                 mod.RAuto = true;
                 mod.PAuto = false;
             }
-            else if (index == 2)
+            else if (index == AUTO_R)
             {
-                btn.setBtnSprite(3);
+                btn.setBtnSprite(AUTO_L);
                 mod.LAuto = true;
                 mod.RAuto = false;
                 mod.PAuto = false;
             }
-            else if (index == 3)
+            else if (index == AUTO_L)
             {
-                btn.setBtnSprite(4);
+                btn.setBtnSprite(AUTO_LR);
                 mod.LAuto = true;
                 mod.RAuto = true;
                 mod.PAuto = false;
             }
-            else if (index == 4)
+            else if (index == AUTO_LR)
             {
-                btn.setBtnSprite(5);
+                btn.setBtnSprite(AUTO_FULL);
                 mod.LAuto = true;
                 mod.RAuto = true;
                 mod.PAuto = true;
             }
-            else if (index == 5)
+            else if (index == AUTO_FULL)
             {
-                btn.setBtnSprite(1);
+                btn.setBtnSprite(AUTO_OFF);
                 mod.LAuto = false;
                 mod.RAuto = false;
                 mod.PAuto = false;
             }
         };
         mirrorBtn.onPressed = delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod2 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
-                mod2.Mirror = false;
+                mod.Mirror = false;
             }
             else if (index == 1)
             {
-                mod2.Mirror = true;
+                mod.Mirror = true;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                mod2.Mirror = false;
+                mod.Mirror = false;
                 btn.setBtnSprite(1);
             }
         };
         // Bleed has no full-version check here. Locking it outside the full version is handled
         // only in setVisible.
         bleedBtn.onPressed = delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod3 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
-            if (index == 1)
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            if (index == BLEED_OFF)
             {
-                mod3.Bleed = true;
-                btn.setBtnSprite(2);
+                mod.Bleed = true;
+                btn.setBtnSprite(BLEED_ON);
             }
-            else if (index == 2)
+            else if (index == BLEED_ON)
             {
-                mod3.Bleed = false;
-                btn.setBtnSprite(1);
+                mod.Bleed = false;
+                btn.setBtnSprite(BLEED_OFF);
             }
         };
         // These handlers use += while the ones above use =. Start runs once per object, so each
         // handler is still attached only once.
         narrowBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod4 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
                 // Narrow is a lane-width value where 100 means normal width. The cycle goes 75,
                 // then 50, then 25, then back to 100.
-                mod4.Narrow = 100;
+                mod.Narrow = 100;
             }
             else if (index == 1)
             {
-                mod4.Narrow = 75;
+                mod.Narrow = 75;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                mod4.Narrow = 50;
+                mod.Narrow = 50;
                 btn.setBtnSprite(3);
             }
             else if (index == 3)
             {
-                mod4.Narrow = 25;
+                mod.Narrow = 25;
                 btn.setBtnSprite(4);
             }
             else if (index == 4)
             {
-                mod4.Narrow = 100;
+                mod.Narrow = 100;
                 btn.setBtnSprite(1);
             }
         };
         accelBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod5 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
-                mod5.Accel = 0;
+                mod.Accel = 0;
             }
             else if (index == 1)
             {
-                mod5.Accel = 1;
+                mod.Accel = 1;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                    mod5.Accel = 2;
+                    mod.Accel = 2;
                 btn.setBtnSprite(3);
             }
             else if (index == 3)
             {
-                mod5.Accel = 0;
+                mod.Accel = 0;
                 btn.setBtnSprite(1);
             }
         };
         // On the event HP assist, indices 0, 1 and 2 move the boost to 1, 2 and back to 0. A boost
         // of 1 costs 1 assist and a boost of 2 costs 3.
         EventHPBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod6 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (index == 0)
             {
-                mod6.EventHPBoost = 1;
+                mod.EventHPBoost = 1;
                 btn.setBtnSprite(1);
                 AssistNumber.setMinusNumber(1);
                 EventHpEffect.show();
@@ -237,7 +237,7 @@ public class CFP_StartOverlay : CAnim
             }
             else if (index == 1)
             {
-                mod6.EventHPBoost = 2;
+                mod.EventHPBoost = 2;
                 btn.setBtnSprite(2);
                 AssistNumber.setMinusNumber(2);
                 CSFX_Mgr.Play(assistUp2FX, 1f);
@@ -245,37 +245,37 @@ public class CFP_StartOverlay : CAnim
             }
             else if (index == 2)
             {
-                mod6.EventHPBoost = 0;
+                mod.EventHPBoost = 0;
                 btn.setBtnSprite(0);
                 CSFX_Mgr.Play(assistNoFX, 1f);
             }
             // The remaining assist count is rebuilt from the saved total and both boosts, not only
             // the button just pressed. For example, with 5 assists, HP at 2 and heal at 1, the
             // display shows 5 - 3 - 1 = 1. Nothing here stops the result from going negative.
-            int num = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
-            if (mod6.EventHPBoost == 1)
+            int assistCount = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
+            if (mod.EventHPBoost == 1)
             {
-                num--;
+                assistCount--;
             }
-            else if (mod6.EventHPBoost == 2)
+            else if (mod.EventHPBoost == 2)
             {
-                num -= 3;
+                assistCount -= 3;
             }
-            if (mod6.EventHealBoost == 1)
+            if (mod.EventHealBoost == 1)
             {
-                num--;
+                assistCount--;
             }
-            else if (mod6.EventHealBoost == 2)
+            else if (mod.EventHealBoost == 2)
             {
-                num -= 3;
+                assistCount -= 3;
             }
-            AssistNumber.setAssistNumber(num);
+            AssistNumber.setAssistNumber(assistCount);
         };
         EventHealBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod7 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (index == 0)
             {
-                mod7.EventHealBoost = 1;
+                mod.EventHealBoost = 1;
                 btn.setBtnSprite(1);
                 AssistNumber.setMinusNumber(1);
                 EventHealEffect.show();
@@ -283,7 +283,7 @@ public class CFP_StartOverlay : CAnim
             }
             else if (index == 1)
             {
-                mod7.EventHealBoost = 2;
+                mod.EventHealBoost = 2;
                 btn.setBtnSprite(2);
                 AssistNumber.setMinusNumber(2);
                 CSFX_Mgr.Play(assistUp2FX, 1f);
@@ -291,39 +291,39 @@ public class CFP_StartOverlay : CAnim
             }
             else if (index == 2)
             {
-                mod7.EventHealBoost = 0;
+                mod.EventHealBoost = 0;
                 btn.setBtnSprite(0);
                 CSFX_Mgr.Play(assistNoFX, 1f);
             }
             // This must match the calculation in the HP handler and in setVisible, or the assist
             // count would change depending on which button was pressed last.
-            int num2 = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
-            if (mod7.EventHPBoost == 1)
+            int assistCount = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
+            if (mod.EventHPBoost == 1)
             {
-                num2--;
+                assistCount--;
             }
-            else if (mod7.EventHPBoost == 2)
+            else if (mod.EventHPBoost == 2)
             {
-                num2 -= 3;
+                assistCount -= 3;
             }
-            if (mod7.EventHealBoost == 1)
+            if (mod.EventHealBoost == 1)
             {
-                num2--;
+                assistCount--;
             }
-            else if (mod7.EventHealBoost == 2)
+            else if (mod.EventHealBoost == 2)
             {
-                num2 -= 3;
+                assistCount -= 3;
             }
-            AssistNumber.setAssistNumber(num2);
+            AssistNumber.setAssistNumber(assistCount);
         };
         // Both credit buttons do the same thing: flip between free and paid credit. If the chosen
         // pool is empty, it falls back to the other pool, and if both are empty it ends on free
         // with both buttons showing sprite 0.
         EventCreditFreeBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
             CSFX_Mgr.Play(creditFX, 1f);
-            CSaveFactory2.MapMod mod8 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
-            mod8.PaidCredit = !mod8.PaidCredit;
-            if (mod8.PaidCredit)
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            mod.PaidCredit = !mod.PaidCredit;
+            if (mod.PaidCredit)
             {
                 EventCreditPaidBtn.setBtnSprite(2);
                 EventCreditFreeBtn.setBtnSprite(1);
@@ -333,12 +333,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(0);
                     EventCreditFreeBtn.setBtnSprite(2);
-                    mod8.PaidCredit = false;
+                    mod.PaidCredit = false;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod8.PaidCredit = false;
+                        mod.PaidCredit = false;
                     }
                 }
             }
@@ -352,12 +352,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(2);
                     EventCreditFreeBtn.setBtnSprite(0);
-                    mod8.PaidCredit = true;
+                    mod.PaidCredit = true;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod8.PaidCredit = false;
+                        mod.PaidCredit = false;
                     }
                 }
             }
@@ -369,9 +369,9 @@ public class CFP_StartOverlay : CAnim
         };
         EventCreditPaidBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
             CSFX_Mgr.Play(creditFX, 1f);
-            CSaveFactory2.MapMod mod9 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
-            mod9.PaidCredit = !mod9.PaidCredit;
-            if (mod9.PaidCredit)
+            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            mod.PaidCredit = !mod.PaidCredit;
+            if (mod.PaidCredit)
             {
                 EventCreditPaidBtn.setBtnSprite(2);
                 EventCreditFreeBtn.setBtnSprite(1);
@@ -379,12 +379,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(0);
                     EventCreditFreeBtn.setBtnSprite(2);
-                    mod9.PaidCredit = false;
+                    mod.PaidCredit = false;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod9.PaidCredit = false;
+                        mod.PaidCredit = false;
                     }
                 }
             }
@@ -396,12 +396,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(2);
                     EventCreditFreeBtn.setBtnSprite(0);
-                    mod9.PaidCredit = true;
+                    mod.PaidCredit = true;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod9.PaidCredit = false;
+                        mod.PaidCredit = false;
                     }
                 }
             }
@@ -422,10 +422,10 @@ public class CFP_StartOverlay : CAnim
                 BtnEnable = false;
                 CSingleton<CFreePlaySceneMgr>.Instance.m_actionBlock = true;
                 string mapID = CSingleton<CFreePlaySceneMgr>.Instance.m_currentMap.id;
-                CSaveFactory2.MapMod mod10 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+                CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
                 // The current background-animation setting is copied into the mod before saving,
                 // so the song uses the setting in place at launch.
-                mod10.BGAnimMode = CGlobalMgr.SaveMgr.saveData.Setting.EnableBGA;
+                mod.BGAnimMode = CGlobalMgr.SaveMgr.saveData.Setting.EnableBGA;
                 CGlobalMgr.SaveMgr.Save();
                 // Event songs are loaded through the event manager's own loader, and every other
                 // page uses the local one.
@@ -452,7 +452,7 @@ public class CFP_StartOverlay : CAnim
             // The start offsets here use a 100 spacing and a 96 row height, unlike the -129
             // spacing and 130 row height in Animate. The first animated frame snaps each button
             // onto Animate's path.
-            Btn[j].transform.localPosition = new Vector3((float)(j * -100 - 200), (float)((j % 2 != 0) ? 96 : 0), -180f);
+            Btn[j].transform.localPosition = new Vector3(j * -100 - 200, (j % 2 != 0) ? 96 : 0, -180f);
         }
         line.anim(0f);
     }
@@ -576,10 +576,9 @@ public class CFP_StartOverlay : CAnim
         }
         if (inside(0.5f, 0.8f))
         {
-            SpriteRenderer spriteRenderer = this.bg2;
             Color color = Color.Lerp(new Color(1f, 1f, 1f, 0f), Color.white, t);
-            this.bg.color=color;
-            spriteRenderer.color = color;
+            bg.color = color;
+            bg2.color = color;
             bg.transform.localScale = Vector3.Lerp(new Vector3(2000f, 1.25f, 1f), new Vector3(2000f, 1f, 1f), sm_t);
             bg2.transform.localScale = Vector3.Lerp(new Vector3(2000f, -1.25f, 1f), new Vector3(2000f, -1f, 1f), sm_t);
             // Deactivates the background at t == 0 so that nothing hidden at zero alpha stays
@@ -603,12 +602,12 @@ public class CFP_StartOverlay : CAnim
         {
             // Each button starts 0.05 later and lasts 0.04 longer than the previous one. For
             // example, button 0 runs from 0.45 to 0.65 and button 7 from 0.80 to 0.93.
-            if (inside(0.45f + (float)k * 0.05f, 0.65f + (float)k * 0.04f))
+            if (inside(0.45f + k * 0.05f, 0.65f + k * 0.04f))
             {
                 Btn[k].color = Color.Lerp(new Color(0f, 0f, 0f, 0f), Color.white, t);
                 // Each button slides 250 units in from the left to a column spaced 129 apart, and
                 // odd indices sit on a row 130 higher.
-                Btn[k].transform.localPosition = Vector3.Lerp(new Vector3((float)(k * -129 - 250), (float)((k % 2 != 0) ? 130 : 0), -180f), new Vector3((float)(k * -129), (float)((k % 2 != 0) ? 130 : 0), -180f), CMath.smLerp(t));
+                Btn[k].transform.localPosition = Vector3.Lerp(new Vector3(k * -129 - 250, (k % 2 != 0) ? 130 : 0, -180f), new Vector3(k * -129, (k % 2 != 0) ? 130 : 0, -180f), CMath.smLerp(t));
                 // Buttons become clickable only on the way in. While closing they stay disabled,
                 // as setVisible(false) left them.
                 if (animateSpeed > 0f)
@@ -714,7 +713,7 @@ public class CFP_StartOverlay : CAnim
             for (int m = 0; m < 8; m++)
             {
                 Btn[m].color = Color.white;
-                Btn[m].transform.localPosition = new Vector3((float)(m * -129), (float)((m % 2 != 0) ? 130 : 0), -180f);
+                Btn[m].transform.localPosition = new Vector3(m * -129, (m % 2 != 0) ? 130 : 0, -180f);
             }
         }
         if (under(0.4f))
@@ -730,13 +729,13 @@ public class CFP_StartOverlay : CAnim
             for (int n = 0; n < 8; n++)
             {
                 Btn[n].color = new Color(0f, 0f, 0f, 0f);
-                Btn[n].transform.localPosition = new Vector3((float)(n * -129 - 250), (float)((n % 2 != 0) ? 130 : 0), -180f);
+                Btn[n].transform.localPosition = new Vector3(n * -129 - 250, (n % 2 != 0) ? 130 : 0, -180f);
             }
             modeCaption.gameObject.SetActive(false);
             modeCaptionPanel.gameObject.SetActive(false);
-            for (int num = 0; num < 8; num++)
+            for (int i = 0; i < 8; i++)
             {
-                Btn[num].gameObject.SetActive(false);
+                Btn[i].gameObject.SetActive(false);
             }
             line.gameObject.SetActive(false);
             fpui.Show(1f, false);
@@ -777,23 +776,23 @@ public class CFP_StartOverlay : CAnim
             CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (mod.PAuto)
             {
-                autoBtn.setBtnSprite(5);
+                autoBtn.setBtnSprite(AUTO_FULL);
             }
             else if (mod.LAuto && mod.RAuto)
             {
-                autoBtn.setBtnSprite(4);
+                autoBtn.setBtnSprite(AUTO_LR);
             }
             else if (mod.LAuto)
             {
-                autoBtn.setBtnSprite(3);
+                autoBtn.setBtnSprite(AUTO_L);
             }
             else if (mod.RAuto)
             {
-                autoBtn.setBtnSprite(2);
+                autoBtn.setBtnSprite(AUTO_R);
             }
             else
             {
-                autoBtn.setBtnSprite(1);
+                autoBtn.setBtnSprite(AUTO_OFF);
             }
             if (mod.Mirror)
             {
@@ -834,11 +833,11 @@ public class CFP_StartOverlay : CAnim
             }
             if (mod.Bleed)
             {
-                bleedBtn.setBtnSprite(2);
+                bleedBtn.setBtnSprite(BLEED_ON);
             }
             else
             {
-                bleedBtn.setBtnSprite(1);
+                bleedBtn.setBtnSprite(BLEED_OFF);
             }
             // Saved boost values outside 0 to 2 are reset to 0, so the sprite index and the assist
             // calculation stay valid.
@@ -860,26 +859,26 @@ public class CFP_StartOverlay : CAnim
                 mod.EventHealBoost = 0;
                 EventHealBtn.setBtnSprite(0);
             }
-            int num = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
+            int assistCount = CGlobalMgr.SaveMgr.saveData.LocalData.eventAssist;
             if (mod.EventHPBoost == 1)
             {
-                num--;
+                assistCount--;
             }
             else if (mod.EventHPBoost == 2)
             {
-                num -= 3;
+                assistCount -= 3;
             }
             if (mod.EventHealBoost == 1)
             {
-                num--;
+                assistCount--;
             }
             else if (mod.EventHealBoost == 2)
             {
-                num -= 3;
+                assistCount -= 3;
             }
             freeCreditTimer.gameObject.SetActive(CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit <= 0);
             paidcreditRefill.gameObject.SetActive(CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit <= 0);
-            AssistNumber.setAssistNumber(num);
+            AssistNumber.setAssistNumber(assistCount);
             FreeCreditBar.SetCreditNumber(CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit, !CGlobalMgr.SaveMgr.saveData.Mod_Event.PaidCredit);
             PaidCreditBar.SetCreditNumber(CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit, CGlobalMgr.SaveMgr.saveData.Mod_Event.PaidCredit);
             // Same fallback rules as the credit button handlers, applied to the saved choice. An
@@ -939,19 +938,19 @@ public class CFP_StartOverlay : CAnim
             {
                 mirrorBtn.setBtnSprite(0);
                 mod.Mirror = false;
-                autoBtn.setBtnSprite(0);
+                autoBtn.setBtnSprite(AUTO_DIS);
                 mod.LAuto = false;
                 mod.RAuto = false;
                 mod.PAuto = false;
                 narrowBtn.setBtnSprite(0);
                 mod.Narrow = 100;
-                bleedBtn.setBtnSprite(0);
+                bleedBtn.setBtnSprite(BLEED_DIS);
                 mod.Bleed = false;
                 mod.Accel = 0;
                 accelBtn.setBtnSprite(0);
                 if (CGlobalMgr.FreePlay.get().pageType == EFreePlayPage.EXTRA)
                 {
-                    bleedBtn.setBtnSprite(3);
+                    bleedBtn.setBtnSprite(BLEED_ON_LOCK);
                     mod.Bleed = true;
                 }
             }
@@ -964,9 +963,9 @@ public class CFP_StartOverlay : CAnim
             animateSpeed = -1.3f;
             exitCollider.enabled = false;
             base.transform.localPosition = new Vector3(0f, 0f, -1930f);
-            for (int num = 0; num < 8; num++)
+            for (int i = 0; i < 8; i++)
             {
-                Btn[num].setEnable(false);
+                Btn[i].setEnable(false);
             }
         }
     }
