@@ -151,7 +151,7 @@ public class C4_ShopUI_MasterManager : CSingleton<C4_ShopUI_MasterManager>
     {
         if (!isAllLoadingFinished)
         {
-            Debug.LogError("Can not PlayGotoTargetItemDetailModeAnimation(), because not all loading has finished");
+            Debug.LogError("Can not PlayGotoTargetPackageDetailModeAnimation(), because not all loading has finished");
             return;
         }
         // The active page is switched first so the detail animation plays on the visible page.

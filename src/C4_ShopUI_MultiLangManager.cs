@@ -32,7 +32,7 @@ public class C4_ShopUI_MultiLangManager : CSingleton<C4_ShopUI_MultiLangManager>
 	IEnumerator Start() {
 		// Delayed so listeners that subscribe in their own Start are in place before the first
 		// broadcast.
-		yield return new WaitForEndOfFrame(); // wait for SongPageManager to Start()
+		yield return new WaitForEndOfFrame();
 		onChangeLang();
 	}
 

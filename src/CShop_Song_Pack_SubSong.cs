@@ -66,7 +66,7 @@ public class CShop_Song_Pack_SubSong : MonoBehaviour {
 		{
 			btn.sp.color = Color.white;
 			frame.color = new Color(1,1,1,0.6f);
-			frame.transform.localScale = new Vector3(2.5f,2.5f,2.5f);; 
+			frame.transform.localScale = new Vector3(2.5f,2.5f,2.5f);
 		}
 	}
 	
