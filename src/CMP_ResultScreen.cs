@@ -155,7 +155,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		}
 		CLoadPkgMgr.CLoadPkgAsynOp<GameObject> avatorLoadObj = new CLoadPkgMgr.CLoadPkgAsynOp<GameObject>();
 		yield return base.StartCoroutine(avatorLoadObj.getAsyn(avatorInfo.prefabId, true));
-		GameObject go = (GameObject)Instantiate(avatorLoadObj.obj);
+		GameObject go = Instantiate(avatorLoadObj.obj);
 		// The scale is saved before reparenting and restored after. Assigning transform.parent
 		// keeps the world scale, which would otherwise change the prefab's local scale.
 		Vector3 sc = go.transform.localScale;
@@ -181,7 +181,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		}
 		yield return new WaitForSeconds(0.1f);
 		int score = CSingleton<CMapPlayer>.Instance.m_score;
-		this.grade = (GameObject)Instantiate(this.gradeGO[(int)CGameSetting.getGrade(score)]);
+		this.grade = Instantiate(this.gradeGO[(int)CGameSetting.getGrade(score)]);
 		this.grade.transform.parent = this.gradeParent;
 		// The grade is parked far off-screen. playGradeWait moves it to the origin one frame after
 		// its animation starts.

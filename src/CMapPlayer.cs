@@ -624,8 +624,8 @@ public class CMapPlayer : CSingleton<CMapPlayer>
         setPlaying(false);
 
         // The game-over screen is a child of this object and sits at the world origin.
-        GameObject p = Instantiate(_reference.m_gameOverScreen) as GameObject;
-        CMP_GameOverScreen script = p.GetComponent<CMP_GameOverScreen>();
+        GameObject screenObject = Instantiate(_reference.m_gameOverScreen);
+        CMP_GameOverScreen script = screenObject.GetComponent<CMP_GameOverScreen>();
         script.transform.parent = transform;
         script.transform.position = Vector3.zero;
         script.setup();
@@ -773,11 +773,11 @@ public class CMapPlayer : CSingleton<CMapPlayer>
             fragO = CGlobalMgr.SaveMgr.saveData.LocalData.Frags;
             // Runs on the global manager so the submission keeps going regardless of this object's
             // coroutines.
-            CGlobalMgr.@get().StartCoroutine(submitResult());
+            CGlobalMgr.get().StartCoroutine(submitResult());
         }
         yield return true;
 
-        GameObject resultScreen = Instantiate(_reference.m_resultScreen) as GameObject;
+        GameObject resultScreen = Instantiate(_reference.m_resultScreen);
         yield return new WaitForSeconds(0.1f);
         CMP_ResultScreen rs_screen = resultScreen.GetComponent<CMP_ResultScreen>();
         resultScreen.transform.parent = transform;
@@ -995,7 +995,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
 
             if (m_mode.EnableBGA == CMP_Mode.BGAMode.ON && m_mapAsset.m_GPBackground != null)
             {
-                GameObject pre = Instantiate(m_mapAsset.m_GPBackground) as GameObject;
+                GameObject pre = Instantiate(m_mapAsset.m_GPBackground);
                 pre.transform.parent = transform;
                 pre.transform.localPosition = Vector3.zero;
                 pre.transform.localScale = Vector3.one;
@@ -1020,7 +1020,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 {
                     DestroyImmediate(_reference.m_regionLeft.gameObject);
                 }
-                GameObject pre = Instantiate(_reference.m_prefabPad) as GameObject;
+                GameObject pre = Instantiate(_reference.m_prefabPad);
                 pre.transform.parent = _reference.m_left;
                 _reference.m_regionLeft = pre.GetComponent<CMP_RegionPad>();
             }
@@ -1032,7 +1032,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 {
                     DestroyImmediate(_reference.m_regionRight.gameObject);
                 }
-                GameObject pre = Instantiate(_reference.m_prefabPad) as GameObject;
+                GameObject pre = Instantiate(_reference.m_prefabPad);
                 pre.transform.parent = _reference.m_right;
                 _reference.m_regionRight = pre.GetComponent<CMP_RegionPad>();
             }
@@ -1044,7 +1044,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 {
                     DestroyImmediate(_reference.m_regionLeft.gameObject);
                 }
-                GameObject pre = Instantiate(_reference.m_prefabMixer) as GameObject;
+                GameObject pre = Instantiate(_reference.m_prefabMixer);
                 pre.transform.parent = _reference.m_left;
                 _reference.m_regionLeft = pre.GetComponent<CMP_RegionMixer>();
             }
@@ -1056,7 +1056,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 {
                     DestroyImmediate(_reference.m_regionRight.gameObject);
                 }
-                GameObject pre = Instantiate(_reference.m_prefabMixer) as GameObject;
+                GameObject pre = Instantiate(_reference.m_prefabMixer);
                 pre.transform.parent = _reference.m_right;
                 _reference.m_regionRight = pre.GetComponent<CMP_RegionMixer>();
             }
