@@ -700,7 +700,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 mb = null;
             }
             bool? quit = null;
-            var messbox = CUILayer.MessageBox(CMultiLangMgr.getString("_mess_back_to_manu"), CUI_MessageBox.MB_Type.YES_NO, delegate(CUI_MessageBox mbbb, CUI_MessageBox.MB_ActionType yes)
+            CUILayer.MessageBox(CMultiLangMgr.getString("_mess_back_to_manu"), CUI_MessageBox.MB_Type.YES_NO, delegate(CUI_MessageBox box, CUI_MessageBox.MB_ActionType yes)
             {
                 if (yes == CUI_MessageBox.MB_ActionType.YES_OK)
                 {
@@ -711,7 +711,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                     quit = false;
                 }
 
-                mbbb.Dismiss();
+                box.Dismiss();
             });
 
             while (quit == null)
