@@ -336,10 +336,10 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 	/// Fills the event page from the server result. fragBonus must have at most 4 entries, with
 	/// fragBonusPc at least as long. Unused slots show "NONE".
 	/// </summary>
-	public IEnumerator SetEvent(int fragO, CEventManager.SubmitResultClass src) {
+	public IEnumerator SetEvent(int fragsBefore, CEventManager.SubmitResultClass src) {
 		this.eventAward.gameObject.SetActive(true);
 		this.eventPage.gameObject.SetActive(true);
-		this.frag.number = fragO.ToString();
+		this.frag.number = fragsBefore.ToString();
 		this.fragAdd.From = 0;
 		this.fragAdd.To = src.eventResult.frag;
 		for (int i = 0; i < src.eventResult.fragBonus.Length; i++) {

@@ -766,11 +766,11 @@ public class CMapPlayer : CSingleton<CMapPlayer>
     {
         // The fragment count from before submission is kept so the result screen can show the
         // change.
-        int fragO = 0;
+        int fragsBefore = 0;
         eventResult = null;
         if (m_mode.isEvent)
         {
-            fragO = CGlobalMgr.SaveMgr.saveData.LocalData.Frags;
+            fragsBefore = CGlobalMgr.SaveMgr.saveData.LocalData.Frags;
             // Runs on the global manager so the submission keeps going regardless of this object's
             // coroutines.
             CGlobalMgr.get().StartCoroutine(submitResult());
@@ -871,7 +871,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
             }
             if (eventResult != null && eventResult.eventResult != null)
             {
-                yield return StartCoroutine(rs_screen.SetEvent(fragO, eventResult));
+                yield return StartCoroutine(rs_screen.SetEvent(fragsBefore, eventResult));
             }
         }
 
