@@ -356,8 +356,8 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		ps[0] = this.eventgacha.clickedPrize;
 		ps[1] = this.eventgacha.discardedPrizeA;
 		ps[2] = this.eventgacha.discardedPrizeB;
-		// The glow is 1 only when rarity is exactly 1. Every other rarity gets 0.
-		this.eventgacha.clickedPrize.prizeGlowColor = (C4_RandomPrizeAfterEventPlayController.PrizeGlowColor)((src.eventResult.itemRarity != 1) ? 0 : 1);
+		// The glow is Gold only when rarity is exactly 1. Every other rarity gets Cyan.
+		this.eventgacha.clickedPrize.prizeGlowColor = (src.eventResult.itemRarity == 1) ? C4_RandomPrizeAfterEventPlayController.PrizeGlowColor.Gold : C4_RandomPrizeAfterEventPlayController.PrizeGlowColor.Cyan;
 		for (int k = 0; k < src.eventResult.itemid.Length; k++) {
 			if (string.IsNullOrEmpty(src.eventResult.itemid[k])) {
 				ps[k].prizeSprite = this.gachaItem_NO;
@@ -368,10 +368,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 			} else {
 				// Entries have the form "TYPE:value". Anything that does not split into exactly
 				// two parts leaves that slot's sprite unchanged.
-				string[] strs = src.eventResult.itemid[k].Split(new char[]
-				{
-					':'
-				});
+				string[] strs = src.eventResult.itemid[k].Split(':');
 				if (strs.Length == 2) {
 					if (strs[0] == "NONE") {
 						// Only the clicked prize, slot 0, sets the award icon and text. The other
