@@ -405,13 +405,13 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 					} else if (strs[0] == "ITEM") {
 						// For ITEM the value is an avatar ID. An ID missing from the list shows
 						// the unknown icon.
-						CAvatorList.AvatorInfo tmpA = CAvatorList.g_avatorList[strs[1]];
-						if (tmpA != null) {
+						CAvatorList.AvatorInfo prizeAvator = CAvatorList.g_avatorList[strs[1]];
+						if (prizeAvator != null) {
 							if (k == 0) {
-								AwardIcon = tmpA.thumb;
-								AwardDesc = "Character\n" + tmpA.name;
+								AwardIcon = prizeAvator.thumb;
+								AwardDesc = "Character\n" + prizeAvator.name;
 							}
-							ps[k].prizeSprite = tmpA.thumb;
+							ps[k].prizeSprite = prizeAvator.thumb;
 						} else {
 							if (k == 0) {
 								AwardIcon = this.gachaItem_WHAT;
