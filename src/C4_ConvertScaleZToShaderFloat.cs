@@ -48,7 +48,7 @@ public class C4_ConvertScaleZToShaderFloat : MonoBehaviour {
 				z = Mathf.Clamp01(z);
 
 			//too small remove meshrenderer
-			if(animSetList[i].disableRendererIfZeroValue == true && z <= 0.01f )
+			if(animSetList[i].disableRendererIfZeroValue && z <= 0.01f )
 			{
 				animSetList[i].meshRenderer.enabled = false;
 				continue ;

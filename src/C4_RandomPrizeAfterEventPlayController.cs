@@ -382,13 +382,13 @@ public class C4_RandomPrizeAfterEventPlayController : MonoBehaviour {
     /// assigned.
     /// </summary>
     void spawnPrizeShowParticle() {
-        if(prizeShowParticle!=null && isEpic == true) {
+        if(prizeShowParticle!=null && isEpic) {
             GameObject.Instantiate(prizeShowParticle, selectedPrize.transform.position, Quaternion.identity);
         }
     }
 
     void spawnPrizeClickEffect(Vector3 pos) {
-        if (prizeClickEffectPrefab != null && isEpic == true) {
+        if (prizeClickEffectPrefab != null && isEpic) {
             GameObject.Instantiate(prizeClickEffectPrefab, pos + new Vector3(0.02f,-0.1f,0f), Quaternion.identity);
         }
     }

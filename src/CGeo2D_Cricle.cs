@@ -47,7 +47,7 @@ public class CGeo2D_Cricle : CGeo2D {
 		set
 		{
 			_radius = value;
-			if(readOnly == false && Mathf.Abs(_radiusOld - _radius ) >= threshold)
+			if(!readOnly && Mathf.Abs(_radiusOld - _radius ) >= threshold)
 			{
 				_radiusOld = _radius;
 				
@@ -75,7 +75,7 @@ public class CGeo2D_Cricle : CGeo2D {
 		set
 		{
 			_thickness = value;
-			if(readOnly == false && Mathf.Abs(_thicknessOld - _thickness ) >= threshold)
+			if(!readOnly && Mathf.Abs(_thicknessOld - _thickness ) >= threshold)
 			{
 				_thicknessOld = _thickness;
 				

@@ -200,7 +200,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		
 		//Mode
 		CMP_Mode mode = CSingleton<CMapPlayer>.Instance.m_mode;
-		if (mode.isEvent == false) {
+		if (!mode.isEvent) {
 			this.eventAward.gameObject.SetActive(false);
 			this.eventPage.gameObject.SetActive(false);
 			if (mode.Bleed) {
@@ -548,7 +548,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 	/// equals To, so it restarts without moving.
 	/// </summary>
 	public void showNewBest() {
-		if(newBest.GetComponent<SpriteRenderer>().enabled == true)
+		if(newBest.GetComponent<SpriteRenderer>().enabled)
 		{
 			newBest.GetComponent<Animator>().Play("_ui3_newBest_In");
 			m_bestScore.From = m_bestScore.To;
