@@ -114,7 +114,7 @@ public class CGeo2D_Cricle : CGeo2D {
 	public override Color m_color{
 		get
 		{
-			return _color;;
+			return _color;
 		}
 		
 		set
@@ -249,18 +249,18 @@ public class CGeo2D_Cricle : CGeo2D {
 		// This is the share of the last segment that is covered. With 8 sides and fraction 0.3:
 		// 0.3 % 0.125 = 0.05 and 0.05 / 0.125 = 0.4, so 3 segments are built and the end vertices
 		// sit 40% along the last one.
-		float test = _fraction % (1f / _sidesOfCircle );
-		test = test / (1f / _sidesOfCircle );
+		float lastSegmentShare = _fraction % (1f / _sidesOfCircle );
+		lastSegmentShare = lastSegmentShare / (1f / _sidesOfCircle );
 
 		// A full circle's modulo comes out near 0, so it is forced to 1 to keep the last segment
 		// whole.
 		if (_fraction == 1) {
-			test = 1;
+			lastSegmentShare = 1;
 		}
 		// Lerp moves the end vertices along the chord rather than the arc.
-		if (test != 0) {
-			vertices [iEnd - 1] = Vector3.Lerp (vertices [iEnd - 2], vertices [iEnd - 1], test);
-			vertices [iEnd + _sidesGenerated] = Vector3.Lerp (vertices [(iEnd - 1) + _sidesGenerated], vertices [iEnd + _sidesGenerated], test);
+		if (lastSegmentShare != 0) {
+			vertices [iEnd - 1] = Vector3.Lerp (vertices [iEnd - 2], vertices [iEnd - 1], lastSegmentShare);
+			vertices [iEnd + _sidesGenerated] = Vector3.Lerp (vertices [(iEnd - 1) + _sidesGenerated], vertices [iEnd + _sidesGenerated], lastSegmentShare);
 		}
 
 	}
