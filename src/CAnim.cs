@@ -39,9 +39,9 @@ public abstract class CAnim : MonoBehaviour {
 		_tb = b;
 		bool _inside = ( timer >= a && timer <= b );
 		bool _past = ( _timerLast >= a && _timerLast <= b );
-		bool skip = ( _timerLast < a && timer > b );
-		bool skip2 = ( _timerLast > b && timer < a );
-        return (_inside || _past || skip || skip2);
+		bool skippedForward = ( _timerLast < a && timer > b );
+		bool skippedBackward = ( _timerLast > b && timer < a );
+        return (_inside || _past || skippedForward || skippedBackward);
     }
     protected bool over(float a) {
         return (animateSpeed > 0f && _timerLast < a && timer >= a);
