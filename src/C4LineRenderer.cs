@@ -126,10 +126,9 @@ public class C4LineRenderer : MonoBehaviour
             {
                 Vector3 along = i == 0 ? pointDatas[1].localPos - pointDatas[0].localPos : pointDatas[i].localPos - pointDatas[i - 1].localPos;
                 Vector3 previous = now - along;
-                Vector3 now1 = pointDatas[i].localPos;
                 Vector3 next = now + along;
-                Vector3 left = (previous - now1).normalized;
-                Vector3 right = (next - now1).normalized;
+                Vector3 left = (previous - now).normalized;
+                Vector3 right = (next - now).normalized;
 
                 Vector3 dir = (left + right) / 2;
                 // On a straight run left and right cancel and leave no bisector, so the offset is
@@ -163,10 +162,9 @@ public class C4LineRenderer : MonoBehaviour
             else
             {
                 Vector3 previous = pointDatas[i - 1].localPos;
-                Vector3 now2 = pointDatas[i].localPos;
                 Vector3 next = pointDatas[i + 1].localPos;
-                Vector3 left = (previous - now2).normalized;
-                Vector3 right = (next - now2).normalized;
+                Vector3 left = (previous - now).normalized;
+                Vector3 right = (next - now).normalized;
 
                 Vector3 dir = (left + right) / 2;
                 if (dir.magnitude < 0.01f) {
