@@ -52,14 +52,14 @@ public class C4LineRendererClient : MonoBehaviour
             float maxTime=0f;//现存的数据中时间最长的，曲谱的值
             // Read before any samples are appended; the list is sorted first so the last entry is
             // the latest time.
-            float maxTime2 = scoreMap[scoreMap.Count - 1].time;//现存的数据中时间最长的，实际曲线中的值
+            float lastSampleTime = scoreMap[scoreMap.Count - 1].time;//现存的数据中时间最长的，实际曲线中的值
             for (int i = 0; i < mapAsset.m_notes.m_notes.Count; i++)
             {
                 if (mapAsset.m_notes.m_notes[i].m_time > maxTime)
                 {
                     maxTime = mapAsset.m_notes.m_notes[i].m_time;
                 }
-                if (mapAsset.m_notes.m_notes[i].m_time > maxTime2)
+                if (mapAsset.m_notes.m_notes[i].m_time > lastSampleTime)
                 {
                     CMapPlayer.ScoreMapUnit smu = new CMapPlayer.ScoreMapUnit();
                     smu.time = mapAsset.m_notes.m_notes[i].m_time;
@@ -73,7 +73,7 @@ public class C4LineRendererClient : MonoBehaviour
                 {
                     maxTime = mapAsset.m_notesLeft.m_notes[i].m_time;
                 }
-                if (mapAsset.m_notesLeft.m_notes[i].m_time > maxTime2)
+                if (mapAsset.m_notesLeft.m_notes[i].m_time > lastSampleTime)
                 {
                     CMapPlayer.ScoreMapUnit smu = new CMapPlayer.ScoreMapUnit();
                     smu.time = mapAsset.m_notesLeft.m_notes[i].m_time;
@@ -87,7 +87,7 @@ public class C4LineRendererClient : MonoBehaviour
                 {
                     maxTime = mapAsset.m_notesRight.m_notes[i].m_time;
                 }
-                if (mapAsset.m_notesRight.m_notes[i].m_time > maxTime2)
+                if (mapAsset.m_notesRight.m_notes[i].m_time > lastSampleTime)
                 {
                     CMapPlayer.ScoreMapUnit smu = new CMapPlayer.ScoreMapUnit();
                     smu.time = mapAsset.m_notesRight.m_notes[i].m_time;
@@ -122,7 +122,7 @@ public class C4LineRendererClient : MonoBehaviour
             {
                 // Each bucket holds the mean of its samples scaled by boundHeight; empty buckets
                 // repeat the previous height.
-                c4LineRenderer.pointDatas[i].localPos.y /= (float)pointDataCountNum[i];
+                c4LineRenderer.pointDatas[i].localPos.y /= pointDataCountNum[i];
                 c4LineRenderer.pointDatas[i].localPos.y *= boundHeight;
             }
             else
