@@ -424,9 +424,7 @@ public class C4_RandomPrizeAfterEventPlayController : MonoBehaviour {
         float setAlpha = 1f;
         while(setAlpha > 0f) {
 
-            float fadeSpeed = fadeOutSpeed;
-
-            setAlpha -= Time.deltaTime * fadeSpeed;
+            setAlpha -= Time.deltaTime * fadeOutSpeed;
 
             for(int i=0; i < ringEffectsToFadeOut.Length; i++) {
                 ringEffectsToFadeOut[i].material.SetFloat("_Alpha", setAlpha);
