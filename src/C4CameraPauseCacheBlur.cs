@@ -205,10 +205,10 @@ public class C4CameraPauseCacheBlur : MonoBehaviour
         }
         if (ProcessState == State.FadingOut)
         {
-            float tt = Time.time - fadeOutStartTime;
-            if (tt < fadeOutDuration)
+            float fadeElapsed = Time.time - fadeOutStartTime;
+            if (fadeElapsed < fadeOutDuration)
             {
-                float t = tt / fadeOutDuration;
+                float t = fadeElapsed / fadeOutDuration;
                 Color c = Color.Lerp(this.finalPauseColorTint, Color.white, t);
                 c.a = Mathf.Lerp(1f, 0f, t);
                 blurMat.color = c;
