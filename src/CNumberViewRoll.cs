@@ -25,16 +25,16 @@ public class CNumberViewRoll : MonoBehaviour
         {
             old_t = t;
             // The lerped value is truncated toward zero, so From 0, To 100, t 0.555 shows 55.
-            int num = (int)Mathf.Lerp(From,To,t);
+            int shown = (int)Mathf.Lerp(From,To,t);
             if (string.IsNullOrEmpty(format))
             {
-                number.number = num.ToString(); 
+                number.number = shown.ToString(); 
             }
             else
             {
-                // format is a composite format string whose {0} receives num, for example
+                // format is a composite format string whose {0} receives shown, for example
                 // "{0:000000}".
-                number.number = string.Format(format,num);
+                number.number = string.Format(format,shown);
             }
         }
     }
