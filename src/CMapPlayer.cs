@@ -892,11 +892,11 @@ public class CMapPlayer : CSingleton<CMapPlayer>
         lastTimeCache = Time.timeSinceLevelLoad - systemTimeStartF + lastTimeCacheFix;
         double timeN = lastTimeCache;
 
-        double timeN2 = systemTimeNow;
-        if(Mathf.Abs((float)(timeN-timeN2))>0.01f)
+        double systemTime = systemTimeNow;
+        if(Mathf.Abs((float)(timeN-systemTime))>0.01f)
         {
-            timeN = timeN2;
-            lastTimeCacheFix = timeN2-(Time.timeSinceLevelLoad - systemTimeStartF);
+            timeN = systemTime;
+            lastTimeCacheFix = systemTime-(Time.timeSinceLevelLoad - systemTimeStartF);
         }
 
         // timeN minus AudioTimeOffset is the audio position in seconds, plus the user calibration.
