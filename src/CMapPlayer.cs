@@ -951,10 +951,10 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                     }
                 }
             }
-            var offsetData2 = CMapCalibrationList.getOffsetByMapId(mapAsset.m_mapID);
-            if (offsetData2 != null)
+            var mapOffsetData = CMapCalibrationList.getOffsetByMapId(mapAsset.m_mapID);
+            if (mapOffsetData != null)
             {
-                mapTimeOffset = offsetData2.offset;
+                mapTimeOffset = mapOffsetData.offset;
             }
 
             /*-----------ปรับเวลา---------
