@@ -973,12 +973,12 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 MISS_TIME = MISS_TIME * m_mapAsset.m_barPerMin / limitSpeed;
             }
 
-            float limitSpeed2 = 30;
-            if (m_mapAsset.m_barPerMin < limitSpeed2)
+            float lowLimitSpeed = 30;
+            if (m_mapAsset.m_barPerMin < lowLimitSpeed)
             {
-                PREFECT_TIME = PREFECT_TIME * m_mapAsset.m_barPerMin / limitSpeed2;
-                GOOD_TIME = GOOD_TIME * m_mapAsset.m_barPerMin / limitSpeed2;
-                MISS_TIME = MISS_TIME * m_mapAsset.m_barPerMin / limitSpeed2;
+                PREFECT_TIME = PREFECT_TIME * m_mapAsset.m_barPerMin / lowLimitSpeed;
+                GOOD_TIME = GOOD_TIME * m_mapAsset.m_barPerMin / lowLimitSpeed;
+                MISS_TIME = MISS_TIME * m_mapAsset.m_barPerMin / lowLimitSpeed;
             }
 
            
