@@ -155,7 +155,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		}
 		CLoadPkgMgr.CLoadPkgAsynOp<GameObject> avatorLoadObj = new CLoadPkgMgr.CLoadPkgAsynOp<GameObject>();
 		yield return base.StartCoroutine(avatorLoadObj.getAsyn(avatorInfo.prefabId, true));
-		GameObject go = (GameObject)Instantiate(avatorLoadObj.obj);
+		GameObject go = Instantiate(avatorLoadObj.obj);
 		// The scale is saved before reparenting and restored after. Assigning transform.parent
 		// keeps the world scale, which would otherwise change the prefab's local scale.
 		Vector3 sc = go.transform.localScale;
@@ -181,7 +181,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		}
 		yield return new WaitForSeconds(0.1f);
 		int score = CSingleton<CMapPlayer>.Instance.m_score;
-		this.grade = (GameObject)Instantiate(this.gradeGO[(int)CGameSetting.getGrade(score)]);
+		this.grade = Instantiate(this.gradeGO[(int)CGameSetting.getGrade(score)]);
 		this.grade.transform.parent = this.gradeParent;
 		// The grade is parked far off-screen. playGradeWait moves it to the origin one frame after
 		// its animation starts.
@@ -200,7 +200,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		
 		//Mode
 		CMP_Mode mode = CSingleton<CMapPlayer>.Instance.m_mode;
-		if (mode.isEvent == false) {
+		if (!mode.isEvent) {
 			this.eventAward.gameObject.SetActive(false);
 			this.eventPage.gameObject.SetActive(false);
 			if (mode.Bleed) {
@@ -336,10 +336,10 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 	/// Fills the event page from the server result. fragBonus must have at most 4 entries, with
 	/// fragBonusPc at least as long. Unused slots show "NONE".
 	/// </summary>
-	public IEnumerator SetEvent(int fragO, CEventManager.SubmitResultClass src) {
+	public IEnumerator SetEvent(int fragsBefore, CEventManager.SubmitResultClass src) {
 		this.eventAward.gameObject.SetActive(true);
 		this.eventPage.gameObject.SetActive(true);
-		this.frag.number = fragO.ToString();
+		this.frag.number = fragsBefore.ToString();
 		this.fragAdd.From = 0;
 		this.fragAdd.To = src.eventResult.frag;
 		for (int i = 0; i < src.eventResult.fragBonus.Length; i++) {
@@ -356,8 +356,8 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 		ps[0] = this.eventgacha.clickedPrize;
 		ps[1] = this.eventgacha.discardedPrizeA;
 		ps[2] = this.eventgacha.discardedPrizeB;
-		// The glow is 1 only when rarity is exactly 1. Every other rarity gets 0.
-		this.eventgacha.clickedPrize.prizeGlowColor = (C4_RandomPrizeAfterEventPlayController.PrizeGlowColor)((src.eventResult.itemRarity != 1) ? 0 : 1);
+		// The glow is Gold only when rarity is exactly 1. Every other rarity gets Cyan.
+		this.eventgacha.clickedPrize.prizeGlowColor = (src.eventResult.itemRarity == 1) ? C4_RandomPrizeAfterEventPlayController.PrizeGlowColor.Gold : C4_RandomPrizeAfterEventPlayController.PrizeGlowColor.Cyan;
 		for (int k = 0; k < src.eventResult.itemid.Length; k++) {
 			if (string.IsNullOrEmpty(src.eventResult.itemid[k])) {
 				ps[k].prizeSprite = this.gachaItem_NO;
@@ -368,10 +368,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 			} else {
 				// Entries have the form "TYPE:value". Anything that does not split into exactly
 				// two parts leaves that slot's sprite unchanged.
-				string[] strs = src.eventResult.itemid[k].Split(new char[]
-				{
-					':'
-				});
+				string[] strs = src.eventResult.itemid[k].Split(':');
 				if (strs.Length == 2) {
 					if (strs[0] == "NONE") {
 						// Only the clicked prize, slot 0, sets the award icon and text. The other
@@ -408,13 +405,13 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 					} else if (strs[0] == "ITEM") {
 						// For ITEM the value is an avatar ID. An ID missing from the list shows
 						// the unknown icon.
-						CAvatorList.AvatorInfo tmpA = CAvatorList.g_avatorList[strs[1]];
-						if (tmpA != null) {
+						CAvatorList.AvatorInfo prizeAvator = CAvatorList.g_avatorList[strs[1]];
+						if (prizeAvator != null) {
 							if (k == 0) {
-								AwardIcon = tmpA.thumb;
-								AwardDesc = "Character\n" + tmpA.name;
+								AwardIcon = prizeAvator.thumb;
+								AwardDesc = "Character\n" + prizeAvator.name;
 							}
-							ps[k].prizeSprite = tmpA.thumb;
+							ps[k].prizeSprite = prizeAvator.thumb;
 						} else {
 							if (k == 0) {
 								AwardIcon = this.gachaItem_WHAT;
@@ -551,7 +548,7 @@ public class CMP_ResultScreen : CSingleton<CMP_ResultScreen> {
 	/// equals To, so it restarts without moving.
 	/// </summary>
 	public void showNewBest() {
-		if(newBest.GetComponent<SpriteRenderer>().enabled == true)
+		if(newBest.GetComponent<SpriteRenderer>().enabled)
 		{
 			newBest.GetComponent<Animator>().Play("_ui3_newBest_In");
 			m_bestScore.From = m_bestScore.To;

@@ -624,8 +624,8 @@ public class CMapPlayer : CSingleton<CMapPlayer>
         setPlaying(false);
 
         // The game-over screen is a child of this object and sits at the world origin.
-        GameObject p = Instantiate(_reference.m_gameOverScreen) as GameObject;
-        CMP_GameOverScreen script = p.GetComponent<CMP_GameOverScreen>();
+        GameObject screenObject = Instantiate(_reference.m_gameOverScreen);
+        CMP_GameOverScreen script = screenObject.GetComponent<CMP_GameOverScreen>();
         script.transform.parent = transform;
         script.transform.position = Vector3.zero;
         script.setup();
@@ -700,7 +700,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 mb = null;
             }
             bool? quit = null;
-            var messbox = CUILayer.MessageBox(CMultiLangMgr.getString("_mess_back_to_manu"), CUI_MessageBox.MB_Type.YES_NO, delegate(CUI_MessageBox mbbb, CUI_MessageBox.MB_ActionType yes)
+            CUILayer.MessageBox(CMultiLangMgr.getString("_mess_back_to_manu"), CUI_MessageBox.MB_Type.YES_NO, delegate(CUI_MessageBox box, CUI_MessageBox.MB_ActionType yes)
             {
                 if (yes == CUI_MessageBox.MB_ActionType.YES_OK)
                 {
@@ -711,7 +711,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                     quit = false;
                 }
 
-                mbbb.Dismiss();
+                box.Dismiss();
             });
 
             while (quit == null)
@@ -766,18 +766,18 @@ public class CMapPlayer : CSingleton<CMapPlayer>
     {
         // The fragment count from before submission is kept so the result screen can show the
         // change.
-        int fragO = 0;
+        int fragsBefore = 0;
         eventResult = null;
         if (m_mode.isEvent)
         {
-            fragO = CGlobalMgr.SaveMgr.saveData.LocalData.Frags;
+            fragsBefore = CGlobalMgr.SaveMgr.saveData.LocalData.Frags;
             // Runs on the global manager so the submission keeps going regardless of this object's
             // coroutines.
-            CGlobalMgr.@get().StartCoroutine(submitResult());
+            CGlobalMgr.get().StartCoroutine(submitResult());
         }
         yield return true;
 
-        GameObject resultScreen = Instantiate(_reference.m_resultScreen) as GameObject;
+        GameObject resultScreen = Instantiate(_reference.m_resultScreen);
         yield return new WaitForSeconds(0.1f);
         CMP_ResultScreen rs_screen = resultScreen.GetComponent<CMP_ResultScreen>();
         resultScreen.transform.parent = transform;
@@ -871,7 +871,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
             }
             if (eventResult != null && eventResult.eventResult != null)
             {
-                yield return StartCoroutine(rs_screen.SetEvent(fragO, eventResult));
+                yield return StartCoroutine(rs_screen.SetEvent(fragsBefore, eventResult));
             }
         }
 
@@ -892,11 +892,11 @@ public class CMapPlayer : CSingleton<CMapPlayer>
         lastTimeCache = Time.timeSinceLevelLoad - systemTimeStartF + lastTimeCacheFix;
         double timeN = lastTimeCache;
 
-        double timeN2 = systemTimeNow;
-        if(Mathf.Abs((float)(timeN-timeN2))>0.01f)
+        double systemTime = systemTimeNow;
+        if(Mathf.Abs((float)(timeN-systemTime))>0.01f)
         {
-            timeN = timeN2;
-            lastTimeCacheFix = timeN2-(Time.timeSinceLevelLoad - systemTimeStartF);
+            timeN = systemTime;
+            lastTimeCacheFix = systemTime-(Time.timeSinceLevelLoad - systemTimeStartF);
         }
 
         // timeN minus AudioTimeOffset is the audio position in seconds, plus the user calibration.
@@ -951,10 +951,10 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                     }
                 }
             }
-            var offsetData2 = CMapCalibrationList.getOffsetByMapId(mapAsset.m_mapID);
-            if (offsetData2 != null)
+            var mapOffsetData = CMapCalibrationList.getOffsetByMapId(mapAsset.m_mapID);
+            if (mapOffsetData != null)
             {
-                mapTimeOffset = offsetData2.offset;
+                mapTimeOffset = mapOffsetData.offset;
             }
 
             /*-----------ปรับเวลา---------
@@ -973,12 +973,12 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 MISS_TIME = MISS_TIME * m_mapAsset.m_barPerMin / limitSpeed;
             }
 
-            float limitSpeed2 = 30;
-            if (m_mapAsset.m_barPerMin < limitSpeed2)
+            float lowLimitSpeed = 30;
+            if (m_mapAsset.m_barPerMin < lowLimitSpeed)
             {
-                PREFECT_TIME = PREFECT_TIME * m_mapAsset.m_barPerMin / limitSpeed2;
-                GOOD_TIME = GOOD_TIME * m_mapAsset.m_barPerMin / limitSpeed2;
-                MISS_TIME = MISS_TIME * m_mapAsset.m_barPerMin / limitSpeed2;
+                PREFECT_TIME = PREFECT_TIME * m_mapAsset.m_barPerMin / lowLimitSpeed;
+                GOOD_TIME = GOOD_TIME * m_mapAsset.m_barPerMin / lowLimitSpeed;
+                MISS_TIME = MISS_TIME * m_mapAsset.m_barPerMin / lowLimitSpeed;
             }
 
            
@@ -995,7 +995,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
 
             if (m_mode.EnableBGA == CMP_Mode.BGAMode.ON && m_mapAsset.m_GPBackground != null)
             {
-                GameObject pre = Instantiate(m_mapAsset.m_GPBackground) as GameObject;
+                GameObject pre = Instantiate(m_mapAsset.m_GPBackground);
                 pre.transform.parent = transform;
                 pre.transform.localPosition = Vector3.zero;
                 pre.transform.localScale = Vector3.one;
@@ -1020,7 +1020,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 {
                     DestroyImmediate(_reference.m_regionLeft.gameObject);
                 }
-                GameObject pre = Instantiate(_reference.m_prefabPad) as GameObject;
+                GameObject pre = Instantiate(_reference.m_prefabPad);
                 pre.transform.parent = _reference.m_left;
                 _reference.m_regionLeft = pre.GetComponent<CMP_RegionPad>();
             }
@@ -1032,7 +1032,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 {
                     DestroyImmediate(_reference.m_regionRight.gameObject);
                 }
-                GameObject pre = Instantiate(_reference.m_prefabPad) as GameObject;
+                GameObject pre = Instantiate(_reference.m_prefabPad);
                 pre.transform.parent = _reference.m_right;
                 _reference.m_regionRight = pre.GetComponent<CMP_RegionPad>();
             }
@@ -1044,7 +1044,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 {
                     DestroyImmediate(_reference.m_regionLeft.gameObject);
                 }
-                GameObject pre = Instantiate(_reference.m_prefabMixer) as GameObject;
+                GameObject pre = Instantiate(_reference.m_prefabMixer);
                 pre.transform.parent = _reference.m_left;
                 _reference.m_regionLeft = pre.GetComponent<CMP_RegionMixer>();
             }
@@ -1056,7 +1056,7 @@ public class CMapPlayer : CSingleton<CMapPlayer>
                 {
                     DestroyImmediate(_reference.m_regionRight.gameObject);
                 }
-                GameObject pre = Instantiate(_reference.m_prefabMixer) as GameObject;
+                GameObject pre = Instantiate(_reference.m_prefabMixer);
                 pre.transform.parent = _reference.m_right;
                 _reference.m_regionRight = pre.GetComponent<CMP_RegionMixer>();
             }
