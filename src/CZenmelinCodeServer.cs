@@ -19,7 +19,7 @@ public class CZenmelinCodeServer : CSingletonGlobal<CZenmelinCodeServer>
             {
                 if (CNetwork.isNetworkConnected())
                 {
-                    CGlobalMgr.@get().StartCoroutine(codeEntryCorotine(code.ToUpper()));
+                    CGlobalMgr.get().StartCoroutine(codeEntryCorotine(code.ToUpper()));
                 }
                 else
                 {
@@ -248,7 +248,7 @@ public class CZenmelinCodeServer : CSingletonGlobal<CZenmelinCodeServer>
             {
                 if (CNetwork.isNetworkConnected())
                 {
-                    CGlobalMgr.@get().StartCoroutine(codeCommitCorotine(code.ToUpper(), orderID));
+                    CGlobalMgr.get().StartCoroutine(codeCommitCorotine(code.ToUpper(), orderID));
                 }
                 else
                 {
@@ -350,9 +350,9 @@ public class CZenmelinCodeServer : CSingletonGlobal<CZenmelinCodeServer>
                                             CUILayer.MessageBox(mess, CUI_MessageBox.MB_Type.OK, (mmb, yes) =>
                                                 {
                                                     mmb.Dismiss();
-                                                    if (CGlobalMgr.@get().page == CGlobalMgr.Page.FREE_PLAY)
+                                                    if (CGlobalMgr.get().page == CGlobalMgr.Page.FREE_PLAY)
                                                     {
-                                                        CGlobalMgr.FreePlay.load(CFreePlaySceneMgr.InstanceGameObject, CGlobalMgr.FreePlay.@get().pageType);
+                                                        CGlobalMgr.FreePlay.load(CFreePlaySceneMgr.InstanceGameObject, CGlobalMgr.FreePlay.get().pageType);
                                                     }
                                                 });
                                         }
@@ -410,9 +410,9 @@ public class CZenmelinCodeServer : CSingletonGlobal<CZenmelinCodeServer>
                                         CUILayer.MessageBox(mess, CUI_MessageBox.MB_Type.OK, (bmb, yes) =>
                                             {
                                                 bmb.Dismiss();
-                                                if (CGlobalMgr.@get().page == CGlobalMgr.Page.FREE_PLAY)
+                                                if (CGlobalMgr.get().page == CGlobalMgr.Page.FREE_PLAY)
                                                 {
-                                                    CGlobalMgr.FreePlay.load(CFreePlaySceneMgr.InstanceGameObject, CGlobalMgr.FreePlay.@get().pageType);
+                                                    CGlobalMgr.FreePlay.load(CFreePlaySceneMgr.InstanceGameObject, CGlobalMgr.FreePlay.get().pageType);
                                                 }
                                             });
                                     }

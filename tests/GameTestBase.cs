@@ -77,7 +77,7 @@ public abstract class GameTestBase : TestBase
 	protected static void RunCoroutine(IEnumerator routine, Action eachFrame = null)
 	{
 		bool done = false;
-		CGlobalMgr.@get().StartCoroutine(Then(routine, () => done = true));
+		CGlobalMgr.get().StartCoroutine(Then(routine, () => done = true));
 		Xunit.Assert.True(EngineHost.RunUntil(() =>
 		{
 			if (eachFrame != null) eachFrame();
