@@ -99,57 +99,57 @@ public class CFP_StartOverlay : CAnim
                 mod.RAuto = false;
                 mod.PAuto = false;
             }
-            else if (index == AUTO_OFF)
+            else if (index == 1)
             {
-                btn.setBtnSprite(AUTO_R);
+                btn.setBtnSprite(2);
                 mod.LAuto = false;
                 mod.RAuto = true;
                 mod.PAuto = false;
             }
-            else if (index == AUTO_R)
+            else if (index == 2)
             {
-                btn.setBtnSprite(AUTO_L);
+                btn.setBtnSprite(3);
                 mod.LAuto = true;
                 mod.RAuto = false;
                 mod.PAuto = false;
             }
-            else if (index == AUTO_L)
+            else if (index == 3)
             {
-                btn.setBtnSprite(AUTO_LR);
+                btn.setBtnSprite(4);
                 mod.LAuto = true;
                 mod.RAuto = true;
                 mod.PAuto = false;
             }
-            else if (index == AUTO_LR)
+            else if (index == 4)
             {
-                btn.setBtnSprite(AUTO_FULL);
+                btn.setBtnSprite(5);
                 mod.LAuto = true;
                 mod.RAuto = true;
                 mod.PAuto = true;
             }
-            else if (index == AUTO_FULL)
+            else if (index == 5)
             {
-                btn.setBtnSprite(AUTO_OFF);
+                btn.setBtnSprite(1);
                 mod.LAuto = false;
                 mod.RAuto = false;
                 mod.PAuto = false;
             }
         };
         mirrorBtn.onPressed = delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod2 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
-                mod.Mirror = false;
+                mod2.Mirror = false;
             }
             else if (index == 1)
             {
-                mod.Mirror = true;
+                mod2.Mirror = true;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                mod.Mirror = false;
+                mod2.Mirror = false;
                 btn.setBtnSprite(1);
             }
         };
@@ -171,55 +171,55 @@ public class CFP_StartOverlay : CAnim
         // These handlers use += while the ones above use =. Start runs once per object, so each
         // handler is still attached only once.
         narrowBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod4 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
                 // Narrow is a lane-width value where 100 means normal width. The cycle goes 75,
                 // then 50, then 25, then back to 100.
-                mod.Narrow = 100;
+                mod4.Narrow = 100;
             }
             else if (index == 1)
             {
-                mod.Narrow = 75;
+                mod4.Narrow = 75;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                mod.Narrow = 50;
+                mod4.Narrow = 50;
                 btn.setBtnSprite(3);
             }
             else if (index == 3)
             {
-                mod.Narrow = 25;
+                mod4.Narrow = 25;
                 btn.setBtnSprite(4);
             }
             else if (index == 4)
             {
-                mod.Narrow = 100;
+                mod4.Narrow = 100;
                 btn.setBtnSprite(1);
             }
         };
         accelBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
-            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            CSaveFactory2.MapMod mod5 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
             if (!CPlayerInfo.isFullVersion())
             {
                 CUILayer.MessageBoxOK(CMultiLangMgr.getString("_mess_need_to_unlock_mode"));
-                mod.Accel = 0;
+                mod5.Accel = 0;
             }
             else if (index == 1)
             {
-                mod.Accel = 1;
+                mod5.Accel = 1;
                 btn.setBtnSprite(2);
             }
             else if (index == 2)
             {
-                    mod.Accel = 2;
+                    mod5.Accel = 2;
                 btn.setBtnSprite(3);
             }
             else if (index == 3)
             {
-                mod.Accel = 0;
+                mod5.Accel = 0;
                 btn.setBtnSprite(1);
             }
         };
@@ -321,9 +321,9 @@ public class CFP_StartOverlay : CAnim
         // with both buttons showing sprite 0.
         EventCreditFreeBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
             CSFX_Mgr.Play(creditFX, 1f);
-            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
-            mod.PaidCredit = !mod.PaidCredit;
-            if (mod.PaidCredit)
+            CSaveFactory2.MapMod mod8 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            mod8.PaidCredit = !mod8.PaidCredit;
+            if (mod8.PaidCredit)
             {
                 EventCreditPaidBtn.setBtnSprite(2);
                 EventCreditFreeBtn.setBtnSprite(1);
@@ -333,12 +333,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(0);
                     EventCreditFreeBtn.setBtnSprite(2);
-                    mod.PaidCredit = false;
+                    mod8.PaidCredit = false;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod.PaidCredit = false;
+                        mod8.PaidCredit = false;
                     }
                 }
             }
@@ -352,16 +352,16 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(2);
                     EventCreditFreeBtn.setBtnSprite(0);
-                    mod.PaidCredit = true;
+                    mod8.PaidCredit = true;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod.PaidCredit = false;
+                        mod8.PaidCredit = false;
                     }
                 }
             }
-            // The highlight flag is read from Mod_Event, not the mod fetched above. The two are
+            // The highlight flag is read from Mod_Event, not the mod8 fetched above. The two are
             // the same only on the event page, which is the only page where these buttons are
             // active.
             FreeCreditBar.SetCreditNumber(CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit, !CGlobalMgr.SaveMgr.saveData.Mod_Event.PaidCredit);
@@ -369,9 +369,9 @@ public class CFP_StartOverlay : CAnim
         };
         EventCreditPaidBtn.onPressed += delegate (CFP_LoopBtn btn, int index) {
             CSFX_Mgr.Play(creditFX, 1f);
-            CSaveFactory2.MapMod mod = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
-            mod.PaidCredit = !mod.PaidCredit;
-            if (mod.PaidCredit)
+            CSaveFactory2.MapMod mod9 = CGlobalMgr.SaveMgr.saveData.GetMod(CSingleton<CFreePlaySceneMgr>.Instance.pageType);
+            mod9.PaidCredit = !mod9.PaidCredit;
+            if (mod9.PaidCredit)
             {
                 EventCreditPaidBtn.setBtnSprite(2);
                 EventCreditFreeBtn.setBtnSprite(1);
@@ -379,12 +379,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(0);
                     EventCreditFreeBtn.setBtnSprite(2);
-                    mod.PaidCredit = false;
+                    mod9.PaidCredit = false;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.FreeCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod.PaidCredit = false;
+                        mod9.PaidCredit = false;
                     }
                 }
             }
@@ -396,12 +396,12 @@ public class CFP_StartOverlay : CAnim
                 {
                     EventCreditPaidBtn.setBtnSprite(2);
                     EventCreditFreeBtn.setBtnSprite(0);
-                    mod.PaidCredit = true;
+                    mod9.PaidCredit = true;
                     if (CGlobalMgr.SaveMgr.saveData.LocalData.PaidCredit <= 0)
                     {
                         EventCreditPaidBtn.setBtnSprite(0);
                         EventCreditFreeBtn.setBtnSprite(0);
-                        mod.PaidCredit = false;
+                        mod9.PaidCredit = false;
                     }
                 }
             }
@@ -938,19 +938,19 @@ public class CFP_StartOverlay : CAnim
             {
                 mirrorBtn.setBtnSprite(0);
                 mod.Mirror = false;
-                autoBtn.setBtnSprite(AUTO_DIS);
+                autoBtn.setBtnSprite(0);
                 mod.LAuto = false;
                 mod.RAuto = false;
                 mod.PAuto = false;
                 narrowBtn.setBtnSprite(0);
                 mod.Narrow = 100;
-                bleedBtn.setBtnSprite(BLEED_DIS);
+                bleedBtn.setBtnSprite(0);
                 mod.Bleed = false;
                 mod.Accel = 0;
                 accelBtn.setBtnSprite(0);
                 if (CGlobalMgr.FreePlay.get().pageType == EFreePlayPage.EXTRA)
                 {
-                    bleedBtn.setBtnSprite(BLEED_ON_LOCK);
+                    bleedBtn.setBtnSprite(3);
                     mod.Bleed = true;
                 }
             }

@@ -105,14 +105,14 @@ public class CPlayerInfo : MonoBehaviour
 
             // Hidden songs unlock through the package or through owning any one of their maps.
             case CSongList.SongType.HIDDEN:
-                if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isPackageOwned(sd.Package))
+                if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isPackageOwned(sd.Package) == true)
                 {
                     return true;
                 }
 
                 for (int i = 0; i < sd.Maps.Count; i++)
                 {
-                    if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isItemOwned(sd.Maps[i].id))
+                    if (CGlobalMgr.SaveMgr.saveData.PlayerInfo.isItemOwned(sd.Maps[i].id) == true)
                     {
                         return true;
                     }
